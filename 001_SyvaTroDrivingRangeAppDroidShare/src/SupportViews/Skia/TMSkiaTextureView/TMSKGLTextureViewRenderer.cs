@@ -1,0 +1,23 @@
+using SkiaSharp;
+using SkiaSharp.Views.Android;
+using SyvaTro.DrivingRangeApp.Skia.Interfaces;
+
+namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.TMSkiaTextureView
+{
+    /// <summary>
+    /// Hands the GL canvas to Rendering after the base paint; with no Rendering set, only the base
+    /// paint runs.
+    /// </summary>
+    public class TMSKGLTextureViewRenderer : HerpRenderer
+    {
+        public ISkiaRendering Rendering { get; set; }
+
+        protected override void OnPaintSurface(SKPaintGLSurfaceEventArgs e)
+        {
+            base.OnPaintSurface(e);
+
+            var info = CanvasSize;
+            Rendering?.Draw(e.Surface.Canvas, 50);
+        }
+    }
+}

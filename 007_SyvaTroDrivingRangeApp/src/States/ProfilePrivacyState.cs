@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+
+namespace SyvaTro.DrivingRangeApp.States
+{
+    /// <summary>
+    /// States for the privacy settings screen: Refresh asks for a reload, Data carries the settings
+    /// to display.
+    /// </summary>
+    public record ProfilePrivacyState
+    {
+        public sealed record Refresh;
+
+        public sealed record Data(List<ISettingsModel> SettingsModels);
+    }
+}

@@ -1,0 +1,12 @@
+using SyvaTro.AppCore.Models.EventService;
+
+namespace SyvaTro.DrivingRangeApp.Debugging.Models.Events
+{
+    /// <summary>
+    /// Carries no payload; publishing it alone is the signal.
+    /// </summary>
+    public class FlagStrokeEvent: TacPubSubEvent
+    {
+
+    }
+}

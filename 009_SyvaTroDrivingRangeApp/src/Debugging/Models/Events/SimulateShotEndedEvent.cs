@@ -1,0 +1,11 @@
+using SyvaTro.AppCore.Models.EventService;
+namespace SyvaTro.DrivingRangeApp.Debugging.Models.Events
+{
+    /// <summary>
+    /// Payload-less; pairs with SimulateShotStartedEvent to bracket a simulated shot.
+    /// </summary>
+    public class SimulateShotEndedEvent : TacPubSubEvent
+    {
+
+    }
+}

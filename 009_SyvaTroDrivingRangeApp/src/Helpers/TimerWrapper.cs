@@ -1,0 +1,93 @@
+using System;
+using System.Threading;
+using SyvaTro.DrivingRangeApp.Services.Interfaces;
+
+namespace SyvaTro.DrivingRangeApp.Helpers
+{
+    /// <summary>
+    /// A one-shot timer; with asInterval it re-arms after each callback, so intervals are measured
+    /// from the end of the handler and never overlap.
+    /// </summary>
+    public class TimerWrapper : ITimer, IDisposable
+    {
+        public EventHandler Elapsed { get; set; }
+
+        private Timer _timer;
+        private TimeSpan _dueTime;
+        private readonly bool _asInterval;
+
+        public TimerWrapper(TimeSpan dueTime, bool asInterval = false)
+        {
+            _dueTime = dueTime;
+            _asInterval = asInterval;
+        }
+
+        private void Callback(object state)
+        {
+            Elapsed?.Invoke(this, EventArgs.Empty);
+
+            if (_asInterval)
+            {
+                // A callback that arrives after Stop finds _timer null and throws here.
+                _timer.Change(_dueTime, Timeout.InfiniteTimeSpan);
+            }
+        }
+
+        /// <summary>
+        /// Calling Start on a running timer does nothing; use Change to restart it.
+        /// </summary>
+        public void Start()
+        {
+            if (_timer != null)
+            {
+                return;
+            }
+
+            _timer = new Timer(Callback, null, _dueTime, Timeout.InfiniteTimeSpan);
+        }
+
+        public void Stop()
+        {
+            if (_timer == null)
+            {
+                return;
+            }
+
+            try
+            {
+                _timer.Dispose();
+            }
+            catch (System.ObjectDisposedException)
+            {
+            }
+
+            _timer = null;
+        }
+
+        /// <summary>
+        /// Restarts the countdown from now with the new due time.
+        /// </summary>
+        public void Change(TimeSpan dueTime)
+        {
+            Stop();
+
+            _dueTime = dueTime;
+
+            Start();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Stop();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using SyvaTro.AppCore.Models.EventService;
+using SyvaTro.DrivingRangeApp.Models.Asset;
+
+namespace SyvaTro.DrivingRangeApp.Models.Events.Course
+{
+    /// <summary>
+    /// The string payload carries the new course background image value.
+    /// </summary>
+    public class CourseBackgroundImageChangedEvent : TacPubSubEvent<string> { }
+}

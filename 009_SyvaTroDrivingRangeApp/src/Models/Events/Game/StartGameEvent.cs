@@ -1,0 +1,11 @@
+using SyvaTro.AppCore.Models.EventService;
+using SyvaTro.DrivingRangeApp.Models.Games;
+using SyvaTro.DrivingRangeApp.Models.VirtualGolf;
+
+namespace SyvaTro.DrivingRangeApp.Models.Events.Game
+{
+    /// <summary>
+    /// Published to start a game; it carries no payload, so settings come from elsewhere.
+    /// </summary>
+    public class StartGameEvent : TacPubSubEvent { }
+}

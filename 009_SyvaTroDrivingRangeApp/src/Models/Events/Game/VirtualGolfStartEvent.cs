@@ -1,0 +1,10 @@
+using SyvaTro.AppCore.Models.EventService;
+using SyvaTro.DrivingRangeApp.Models.VirtualGolf;
+
+namespace SyvaTro.DrivingRangeApp.Models.Events.Game
+{
+    /// <summary>
+    /// Published to start virtual golf; it carries no payload at all.
+    /// </summary>
+    public class VirtualGolfStartEvent : TacPubSubEvent { }
+}

@@ -1,0 +1,12 @@
+using System;
+using SyvaTro.AppCore.Models.EventService;
+
+namespace SyvaTro.DrivingRangeApp.Models.Events.Strokes
+{
+    /// <summary>
+    /// Carries the id of a soft-deleted stroke.
+    /// </summary>
+    public class StrokeSoftDeletedEvent : TacPubSubEvent<Guid>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SyvaTro.DrivingRangeApp.Services.Interfaces
+{
+    /// <summary>
+    /// Starts the inactivity timer.
+    /// </summary>
+    public interface IInactivityTimerService {
+        void EnableTimer();
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using SyvaTro.DrivingRangeApp.ViewModels;
+using SyvaTro.DrivingRangeApp.ViewModels.Activities;
+
+namespace SyvaTro.DrivingRangeApp.Shared.Services.Interfaces
+{
+    /// <summary>
+    /// Builds the initial tab setup for each device mode and performs key navigations.
+    /// </summary>
+    public interface INavigationProvider
+    {
+        (List<Task>, List<Type>, int) GetInitialKioskViewModelsAndTabTypes();
+
+        (List<Task>, List<Type>, int) GetInitialPersonalKioskViewModelsAndTabTypes();
+
+        (List<Task>, List<Type>, int) GetInitialPhoneViewModelsAndTabTypes();
+
+        /// <summary>
+        /// Returns whether the navigation took place.
+        /// </summary>
+        Task<bool> ShowQuickLoginViewModel();
+
+        Task<bool> NavigateToFMDPracticeResult(ActivityPracticeResultParameter parameter);
+
+        Task<bool> NavigateToMainActivity();
+    }
+}

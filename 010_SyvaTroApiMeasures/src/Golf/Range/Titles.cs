@@ -1,0 +1,86 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Globalization;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
+#pragma warning disable 1591
+
+namespace SyvaTro.Api.Measures.Golf.Range
+{
+	[GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+	[DebuggerNonUserCode]
+	public class Titles
+	{
+		private static ResourceManager resourceMan;
+		
+		private static CultureInfo resourceCulture;
+		
+		internal Titles()
+		{
+		}
+		
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		public static ResourceManager ResourceManager
+		{
+			get
+			{
+				if (ReferenceEquals(resourceMan, null))
+				{
+					ResourceManager manager = new ResourceManager("SyvaTro.Api.Measures.Golf.Range.Titles", typeof(Titles).Assembly);
+					resourceMan = manager;
+				}
+				return resourceMan;
+			}
+		}
+		
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		public static CultureInfo Culture
+		{
+			get
+			{
+				return resourceCulture;
+			}
+			set
+			{
+				resourceCulture = value;
+			}
+		}
+		
+		public static string CarryActual
+		{
+			get
+			{
+				return ResourceManager.GetString("CarryActual", resourceCulture);
+			}
+		}
+		
+		public static string CarrySideActual
+		{
+			get
+			{
+				return ResourceManager.GetString("CarrySideActual", resourceCulture);
+			}
+		}
+		
+		public static string TargetDistance
+		{
+			get
+			{
+				return ResourceManager.GetString("TargetDistance", resourceCulture);
+			}
+		}
+		
+		public static string BallSpin
+		{
+			get
+			{
+				return ResourceManager.GetString("BallSpin", resourceCulture);
+			}
+		}
+	}
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,12 @@
+namespace SyvaTro.SharedCalculator.Golf {
+
+/// <summary>
+/// The member order sets the integer values, so it must stay the same.
+/// </summary>
+public enum SurfaceHardness {
+  Soft,
+  Normal,
+  Hard
+}
+
+}

@@ -1,0 +1,8 @@
+namespace SyvaTro.Api.Range.Gql
+{
+    public enum Attempts
+    {
+        FIRST,
+        BEST_SCORE,
+    }
+}

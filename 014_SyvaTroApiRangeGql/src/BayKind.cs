@@ -1,0 +1,8 @@
+namespace SyvaTro.Api.Range.Gql
+{
+    public enum BayKind
+    {
+        SIMULATOR_BAY,
+        RANGE_BAY,
+    }
+}

@@ -1,0 +1,10 @@
+namespace SyvaTro.Api.Range.Gql
+{
+    public enum GameTypes
+    {
+        STABLEFORD,
+        STROKE,
+        STROKE_NET,
+        MATCH,
+    }
+}

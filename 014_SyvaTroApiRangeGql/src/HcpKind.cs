@@ -1,0 +1,8 @@
+namespace SyvaTro.Api.Range.Gql
+{
+    public enum HcpKind
+    {
+        ASK_FOR_HCP,
+        SYVATRO_INDOOR,
+    }
+}

@@ -1,0 +1,10 @@
+namespace SyvaTro.Api.Range.Gql
+{
+    public enum InvitationStatus
+    {
+        PENDING,
+        ACCEPTED,
+        DECLINED,
+        WITHDRAWN,
+    }
+}

@@ -1,0 +1,9 @@
+namespace SyvaTro.Api.Range.Gql
+{
+    public enum Lighting
+    {
+        AFTERNOON,
+        EVENING,
+        NONE,
+    }
+}

@@ -1,0 +1,20 @@
+using SyvaTro.AppCore.Models.BackgroundTasks;
+
+namespace SyvaTro.AppCore.Models.Events.BackgroundTaskService
+{
+    /// <summary>
+    /// Immutable; ErrorMessage is stored as passed and may be null.
+    /// </summary>
+    public class QuavitoBackgroundTaskFailedEventArgs
+    {
+        public QuavitoBackgroundTaskFailedEventArgs(QuavitoBackgroundTask task, string errorMessage)
+        {
+            Task = task;
+            ErrorMessage = errorMessage;
+        }
+
+        public QuavitoBackgroundTask Task { get; }
+        
+        public string ErrorMessage { get; }
+    }
+}
