@@ -243,9 +243,9 @@ namespace SyvaTro.Api.Measures.Golf.SharedCalculator
                     var pos = new Vector3D<Length, Meters>(bp.X /* meters */, bp.Y, bp.Z);
                     groundSets.Add(
                         new BallPosition(
-                            timestamp: bp.Time /* seconds */,
-                            ballposition: pos,
-                            spinrate: bp.SpinRate /* rpm */
+                            time: bp.Time /* seconds */,
+                            position: pos,
+                            spinRate: bp.SpinRate /* rpm */
                         ));
                 }
 
@@ -282,7 +282,7 @@ namespace SyvaTro.Api.Measures.Golf.SharedCalculator
                 var bp = trajectory[i];
 
                 var pos = new Vector3D<Length, Meters>(bp.X /* meters */, bp.Y, bp.Z);
-                groundSets.Add(new BallPosition(bp.Time /* seconds */, pos, spinrate: bp.SpinRate /* rpm */));
+                groundSets.Add(new BallPosition(bp.Time /* seconds */, pos, spinRate: bp.SpinRate /* rpm */));
             }
 
             ret.Add(new BallPositions(groundSets) { Kind = "Flight" });

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using SyvaTro.Api.Measures.Extensions;
 using SyvaTro.Api.Measures.Units;
 
 namespace SyvaTro.Api.Measures

@@ -23,7 +23,7 @@ namespace SyvaTro.Api.Measures
 
         public double Value { get; }
 
-        private Measure(double value)
+        public Measure(double value)
         {
             Value = value;
         }

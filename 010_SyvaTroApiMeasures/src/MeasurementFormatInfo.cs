@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
 using SyvaTro.Api.Measures.Units;
 
 namespace SyvaTro.Api.Measures
@@ -14,9 +15,126 @@ namespace SyvaTro.Api.Measures
     {
         private readonly ITitleProvider _titles;
 
+        /// <summary>
+        /// Starts with every measure property of T in its own unit; the formatters below then move
+        /// groups of them to other units.
+        /// </summary>
         public MeasurementFormatInfo(ITitleProvider titles)
         {
             _titles = titles;
+            foreach (var p in MeasureProperties())
+            {
+                AddProperty(p, null);
+            }
+        }
+
+        private Func<dynamic, object> _speedFormatter;
+        private Func<dynamic, object> _lengthFormatter;
+        private Func<dynamic, object> _apexPointFormatter;
+        private Func<dynamic, object> _offsetFormatter;
+        private Func<dynamic, object> _sideFormatter;
+
+        /// <summary>
+        /// Each formatter converts one group of properties: speeds; offsets (club lengths); sides
+        /// (names ending in Side, and Curve); apex points (names ending in Height); lengths (the
+        /// other lengths). The plus-minus formatters are kept for values that T does not hold.
+        /// </summary>
+        public Func<dynamic, object> SpeedFormatter
+        {
+            get => _speedFormatter;
+            set => Apply(_speedFormatter = value, (p, q) => q == typeof(Speed));
+        }
+
+        public Func<dynamic, object> LengthFormatter
+        {
+            get => _lengthFormatter;
+            set => Apply(_lengthFormatter = value, (p, q) => q == typeof(Length) && LengthGroup(p) == 0);
+        }
+
+        public Func<dynamic, object> ApexPointFormatter
+        {
+            get => _apexPointFormatter;
+            set => Apply(_apexPointFormatter = value, (p, q) => q == typeof(Length) && LengthGroup(p) == 1);
+        }
+
+        public Func<dynamic, object> SideFormatter
+        {
+            get => _sideFormatter;
+            set => Apply(_sideFormatter = value, (p, q) => q == typeof(Length) && LengthGroup(p) == 2);
+        }
+
+        public Func<dynamic, object> OffsetFormatter
+        {
+            get => _offsetFormatter;
+            set => Apply(_offsetFormatter = value, (p, q) => q == typeof(Length) && LengthGroup(p) == 3);
+        }
+
+        public Func<dynamic, object> PlusMinusFormatter { get; set; }
+
+        public Func<dynamic, object> PlusMinusWidthFormatter { get; set; }
+
+        /// <summary>
+        /// The right table's formatters win where it has them, so a speed table added to a length
+        /// table gives both.
+        /// </summary>
+        public static MeasurementFormatInfo<T> operator +(MeasurementFormatInfo<T> left, MeasurementFormatInfo<T> right)
+        {
+            return new MeasurementFormatInfo<T>(left._titles)
+            {
+                SpeedFormatter = right.SpeedFormatter ?? left.SpeedFormatter,
+                LengthFormatter = right.LengthFormatter ?? left.LengthFormatter,
+                ApexPointFormatter = right.ApexPointFormatter ?? left.ApexPointFormatter,
+                SideFormatter = right.SideFormatter ?? left.SideFormatter,
+                OffsetFormatter = right.OffsetFormatter ?? left.OffsetFormatter,
+                PlusMinusFormatter = right.PlusMinusFormatter ?? left.PlusMinusFormatter,
+                PlusMinusWidthFormatter = right.PlusMinusWidthFormatter ?? left.PlusMinusWidthFormatter
+            };
+        }
+
+        private static IEnumerable<PropertyInfo> MeasureProperties()
+        {
+            return typeof(T).GetProperties().Where(p => p.PropertyType.IsNullable() && p.PropertyType.AsNonNullable().IsConstructedGeneric(typeof(Measure<,>)));
+        }
+
+        private static int LengthGroup(PropertyInfo p)
+        {
+            if ((Attribute.GetCustomAttribute(p, typeof(MeasurePropertyAttribute)) as MeasurePropertyAttribute)?.MeasureCategory == MeasureCategory.Club)
+            {
+                return 3;
+            }
+
+            return p.Name.EndsWith("Side") || p.Name == "Curve" ? 2 : p.Name.EndsWith("Height") ? 1 : 0;
+        }
+
+        private void Apply(Func<dynamic, object> formatter, Func<PropertyInfo, Type, bool> group)
+        {
+            foreach (var p in MeasureProperties().Where(p => group(p, p.PropertyType.AsNonNullable().GenericTypeArguments[0])))
+            {
+                AddProperty(p, formatter);
+            }
+        }
+
+        private void AddProperty(PropertyInfo p, Func<dynamic, object> formatter)
+        {
+            var types = p.PropertyType.AsNonNullable().GenericTypeArguments;
+            // The formatter's result on a sample value tells the unit it converts to.
+            var unit2 = formatter == null ? types[1] : formatter(Activator.CreateInstance(p.PropertyType.AsNonNullable())).GetType().GenericTypeArguments[1];
+            typeof(MeasurementFormatInfo<T>).GetMethod(nameof(AddConverted), BindingFlags.NonPublic | BindingFlags.Instance)
+                .MakeGenericMethod(types[0], types[1], unit2)
+                .Invoke(this, new object[] { p, formatter });
+        }
+
+        private void AddConverted<TQuantity, TUnit, TUnit2>(PropertyInfo p, Func<dynamic, object> formatter)
+            where TQuantity : IQuantity
+            where TUnit : Unit<TQuantity>, new()
+            where TUnit2 : Unit<TQuantity>, new()
+        {
+            var x = Expression.Parameter(typeof(T));
+            var property = Expression.Lambda<Func<T, Measure<TQuantity, TUnit>?>>(Expression.Property(x, p), x);
+            // Sides and directions show their sign as L or R; ratios take two decimals and spin none.
+            var format = (typeof(TUnit) == typeof(Factor) ? "0.00" : typeof(TUnit) == typeof(RevolutionsPerMinute) ? "0" : "0.0")
+                + (p.Name.EndsWith("Side") || p.Name.EndsWith("Direction") || p.Name == "Curve" ? "(LR)" : "");
+            Add(property, format, m => formatter == null ? (Measure<TQuantity, TUnit2>)(object)m : (Measure<TQuantity, TUnit2>)formatter(m));
         }
 
         /// <summary>

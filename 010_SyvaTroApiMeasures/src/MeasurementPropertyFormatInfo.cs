@@ -11,19 +11,21 @@ namespace SyvaTro.Api.Measures
     /// </summary>
     public abstract class MeasurementPropertyFormatInfo<TMeasurement> : IMeasurementPropertyFormatInfo
     {
-        public abstract IFormattableValue this[TMeasurement m] { get; }
-        public abstract IFormattableValue Format(double? value, UnitType unitType = UnitType.Base);
-        public abstract IFormattableValue Format<TQuantity, TUnit>(Measure<TQuantity, TUnit>? value)
-            where TQuantity : IQuantity where TUnit : Unit<TQuantity>, new();
-        public abstract double FromSi(double siValue);
-        public abstract double ToSi(double formattedValue);
-        public abstract double FromBaseUnit(double baseUnitValue);
-        public abstract double ToBaseUnit(double formattedValue);
+        // A subclass that only names a column (no measure, no unit conversion) keeps these
+        // defaults: no value, numbers unchanged, the short unit and the plain direction letter.
+        public virtual IFormattableValue this[TMeasurement m] => null;
+        public virtual IFormattableValue Format(double? value, UnitType unitType = UnitType.Base) => null;
+        public virtual IFormattableValue Format<TQuantity, TUnit>(Measure<TQuantity, TUnit>? value)
+            where TQuantity : IQuantity where TUnit : Unit<TQuantity>, new() => null;
+        public virtual double FromSi(double siValue) => siValue;
+        public virtual double ToSi(double formattedValue) => formattedValue;
+        public virtual double FromBaseUnit(double baseUnitValue) => baseUnitValue;
+        public virtual double ToBaseUnit(double formattedValue) => formattedValue;
         public abstract string PropertyName { get; }
         public abstract string ShortUnit { get; }
-        public abstract string VerboseUnit(double number, IFormatProvider formatProvider);
-        public abstract string ShortDirection(char directionChar);
-        public abstract string VerboseDirection(char directionChar);
+        public virtual string VerboseUnit(double number, IFormatProvider formatProvider) => ShortUnit;
+        public virtual string ShortDirection(char directionChar) => directionChar.ToString();
+        public virtual string VerboseDirection(char directionChar) => directionChar.ToString();
         public abstract string Title { get; }
         public abstract string TitleShort { get; }
         public abstract string TranslatedTitle(CultureInfo cultureInfo, bool hyphenated = false, bool isShortTitle = false);

@@ -124,7 +124,7 @@ namespace SyvaTro.Api.Measures.AmericanFootball
         /// Not nullable, unlike the positions below, so an unset kick location reads as the default
         /// vector.
         /// </summary>
-        public SyvaTro.Api.Measures.Units.Vector3D<SyvaTro.Api.Measures.Units.Length, SyvaTro.Api.Measures.Units.Meters> KickLocation { get; set; }
+        public Vector3D<SyvaTro.Api.Measures.Units.Length, SyvaTro.Api.Measures.Units.Meters> KickLocation { get; set; }
 
         public Measurement()
         {

@@ -1,3 +1,4 @@
+using System.Resources;
 using SyvaTro.Api.Measures.Units;
 
 namespace SyvaTro.Api.Measures.Golf
@@ -7,22 +8,22 @@ namespace SyvaTro.Api.Measures.Golf
     /// </summary>
     public static class Formatting
     {
-        public static readonly ITitleService Titles = new TitleService();
+        public static readonly ITitleService Titles = new TitleService { Providers = { new ResourceManagerTitleProvider(new ResourceManager("SyvaTro.Api.Measures.Golf.Titles", typeof(Formatting).Assembly)) } };
         /// <summary>
         /// The partial tables set only some formatters and are combined with + below, so each
         /// regional table pairs a distance set with a speed set.
         /// </summary>
-        private static readonly MeasurementFormatInfo<IMeasurement> MilesPerHour = new MeasurementFormatInfo<IMeasurement>
+        private static readonly MeasurementFormatInfo<IMeasurement> MilesPerHour = new MeasurementFormatInfo<IMeasurement>(Titles)
         {
             SpeedFormatter = s => s.To<MilesPerHour>(),
             PlusMinusFormatter = e => e.To<MilesPerHour>()
         };
-        private static readonly MeasurementFormatInfo<IMeasurement> KilometersPerHour = new MeasurementFormatInfo<IMeasurement>
+        private static readonly MeasurementFormatInfo<IMeasurement> KilometersPerHour = new MeasurementFormatInfo<IMeasurement>(Titles)
         {
             SpeedFormatter = s => s.To<KilometersPerHour>(),
             PlusMinusFormatter = e => e.To<KilometersPerHour>()
         };
-        private static readonly MeasurementFormatInfo<IMeasurement> YardsFeet = new MeasurementFormatInfo<IMeasurement>
+        private static readonly MeasurementFormatInfo<IMeasurement> YardsFeet = new MeasurementFormatInfo<IMeasurement>(Titles)
         {
             LengthFormatter = e => e.To<Yards>(),
             ApexPointFormatter = e => e.To<Yards>(),
@@ -35,7 +36,7 @@ namespace SyvaTro.Api.Measures.Golf
         /// Distances stay in yards here as in YardsFeet; only offsets and sides move down one unit,
         /// to feet and inches.
         /// </summary>
-        private static readonly MeasurementFormatInfo<IMeasurement> FeetInches = new MeasurementFormatInfo<IMeasurement>
+        private static readonly MeasurementFormatInfo<IMeasurement> FeetInches = new MeasurementFormatInfo<IMeasurement>(Titles)
         {
             LengthFormatter = e => e.To<Yards>(),
             ApexPointFormatter = e => e.To<Yards>(),
@@ -49,7 +50,7 @@ namespace SyvaTro.Api.Measures.Golf
         /// Despite its name, this table formats in miles per hour, yards and feet, so its results
         /// are not metric units.
         /// </summary>
-        public static readonly MeasurementFormatInfo<IMeasurement> Metric = new MeasurementFormatInfo<IMeasurement>
+        public static readonly MeasurementFormatInfo<IMeasurement> Metric = new MeasurementFormatInfo<IMeasurement>(Titles)
         {
             SpeedFormatter = s => s.To<MilesPerHour>(),
             PlusMinusFormatter = e => e.To<MilesPerHour>(),

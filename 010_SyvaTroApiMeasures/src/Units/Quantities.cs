@@ -12,4 +12,5 @@ namespace SyvaTro.Api.Measures.Units
     public sealed class RotationalSpeed : IQuantity { }
     public sealed class Time : IQuantity { }
     public sealed class Temperature : IQuantity { }
+    public sealed class Force : IQuantity { }
 }

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Managed handle to the native tagging inputs: kick spot and reference direction.
 /// </summary>
-public class FieldGoalToTag : IDisposable {
+public partial class FieldGoalToTag : IDisposable {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 

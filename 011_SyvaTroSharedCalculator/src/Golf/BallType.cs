@@ -15,7 +15,8 @@ public enum BallType {
   Soft,
   Tennis,
   HammerMen,
-  ShotPutMen
+  ShotPutMen,
+  TMB30
 }
 
 }

@@ -6,7 +6,8 @@ namespace SyvaTro.SharedCalculator.Golf {
 public enum DriverOptimizationType {
   Carry,
   Total,
-  Combined
+  Combined,
+  Optimum
 }
 
 }

@@ -7,7 +7,8 @@ public enum SurfaceType {
   Fairway,
   Rough,
   Green,
-  Bunker
+  Bunker,
+  Flat
 }
 
 }

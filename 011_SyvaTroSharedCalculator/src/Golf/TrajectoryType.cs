@@ -6,7 +6,8 @@ namespace SyvaTro.SharedCalculator.Golf {
 public enum TrajectoryType {
   High,
   Medium,
-  Low
+  Low,
+  Skilled
 }
 
 }

@@ -36,7 +36,7 @@ namespace SyvaTro.Api.Data.Golf
 
         public string Version { get; set; }
 
-        public IList<Tag> Groups { get; set; }
+        public IList<Group> Groups { get; set; }
 
         public IDictionary<string, object> Data { get; set; }
     }

@@ -2,6 +2,7 @@ namespace SyvaTro.Api.Data.Soccer
 {
     using System;
     using System.Collections.Generic;
+    using DataQuality = SyvaTro.Api.Data.AmericanFootball.DataQuality;
 
     public class Measurement : IMeasurement, IExtensibleData
     {

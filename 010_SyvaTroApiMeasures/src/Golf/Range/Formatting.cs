@@ -12,28 +12,61 @@ namespace SyvaTro.Api.Measures.Golf.Range
 	/// </summary>
 	public static class Formatting
 	{
-		public static readonly ITitleService Titles;
+		public static readonly ITitleService Titles = new TitleService { Providers = { new ResourceManagerTitleProvider(Range.Titles.ResourceManager), Golf.Formatting.Titles } };
 		
-		private static readonly MeasurementFormatInfo<IMeasurement> MilesPerHour;
+		private static readonly MeasurementFormatInfo<IMeasurement> MilesPerHour = new MeasurementFormatInfo<IMeasurement>(Titles)
+		{
+			SpeedFormatter = s => s.To<Units.MilesPerHour>(),
+			PlusMinusFormatter = e => e.To<Units.MilesPerHour>()
+		};
 		
-		private static readonly MeasurementFormatInfo<IMeasurement> KilometersPerHour;
+		private static readonly MeasurementFormatInfo<IMeasurement> KilometersPerHour = new MeasurementFormatInfo<IMeasurement>(Titles)
+		{
+			SpeedFormatter = s => s.To<Units.KilometersPerHour>(),
+			PlusMinusFormatter = e => e.To<Units.KilometersPerHour>()
+		};
 		
-		private static readonly MeasurementFormatInfo<IMeasurement> YardsFeet;
+		private static readonly MeasurementFormatInfo<IMeasurement> YardsFeet = new MeasurementFormatInfo<IMeasurement>(Titles)
+		{
+			LengthFormatter = e => e.To<Units.Yards>(),
+			ApexPointFormatter = e => e.To<Units.Yards>(),
+			PlusMinusFormatter = e => e.To<Units.Yards>(),
+			PlusMinusWidthFormatter = e => e.To<Units.Yards>(),
+			OffsetFormatter = e => e.To<Units.Yards>(),
+			SideFormatter = e => e.To<Units.Feet>()
+		};
 		
-		private static readonly MeasurementFormatInfo<IMeasurement> FeetInches;
+		private static readonly MeasurementFormatInfo<IMeasurement> FeetInches = new MeasurementFormatInfo<IMeasurement>(Titles)
+		{
+			LengthFormatter = e => e.To<Units.Yards>(),
+			ApexPointFormatter = e => e.To<Units.Yards>(),
+			PlusMinusFormatter = e => e.To<Units.Yards>(),
+			PlusMinusWidthFormatter = e => e.To<Units.Yards>(),
+			OffsetFormatter = e => e.To<Units.Feet>(),
+			SideFormatter = e => e.To<Units.Inches>()
+		};
 		
-		public static readonly MeasurementFormatInfo<IMeasurement> Metric;
+		public static readonly MeasurementFormatInfo<IMeasurement> Metric = new MeasurementFormatInfo<IMeasurement>(Titles)
+		{
+			SpeedFormatter = s => s.To<Units.MilesPerHour>(),
+			PlusMinusFormatter = e => e.To<Units.MilesPerHour>(),
+			LengthFormatter = e => e.To<Units.Yards>(),
+			ApexPointFormatter = e => e.To<Units.Yards>(),
+			PlusMinusWidthFormatter = e => e.To<Units.Yards>(),
+			OffsetFormatter = e => e.To<Units.Feet>(),
+			SideFormatter = e => e.To<Units.Feet>()
+		};
 		
-		public static readonly MeasurementFormatInfo<IMeasurement> European;
-		public static readonly MeasurementFormatInfo<IMeasurement> Us;
-		public static readonly MeasurementFormatInfo<IMeasurement> Japanese;
-		public static readonly MeasurementFormatInfo<IMeasurement> Korean;
-		public static readonly MeasurementFormatInfo<IMeasurement> EuropeanKilometer;
+		public static readonly MeasurementFormatInfo<IMeasurement> European = YardsFeet + KilometersPerHour;
+		public static readonly MeasurementFormatInfo<IMeasurement> Us = YardsFeet + MilesPerHour;
+		public static readonly MeasurementFormatInfo<IMeasurement> Japanese = Metric + MilesPerHour;
+		public static readonly MeasurementFormatInfo<IMeasurement> Korean = FeetInches + MilesPerHour;
+		public static readonly MeasurementFormatInfo<IMeasurement> EuropeanKilometer = Metric + KilometersPerHour;
 		
 		/// <summary>
 		/// Shared mutable default; setting it changes output for all range readings.
 		/// </summary>
-		public static MeasurementFormatInfo<IMeasurement> Current { get; set; }
+		public static MeasurementFormatInfo<IMeasurement> Current { get; set; } = YardsFeet + KilometersPerHour;
 	}
 }
 

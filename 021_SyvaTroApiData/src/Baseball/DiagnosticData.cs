@@ -1,0 +1,6 @@
+namespace SyvaTro.Api.Data.Baseball
+{
+    public class DiagnosticData : ExtensibleData
+    {
+    }
+}

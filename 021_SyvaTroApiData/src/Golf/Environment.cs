@@ -1,0 +1,6 @@
+namespace SyvaTro.Api.Data.Golf
+{
+    public class Environment : ExtensibleData
+    {
+    }
+}

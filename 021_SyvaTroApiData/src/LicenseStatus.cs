@@ -1,0 +1,6 @@
+namespace SyvaTro.Api.Data
+{
+    public class LicenseStatus : ExtensibleData
+    {
+    }
+}

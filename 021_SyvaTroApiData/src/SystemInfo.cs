@@ -1,0 +1,7 @@
+namespace SyvaTro.Api.Data
+{
+    public class SystemInfo : ExtensibleData
+    {
+        public string SerialNumber { get; set; }
+    }
+}
