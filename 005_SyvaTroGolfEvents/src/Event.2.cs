@@ -6,7 +6,7 @@ namespace SyvaTro.Golf.Events
     /// Envelope with a typed payload; T must be a reference type so a missing payload can be
     /// detected as null.
     /// </summary>
-    public class Event<T> : Event where T : class
+    public partial class Event<T> : Event where T : class
     {
         public T Data { get; set; }
 

@@ -6,7 +6,7 @@ namespace SyvaTro.Golf.Events
     /// Common envelope for every message; Validate must be called explicitly, since nothing here
     /// runs it on construction or assignment.
     /// </summary>
-    public class Event
+    public partial class Event
     {
         /// <summary>
         /// Each instance gets a fresh id, so a copy made through Convert keeps the id only because

@@ -1,0 +1,8 @@
+namespace SyvaTro.Api.Devices
+{
+    public enum ConnectionState
+    {
+        Disconnected,
+        Connected
+    }
+}

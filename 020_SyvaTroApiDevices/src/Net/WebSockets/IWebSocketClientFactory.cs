@@ -1,0 +1,7 @@
+namespace SyvaTro.Api.Devices.Net.WebSockets
+{
+	public interface IWebSocketClientFactory
+	{
+		IWebSocketClient CreateClient();
+	}
+}
