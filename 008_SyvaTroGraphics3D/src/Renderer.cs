@@ -82,12 +82,12 @@ namespace SyvaTro.Graphics3D
 		}
 
 		/// <summary>
-		/// With clip false, points behind the camera are still projected and may give meaningless
-		/// pixels.
+		/// With limitToCamera false, points behind the camera are still projected and may give
+		/// meaningless pixels.
 		/// </summary>
-		public bool GetPixelPosition(Vector3 point, out Vector2 pixel, bool clip = true)
+		public bool GetPixelPosition(Vector3 point, out Vector2 pixel, bool limitToCamera = true)
 		{
-			if (!clip || Clip.TestPoint(point))
+			if (!limitToCamera || Clip.TestPoint(point))
 			{
 				pixel = Transform(point);
 				return true;

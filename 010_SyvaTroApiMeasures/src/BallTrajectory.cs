@@ -66,7 +66,7 @@ namespace SyvaTro.Api.Measures
     public readonly struct BallPosition
     {
         [JsonConstructor]
-        public BallPosition(Measure<Time, Seconds> time, Vector3D<Length, Meters> position, Measure<RotationalSpeed, RevolutionsPerMinute>? spinRate)
+        public BallPosition(Measure<Time, Seconds> time, Vector3D<Length, Meters> position, Measure<RotationalSpeed, RevolutionsPerMinute>? spinRate = null)
         {
             Time = time;
             Position = position;

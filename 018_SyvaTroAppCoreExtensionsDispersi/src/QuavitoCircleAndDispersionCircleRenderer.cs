@@ -409,7 +409,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 			Vector2 pixelPos = new Vector2();
 			foreach (var (_, ball) in balls)
 			{
-				skiaRenderer.GetPixelPosition(ball, ref pixelPos);
+				skiaRenderer.GetPixelPosition(ball, out pixelPos);
 				pixelBallPositions.Add(pixelPos);
 			}
 

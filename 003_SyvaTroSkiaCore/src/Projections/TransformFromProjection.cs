@@ -28,7 +28,7 @@ namespace SyvaTro.SkiaCore.Projections
 		public bool GetPixelPosition(Vector3 point, out Vector2 pixel, bool clip = true)
 		{
 			Point pt = default;
-			_projection.GetPixelPosition(new Vector3D(point.X, point.Y, point.Z), ref pt);
+			_projection.GetPixelPosition(new Vector3D(point.X, point.Y, point.Z), out pt);
 			pixel = new Vector2((float)pt.X*_canvasSize.Width, (float)pt.Y*_canvasSize.Height);
 			return true;
 		}

@@ -7,7 +7,6 @@ using SyvaTro.Graphics3D.Projection;
 using SyvaTro.Graphics3D.Skia;
 using SyvaTro.SkiaCore.Helper;
 using SkiaSharp;
-using SkiaScene;
 using SyvaTro.SkiaCore.Interaction;
 using SyvaTro.SkiaCore.Interfaces;
 
@@ -67,7 +66,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
             var angle = GetAngleInRadians();
             // Rotate back by the canvas angle around the origin, so a touch on a rotated canvas
             // maps to the same scene point as on an unrotated one.
-            touchPoint = SkiaHelper.RotatePoint(touchPoint, new SKPoint(0, 0), SkiaHelper.RadiansToDegrees(angle));
+            touchPoint = SkiaHelper.RotatePoint(touchPoint, new SKPoint(0, 0), -SkiaHelper.RadiansToDegrees(angle));
 
             // Handle relative touch values
             if (UseRelativeTouchPositions)

@@ -100,6 +100,19 @@ namespace SyvaTro.SkiaCore.Trajectories
             _shadowLandingHeight = shadowLandingHeight ?? (float) Positions.Last().Position.Y.Value;
         }
         
+        /// <summary>
+        /// Ends this segment at the first position of the next one when the next starts later than
+        /// this one ends, so no gap shows between their bands. Segments that already share the
+        /// boundary point are left as they are.
+        /// </summary>
+        public void ConnectSegment(TrajectorySegment next)
+        {
+            if (Positions.Length < 1 || next.Positions.Length < 1) return;
+            if (next.Positions.First().Time.Value <= Positions.Last().Time.Value) return;
+
+            Positions = Positions.Add(next.Positions.First());
+        }
+
         public void DrawTrajectory(SkiaRenderer r, double progress, SKColor trajectoryColor, bool pathNeedsUpdate, float trajectoryWidth)
         {
             if (pathNeedsUpdate) UpdatePath(new TransformFromSkiaRenderer(r), progress, trajectoryWidth);

@@ -12,7 +12,7 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
 	/// <summary>
 	/// Chart with horizontal movement for avg scores by target
 	/// </summary>
-	public class AvgScoresByTargetChart : QuavitoSkiaMovableChartRenderer, ITouchable
+	public partial class AvgScoresByTargetChart : QuavitoSkiaMovableChartRenderer, ITouchable
 	{
 		/// <summary>
 		/// Layout constants are fractions of the canvas width or height, so the chart scales with

@@ -19,7 +19,7 @@ namespace SyvaTro.AppCore.Golf.Renderings
         /// The loaded stream is disposed once decoding returns, so LoadImageFromStream must read it
         /// fully before returning.
         /// </summary>
-        public async Task LoadImageFromUrl(string url, int rotationInDegrees)
+        public async Task LoadImageFromUrl(string url, int rotationInDegrees = 0)
         {
             using var stream = await _imageLoader.LoadImage(url);
 

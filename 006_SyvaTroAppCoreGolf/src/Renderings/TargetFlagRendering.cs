@@ -127,7 +127,7 @@ namespace SyvaTro.AppCore.Golf.Renderings
                 // projection to pixels.
                 var worldPosition = target.Target.SiteLocation.ToVector() + _siteOffset;
 
-                skiaRenderer.GetPixelPosition(worldPosition, ref pixelPos, true);
+                skiaRenderer.GetPixelPosition(worldPosition, out pixelPos, true);
 
                 var canvas = skiaRenderer.Canvas;
 

@@ -35,7 +35,7 @@ public class LeaderboardApi : ILeaderboardApi
         var link = _apiInfo.Links["get_leaderboard"];
         var parameters = GetLeaderboardParameters(query);
         link = link.AddOrUpdateQueryParameters(parameters);
-        return link.PerformAsync<LeaderBoardResponse>(cancellationToken: cancellationToken, apiVersion: apiVersion);
+        return link.PerformAsync<LeaderBoardResponse>(login, cancellationToken: cancellationToken, apiVersion: apiVersion);
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using SyvaTro.Api.Range.Abstractions.Extensions;
 using SyvaTro.Api.Range.Abstractions.Interfaces;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
+using SimulateShotRequest = SyvaTro.Api.Range.Abstractions.Models.Simulator.SimulateShotRequest;
 
 namespace SyvaTro.Api.Range.Apis
 {

@@ -7,7 +7,7 @@ namespace SyvaTro.Api.Range.Extensions
 {
     public static class LinkExtensions
     {
-        public static Link TemplateWithParameters(this Link link, IDictionary<string, string> parameters)
+        public static Link TemplateWithParameters(this Link link, Dictionary<string, string> parameters)
         {
             // Only templated links can be expanded. The result is always marked non-templated.
             if (!link.Templated)

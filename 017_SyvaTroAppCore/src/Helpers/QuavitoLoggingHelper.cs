@@ -8,6 +8,7 @@ using MvvmCross;
 using MvvmCross.Logging;
 using Serilog;
 using Serilog.Events;
+using ILogger = Microsoft.Extensions.Logging.ILogger;
 
 namespace SyvaTro.AppCore.Helpers
 {

@@ -1,5 +1,4 @@
 using SkiaSharp;
-using SyvaTro.AppCore.Models.Chart;
 using SyvaTro.AppCore.ViewModels;
 
 namespace SyvaTro.AppCore.SkiaRenderViews

@@ -84,7 +84,7 @@ namespace SyvaTro.Api.Range.Abstractions.Extensions
             return PerformAsync<T>(link.Href, link.Method, login, content, cancellationToken, apiVersion);
         }
 
-        public static async Task<T> PerformAsync<T>(string url, string requestType, ILogin login, object content = null, CancellationToken cancellationToken = default(CancellationToken), string apiVersion = null)
+        public static async Task<T> PerformAsync<T>(this string url, string requestType, ILogin login, object content = null, CancellationToken cancellationToken = default(CancellationToken), string apiVersion = null)
         {
             // Content is serialized to a string first. The string overload then sends it
             // unchanged, so a null body becomes the JSON text "null".
@@ -121,7 +121,7 @@ namespace SyvaTro.Api.Range.Abstractions.Extensions
         /// <summary>
         /// Performs an API call (GET, POST, DELETE, or PUT) and returns response content.
         /// </summary>
-        public static async Task<HttpResponseMessage> PerformResponseAsync(string url, string requestType, ILogin login, object content = null, CancellationToken cancellationToken = default(CancellationToken), string apiVersion = null)
+        public static async Task<HttpResponseMessage> PerformResponseAsync(this string url, string requestType, ILogin login, object content = null, CancellationToken cancellationToken = default(CancellationToken), string apiVersion = null)
         {
             // A new request message is built each time, because HttpRequestMessage cannot be sent
             // twice.

@@ -20,12 +20,12 @@ namespace SyvaTro.Api.Range.Abstractions.Interfaces
         /// Returns the content stream together with a string; the caller owns the stream and should
         /// dispose it.
         /// </summary>
-        Task<(Stream, string)> DownloadImageAsync(
+        Task<(Stream stream, string siteId)> DownloadImageAsync(
             string type,
             CancellationToken cancellationToken = default,
             string apiVersion = "1.0");
 
-        Task<(Stream, string)> DownloadModelAsync(
+        Task<(Stream stream, string siteId)> DownloadModelAsync(
             string type,
             CancellationToken cancellationToken = default,
             string apiVersion = "1.0");

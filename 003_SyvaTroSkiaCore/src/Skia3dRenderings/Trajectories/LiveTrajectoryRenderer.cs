@@ -5,7 +5,6 @@ using SyvaTro.AppCore.Extensions.EventTimeline.Invokers;
 using SyvaTro.AppCore.Extensions.EventTimeline.Lanes;
 using SyvaTro.AppCore.Extensions.EventTimeline.Models;
 using SyvaTro.Graphics3D.Skia;
-using SyvaTro.SkiaCore.Enums;
 using SyvaTro.SkiaCore.Helper;
 using SyvaTro.SkiaCore.Interfaces;
 using SyvaTro.SkiaCore.Trajectories;

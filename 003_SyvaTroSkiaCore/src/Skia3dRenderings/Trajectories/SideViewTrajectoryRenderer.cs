@@ -3,6 +3,7 @@ using System.Numerics;
 using SkiaSharp;
 using SyvaTro.AppCore.Extensions.EventTimeline.Invokers;
 using SyvaTro.AppCore.Extensions.EventTimeline.Lanes;
+using SyvaTro.Graphics3D;
 using SyvaTro.Graphics3D.Skia;
 using SyvaTro.SkiaCore.Helper;
 using System.Linq;
@@ -254,11 +255,11 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
             {
                 var text = $"{tick.Value * 10}";
 
-                SKRect textBounds;
+                SKRect textBounds = default;
                 // Scaling only happens here; the y labels reuse the size set for the last x label,
                 // and keep the earlier size when no x label is drawn.
                 TextPaint.ApplyScale(Scale);
-                TextPaint.MeasureText(text, out textBounds);
+                TextPaint.MeasureText(text, ref textBounds);
 
                 TextPaint.TextAlign = SKTextAlign.Center;
 
@@ -289,8 +290,8 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 // Abs keeps a negative step count from being printed with a minus sign.
                 var text = $"{Math.Abs(tick.Value * 10)}";
 
-                SKRect textBounds;
-                TextPaint.MeasureText(text, out textBounds);
+                SKRect textBounds = default;
+                TextPaint.MeasureText(text, ref textBounds);
 
                 TextPaint.TextAlign = SKTextAlign.Left;
                

@@ -5,7 +5,6 @@ using System.Linq;
 using SkiaSharp;
 using SyvaTro.Api.Measures;
 using SyvaTro.Graphics3D.Skia;
-using SyvaTro.Graphics3D.SkiaGraphics;
 using SyvaTro.SkiaCore.Helper;
 using SyvaTro.SkiaCore.Interfaces;
 using SyvaTro.SkiaCore.Trajectories;

@@ -93,6 +93,19 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports {
         }
 
         /// <summary>
+        /// Like a single panel, the stack extends toward the image centre, judged from the centre of
+        /// the combined ball area along the axis that reads horizontally after rotation.
+        /// </summary>
+        public virtual bool IsLeftAligned(SKRect originRect) {
+            return RotationInDegrees switch {
+                90 => originRect.MidY < (ImageSize.Height * 0.5f),
+                180 => originRect.MidX > (ImageSize.Width * 0.5f),
+                270 => originRect.MidY > (ImageSize.Height * 0.5f),
+                _ => originRect.MidX < (ImageSize.Width * 0.5f),
+            };
+        }
+
+        /// <summary>
         /// This is the union of every panel's ball dot, converted to image units, so nearby balls
         /// are treated as one origin.
         /// </summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SyvaTro.AppCore.Exceptions;
 
 namespace SyvaTro.AppCore.Models.EventService
 {
@@ -14,7 +13,7 @@ namespace SyvaTro.AppCore.Models.EventService
     ///  This class keeps a list of subscribers and their subscription details (e.g. reference, delivery thread, 
     ///  filter...). It is the developer's choice to create a class that inherits from PubSubEvent.
     /// </remarks>
-    public class TacPubSubEvent<TPayload> : BaseEvent
+    public partial class TacPubSubEvent<TPayload> : BaseEvent
     {
         /// <summary>
         /// Subscribe a delegate based subscriber to receive notifications

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SyvaTro.AppCore.Exceptions;
 
 namespace SyvaTro.AppCore.Models.EventService
 {
@@ -11,7 +10,7 @@ namespace SyvaTro.AppCore.Models.EventService
     ///  This class handles subscriptions and publications to the event. Actual events should subclass it, providing
     ///  any additional specific implementation required.
     /// </remarks>
-    public class TacPubSubEvent : BaseEvent
+    public partial class TacPubSubEvent : BaseEvent
     {
         /// <summary>
         /// Subscribe a delegate based subscriber (Delegate=TAction)

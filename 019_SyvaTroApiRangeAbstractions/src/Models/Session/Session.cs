@@ -1,5 +1,4 @@
 using System;
-using SyvaTro.Api.Range.Abstractions.Models.Clubs;
 
 namespace SyvaTro.Api.Range.Abstractions.Models.Session
 {

@@ -1,0 +1,6 @@
+namespace SyvaTro.Api.Range.Gql.Models
+{
+    public enum DevicePlatform
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SyvaTro.Api.Range.Gql.Queries
+{
+    /// <summary>
+    /// A request that carries the bearer token of a login.
+    /// </summary>
+    public interface ILoginRequest
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SyvaTro.Api.Range.Gql
+{
+    public enum Utm_Type
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace SyvaTro.AppCore.IoC
+{
+    /// <summary>
+    /// Options for a type registration.
+    /// </summary>
+    public enum IoCProviderOptions
+    {
+        None,
+        AllowCircularDependencies
+    }
+}
