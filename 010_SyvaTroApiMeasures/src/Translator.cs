@@ -42,7 +42,7 @@ namespace SyvaTro.Api.Measures
     ///  &lt;pluralCase> in category teststring: text in category teststring&lt;/pluralCase>
     ///
     /// /// </summary>
-    class Translator
+    public class Translator
     {
         static char placeHolderPrefix = '%';
         static char placeHolderSuffix = '%';

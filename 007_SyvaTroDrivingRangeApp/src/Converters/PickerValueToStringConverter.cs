@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using MvvmCross.Converters;
 using SyvaTro.DrivingRangeApp.Extensions;
-using SyvaTro.DrivingRangeApp.Models.Settings.EditProfileModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.EditProfileModels;
 using SyvaTro.DrivingRangeApp.Resources;
 
 namespace SyvaTro.DrivingRangeApp.Converters
@@ -13,7 +13,7 @@ namespace SyvaTro.DrivingRangeApp.Converters
         /// One converter instance keeps one picker type, so call SetPickerType before binding;
         /// without it values pass through unchanged.
         /// </summary>
-        private PickerType _pickerType = PickerType.Default;
+        private PickerType _pickerType = PickerType.None;
         
         public void SetPickerType(PickerType pickerType)
         {
@@ -24,11 +24,11 @@ namespace SyvaTro.DrivingRangeApp.Converters
         {
             switch (_pickerType)
             {
-                case PickerType.DateTime:
+                case PickerType.Birthday:
                     return ConvertDateToShortPattern(value);
-                case PickerType.GenderPicker:
+                case PickerType.Gender:
                     return ConvertGenderCodeToString(value);
-                case PickerType.HandicapPicker:
+                case PickerType.Handicap:
                     return ConvertHandicapToString(value);
                 default:
                     return value;
@@ -37,7 +37,7 @@ namespace SyvaTro.DrivingRangeApp.Converters
         
         protected override string ConvertBack(string value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (_pickerType == PickerType.GenderPicker)
+            if (_pickerType == PickerType.Gender)
             {
                 return ConvertStringToGenderCode(value);
             }

@@ -26,32 +26,32 @@ namespace SyvaTro.DrivingRangeApp.Navigation
         {
             switch (activityKind)
             {
-                // Practice and test-center single-player runs share one practice result screen.
-                case ActivityKind.SinglePlayerPractice:
-                case ActivityKind.SinglePlayerTestCenter:
+                // Practice and find-my-distance runs share one practice result screen.
+                case ActivityKind.RANGE_PRACTICE:
+                case ActivityKind.RANGE_FIND_MY_DISTANCE:
                     return DoNavigation<ActivityPracticeResultViewModel, ActivityPracticeResultParameter>(
                         activityNavigation, cancellationToken);
 
                 // All three game kinds share one game result screen.
-                case ActivityKind.GameColor:
-                case ActivityKind.GameSkills:
-                case ActivityKind.GameTarget:
+                case ActivityKind.RANGE_BULLS_EYE:
+                case ActivityKind.RANGE_HIT_IT:
+                case ActivityKind.RANGE_CAPTURE_THE_FLAG:
                     return DoNavigation<ActivityGameResultViewModel, ActivityGameResultParameter>(activityNavigation,
                         cancellationToken);
 
-                case ActivityKind.Course:
+                case ActivityKind.COURSE_PLAY:
                     return DoNavigation<CourseReportViewModel, CourseReportViewModel.NavigationParameters>(
                         activityNavigation,
                         cancellationToken);
                 // Shot analysis, combine and test-center reports take the practice result
                 // parameter type, each with its own view model.
-                case ActivityKind.ShotAnalysis:
+                case ActivityKind.SESSION:
                     return DoNavigation<ShotAnalysisReportViewModel, ActivityPracticeResultParameter>(
                         activityNavigation, cancellationToken);
-                case ActivityKind.CombineTest:
+                case ActivityKind.COMBINE_TEST:
                     return DoNavigation<CombineReportViewModel, ActivityPracticeResultParameter>(activityNavigation,
                         cancellationToken);
-                case ActivityKind.TestCenter:
+                case ActivityKind.TEST:
                     return DoNavigation<TestCenterReportViewModel, ActivityPracticeResultParameter>(activityNavigation,
                         cancellationToken);
                 default:

@@ -85,27 +85,27 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 
 		/// <inheritdoc />
 		public IObservable<bool> ModifyShowFullNameFriendsConsent(bool showName, CancellationToken cancellationToken)
-			=> _graphQlApi.Value.ModifyFriendsShowFullNameFriendsConsent(showName, token: cancellationToken).ToObservable();
+			=> _graphQlApi.Value.ModifyFriendsShowFullNameFriendsConsent(showName, cancellationToken: cancellationToken).ToObservable();
 
 		/// <inheritdoc />
 		public IObservable<bool> ModifyShowFullNameTournamentsConsent(bool showName, CancellationToken cancellationToken)
-			=> _graphQlApi.Value.ModifyFriendsShowFullNameTournamentsConsent(showName, token: cancellationToken).ToObservable();
+			=> _graphQlApi.Value.ModifyFriendsShowFullNameTournamentsConsent(showName, cancellationToken: cancellationToken).ToObservable();
 
 		/// <inheritdoc />
 		public IObservable<bool> ModifyShowPictureConsent(bool showPicture, CancellationToken cancellationToken)
-			=> _graphQlApi.Value.ModifyFriendsShowPictureConsent(showPicture, token: cancellationToken).ToObservable();
+			=> _graphQlApi.Value.ModifyFriendsShowPictureConsent(showPicture, cancellationToken: cancellationToken).ToObservable();
 
 		/// <inheritdoc />
 		public IObservable<bool> ModifyShowEmailConsent(bool showEmail, CancellationToken cancellationToken)
-			=> _graphQlApi.Value.ModifyFriendsShowEmailConsent(showEmail, token: cancellationToken).ToObservable();
+			=> _graphQlApi.Value.ModifyFriendsShowEmailConsent(showEmail, cancellationToken: cancellationToken).ToObservable();
 
 		/// <inheritdoc />
 		public IObservable<bool> ModifySharePlayedRoundsConsent(bool sharePlayedRounds, CancellationToken cancellationToken)
-			=> _graphQlApi.Value.ModifyFriendsSharePlayedRoundsConsent(sharePlayedRounds, token: cancellationToken).ToObservable();
+			=> _graphQlApi.Value.ModifyFriendsSharePlayedRoundsConsent(sharePlayedRounds, cancellationToken: cancellationToken).ToObservable();
 
 		/// <inheritdoc />
 		public IObservable<AllowSearchConsents> ModifySearchConsent(AllowProfileSearch searchConsent, CancellationToken cancellationToken)
-			=> _graphQlApi.Value.AllowFriendsSearchForType(searchConsent, token: cancellationToken).ToObservable();
+			=> _graphQlApi.Value.AllowFriendsSearchForType(searchConsent, cancellationToken: cancellationToken).ToObservable();
 
 		/// <summary>
 		/// Server flags are checked in priority order: Nobody wins over Played, and Anyone is the

@@ -50,7 +50,7 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 		{
 			_logger.LogInformation("Getting all friends");
 
-			return _graphQlApi.Value.GetAllPersons(token: cancellationToken)
+			return _graphQlApi.Value.GetAllPersons(cancellationToken: cancellationToken)
 				.ToObservable()
 				.SelectMany(GetFriendsSections)
 				.ToArray();
@@ -61,7 +61,7 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 		{
 			_logger.LogInformation("Adding friend for Id {FriendId}", friendId);
 
-			return _graphQlApi.Value.AddFriend(friendId, token: cancellationToken).ToObservable();
+			return _graphQlApi.Value.AddFriend(friendId, cancellationToken: cancellationToken).ToObservable();
 		}
 
 		/// <inheritdoc />
@@ -79,7 +79,7 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 		{
 			_logger.LogInformation("Requesting friendship for Id: {FriendshipId}, Request Type: {RequestType}", friendshipId, requestType);
 
-			return _graphQlApi.Value.RequestFriendship(friendshipId, requestType, token: cancellationToken).ToObservable();
+			return _graphQlApi.Value.RequestFriendship(friendshipId, requestType, cancellationToken: cancellationToken).ToObservable();
 		}
 
 		/// <inheritdoc />
@@ -183,7 +183,7 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 			_logger.LogInformation("Searching for term \"{SearchTerm}\"", searchTerm);
 
 			// Asks for at most 50 results from offset 0; there is no paging beyond the first page.
-			return _graphQlApi.Value.SearchFriends(searchTerm, 50, 0, token: cancellationToken);
+			return _graphQlApi.Value.SearchFriends(searchTerm, 50, 0, cancellationToken: cancellationToken);
 		}
 	}
 }

@@ -13,6 +13,7 @@ using SyvaTro.DrivingRangeApp.Mappers;
 using SyvaTro.DrivingRangeApp.Models.ActivityList;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
+using Stream = System.IO.Stream;
 
 #nullable enable
 namespace SyvaTro.DrivingRangeApp.Services;
@@ -48,7 +49,7 @@ public class OfflineActivityRepository : IActivityRepository
         {
             Title = "#3 Shots",
             ActivityTypeDescription = Strings.ActivityList_ShotAnalysis,
-            ActivityKind = ActivityKind.RangePractice,
+            ActivityKind = ActivityKind.RANGE_PRACTICE,
             Id = Guid.NewGuid().ToString(),
             Month = DateTime.Now.ToString("MMM", CultureInfo.CurrentUICulture),
             Day = DateTime.Now.Day.ToString(),

@@ -9,6 +9,7 @@ using SyvaTro.DrivingRangeApp.ViewModels.Activities;
 using SyvaTro.DrivingRangeApp.ViewModels.Facility;
 using SyvaTro.DrivingRangeApp.ViewModels.Games;
 using SyvaTro.DrivingRangeApp.ViewModels.Home;
+using SyvaTro.DrivingRangeApp.ViewModels.Kiosk;
 using SyvaTro.DrivingRangeApp.ViewModels.MainScreen;
 using SyvaTro.DrivingRangeApp.ViewModels.Player;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance;
@@ -24,6 +25,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// first tab shown.
         /// </summary>
         private const int StartingTabIndexOnPhone = 2;
+        private const int StartingTabIndexOnKiosk = 1;
 
         public PhoneNavigationProvider(IMvxNavigationService navigationService, IPlatformHelperService platformHelperService)
         {
@@ -57,6 +59,36 @@ namespace SyvaTro.DrivingRangeApp.Services
             // The navigation tasks are returned unawaited; the caller decides when to wait for
             // them.
             return (tasks, types, StartingTabIndexOnPhone);
+        }
+
+        /// <summary>
+        /// The phone app has one kiosk tab set for both kiosk kinds: the kiosk profile tab, then
+        /// home (the start tab), leaderboards and facility.
+        /// </summary>
+        public (List<Task> tasks, List<Type> types, int tabIndex) GetInitialKioskViewModelsAndTabTypes()
+        {
+            var tasks = new List<Task>
+            {
+                _navigationService.Navigate<KioskPlayerSettingsViewModel>(),
+                _navigationService.Navigate<HomeViewModel>(),
+                _navigationService.Navigate<GamesLeaderboardsViewModel>(),
+                _navigationService.Navigate<FacilityTabViewModel>()
+            };
+
+            var types = new List<Type>
+            {
+                typeof(KioskPlayerSettingsViewModel),
+                typeof(HomeViewModel),
+                typeof(GamesLeaderboardsViewModel),
+                typeof(FacilityTabViewModel)
+            };
+
+            return (tasks, types, StartingTabIndexOnKiosk);
+        }
+
+        public (List<Task> tasks, List<Type> types, int tabIndex) GetInitialPersonalKioskViewModelsAndTabTypes()
+        {
+            return GetInitialKioskViewModelsAndTabTypes();
         }
 
         public Task<bool> ShowQuickLoginViewModel()

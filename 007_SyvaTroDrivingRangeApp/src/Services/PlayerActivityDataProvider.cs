@@ -19,6 +19,7 @@ using SyvaTro.Api.Range.Abstractions.Data;
 using SyvaTro.DrivingRangeApp.Models.Events.Game;
 using SyvaTro.DrivingRangeApp.Models.Games;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
+using Bay = SyvaTro.Api.Range.Abstractions.Models.Bay;
 
 namespace SyvaTro.DrivingRangeApp.Services
 {
@@ -57,35 +58,32 @@ namespace SyvaTro.DrivingRangeApp.Services
             // than throwing.
             switch (playerActivity?.kind)
             {
-                case ActivityKind.Session:
+                case ActivityKind.SESSION:
                     return PrepareShotAnalysisData(playerActivity as SessionActivity);
-                case ActivityKind.DuStack:
-                case ActivityKind.DuPyramid:
-                    return null;
-                case ActivityKind.CloseToPin:
-                case ActivityKind.DriverChallenge:
-                case ActivityKind.RangeGame:
+                case ActivityKind.RANGE_BULLS_EYE:
+                case ActivityKind.RANGE_HIT_IT:
+                case ActivityKind.RANGE_CAPTURE_THE_FLAG:
                     return await PrepareGameData(playerActivity as RangeGameActivity);
-                case ActivityKind.CoursePlay:
+                case ActivityKind.COURSE_PLAY:
                     // A direct cast, so a CoursePlay-kind object of another type throws
                     // InvalidCastException, unlike the "as" casts elsewhere that pass null on.
                     return new CourseReportViewModel.NavigationParameters((CoursePlayActivity)playerActivity);
-                case ActivityKind.Test:
+                case ActivityKind.TEST:
                     var testActivity = playerActivity as TestActivity;
                     return new ActivityPracticeResultParameter
                     {
                         PlayerActivity = testActivity,
                         ActivityDate = playerActivity.time
                     };
-                case ActivityKind.CombineTest:
+                case ActivityKind.COMBINE_TEST:
                     var combineActivity = playerActivity as CombineTestActivity;
                     return new ActivityPracticeResultParameter
                     {
                         PlayerActivity = combineActivity,
                         ActivityDate = playerActivity.time
                     };
-                case ActivityKind.DuPraxis:
-                case ActivityKind.PracticeRange:
+                case ActivityKind.RANGE_PRACTICE:
+                case ActivityKind.RANGE_FIND_MY_DISTANCE:
                     var rangeActivity = playerActivity as RangeActivityInterface;
                     return PreparePracticeData(rangeActivity);
                 default:

@@ -11,10 +11,8 @@ using ReactiveUI;
 using SyvaTro.Api.Range.Abstractions.Interfaces;
 using SyvaTro.Api.Range.Gql;
 using SyvaTro.Api.Range.Gql.Models;
-using SyvaTro.AppCore.Extensions.Rx;
 using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.AppCore.Services.Interfaces;
-using SyvaTro.AppCore.Utilities;
 using SyvaTro.DrivingRangeApp.Interfaces;
 using SyvaTro.DrivingRangeApp.Models.Events.Profile;
 using SyvaTro.DrivingRangeApp.Models.Player;
@@ -207,7 +205,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             // 0.
             if (stats.Scorecards.Length != 0)
             {
-                var grossScores = stats.Scorecards.Select(s => s.GrossScore).Reverse().ToArray();
+                var grossScores = stats.Scorecards.Select(s => (float)s.GrossScore).Reverse().ToArray();
                 var latestAverage = grossScores.TakeLast(5).Average();
                 var previousAverage = 0f;
                 if (grossScores.Length >= 5)

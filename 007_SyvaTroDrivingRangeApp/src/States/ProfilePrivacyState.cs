@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 
 namespace SyvaTro.DrivingRangeApp.States
 {
@@ -9,8 +9,8 @@ namespace SyvaTro.DrivingRangeApp.States
     /// </summary>
     public record ProfilePrivacyState
     {
-        public sealed record Refresh;
+        public sealed record Refresh : ProfilePrivacyState;
 
-        public sealed record Data(List<ISettingsModel> SettingsModels);
+        public sealed record Data(List<ISettingsModel> SettingsModels) : ProfilePrivacyState;
     }
 }

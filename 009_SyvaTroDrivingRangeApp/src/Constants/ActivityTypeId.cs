@@ -111,15 +111,15 @@ namespace SyvaTro.DrivingRangeApp.Constants
         {
             switch (activityKind)
             {
-                case Api.Range.Gql.ActivityKind.Practice:
+                case Api.Range.Gql.ActivityKind.RANGE_PRACTICE:
                     return Practice + 1;
-                case Api.Range.Gql.ActivityKind.FindMyDistance:
+                case Api.Range.Gql.ActivityKind.RANGE_FIND_MY_DISTANCE:
                     return FindMyDistance + 1;
-                case Api.Range.Gql.ActivityKind.BullsEye:
+                case Api.Range.Gql.ActivityKind.RANGE_BULLS_EYE:
                     return BullsEye + 1;
-                case Api.Range.Gql.ActivityKind.HitIt:
+                case Api.Range.Gql.ActivityKind.RANGE_HIT_IT:
                     return HitIt + 1;
-                case Api.Range.Gql.ActivityKind.CaptureTheFlag:
+                case Api.Range.Gql.ActivityKind.RANGE_CAPTURE_THE_FLAG:
                     return CaptureTheFlag + 1;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(activityKind), activityKind, null);

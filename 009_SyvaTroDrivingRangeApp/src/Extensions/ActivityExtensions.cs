@@ -64,7 +64,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions
                     leaderboard.player.nickname = player.nickname;
                 }
 
-                returnList.Add(leaderboard.MapToActivityDataLeaderBoard());
+                returnList.Add(RangeLeaderboardToLeaderboardMapper.MapToActivityDataLeaderBoard(leaderboard));
             }
 
             return returnList.ToList();

@@ -14,18 +14,18 @@ namespace SyvaTro.DrivingRangeApp.Extensions
         {
             if (type == null)
             {
-                return nameof(DistanceType.CarryActual);
+                return "CarryActual";
             }
 
-            bool isWedgeOrIron = type.Contains(nameof(ClubType.Wedge)) || type.Contains(nameof(ClubType.Iron));
+            bool isWedgeOrIron = type.Contains("Wedge") || type.Contains("Iron");
             // Any type that is not a wedge or iron, including Driver and Putter, falls into the
             // wood/hybrid/driver group.
-            bool isWoodHybridOrDriver = type.Contains(nameof(ClubType.Wood)) || type.Contains(nameof(ClubType.Hybrid)) || !isWedgeOrIron;
+            bool isWoodHybridOrDriver = type.Contains("Wood") || type.Contains("Hybrid") || !isWedgeOrIron;
 
             // && binds tighter than ||, so each group is checked against its own flag.
             bool shouldUseTotalDistance = isWedgeOrIron && wedgesAndIronsTotal || isWoodHybridOrDriver && woodsHybridDriverTotal;
 
-            return shouldUseTotalDistance ? nameof(DistanceType.Total) : nameof(DistanceType.CarryActual);
+            return shouldUseTotalDistance ? "Total" : "CarryActual";
         }
 
         /// <summary>

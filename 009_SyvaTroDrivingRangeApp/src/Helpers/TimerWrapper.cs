@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
+using ITimer = SyvaTro.DrivingRangeApp.Services.Interfaces.ITimer;
 
 namespace SyvaTro.DrivingRangeApp.Helpers
 {

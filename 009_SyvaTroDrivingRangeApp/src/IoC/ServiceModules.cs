@@ -18,8 +18,6 @@ using SyvaTro.DrivingRangeApp.Debugging.Services;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Helpers;
 using SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices;
-using SyvaTro.DrivingRangeApp.MvxApplicationDelegates;
-using SyvaTro.DrivingRangeApp.MvxApplicationDelegates.Init;
 using SyvaTro.DrivingRangeApp.Repositories;
 using SyvaTro.DrivingRangeApp.Repositories.Interfaces;
 using SyvaTro.DrivingRangeApp.Repository;
@@ -61,7 +59,7 @@ namespace SyvaTro.DrivingRangeApp.IoC
             
             provider.RegisterTypeAsSingleton<IPropertyInfoService, PropertyInfoService>();
             provider.RegisterTypeAsSingleton<IParameterService, ParameterService>();
-            provider.RegisterTypeAsSingleton<IMeasurementValueService, MeasurementValueService>();
+            provider.RegisterTypeAsSingleton<IMeasurementValueService, ProMeasurementValueService>();
             provider.RegisterTypeAsSingleton<IProfileService, ProfileService>();
             provider.RegisterTypeAsSingleton<ISiteService, SiteService>();
             provider.RegisterTypeAsSingleton<IStrokeService, StrokeService>();

@@ -3,6 +3,8 @@ using System.IO;
 using System.Numerics;
 using SyvaTro.Api.Range.Gql;
 using SyvaTro.AppCore.Models.Scenes;
+using Camera = SyvaTro.AppCore.Models.Scenes.Camera;
+using Image = SyvaTro.AppCore.Models.Scenes.Image;
 
 namespace SyvaTro.DrivingRangeApp.Mappers
 {
@@ -24,7 +26,7 @@ namespace SyvaTro.DrivingRangeApp.Mappers
                 };
         }
 
-        public static IView CreateViewFromCourseService(Models.Courses.View view, string nativePath)
+        public static IView CreateViewFromCourseService(this Models.Courses.View view, string nativePath)
         {
             // Returns null instead of throwing when the camera, the image file name or the native
             // path is missing, so callers must handle a missing view.

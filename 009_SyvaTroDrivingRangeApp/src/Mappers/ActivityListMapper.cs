@@ -67,7 +67,7 @@ namespace SyvaTro.DrivingRangeApp.Mappers
                 ActivityKind = combineTestActivity.kind,
                 Month = combineTestActivity.time.DateTime.ToString("MMM", CultureInfo.CurrentUICulture).ToUpper(),
                 Day = combineTestActivity.time.Day.ToString(),
-                ThumbnailImageUrl = MapGameKindToImage(ActivityKind.CombineTest),
+                ThumbnailImageUrl = MapGameKindToImage(ActivityKind.COMBINE_TEST),
                 Id = combineTestActivity.id
             };
         }
@@ -81,7 +81,7 @@ namespace SyvaTro.DrivingRangeApp.Mappers
                 ActivityKind = testActivity.kind,
                 Month = testActivity.time.DateTime.ToString("MMM", CultureInfo.CurrentUICulture).ToUpper(),
                 Day = testActivity.time.Day.ToString(),
-                ThumbnailImageUrl = MapGameKindToImage(ActivityKind.TestActivity),
+                ThumbnailImageUrl = MapGameKindToImage(ActivityKind.TEST),
                 Id = testActivity.id
             };
         }
@@ -258,19 +258,19 @@ namespace SyvaTro.DrivingRangeApp.Mappers
         {
             switch (activityKind)
             {
-                case ActivityKind.BullseyeGame:
+                case ActivityKind.RANGE_BULLS_EYE:
                     return "activity_bulls_eye";
-                case ActivityKind.Hiy:
+                case ActivityKind.RANGE_HIT_IT:
                     return "activity_hit_it";
-                case ActivityKind.Ctf:
+                case ActivityKind.RANGE_CAPTURE_THE_FLAG:
                     return "activity_capture_the_flag";
-                case ActivityKind.RangeActivity:
+                case ActivityKind.SESSION:
                     return "activity_pro_practice";
-                case ActivityKind.TestActivity:
+                case ActivityKind.TEST:
                     return "activity_pro_practice";
-                case ActivityKind.CombineTest:
+                case ActivityKind.COMBINE_TEST:
                     return "activity_pro_practice";
-                case ActivityKind.Screencast:
+                case ActivityKind.SCREENCAST:
                     return "image_activity_screencast";
                 default:
                     throw new ArgumentOutOfRangeException(nameof(activityKind), activityKind, null);

@@ -11,7 +11,6 @@ using SyvaTro.DrivingRangeApp.Models.Activity;
 using SyvaTro.DrivingRangeApp.Models.Events.Game;
 using SyvaTro.DrivingRangeApp.Models.Events.Game.Activity;
 using SyvaTro.DrivingRangeApp.Models.Games;
-using SyvaTro.DrivingRangeApp.Models.Games.GameTemplates;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 
 namespace SyvaTro.DrivingRangeApp.Mappers
@@ -114,9 +113,9 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 			// Any kind without its own rendering falls back to BullsEyeTop.
 			var gameRenderingType = activityKind switch
 			{
-				ActivityKind.BullsEyeTop => SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRenderingType.BullsEyeTop,
-				ActivityKind.HitItTop => SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRenderingType.HitItTop,
-				ActivityKind.CaptureTop => SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRenderingType.CaptureTop,
+				ActivityKind.RANGE_BULLS_EYE => SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRenderingType.BullsEyeTop,
+				ActivityKind.RANGE_HIT_IT => SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRenderingType.HitItTop,
+				ActivityKind.RANGE_CAPTURE_THE_FLAG => SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRenderingType.CaptureTop,
 				_ => SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRenderingType.BullsEyeTop
 			};
 			var gameRenderingOptions = new SyvaTro.DrivingRangeApp.Models.Games.GameRenderings.GameRendering(

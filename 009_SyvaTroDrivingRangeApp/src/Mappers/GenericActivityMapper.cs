@@ -11,6 +11,7 @@ using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.SharedCalculator.Golf;
 using static System.String;
 using Club = SyvaTro.Api.Range.Abstractions.Models.Club;
+using Bay = SyvaTro.Api.Range.Abstractions.Models.Bay;
 
 namespace SyvaTro.DrivingRangeApp.Mappers
 {

@@ -101,7 +101,7 @@ namespace SyvaTro.DrivingRangeApp.Mappers
                 new Measure<Time, Seconds>((double)strokeTrajectory.validTimeInterval[1]));
 
             var spinRateFit = strokeTrajectory.spinRateFit == null
-                ? null
+                ? (PolynomialFit<RotationalSpeed, RevolutionsPerMinute>?)null
                 : new PolynomialFit<RotationalSpeed, RevolutionsPerMinute>(
                     strokeTrajectory.spinRateFit.Select(Convert.ToDouble).ToArray());
 

@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Logging;
+using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using System;
@@ -56,6 +57,34 @@ namespace SyvaTro.DrivingRangeApp.Services
         private readonly Lazy<IProfileService> _profileService;
         private readonly Lazy<IGameService> _gameService;
         private readonly Lazy<IVirtualGolfService> _virtualGolfService;
+
+        /// <summary>
+        /// Site, profile, game, virtual golf and analytics are resolved on first use, because
+        /// those services depend on this one.
+        /// </summary>
+        protected BaseNavigationFlowService(ILogger<BaseNavigationFlowService> logger, IProgressHudService progressHudService, ISessionService sessionService, IUserInteraction userInteraction,
+            IErrorHandlingService errorHandlingService, IMvxNavigationService navigationService, IPlatformHelperService platformHelperService, IDemoService demoService, IQuavitoEventService eventService, ISettingsService settingsService, IsKioskAndroidUseCase isKioskAndroidUseCase, IsTabletIosUseCase isTabletIosUseCase, IsKioskUseCase isKioskUseCase, IsUserSignedInUseCase isUserSignedInUseCase)
+        {
+            _logger = logger;
+            _progressHudService = progressHudService;
+            _sessionService = sessionService;
+            _userInteraction = userInteraction;
+            _errorHandlingService = errorHandlingService;
+            _navigationService = navigationService;
+            _platformHelperService = platformHelperService;
+            _demoService = demoService;
+            _eventService = eventService;
+            _settingsService = settingsService;
+            _isKioskAndroidUseCase = isKioskAndroidUseCase;
+            _isTabletIosUseCase = isTabletIosUseCase;
+            _isKioskUseCase = isKioskUseCase;
+            _isUserSignedInUseCase = isUserSignedInUseCase;
+            _analyticsService = new Lazy<IAnalyticsService>(() => Mvx.IoCProvider.Resolve<IAnalyticsService>());
+            _siteService = new Lazy<ISiteService>(() => Mvx.IoCProvider.Resolve<ISiteService>());
+            _profileService = new Lazy<IProfileService>(() => Mvx.IoCProvider.Resolve<IProfileService>());
+            _gameService = new Lazy<IGameService>(() => Mvx.IoCProvider.Resolve<IGameService>());
+            _virtualGolfService = new Lazy<IVirtualGolfService>(() => Mvx.IoCProvider.Resolve<IVirtualGolfService>());
+        }
 
         private AutomaticBaySelectionModel _lastSelectedBay;
         public AutomaticBaySelectionModel LastSelectedBay
@@ -478,7 +507,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 return false;
             }
 
-            (Boolean, Boolean, Boolean) hasActiveMembership;
+            (bool active, DateTime? expiration) hasActiveMembership;
             SiteMemberships memberships = await _siteService.Value.GetSiteMembership().ConfigureAwait(false);
 
             // Important to return true so that session doesn't restart if user has no state local memberships and state is OFF

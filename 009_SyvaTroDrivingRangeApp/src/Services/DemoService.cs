@@ -103,17 +103,17 @@ namespace SyvaTro.DrivingRangeApp.Services
                     Android =
                         new SystemVersionApp
                         {
-                            MinVersion = new Api.Range.Abstractions.Models.Version(1, 0, 0)
+                            MinVersion = new Version(1, 0, 0)
                         },
                     Ios =
                         new SystemVersionApp
                         {
-                            MinVersion = new Api.Range.Abstractions.Models.Version(1, 0, 0)
+                            MinVersion = new Version(1, 0, 0)
                         },
                     Ipad =
                         new SystemVersionApp
                         {
-                            MinVersion = new Api.Range.Abstractions.Models.Version(1, 0, 0)
+                            MinVersion = new Version(1, 0, 0)
                         }
                 }
             };

@@ -16,9 +16,6 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Account;
 using SyvaTro.Api.Range.Abstractions.Models.Activity;
 using SyvaTro.Api.Range.Abstractions.Models.Activity.Events;
-using SyvaTro.Api.Range.Abstractions.Models.Data;
-using SyvaTro.AppCore.Abstractions;
-using SyvaTro.AppCore.Abstractions.Events;
 using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.CorrelationGuid.Abstractions;
@@ -837,7 +834,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Failed to start game");
-                await _errorHandlingService.NotifyUserAsync(ex, typeof(GameService), isFatal: true).ConfigureAwait(false);
+                await _errorHandlingService.NotifyUserAsync(ex, typeof(GameService), showAlert: true).ConfigureAwait(false);
             }
         }
 

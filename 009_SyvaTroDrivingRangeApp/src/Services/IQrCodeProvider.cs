@@ -1,6 +1,4 @@
 using SyvaTro.Api.Range;
-using SyvaTro.Api.Range.Abstractions.Context;
-using SyvaTro.Api.Range.Abstractions.Utilities;
 
 namespace SyvaTro.DrivingRangeApp.Services
 {

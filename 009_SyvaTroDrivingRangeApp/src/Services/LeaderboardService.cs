@@ -87,22 +87,22 @@ namespace SyvaTro.DrivingRangeApp.Services
             eventService.GetEvent<CloudApiInitializedEvent>()
                         .Subscribe(OnCloudApiInitialized,
                                    SyvaTro.AppCore.Models.EventService.ThreadOption.UIThread,
-                                   subscriberMayHoldReferences: true);
+                                   keepSubscriberReferenceAlive: true);
 
             eventService.GetEvent<ProfileUpdatedEvent>()
                         .Subscribe(OnProfileUpdated,
                                    SyvaTro.AppCore.Models.EventService.ThreadOption.UIThread,
-                                   subscriberMayHoldReferences: true);
+                                   keepSubscriberReferenceAlive: true);
 
             eventService.GetEvent<UnitsChangedEvent>()
                         .Subscribe(OnUnitsChanged,
                                    SyvaTro.AppCore.Models.EventService.ThreadOption.PublisherThread,
-                                   subscriberMayHoldReferences: true);
+                                   keepSubscriberReferenceAlive: true);
 
             eventService.GetEvent<LanguageWillChangeEvent>()
                         .Subscribe(OnLanguageChangedEvent,
                                    SyvaTro.AppCore.Models.EventService.ThreadOption.PublisherThread,
-                                   subscriberMayHoldReferences: true);
+                                   keepSubscriberReferenceAlive: true);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 return;
             }
 
-            int score = template.GetFormattedScore(rawScore: item.RawScore);
+            int score = template.GetFormattedScore(null, item.RawScore);
 
             item.PlayerScore = score;
             item.PlayerScoreUnit = template.ScoreShortUnit;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.AspNetCore.SignalR.Client;
-using SyvaTro.DrivingRangeApp.Models.Extensions;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 
 namespace SyvaTro.DrivingRangeApp.Services

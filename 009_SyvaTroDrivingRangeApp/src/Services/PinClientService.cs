@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 using SyvaTro.Api.Range.Abstractions.Authentication;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Models.Events.Bays;
-using SyvaTro.DrivingRangeApp.Models.Extensions;
 using SyvaTro.DrivingRangeApp.Models.Pin;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.Golf.Events;

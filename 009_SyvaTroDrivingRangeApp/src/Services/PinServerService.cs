@@ -269,7 +269,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 _settingsService.CloudLoginBaseUrl.AbsoluteUri,
                 "YOUR_CLIENT_ID",
                 "YOUR_CLIENT_SECRET",
-                "https://auth.range-provider.example/dr/play");
+                new[] { "https://auth.range-provider.example/dr/play" });
         }
 
         /// <summary>

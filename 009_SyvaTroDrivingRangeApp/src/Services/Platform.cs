@@ -6,6 +6,7 @@ namespace SyvaTro.DrivingRangeApp.Services
     public enum Platform
     {
         IOS,
-        Android
+        Android,
+        UWP
     }
 }

@@ -17,8 +17,7 @@ using Polly;
 using ReactiveUI;
 using SyvaTro.Api.Range.Abstractions;
 using SyvaTro.Api.Range.Abstractions.Extensions;
-using SyvaTro.Api.Range.Abstractions.Factories.CloudApiFactory;
-using SyvaTro.Api.Range.Abstractions.Factories.CloudLoginFactory;
+using SyvaTro.Api.Range.Abstractions.Factories;
 using SyvaTro.Api.Range.Abstractions.Interfaces;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Account;
@@ -26,7 +25,7 @@ using SyvaTro.Api.Range.Abstractions.Models.Facility;
 using SyvaTro.Api.Range.Abstractions.Models.Handicap;
 using SyvaTro.AppCore.Extensions;
 using SyvaTro.AppCore.Services.Interfaces;
-using SyvaTro.AppCore.Utility;
+using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.DrivingRangeApp.Debugging.Models.Events;
 using SyvaTro.DrivingRangeApp.Helpers;
 using SyvaTro.DrivingRangeApp.Models.Events;
@@ -504,7 +503,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             try
             {
                 var imageResult = await HttpClientHelper
-                    .GetWithEtagAsync<Stream>(profilePictureUrl, timeout: TimeSpan.FromSeconds(5))
+                    .GetWithEtagAsync<Stream>(profilePictureUrl, etag: null, timeout: TimeSpan.FromSeconds(5))
                     .ConfigureAwait(false);
 
                 if (imageResult == null)

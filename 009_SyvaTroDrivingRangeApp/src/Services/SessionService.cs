@@ -51,6 +51,7 @@ using SyvaTro.DrivingRangeApp.Models.MessageHandlers;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
+using ITimer = SyvaTro.DrivingRangeApp.Services.Interfaces.ITimer;
 
 namespace SyvaTro.DrivingRangeApp.Services
 {
@@ -654,7 +655,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             try
             {
-                await DefaultRetryPolicy.ExecuteAsync((ct) => SiteService.Value.RangeClient.ActivityApi.EndActivityAsync(CurrentActivity, cancellationToken: ct, version: "1.0"), cancellationToken).ConfigureAwait(false);
+                await DefaultRetryPolicy.ExecuteAsync((ct) => SiteService.Value.RangeClient.ActivityApi.EndActivityAsync(CurrentActivity, cancellationToken: ct, apiVersion: "1.0"), cancellationToken).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -711,7 +712,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             try
             {
-                await DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.EndSessionAsync(ct, version: "1.0"), cancellationToken).ConfigureAwait(false);
+                await DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.EndSessionAsync(ct, apiVersion: "1.0"), cancellationToken).ConfigureAwait(false);
                 EventAggregator.GetEvent<SessionEndedEvent>().Publish();
             }
             catch (Exception exception)
@@ -766,7 +767,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                     await Policy
                         .WrapAsync(DefaultRetryPolicy, endSessionTimeoutPolicy)
                         .ExecuteAsync((ct) => CurrentSession.EndSessionAsync(ct,
-                            version: "1.0"),
+                            apiVersion: "1.0"),
                             CancellationToken.None).ConfigureAwait(false);
                     EventAggregator.GetEvent<SessionEndedEvent>().Publish();
                     Logger.LogTrace("Disconnect - ended the session");
@@ -852,7 +853,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 var timeoutPolicy = Policy.TimeoutAsync(KillTimerTimeoutInMinutes);
                 await Policy
                     .WrapAsync(DefaultRetryPolicy, timeoutPolicy)
-                    .ExecuteAsync((ct) => SiteService.Value.RangeClient.ActivityApi.EndActivityAsync(activity, cancellationToken: ct, version: "1.0"),
+                    .ExecuteAsync((ct) => SiteService.Value.RangeClient.ActivityApi.EndActivityAsync(activity, cancellationToken: ct, apiVersion: "1.0"),
                         CancellationToken.None).ConfigureAwait(false);
             }
             catch (Exception exception)
@@ -888,7 +889,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             try
             {
-                await DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.DeleteStrokeAsync(stroke.Id, cancellationToken: ct, version: "1.0"), cancellationToken).ConfigureAwait(false);
+                await DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.DeleteStrokeAsync(stroke.Id, cancellationToken: ct, apiVersion: "1.0"), cancellationToken).ConfigureAwait(false);
             }
             catch (Exception exception)
             {
@@ -911,7 +912,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             if (CurrentSession != null)
             {
-                await DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.SubscribeToDynamicBayLaunchMeasurements(ct, version: "1.0"), cancellationToken).ConfigureAwait(false);
+                await DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.SubscribeToDynamicBayLaunchMeasurements(ct, apiVersion: "1.0"), cancellationToken).ConfigureAwait(false);
             }
         }
 
@@ -919,7 +920,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             if (CurrentSession != null)
             {
-                return DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.UnsubscribeFromDynamicBayLaunchMeasurements(ct, version: "1.0"), cancellationToken);
+                return DefaultRetryPolicy.ExecuteAsync((ct) => CurrentSession.UnsubscribeFromDynamicBayLaunchMeasurements(ct, apiVersion: "1.0"), cancellationToken);
             }
             return Task.CompletedTask;
         }
@@ -1080,7 +1081,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             try
             {
                 await DefaultRetryPolicy.ExecuteAsync((ct) =>
-                        SiteService.Value.RangeClient?.ActivityApi.SendActivityMessageAsync(activity, (object)rangeMessage, correlationId: correlationId, cancellationToken: ct, version: "1.0"),
+                        SiteService.Value.RangeClient?.ActivityApi.SendActivityMessageAsync(activity, (object)rangeMessage, persistToEventLog: true, correlationId: correlationId, cancellationToken: ct, apiVersion: "1.0"),
                     cancellationToken).ConfigureAwait(false);
             }
             catch (Exception e)
@@ -1192,10 +1193,10 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             var activityTypeId = ActivityTypeId.TypeFromId(activityType);
             var membershipFlag = membership.HasActiveMembershipForActivityType(activityTypeId);
-            if (membershipFlag.endsAt.HasValue)
+            if (membershipFlag.expiration.HasValue)
             {
-                Logger.LogInformation("StartMembershipValidationTimer. Countdown. ExpiresAt: {ExpiresAt}", membershipFlag.endsAt);
-                MembershipValidationTimerService.Countdown(membershipFlag.endsAt, activityTypeId);
+                Logger.LogInformation("StartMembershipValidationTimer. Countdown. ExpiresAt: {ExpiresAt}", membershipFlag.expiration);
+                MembershipValidationTimerService.Countdown(membershipFlag.expiration, activityTypeId);
             }
         }
 
@@ -1358,7 +1359,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                         var endSessionTimeoutPolicy = Policy.TimeoutAsync(KillTimerTimeoutInMinutes);
                         await Policy
                             .WrapAsync(DefaultRetryPolicy, endSessionTimeoutPolicy)
-                            .ExecuteAsync((ct) => sessionForOtherDevice.EndSessionAsync(ct, version: "1.0"),
+                            .ExecuteAsync((ct) => sessionForOtherDevice.EndSessionAsync(ct, apiVersion: "1.0"),
                                 CancellationToken.None).ConfigureAwait(false);
 
                         // Now wait for the responds of the end session command
@@ -1398,7 +1399,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
                                     if (!string.IsNullOrEmpty(sessionId))
                                     {
-                                        _ = handler.HandleSessionEnded(new SessionEndedEventArgs { SessionId = sessionId });
+                                        handler.HandleSessionEnded(new SessionEndedEventArgs { SessionId = sessionId });
                                     }
 
                                     if (showLoading)

@@ -41,6 +41,7 @@ using SyvaTro.DrivingRangeApp.Skia.Helper;
 using SyvaTro.DrivingRangeApp.UseCases;
 using IRangeClient = SyvaTro.Api.Range.Abstractions.Interfaces.IRangeClient;
 using IQuavitoEventService = SyvaTro.AppCore.Services.Interfaces.IQuavitoEventService;
+using SimulateShotRequest = SyvaTro.Api.Range.Abstractions.Models.Simulator.SimulateShotRequest;
 
 namespace SyvaTro.DrivingRangeApp.Services
 {
@@ -1618,7 +1619,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                     catch (Exception e)
                     {
                         hud.Dismiss();
-                        _errorHandlingService.NotifyUser(e, GetType(), shouldShowAlert: false);
+                        _errorHandlingService.NotifyUser(e, GetType(), showAlert: false);
                     }
                 });
                 _isShotViewerEnabled = false;
@@ -1642,7 +1643,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                     catch (Exception e)
                     {
                         hud.Dismiss();
-                        _errorHandlingService.NotifyUser(e, GetType(), shouldShowAlert: false);
+                        _errorHandlingService.NotifyUser(e, GetType(), showAlert: false);
                     }
                 });
             }

@@ -12,6 +12,7 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Activity;
 using SyvaTro.Api.Range.Abstractions.Models.Activity.Events;
 using SyvaTro.Api.Range.Abstractions.Models.Equipment;
+using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Debugging.Models.Events;
 using SyvaTro.DrivingRangeApp.Mappers;
@@ -269,7 +270,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 					})
 				};
 				
-				await _siteService.RangeClient.ActivityApi.SendActivityMessageAsync(activity, message);
+				await _siteService.RangeClient.ActivityApi.SendActivityMessageAsync(activity, message, persistToEventLog: true);
 			}
 		}
 

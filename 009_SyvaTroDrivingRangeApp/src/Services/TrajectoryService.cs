@@ -16,6 +16,7 @@ using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Models.Trajectories;
 using SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
+using Units = SyvaTro.Api.Measures.Units;
 
 namespace SyvaTro.DrivingRangeApp.Services
 {

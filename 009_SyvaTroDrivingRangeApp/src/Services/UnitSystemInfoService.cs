@@ -6,6 +6,7 @@ using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Models.Events;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
+using Units = SyvaTro.Api.Measures.Units;
 
 namespace SyvaTro.DrivingRangeApp.Services
 {

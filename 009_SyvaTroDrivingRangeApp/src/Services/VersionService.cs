@@ -3,9 +3,6 @@ using Microsoft.Extensions.Logging;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.DrivingRangeApp.Resources;
-using SyvaTro.DrivingRangeApp.Converters.Common;
-using SyvaTro.DrivingRangeApp.Converters.Extensions;
-using Version = SyvaTro.Api.Range.Abstractions.Models.Version;
 
 namespace SyvaTro.DrivingRangeApp.Services
 {

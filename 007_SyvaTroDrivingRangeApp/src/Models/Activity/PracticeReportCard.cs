@@ -81,6 +81,8 @@ namespace SyvaTro.DrivingRangeApp.Models.Activity
 
         public class ProClubModel : BaseClubModel
         {
+            private List<TagModel> _tagModels;
+
             public ProClubModel(Club club)
                 : base(club)
             {
@@ -139,7 +141,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Activity
                     {
                         "lower", ((int)unitSystemInfoService.ConvertMetersToCurrentUnit(8)).ToString(),
                         "upper", ((int)unitSystemInfoService.ConvertMetersToCurrentUnit(12)).ToString(),
-                        "unit", unitSystemInfoService.CurrentDistanceUnit == DistanceUnit.Meters
+                        "unit", unitSystemInfoService.CurrentDistanceUnit == DistanceUnit.Meter
                             ? Strings.PracticeReport_Gapping_Meters
                             : Strings.PracticeReport_Gapping_Yards
                     }

@@ -6,4 +6,4 @@ namespace SyvaTro.DrivingRangeApp.Models.Friends;
 /// Friend entry for list display. Record equality compares every field, not only Id.
 /// </summary>
 public record Friend(string Id, string FriendshipId, string Title, string Subtitle, string ImageUrl,
-    FriendsStatus FriendStatus, string DisclosureText, bool HasOthers, bool IsNew);
+    FriendsStatus FriendStatus, string DisclosureText = null, bool HasOthers = false, bool IsNew = false);

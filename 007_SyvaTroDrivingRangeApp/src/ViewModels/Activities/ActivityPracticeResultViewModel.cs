@@ -19,7 +19,7 @@ using SyvaTro.DrivingRangeApp.Extensions.Collections;
 using SyvaTro.DrivingRangeApp.Extensions.Translation;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Models.Activity;
-using SyvaTro.DrivingRangeApp.Models.Activity.PracticeReportCard;
+using static SyvaTro.DrivingRangeApp.Models.Activity.PracticeReportCard;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels;
@@ -480,7 +480,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
                 var score = ActivityReportService.GetAverageCombineScore(clubStrokes, DistanceType, isNormalized, bayPosition);
                 // The chart gets all strokes plus the club and filters them itself. The score
                 // above is given only this club's strokes.
-                var chartData = ActivityReportService.GetShotDistributionChartData(clubStrokes.Key, strokes, DistanceType, Bay.SiteLocation.ToVector3(), normalized: isNormalized);
+                var chartData = ActivityReportService.GetShotDistributionChartData(clubStrokes.Key, strokes, DistanceType, Bay.SiteLocation.ToVector3(), isNormalized: isNormalized);
                 var clubModel = GetClubModel(clubStrokes.Key, averageValue, consistencyValue, score, chartData, clubStrokes);
                 yield return clubModel;
             }

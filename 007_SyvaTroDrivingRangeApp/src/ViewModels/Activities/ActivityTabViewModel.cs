@@ -22,7 +22,7 @@ using SyvaTro.DrivingRangeApp.Models.Events;
 using SyvaTro.DrivingRangeApp.Models.Events.Profile;
 using SyvaTro.DrivingRangeApp.Models.Settings;
 using SyvaTro.DrivingRangeApp.Navigation;
-using SyvaTro.DrivingRangeApp.Resources.Strings;
+using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.UseCases;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
@@ -333,7 +333,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
             var msg = Strings.DeleteActivitySubtitle.TranslateFormat("activity", item.ActivityTypeDescription);
             var interaction = new ConfirmDeletionInteraction(Strings.DeleteActivityTitle, msg, async result =>
             {
-                if (result ==DialogResult.Affirmative)
+                if (result ==DialogResult.Delete)
                 {
                     _analyticsService.TrackEvent("Delete Activity",
                         new Dictionary<string, string>()
@@ -367,7 +367,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 
             // Video reports open in the platform player without a repository fetch or the progress
             // HUD.
-            if (selectedModel.ActivityKind == ActivityKind.VideoReport)
+            if (selectedModel.ActivityKind == ActivityKind.SCREENCAST)
             {
                 _platformHelperService.OpenVideoPlayer(selectedModel.VideoUrl);
                 CanOpenFilter = true;
@@ -537,7 +537,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 
         private bool IsReportComingSoon(PlayerActivity playerActivity)
         {
-            if (playerActivity.kind == ActivityKind.Session && playerActivity is SessionActivity session)
+            if (playerActivity.kind == ActivityKind.SESSION && playerActivity is SessionActivity session)
             {
                 return session.strokes.Where(s => s.Club != null).Any(s => s.Club.Equals("Putter"));
             }

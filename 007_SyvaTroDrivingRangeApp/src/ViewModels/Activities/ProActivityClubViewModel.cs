@@ -1,16 +1,12 @@
 using System.Collections.Generic;
 using System.Drawing;
 using SyvaTro.Api.Range.Abstractions.Models;
-using SyvaTro.AppCore.MvvmCross.Commands;
-using SyvaTro.DrivingRangeApp.Commands;
 using SyvaTro.DrivingRangeApp.Extensions.Translation;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Models.Reports;
-using SyvaTro.DrivingRangeApp.Models.Tags;
 using SyvaTro.DrivingRangeApp.UseCases;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice.Table;
-using SyvaTro.DrivingRangeApp.ViewModels.Utilities.Tags;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 {
@@ -20,6 +16,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
     public class ProActivityClubViewModel : BaseActivityClubViewModel
     {
         private int _shotCount;
+        private List<TagModel> _tagModels;
 
         public ProActivityClubViewModel(
             Club club,

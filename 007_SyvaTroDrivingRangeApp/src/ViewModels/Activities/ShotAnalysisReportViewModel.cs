@@ -13,22 +13,20 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Gql;
 using SyvaTro.AppCore.ImageLoading;
 using SyvaTro.AppCore.Services.Interfaces;
-using SyvaTro.AppCore.Skia.Controls.Visuals;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Extensions.Translation;
 using SyvaTro.DrivingRangeApp.Models.Activity;
-using SyvaTro.DrivingRangeApp.Models.Activity.PracticeReportCard;
+using static SyvaTro.DrivingRangeApp.Models.Activity.PracticeReportCard;
 using SyvaTro.DrivingRangeApp.Models.Reports;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Services;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Charts;
-using SyvaTro.DrivingRangeApp.Skia.Controls.Visuals;
 using SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
-using SyvaTro.DrivingRangeApp.ViewModels.Practice.PropertiesExplanation;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice.Table;
 using SyvaTro.DrivingRangeApp.UseCases;
+using Club = SyvaTro.Api.Range.Abstractions.Models.Club;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 {
@@ -38,6 +36,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
         private readonly IPlatformHelperService _platformHelperService;
         private readonly IsAndroidUseCase _isAndroidUseCase;
         private readonly Dictionary<ProClubWrapper, List<ProStrokeWrapper>> _strokesGroupedByClub;
+        private readonly string _defaultValuesFormat;
+
+        private ShotAnalysisRendererViewModel SkiaRenderViewModel { get; }
 
         public ShotAnalysisReportViewModel(
             IQuavitoSceneReaderService sceneReaderService,
@@ -171,10 +172,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
                         var clubStrokes = _strokesGroupedByClub[proClubWrapper];
                         var (clubAverage, clubConsistency) = ActivityReportService.GetAverageAndConsistencyForClub(proClubWrapper, ActivityClubViewModels);
                         var score = ActivityReportService.GetAverageCombineScore(clubStrokes, DistanceType, isNormalized, bayPosition);
-                        // usePreCalculatedTargets relies on each stroke's Target, which
+                        // Using the stroke targets relies on each stroke's Target, which
                         // InitializeVirtualTargets sets. Initialize therefore has to run that step
                         // before InitializeModels.
-                        var chartData = ActivityReportService.GetShotDistributionChartData(proClubWrapper, Strokes, DistanceType, Bay.SiteLocation.ToVector3(), isNormalized, usePreCalculatedTargets: true);
+                        var chartData = ActivityReportService.GetShotDistributionChartData(proClubWrapper, Strokes, DistanceType, Bay.SiteLocation.ToVector3(), isNormalized, useAverageBallDistanceAsTarget: false);
 
                         var clubModel = GetClubModel(club, clubAverage, clubConsistency, score, chartData, clubStrokes, proClubWrapper.Tags);
                         yield return clubModel;

@@ -73,7 +73,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities {
             // reloaded before the collection flag is set.
             SelectedShotGroupCollection.ShowAsNormalized = false;
             foreach (var item in SelectedShotGroupCollection) {
-                item.ReloadValues(showOnlyAveragesIfEmpty: true);
+                item.ReloadValues(updateOnly: true);
             }
 
             SelectedShotGroupCollection.ShowOnlyAveragesIfEmpty = true;

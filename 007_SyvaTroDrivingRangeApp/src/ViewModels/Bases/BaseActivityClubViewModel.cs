@@ -8,6 +8,7 @@ using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.UseCases;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice.Table;
+using Shot = SyvaTro.Api.Measures.Golf.Range.IMeasurement;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
 {

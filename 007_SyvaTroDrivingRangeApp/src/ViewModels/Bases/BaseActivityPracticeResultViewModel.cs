@@ -43,7 +43,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
 
         public IMvxCommand SelectShotGroupCommand { get; protected set; } = default!;
 
-        public MvxAsyncCommand CloseCommand { get; }
+        public MvxAsyncCommand CloseCommand { get; protected set; }
 
         public PracticeReportBottomBarModel PracticeReportBottomBarModel { get; protected set; } = default!;
         public PracticeResultRenderViewModel RenderViewModel { get; protected set; } = default!;

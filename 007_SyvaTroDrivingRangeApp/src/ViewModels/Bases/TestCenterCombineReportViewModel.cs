@@ -17,7 +17,7 @@ using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Extensions.Translation;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Models.Activity;
-using SyvaTro.DrivingRangeApp.Models.Activity.PracticeReportCard;
+using static SyvaTro.DrivingRangeApp.Models.Activity.PracticeReportCard;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services;
@@ -27,6 +27,7 @@ using SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice.Table;
 using Microsoft.Extensions.Logging;
 using SkiaSharp;
+using Bay = SyvaTro.Api.Range.Abstractions.Models.Bay;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
 {
@@ -53,6 +54,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
         protected IUnitSystemInfoService UnitSystemInfoService { get; }
 
         protected ProMeasurementValueService MeasurementValueService { get; set; }
+
+        protected List<AvgScoresByTargetChartValue> ChartList { get; set; }
 
         public TestCenterCombineRendererViewModel SkiaRenderViewModel { get; }
 

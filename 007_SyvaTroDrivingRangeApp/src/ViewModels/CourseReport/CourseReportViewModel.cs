@@ -423,7 +423,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
         #region Color methods
 
         private readonly Color _firstPlayerColor = Colors.GamesPlayerColorBlue;
-        readonly Color[] _playerColors = Colors.GamesPlayersColors;
+        readonly IList<Color> _playerColors = Colors.GamesPlayersColors;
         private readonly List<Color> _usedColors = new List<Color>();
 
 

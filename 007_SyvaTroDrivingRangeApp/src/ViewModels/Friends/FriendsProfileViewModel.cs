@@ -141,7 +141,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
         }
 
         private void NavigateToTermsAndConditions() => NavigationService.Navigate<TermsAndConditionsDetailsViewModel, TermsAndConditionsDetailsParameter>(
-            new TermsAndConditionsDetailsParameter { Page = TermsAndConditionsDetailsParameterPage.Friends, HtmlSource = _htmlSourceTerms });
+            new TermsAndConditionsDetailsParameter { Page = TermsAndConditionsDetailsParameterPage.TermsAndConditions, HtmlSource = _htmlSourceTerms });
 
         private void OnFriendAdded()
         {
@@ -154,7 +154,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                 _logger.LogInformation("Added friend {@Friend}", it);
                 // The add request runs on the task pool and delivers its result on the main
                 // thread, where the state is posted.
-                _friendsRepository.AddFriend(it.Id)
+                _friendsRepository.AddFriend(it.Id, default)
                     .SubscribeOn(RxApp.TaskpoolScheduler)
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(friendship =>
@@ -178,7 +178,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
 
         private void OnFriendAccepted() => OnFriendshipRequested(Api.Range.Gql.Queries.Friends.FriendshipRequestType.Accept);
 
-        private void OnFriendRejected() => OnFriendshipRequested(Api.Range.Gql.Queries.Friends.FriendshipRequestType.Reject);
+        private void OnFriendRejected() => OnFriendshipRequested(Api.Range.Gql.Queries.Friends.FriendshipRequestType.Decline);
 
         private void OnFriendCancelled() => OnFriendshipRequested(Api.Range.Gql.Queries.Friends.FriendshipRequestType.Cancel);
 
@@ -196,7 +196,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                 _logger.LogInformation("Requesting friendship for FriendshipId: {FriendshipId}", it.FriendshipId);
                 // Unlike adding, no schedulers are set, so the callbacks run wherever the
                 // repository's observable emits.
-                _friendsRepository.RequestFriendship(it.FriendshipId, friendshipRequestType).Subscribe(friendStatus =>
+                _friendsRepository.RequestFriendship(it.FriendshipId, friendshipRequestType, default).Subscribe(friendStatus =>
                 {
                     _friendsProfileState?.PostValue(new FriendsProfileState.Loading(false));
                     _logger.LogInformation("Friendship requested, status {FriendStatus}, FriendshipId: {FriendshipId}", friendStatus, it.FriendshipId);

@@ -102,7 +102,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
             // Clears the visible results at once, without waiting for the running search to
             // finish.
             _friendsSearchState.PostValue(
-                new FriendsSearchState.Success(results: ImmutableList<Friend>.Empty)
+                new FriendsSearchState.Success(Friends: ImmutableList<Friend>.Empty)
             );
 
             _cancelSearch.OnNext(Unit.Default);
@@ -122,7 +122,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                         {
                             _friendsSearchState.PostValue(
                                 new FriendsSearchState.Success(
-                                    results: ImmutableList<Friend>.Empty
+                                    Friends: ImmutableList<Friend>.Empty
                                 )
                             );
                         }
@@ -167,7 +167,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                 // object that was posted as the results.
                 _searchResults = friends;
 
-                _friendsSearchState.PostValue(new FriendsSearchState.Success(results: friends));
+                _friendsSearchState.PostValue(new FriendsSearchState.Success(Friends: friends));
             }
         }
 
@@ -231,7 +231,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                     }
 
                     it[it.IndexOf(found)] = friend;
-                    _friendsSearchState.PostValue(new FriendsSearchState.Success(results: it));
+                    _friendsSearchState.PostValue(new FriendsSearchState.Success(Friends: it));
                 }
             );
         }

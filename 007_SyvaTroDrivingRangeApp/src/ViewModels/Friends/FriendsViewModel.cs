@@ -119,7 +119,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
             _friendsState.PostValue(new FriendsState.Loading(true));
 
             _friendsRepository
-                .GetAllFriends()
+                .GetAllFriends(default)
                 .SubscribeOn(RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(FriendListState, ErrorState)
@@ -132,10 +132,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
         private void SignedInState()
         {
             var feedback = new FriendsState.FeedbackState(
-                imageFile: "image_friends_empty",
-                title: Strings.Friends_SignedIn_Title,
-                message: Strings.Friends_SignedIn_Message,
-                action: null
+                Illustration: "image_friends_empty",
+                Title: Strings.Friends_SignedIn_Title,
+                Message: Strings.Friends_SignedIn_Message
             );
 
             _friendsState.PostValue(feedback);
@@ -154,10 +153,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                 _logger.LogInformation("Showing no internet available");
 
                 feedback = new FriendsState.FeedbackState(
-                    imageFile: "image_friends_no_internet",
-                    title: Strings.Friends_NoInternet_Title,
-                    message: Strings.Friends_NoInternet_Message,
-                    action: null
+                    Illustration: "image_friends_no_internet",
+                    Title: Strings.Friends_NoInternet_Title,
+                    Message: Strings.Friends_NoInternet_Message
                 );
             }
             else
@@ -165,10 +163,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                 _logger.LogInformation("Showing empty friends");
 
                 feedback = new FriendsState.FeedbackState(
-                    imageFile: "image_friends_empty",
-                    title: Strings.Friends_SignedIn_Title,
-                    message: Strings.Friends_SignedIn_Message,
-                    action: null
+                    Illustration: "image_friends_empty",
+                    Title: Strings.Friends_SignedIn_Title,
+                    Message: Strings.Friends_SignedIn_Message
                 );
             }
 
@@ -193,7 +190,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                 _friendsState.PostValue(
                     new FriendsState.FriendsListState(
                         friendsSections,
-                        titleButton: null
+                        ToolbarText: null
                     )
                 );
             }

@@ -98,10 +98,10 @@ public class MainActivityViewModel : BaseViewModel
         // MainThread delivery lets them touch bound properties.
         LonglifeEventTokens.Add(EventService.GetEvent<DebugMenuItemsChangedEvent>()
             .Subscribe(OnDebugMenuItemsChanged, ThreadOption.MainThread));
-        LonglifeEventTokens.Add(EventService.GetEvent<MembershipExpirationTimeThresholdExceededEvent, MembershipExpirationTimeThresholdExceededEventArgs>()
+        LonglifeEventTokens.Add(EventService.GetEvent<MembershipExpirationTimeThresholdExceededEvent>()
             .Subscribe(ShowMembershipExpirationTimeThresholdExceededEvent, ThreadOption.MainThread));
         LonglifeEventTokens.Add(EventService
-            .GetEvent<Models.Events.Memberships.MembershipsExpiresInOneHourEvent, Helpers.TimeLeftEventArgs>()
+            .GetEvent<Models.Events.Memberships.MembershipsExpiresInOneHourEvent>()
             .Subscribe(ShowMembershipsExpiresInOneHourEvent, ThreadOption.MainThread));
         return base.Initialize();
     }

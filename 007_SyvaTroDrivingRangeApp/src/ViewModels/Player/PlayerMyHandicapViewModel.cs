@@ -1,7 +1,6 @@
 using MvvmCross.Navigation;
 using System.Collections.Generic;
 using System.Threading;
-using Resources = SyvaTro.DrivingRangeApp.Resources.Strings;
 using System.Threading.Tasks;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
@@ -9,6 +8,7 @@ using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 {
+    using Resources = SyvaTro.DrivingRangeApp.Resources.Strings;
     /// <summary>
     /// Web page for the player's handicap, opened with the signed-in player's token.
     /// </summary>

@@ -11,10 +11,8 @@ using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Extensions.Translation;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Models.Events.Profile;
-using SyvaTro.DrivingRangeApp.Models.Player.Profile;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 using SyvaTro.DrivingRangeApp.Models.TermsAndConditions;
-using SyvaTro.DrivingRangeApp.Models.UserInteraction;
 using SyvaTro.DrivingRangeApp.Navigation;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
@@ -332,7 +330,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
         {
             NavigationService.Navigate<TermsAndConditionsDetailsViewModel, TermsAndConditionsDetailsParameter>(new TermsAndConditionsDetailsParameter
             {
-                Page = TermsAndConditionsDetailsParameterPage.Terms,
+                Page = TermsAndConditionsDetailsParameterPage.SettingsTermsAndConditions,
                 HtmlSource = _htmlSourceTerms
             });
         }
@@ -341,7 +339,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
         {
             NavigationService.Navigate<TermsAndConditionsDetailsViewModel, TermsAndConditionsDetailsParameter>(new TermsAndConditionsDetailsParameter
             {
-                Page = TermsAndConditionsDetailsParameterPage.Privacy,
+                Page = TermsAndConditionsDetailsParameterPage.SettingsPrivacyNotice,
                 HtmlSource = _htmlSourcePrivacy
             });
         }
@@ -441,11 +439,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
         }
 
         /// <summary>
-        /// Passes false so a denied permission does not open the system settings dialog.
+        /// Passes false so the permission is asked for again even after an earlier denial.
         /// </summary>
         public Task<bool> RequestCameraPermission()
         {
-            return _platformHelperService.RequestCameraPermission(showSettingsDialog: false);
+            return _platformHelperService.RequestCameraPermission(trackDenies: false);
         }
     }
 }

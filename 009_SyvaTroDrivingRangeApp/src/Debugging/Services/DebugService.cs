@@ -29,6 +29,7 @@ using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.UseCases;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding;
+using SimulateShotRequest = SyvaTro.Api.Range.Abstractions.Models.Simulator.SimulateShotRequest;
 
 namespace SyvaTro.DrivingRangeApp.Debugging.Services;
 
@@ -334,7 +335,7 @@ public class DebugService : IDebugService
                         return;
                     }
                     var input = await _userInteraction.ConfirmAsync("Are you sure you want to delete ALL clubs in your bag?", null, "OK", "Cancel");
-                    if (input == ConfirmationResult.Ok)
+                    if (input == DrivingRangeApp.Models.UserInteractionResultType.Ok)
                     {
                         await _bagRepository.DeleteAllClubs();
                         await _userInteraction.AlertAsync("All clubs are deleted. Your bag is now empty!");

@@ -491,6 +491,23 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
         }
 
         /// <summary>
+        /// Reorders the nodes already in the list by the comparer, moving each into place so
+        /// listeners see moves rather than a reset. The sort is stable.
+        /// </summary>
+        protected void SortInPlace(IComparer<TNode> comparer)
+        {
+            var sorted = this.OrderBy(node => node, comparer).ToList();
+            for (int i = 0; i < sorted.Count; i++)
+            {
+                var oldIndex = IndexOf(sorted[i]);
+                if (oldIndex != i)
+                {
+                    Move(oldIndex, i);
+                }
+            }
+        }
+
+        /// <summary>
         /// When using <see cref="BinarySearch"/> before <see cref="MoveItem"/> is called, use this method instead
         /// </summary>
         /// <param name="oldIndex">The old position of the item.</param>

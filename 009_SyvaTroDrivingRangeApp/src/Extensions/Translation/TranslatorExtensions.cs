@@ -1,3 +1,5 @@
+using SyvaTro.Api.Measures;
+
 namespace SyvaTro.DrivingRangeApp.Extensions.Translation
 {
     public static class TranslatorExtensions
@@ -15,7 +17,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Translation
         /// </summary>
         public static string TranslateFormat(this string text, int number, params string[] args)
         {
-            return Translator.Format(text, number, args);
+            return Translator.Format(text, number, null, args);
         }
     }
 }

@@ -1,4 +1,3 @@
-using SyvaTro.DrivingRangeApp.Models.Configuration;
 using SyvaTro.DrivingRangeApp.Constants;
 using Newtonsoft.Json;
 using System.Collections.Generic;

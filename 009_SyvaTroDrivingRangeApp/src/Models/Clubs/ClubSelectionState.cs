@@ -17,7 +17,7 @@ public record ClubSelectionState(string? Title = null, string? SubTitle = null)
     public sealed record ButtonState(
         string Text,
         bool IsEnabled,
-        bool? IsProcessing,
+        bool? IsProcessing = null,
         string? Title = null,
         string? SubTitle = null)
         : ClubSelectionState(Title, SubTitle);

@@ -227,7 +227,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
                 if (Rendering != null)
                 {
                     Rendering.OnWillHide();
-                    Rendering.DisposeIfDisposable();
+                    Rendering.TryToDispose();
                 }
             }
 

@@ -7,7 +7,6 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using SyvaTro.Api.Range.Abstractions.Models;
-using SyvaTro.Api.Range.Core;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
@@ -158,7 +157,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Facility
 
             if (!methodExecutionStatus)
             {
-                UserInteraction.Alert(Value, null, Title ?? "", Strings.OK, isImportant: false);
+                UserInteraction.Alert(Value, null, Title ?? "", Strings.OK);
             }
         }
 

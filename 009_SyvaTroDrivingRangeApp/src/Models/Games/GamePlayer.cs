@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using Newtonsoft.Json;
 using SyvaTro.DrivingRangeApp.Models.Games.GameSettings;
-using SyvaTro.DrivingRangeApp.ViewModels.UserControls;
 
 namespace SyvaTro.DrivingRangeApp.Models.Games
 {

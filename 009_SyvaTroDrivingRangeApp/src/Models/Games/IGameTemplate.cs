@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Activity;
-using SyvaTro.DrivingRangeApp.Localization;
 using SyvaTro.DrivingRangeApp.Models.Activity;
 using SyvaTro.DrivingRangeApp.Models.Bays;
 using SyvaTro.DrivingRangeApp.Models.Events.Game;
@@ -12,7 +11,6 @@ using SyvaTro.DrivingRangeApp.Models.Games.GameRenderings;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Services;
 using SyvaTro.DrivingRangeApp.Skia.Overlays.OverlayViews;
-using SyvaTro.DrivingRangeApp.Utilities;
 using SyvaTro.DrivingRangeApp.ViewModels.Games;
 
 namespace SyvaTro.DrivingRangeApp.Models.Games
@@ -68,38 +66,40 @@ namespace SyvaTro.DrivingRangeApp.Models.Games
         /// <summary>
         /// Scores one stroke; earlier score events and the player list are passed so a score can
         /// depend on what came before.
+        /// Games without in-app scoring (the virtual golf templates) keep the defaults of the
+        /// scoring members: no score, no rings, players in the order given.
         /// </summary>
-        ScoreResult ScoreFromStroke(StrokeWrapper stroke, Bay bay, IEnumerable<Target> targets, List<PlayerScoreUpdatedEventArgs> oldEvents, string formatInfo, List<GamePlayer> players, GamePlayer activePlayer);
-        int[] ScoresForTarget(double targetDistance);
-        int ScoreLevel(int score, List<ScoreItem> playerScores);
+        ScoreResult ScoreFromStroke(StrokeWrapper stroke, Bay bay, IEnumerable<Target> targets, List<PlayerScoreUpdatedEventArgs> oldEvents, string formatInfo, List<GamePlayer> players, GamePlayer activePlayer) => null;
+        int[] ScoresForTarget(double targetDistance) => Array.Empty<int>();
+        int ScoreLevel(int score, List<ScoreItem> playerScores) => 0;
         /// <summary>
         /// Radii of the scoring rings drawn for a target; the earlier score events are passed in
         /// alongside the target and bay.
         /// </summary>
-        float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> ctfTargets);
+        float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> ctfTargets) => Array.Empty<float>();
         /// <summary>
         /// Ranking is left to each game, because each game scores differently.
         /// </summary>
-        List<GamePlayer> RankPlayers(List<GamePlayer> players);
+        List<GamePlayer> RankPlayers(List<GamePlayer> players) => players;
         /// <summary>
         /// The message may change when an earlier score is being updated rather than first
         /// recorded.
         /// </summary>
-        string GetMessageForScore(int score, List<ScoreItem> playerScores, bool updateOfPreviousScore);
-        TargetInfo GetTargetInfo(ScoreUpdatedEventArgs args);
+        string GetMessageForScore(int score, List<ScoreItem> playerScores, bool updateOfPreviousScore) => string.Empty;
+        TargetInfo GetTargetInfo(ScoreUpdatedEventArgs args) => null;
         /// <summary>
         /// The score is nullable, so every game has to handle a score that is missing.
         /// </summary>
-        int GetFormattedScore(Game game, int? score);
-        int GetPrimaryScore(Game game, GamePlayer gamePlayer);
-        int GetSecondaryScore(Game game, GamePlayer gamePlayer);
+        int GetFormattedScore(Game game, int? score) => score ?? 0;
+        int GetPrimaryScore(Game game, GamePlayer gamePlayer) => 0;
+        int GetSecondaryScore(Game game, GamePlayer gamePlayer) => 0;
         /// <summary>
         /// The raw scores sit beside the primary and secondary scores, which may be formatted
         /// differently.
         /// </summary>
-        int GetRawPrimaryScore(Game game, GamePlayer gamePlayer);
-        int GetRawSecondaryScore(Game game, GamePlayer gamePlayer);
-        string ActivityInfoBoxFormattedValue(List<PlayerScoreUpdatedEventArgs> scoreEvents, string playerId);
+        int GetRawPrimaryScore(Game game, GamePlayer gamePlayer) => 0;
+        int GetRawSecondaryScore(Game game, GamePlayer gamePlayer) => 0;
+        string ActivityInfoBoxFormattedValue(List<PlayerScoreUpdatedEventArgs> scoreEvents, string playerId) => string.Empty;
         void ResetGameSettings();
         /// <summary>
         /// Called when the language or unit changes, so strings and scores that depend on them can

@@ -40,7 +40,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Games
 
         public bool UpdateOfPreviousScore { get; private set; }
 
-        public ScoreItem(int value, bool updateOfPreviousScore)
+        public ScoreItem(int value, bool updateOfPreviousScore = false)
         {
             this.Value = value;
             this.UpdateOfPreviousScore = updateOfPreviousScore;

@@ -12,6 +12,8 @@ using SyvaTro.DrivingRangeApp.Services.Interfaces;
 
 namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
 {
+    using Activity = SyvaTro.Api.Range.Abstractions.Models.Activity.Activity;
+
     /// <summary>
     /// Dispatches activity messages by type name, keeps the session's activities, players and bays
     /// in step, and republishes each change through the event service.
@@ -38,25 +40,25 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
             _logger.LogInformation(activityMessage.Type);
             switch (activityMessage.Type)
             {
-                case nameof(InvitationReceivedEvent):
+                case "InvitationReceivedEvent":
                     Handle(activityMessage.Payload.ToObject<Invitation>());
                     break;
 
-                case nameof(InvitationDeclinedEvent):
+                case "InvitationDeclinedEvent":
                     Handle(activityMessage.Payload.ToObject<InvitationDeclinedEventArgs>());
                     break;
 
-                case nameof(InvitationWithdrawnEvent):
+                case "InvitationWithdrawnEvent":
                     Handle(activityMessage.Payload.ToObject<InvitationWithdrawnEventArgs>());
                     break;
 
-                case nameof(PlayerJoinedActivityEvent):
+                case "PlayerJoinedActivityEvent":
                     // Only player-joined handling receives the replay flag, so subscribers can
                     // tell history being replayed apart from a live join.
                     Handle(activityMessage.Payload.ToObject<Models.Events.Activity.PlayerJoinedEventArgs>(), replay);
                     break;
 
-                case nameof(PlayerLeftActivityEvent):
+                case "PlayerLeftActivityEvent":
                     Handle(activityMessage.Payload.ToObject<PlayerLeftActivityEventArgs>());
                     break;
 
@@ -88,11 +90,11 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                     Handle(activityMessage.Payload.ToObject<PlayerBayChangedEventArgs>());
                     break;
 
-                case nameof(CurrentBayPlayerChangedEvent):
+                case "CurrentBayPlayerChangedEvent":
                     Handle(activityMessage.Payload.ToObject<CurrentBayPlayerChangedEventArgs>());
                     break;
 
-                case nameof(ShotTakenEvent):
+                case "ShotTakenEvent":
                     Handle(activityMessage.Payload.ToObject<ShotTakenEventArgs>());
                     break;
 

@@ -8,6 +8,8 @@ using SyvaTro.DrivingRangeApp.Services.Interfaces;
 
 namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
 {
+    using Activity = SyvaTro.Api.Range.Abstractions.Models.Activity.Activity;
+
     /// <summary>
     /// Accepts only invitations sent by the signed-in player to this guest session, then associates
     /// the guest with the current bay.
@@ -44,7 +46,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
             _logger.LogDebug(activityMessage.Type + " (player id: " + _sessionContainer.PlayerId + ", session id: " + _sessionContainer.Session.SessionId + ")");
             switch (activityMessage.Type)
             {
-                case nameof(InvitationReceivedEvent):
+                case "InvitationReceivedEvent":
                     await Handle(activityMessage.Payload.ToObject<Invitation>());
                     break;
             }

@@ -140,7 +140,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                         // This is fire-and-forget. The disconnect gets a 3 s timeout and a token
                         // cancelled after 10 s, so the background task is bounded. Any exception
                         // is only logged.
-                        await _siteService.DisconnectAsync(forced: false, timeout: TimeSpan.FromSeconds(3), cancellationToken: new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token, isPartOfOnSessionEnded: true);
+                        await _siteService.DisconnectAsync(endSession: false, delayDisconnecting: TimeSpan.FromSeconds(3), cancellationToken: new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token, publishEvents: true);
                     }
                     catch (Exception exception)
                     {
@@ -191,7 +191,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                 {
                     // The disconnect runs only when the alert is dismissed, and it blocks the
                     // callback until it completes.
-                    _userInteraction.Alert(Strings.SessionMessageHandler_Disconnected, () => _siteService.DisconnectAsync(forced: false, isPartOfOnSessionEnded: true).Wait(), Strings.SessionService_AnotherDevice, Strings.OK);
+                    _userInteraction.Alert(Strings.SessionMessageHandler_Disconnected, () => _siteService.DisconnectAsync(endSession: false, publishEvents: true).Wait(), Strings.SessionService_AnotherDevice, Strings.OK);
                 }
             }
         }
@@ -382,7 +382,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                 {
                     try
                     {
-                        await _siteService.DisconnectAsync(forced: false, timeout: TimeSpan.FromSeconds(3), cancellationToken: new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token, isPartOfOnSessionEnded: true);
+                        await _siteService.DisconnectAsync(endSession: false, delayDisconnecting: TimeSpan.FromSeconds(3), cancellationToken: new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token, publishEvents: true);
                     }
                     catch (Exception exception)
                     {
@@ -411,7 +411,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                         EventAggregator.GetEvent<SiteConnectionAttemptFailedEvent>().Publish();
                         try
                         {
-                            await _siteService.DisconnectAsync(forced: false, cancellationToken: new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token, isPartOfOnSessionEnded: true);
+                            await _siteService.DisconnectAsync(endSession: false, cancellationToken: new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token, publishEvents: true);
                         }
                         catch (Exception exception)
                         {
@@ -437,7 +437,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                         // AskUserToReconnect below passes the guard and shows the dialog again.
                         // The player keeps being asked until a retry succeeds or they choose to
                         // disconnect.
-                        var result = SubscribeToData(SessionContainer, executeExecute: true, default);
+                        var result = SubscribeToData(SessionContainer, catchExceptions: true, default);
 
                         _isAskUserToReconnectRunning = false;
                         _progressHudService.Dismiss(TimeSpan.Zero);

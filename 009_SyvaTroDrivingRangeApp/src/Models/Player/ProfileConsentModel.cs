@@ -109,7 +109,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Player
                 }
 
                 await _progressHudService.ShowAsync();
-                if (Type == ProfileConsentSourceType.UserProfile)
+                if (Type == ProfileConsentSourceType.Syvatro)
                 {
                     try
                     {

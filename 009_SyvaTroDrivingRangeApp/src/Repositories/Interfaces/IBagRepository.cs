@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using SyvaTro.Api.Range.Abstractions.Models.Equipment;
-using SyvaTro.DrivingRangeApp.Skia.Clubs;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
 using System.Threading.Tasks;
 using System.Reactive.Subjects;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
-using SyvaTro.DrivingRangeApp.Skia.Clubs;
 
 namespace SyvaTro.DrivingRangeApp.Repositories.Interfaces
 {

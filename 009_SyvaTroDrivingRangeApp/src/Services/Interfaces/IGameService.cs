@@ -7,7 +7,6 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.DrivingRangeApp.Models.Events;
 using SyvaTro.DrivingRangeApp.Models.Events.Game;
 using SyvaTro.DrivingRangeApp.Models.Games;
-using SyvaTro.DrivingRangeApp.Models.Memento;
 
 namespace SyvaTro.DrivingRangeApp.Services.Interfaces
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
-using SyvaTro.Api.Range.Abstractions.Context;
 using SyvaTro.Api.Range.Abstractions.Models;
-using SyvaTro.DrivingRangeApp.Models.Messages;
 using SyvaTro.DrivingRangeApp.Repositories;
 using SyvaTro.DrivingRangeApp.Repositories.Interfaces;
 using Xamarin.Essentials;

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross.ViewModels;
-using SyvaTro.AppCore.Models.Login;
 using SyvaTro.DrivingRangeApp.ViewModels.Games;
 
 namespace SyvaTro.DrivingRangeApp.Services.Interfaces

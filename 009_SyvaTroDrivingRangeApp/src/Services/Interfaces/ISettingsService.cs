@@ -78,7 +78,7 @@ namespace SyvaTro.DrivingRangeApp.Services.Interfaces
         /// Returns the access token first and the refresh token second, in the same order
         /// SetAccessTokens takes them.
         /// </summary>
-        Task<(string, string)> GetAccessTokens();
+        Task<(string accessToken, string refreshToken)> GetAccessTokens();
         Task SetAccessTokens(string accessToken, string refreshToken);
         /// <summary>
         /// Clears the stored tokens; AccountId and AccessTokenExpiration are separate properties

@@ -14,6 +14,7 @@ using SyvaTro.Api.Range.Abstractions.Models.Session;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
 using SyvaTro.Api.Range.Abstractions.Models.Membership;
 using Session = SyvaTro.Api.Range.Abstractions.Models.Session.Session;
+using SimulateShotRequest = SyvaTro.Api.Range.Abstractions.Models.Simulator.SimulateShotRequest;
 
 namespace SyvaTro.DrivingRangeApp.Services.Interfaces
 {
@@ -73,7 +74,7 @@ namespace SyvaTro.DrivingRangeApp.Services.Interfaces
         /// delayDisconnecting waits before disconnecting; publishEvents false suppresses disconnect
         /// events.
         /// </summary>
-        Task DisconnectAsync(bool endSession, TimeSpan? delayDisconnecting = default, CancellationToken cancellationToken = default, bool publishEvents = true);
+        Task DisconnectAsync(bool endSession = false, TimeSpan? delayDisconnecting = default, CancellationToken cancellationToken = default, bool publishEvents = true);
 
         /// <summary>
         /// Returns whether it disconnected; with alwaysShowWarning the user is warned even when

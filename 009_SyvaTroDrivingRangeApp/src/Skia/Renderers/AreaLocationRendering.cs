@@ -127,7 +127,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
             {
                 // Each vertex is projected to pixels; the first starts the path and the rest add
                 // straight edges, then Close joins the last vertex back to the first.
-                skiaRenderer.GetPixelPosition(position, ref pixelPosition, true);
+                skiaRenderer.GetPixelPosition(position, out pixelPosition, true);
                 if (path.IsEmpty)
                 {
                     path.MoveTo(pixelPosition.X, pixelPosition.Y);

@@ -185,7 +185,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
                     Z = bayLocation.PositionXYZ[2],
                 };
                 Vector2 pixelPos = new Vector2();
-                skiaRenderer.GetPixelPosition(pos3d, ref pixelPos, true);
+                skiaRenderer.GetPixelPosition(pos3d, out pixelPos, true);
                 var center = new SKPoint(pixelPos.X, pixelPos.Y);
                 // Animation progress loops every 1600 ms, e.g. 2000 ms elapsed gives 0.25 before
                 // easing.
@@ -293,7 +293,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
                     Z = bayLocation.PositionXYZ[2],
                 };
                 Vector2 pixelPos = new Vector2();
-                _skiaRenderer.GetPixelPosition(pos3d, ref pixelPos, true);
+                _skiaRenderer.GetPixelPosition(pos3d, out pixelPos, true);
                 var pixelDistance = Math.Sqrt(Math.Pow(Math.Abs(x) - pixelPos.X, 2) + Math.Pow(Math.Abs(y) - pixelPos.Y, 2));
                 // The radius compared here is unscaled while the drawn marker radius is divided by
                 // Scale.
@@ -335,8 +335,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
             {
                 PositionXYZ = new[] { (float)pos3d.X, (float)pos3d.Y, (float)pos3d.Z },
                 OverlayAnchor = OverlayAnchor.Site,
-                OverlayType = OverlayViews.OverlayViewType.DynamicBayPosition,
-                Color = occupied ? Colors.DynamicBayOccupiedBayColor : GetColorForIndex(_bays.Count(o => o.OverlayType == OverlayViews.OverlayViewType.DynamicBayPosition)),
+                OverlayType = Overlays.OverlayViews.OverlayViewType.DynamicBayPosition,
+                Color = occupied ? Colors.DynamicBayOccupiedBayColor : GetColorForIndex(_bays.Count(o => o.OverlayType == Overlays.OverlayViews.OverlayViewType.DynamicBayPosition)),
                 IsOccupied = occupied,
                 Id = launchMeasurement.BayId,
                 OnTapAction = _onTargetTap

@@ -402,7 +402,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings
                     }
                     // SiteOffset is added only for projection. The stored location stays in site
                     // coordinates, as GetHitAreaMinimumBoundingBox also expects.
-                    _renderer.GetPixelPosition(location + SiteOffset, ref point);
+                    _renderer.GetPixelPosition(location + SiteOffset, out point);
 
                     // Hit areas get a full box with a size and a rotation. Other overlays get only
                     // a relative origin.
@@ -447,13 +447,13 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings
             SkiaHelper.DrawDebug(_renderer, 0x7F);
 
             Vector2 point = new Vector2();
-            _renderer.GetPixelPosition(GetLookAt(), ref point);
+            _renderer.GetPixelPosition(GetLookAt(), out point);
             _renderer.Canvas.DrawOval(SkiaHelper.GetRectForOval(new SKPoint(point.X, point.Y), 10), new SKPaint() { Color = SKColors.Blue });
 
-            _renderer.GetPixelPosition(_bayLocation + SiteOffset, ref point);
+            _renderer.GetPixelPosition(_bayLocation + SiteOffset, out point);
             _renderer.Canvas.DrawOval(SkiaHelper.GetRectForOval(new SKPoint(point.X, point.Y), 10), new SKPaint() { Color = SKColors.Blue });
 
-            _renderer.GetPixelPosition(SiteOffset, ref point);
+            _renderer.GetPixelPosition(SiteOffset, out point);
             _renderer.Canvas.DrawOval(SkiaHelper.GetRectForOval(new SKPoint(point.X, point.Y), 5), new SKPaint() { Color = SKColors.DarkMagenta });
         }
 
@@ -482,10 +482,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings
             lowerVector.X += target.OriginalFrame.Height / 2;
 
 
-            _renderer.GetPixelPosition(leftVector + SiteOffset, ref left);
-            _renderer.GetPixelPosition(rightVector + SiteOffset, ref right);
-            _renderer.GetPixelPosition(upperVector + SiteOffset, ref upper);
-            _renderer.GetPixelPosition(lowerVector + SiteOffset, ref lower);
+            _renderer.GetPixelPosition(leftVector + SiteOffset, out left);
+            _renderer.GetPixelPosition(rightVector + SiteOffset, out right);
+            _renderer.GetPixelPosition(upperVector + SiteOffset, out upper);
+            _renderer.GetPixelPosition(lowerVector + SiteOffset, out lower);
 
 
             float width = right.X - left.X;
@@ -521,16 +521,16 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings
             var lowerVector = location;
             lowerVector.X += target.OriginalFrame.Height / 2;
 
-            _renderer.GetPixelPosition(location + SiteOffset, ref point);
+            _renderer.GetPixelPosition(location + SiteOffset, out point);
 
             Vector2 left = new Vector2();
-            _renderer.GetPixelPosition(leftVector + SiteOffset, ref left);
+            _renderer.GetPixelPosition(leftVector + SiteOffset, out left);
             Vector2 right = new Vector2();
-            _renderer.GetPixelPosition(rightVector + SiteOffset, ref right);
+            _renderer.GetPixelPosition(rightVector + SiteOffset, out right);
             Vector2 upper = new Vector2();
-            _renderer.GetPixelPosition(upperVector + SiteOffset, ref upper);
+            _renderer.GetPixelPosition(upperVector + SiteOffset, out upper);
             Vector2 lower = new Vector2();
-            _renderer.GetPixelPosition(lowerVector + SiteOffset, ref lower);
+            _renderer.GetPixelPosition(lowerVector + SiteOffset, out lower);
 
             var width = right.X - left.X;
             var height = lower.Y - upper.Y;

@@ -15,25 +15,20 @@ using SyvaTro.Api.Range.Abstractions;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Constants;
-using SyvaTro.DrivingRangeApp.Converters.Units.Implementations;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Models.Activity;
 using SyvaTro.DrivingRangeApp.Models.Events.Game;
-using SyvaTro.DrivingRangeApp.Models.Events.Units;
 using SyvaTro.DrivingRangeApp.Models.Games;
 using SyvaTro.DrivingRangeApp.Models.Games.GameModels;
 using SyvaTro.DrivingRangeApp.Models.Games.GameRenderings;
 using SyvaTro.DrivingRangeApp.Models.Games.Leaderboard;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
-using SyvaTro.DrivingRangeApp.Models.Units;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Overlays;
 using SyvaTro.DrivingRangeApp.Skia.Overlays.OverlayViews;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
-using SyvaTro.DrivingRangeApp.ViewModels.Tiles;
-using SyvaTro.Golf.Events.Strokes;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 {
@@ -406,7 +401,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 					Color = item.Player.Color,
 					CurrentRankString = item.Position,
 					Name = item.Player.Nickname,
-					PrimaryScore = parameter.GameTemplate.GetFormattedScore(score: item.Value1.Value),
+					PrimaryScore = parameter.GameTemplate.GetFormattedScore(null, item.Value1.Value),
 					ScoreUnit = parameter.GameTemplate.ScoreUnit,
 					ScoreShortUnit = parameter.GameTemplate.ScoreShortUnit,
 					ShotsTaken = item.NumberOfStrokes,

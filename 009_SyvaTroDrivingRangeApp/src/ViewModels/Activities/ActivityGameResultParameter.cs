@@ -8,7 +8,6 @@ using SyvaTro.DrivingRangeApp.Models.Games;
 using SyvaTro.DrivingRangeApp.Models.Games.GameRenderings;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
-using SyvaTro.Golf.Events.Strokes;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 {

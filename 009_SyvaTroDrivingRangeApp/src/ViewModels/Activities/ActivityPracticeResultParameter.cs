@@ -4,6 +4,8 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Gql;
 using SyvaTro.AppCore.Models.Scenes;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
+using Bay = SyvaTro.Api.Range.Abstractions.Models.Bay;
+using Club = SyvaTro.Api.Range.Abstractions.Models.Club;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 {

@@ -242,7 +242,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
         /// Sends the same BannerInfo through both the MvvmCross interaction and the reactive
         /// subject, so a view may listen to either.
         /// </summary>
-        protected void ShowBanner(string message, int durationSeconds)
+        protected void ShowBanner(string message, int durationSeconds = 5)
         {
 
             var bannerInfo = new BannerInfo()

@@ -9,7 +9,6 @@ using SyvaTro.DrivingRangeApp.Models.Games;
 using SyvaTro.DrivingRangeApp.Models.Games.Leaderboard;
 using SyvaTro.DrivingRangeApp.Models.Games.TimelineEvents;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
-using SyvaTro.DrivingRangeApp.ViewModels.Navigation;
 using SyvaTro.DrivingRangeApp.UseCases;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Games

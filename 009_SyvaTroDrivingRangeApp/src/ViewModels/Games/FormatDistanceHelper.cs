@@ -23,7 +23,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             return measurementValueService.FormattableValueFromMeasurement(measurement, null, "TargetDistance").ToString("U", CultureInfo.CurrentCulture);
         }
 
-        public static int FormatToDistanceInt(IMeasurementValueService measurementValueService, float distance)
+        public static int FormatToDistanceInt(this IMeasurementValueService measurementValueService, float distance)
         {
             var measurement = new Measurement()
             {
@@ -57,7 +57,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             return 0;
         }
 
-        public static float FormatToDistanceFloat(IMeasurementValueService measurementValueService, float distance)
+        public static float FormatToDistanceFloat(this IMeasurementValueService measurementValueService, float distance)
         {
             var measurement = new Measurement()
             {

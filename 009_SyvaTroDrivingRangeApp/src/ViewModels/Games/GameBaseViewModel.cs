@@ -37,8 +37,6 @@ using SyvaTro.DrivingRangeApp.Models.Games.GameRenderings;
 using SyvaTro.DrivingRangeApp.Models.Games.Leaderboard;
 using SyvaTro.DrivingRangeApp.Models.Games.Templates;
 using SyvaTro.DrivingRangeApp.Models.Games.TimelineEvents;
-using SyvaTro.DrivingRangeApp.Models.Games.TimelineEvents.Events;
-using SyvaTro.DrivingRangeApp.Models.Games.TimelineEvents.Lanes;
 using SyvaTro.DrivingRangeApp.Models.SelectableViews;
 using SyvaTro.DrivingRangeApp.Models.Settings;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
@@ -48,14 +46,12 @@ using SyvaTro.DrivingRangeApp.UseCases;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 using SyvaTro.DrivingRangeApp.ViewModels.Championship;
 using SyvaTro.DrivingRangeApp.ViewModels.OutOfBounds;
-using SyvaTro.DrivingRangeApp.ViewModels.Shared;
-using SyvaTro.DrivingRangeApp.ViewModels.TargetHelpers;
 using Microsoft.Extensions.Logging;
 using MvvmCross;
-using Resources = SyvaTro.DrivingRangeApp.Resources.Strings;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 {
+    using Resources = SyvaTro.DrivingRangeApp.Resources.Strings;
     /// <summary>
     /// Abstract base for game screens. It drives the shared MainLane timeline, takes stroke and
     /// score events, and keeps the leaderboard, score card and target overview in step. It also

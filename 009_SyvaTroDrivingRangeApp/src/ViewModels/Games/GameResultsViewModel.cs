@@ -18,7 +18,6 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
     using SyvaTro.DrivingRangeApp.Models.Games.Leaderboard;
     using SyvaTro.DrivingRangeApp.Navigation;
     using SyvaTro.DrivingRangeApp.Services.Interfaces;
-    using SyvaTro.DrivingRangeApp.Services.PubNub;
     using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 
     /// <summary>

@@ -55,7 +55,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games {
       await base.Initialize();
 
       // Create Child ViewModels
-      if (_platformHelperService.Platform == PlatformType.iOS) {
+      if (_platformHelperService.Platform == Services.Platform.IOS) {
         var childViewModels = new List<BaseViewPagerChildViewModel>() {
           _viewModelLoader.CreateViewModel<GamesPlayerTabViewModel>(),
         };

@@ -195,7 +195,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
             {
                 KioskSettingsViewModel = Mvx.IoCProvider.IoCConstruct<KioskSettingsViewModel>();
 
-                _loginService?.Logout(isManualSignOut: false);
+                _loginService?.Logout(publish: false);
             }
 
             IsChampionshipCardVisible = appConfigurationRepository.IsBullseyeChampionshipAvailable();
@@ -1991,7 +1991,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
             // signed-out user and clears the account stats.
             if (alsoLogUserOut)
             {
-                _loginService.Logout(isManualSignOut: true);
+                _loginService.Logout(publish: true);
                 ShowSignOutButton = false;
             }
 

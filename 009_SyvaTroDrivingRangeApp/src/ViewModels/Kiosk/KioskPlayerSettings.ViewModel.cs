@@ -11,19 +11,17 @@ using SyvaTro.AppCore.Extensions;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Constants;
 using SyvaTro.DrivingRangeApp.Debugging.Services;
+using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Extensions.Translation;
 using SyvaTro.DrivingRangeApp.Helpers;
 using SyvaTro.DrivingRangeApp.Models;
-using SyvaTro.DrivingRangeApp.Models.Range;
 using SyvaTro.DrivingRangeApp.Models.TermsAndConditions;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
-using SyvaTro.DrivingRangeApp.Services.Interfaces.LocalValidation;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding;
 using SyvaTro.DrivingRangeApp.ViewModels.Player;
-using SyvaTro.DrivingRangeApp.ViewModels.Range;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Kiosk
 {
@@ -319,7 +317,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Kiosk
         /// </summary>
         private async Task SelectUnit(UnitSystemInfo unit)
         {
-            await this.ProgressHudService.ShowAsync(text: Strings.LoadingView_LoadingText);
+            await this.ProgressHudService.ShowAsync(status: Strings.LoadingView_LoadingText);
             _unitSystemInfoService.Current = unit;
             InitSettings();
             await Task.Delay(TimeSpan.FromSeconds(3));

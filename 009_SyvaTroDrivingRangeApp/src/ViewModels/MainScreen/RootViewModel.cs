@@ -156,7 +156,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.MainScreen
                 {
                     _userInteraction.Alert($"{Strings.KioskMode} {(IsKiosk ? Strings.Enabled : Strings.Disabled)}. {Strings.OnNeedsRestart}", () =>
                      {
-                         LoginService.Logout(logoutOnTheSiteSide: true);
+                         LoginService.Logout(publish: true);
                          _platformHelperService.ForceCloseApp(false);
                      }, Strings.NeedsRestartTitle, "OK", false);
                 }

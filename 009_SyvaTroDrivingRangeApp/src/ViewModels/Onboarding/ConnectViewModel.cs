@@ -20,7 +20,6 @@ using Microsoft.Extensions.Logging;
 using SyvaTro.Api.Range.Abstractions.Extensions;
 using SyvaTro.DrivingRangeApp.Debugging.Services;
 using SyvaTro.DrivingRangeApp.Exceptions;
-using SyvaTro.DrivingRangeApp.Extensions.Rx;
 using SyvaTro.DrivingRangeApp.Extensions.Translation;
 using SyvaTro.DrivingRangeApp.Models.Events;
 using SyvaTro.DrivingRangeApp.Navigation;
@@ -29,7 +28,6 @@ using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Shared.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.UseCases;
 using System.Text;
-using SyvaTro.DrivingRangeApp.Diagnostics.Helpers;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
@@ -74,7 +72,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
         private bool _isClosing;
         private bool _connecting;
         private string _actionButtonText;
-        private EventService.TacSubscriptionToken _networkChangedEventSubscription;
+        private AppCore.Models.EventService.TacSubscriptionToken _networkChangedEventSubscription;
 
         public ConnectViewModel(ILogger<ConnectViewModel> logger,
             IQuavitoEventService eventService,

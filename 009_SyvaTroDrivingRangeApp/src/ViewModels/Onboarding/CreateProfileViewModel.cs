@@ -7,7 +7,6 @@ using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.Api.Range.Abstractions.Models.Equipment;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
-using SyvaTro.DrivingRangeApp.Services.Mock;
 using SyvaTro.DrivingRangeApp.Shared.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 

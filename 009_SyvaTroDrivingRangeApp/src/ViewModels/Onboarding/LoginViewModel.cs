@@ -9,7 +9,6 @@ using MvvmCross.ViewModels;
 using SyvaTro.Api.Range.Abstractions.Models.Equipment;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Constants;
-using SyvaTro.DrivingRangeApp.Extensions.Logging;
 using SyvaTro.DrivingRangeApp.Models.Events.Profile;
 using SyvaTro.DrivingRangeApp.Navigation;
 using SyvaTro.DrivingRangeApp.Repositories;

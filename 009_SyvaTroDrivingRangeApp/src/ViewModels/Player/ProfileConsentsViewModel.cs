@@ -82,7 +82,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             // The terms row is always shown as accepted and not editable, because using the app
             // implies acceptance.
             ProfileConsentModel.Item tcSyvaTro = new ProfileConsentModel.Item(_navigationService, _progressHudService,
-                _profileService, _errorHandlingService, _networkService, _userInteraction)
+                _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
             {
                 Text = Strings.SyvatroAcceptTermsAndConditions,
                 IsEditable = false,
@@ -92,7 +92,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             };
 
             ProfileConsentModel.Item opMarketing = new ProfileConsentModel.Item(_navigationService,
-                _progressHudService, _profileService, _errorHandlingService, _networkService, _userInteraction)
+                _progressHudService, _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
             {
                 Text = Strings.SyvatroAcceptMarketing,
                 Accepted = profile.AcceptedMarketingConsent,

@@ -51,7 +51,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
 
                 foreach (var target in targets)
                 {
-                    CourseModel.Rendering.AddSkiaOverlay(target.ToSkiaTarget(SkiaOverlayType.TargetZone, printId: true));
+                    CourseModel.Rendering.AddSkiaOverlay(target.ToSkiaTarget(SkiaOverlayType.TargetZone));
 
                     // Distance is recomputed per target and formatted through the measurement
                     // service, so a unit change only needs this method to run again.

@@ -13,11 +13,9 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Account;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Models.Events.Profile;
-using SyvaTro.DrivingRangeApp.Models.Navigation.Options.MessageBox;
-using SyvaTro.DrivingRangeApp.Models.Navigation.Options.Validation;
 using SyvaTro.DrivingRangeApp.Models.Player;
 using SyvaTro.DrivingRangeApp.Models.Settings;
-using SyvaTro.DrivingRangeApp.Models.Settings.EditProfileModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.EditProfileModels;
 using SyvaTro.DrivingRangeApp.Navigation;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
@@ -164,7 +162,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
             UpdateInitialValues(_profileService.Profile?.ToProfile());
             await base.Initialize();
             InitializeEvents();
-            _analyticsService.TrackEvent("Open Edit Profile");
+            _analyticsService.TrackEvent("Open Edit Profile", null);
         }
 
         public Task<bool> RequestCameraPermission()
@@ -494,7 +492,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
             var saveResult = await _profileService.SaveProfileAsync(profile, new CancellationTokenSource(TimeSpan.FromSeconds(15)).Token);
             // The local copy is updated whether or not the server reported success.
             _profileService.UpdateLocalProfile(profile);
-            _analyticsService.TrackEvent("Save Profile");
+            _analyticsService.TrackEvent("Save Profile", null);
             if (saveResult)
             {
                 EditProfileModels.ForEach(epm => epm.Error = null);

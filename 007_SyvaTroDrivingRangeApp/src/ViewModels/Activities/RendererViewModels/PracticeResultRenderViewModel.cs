@@ -17,9 +17,7 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.SkiaCore.Extensions;
 using SyvaTro.SkiaCore.Interfaces;
 using SyvaTro.SkiaCore.Skia3dRenderings;
-using SyvaTro.SkiaCore.Skia3dRenderings.ArCoreRenderings;
 using SyvaTro.SkiaCore.Skia3dRenderings.Trajectories;
-using SyvaTro.SkiaCore.SkiaCanvases;
 using SyvaTro.SkiaCore.SkiaViewBasesShared;
 using SkiaSharp;
 using SyvaTro.AppCore.Models.Scenes;
@@ -161,7 +159,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
                     ballTrajectories,
                     groupId,
                     groupColor.ToSKColor(),
-                    isGroup: isGroup);
+                    showsEllipse: isGroup);
 
             DispersionRenderer.RequestRedrawOnTrajectoryRenderingsCollectionChanged = true;
             DispersionRenderer.RequestUpdateInvoker();

@@ -130,14 +130,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
         {
             var ballTrajectories = GetBalls(groupId, isNormalized, orderedStrokes, (measurement) => measurement.BallTrajectory);
             UpdateMaximumPositions(orderedStrokes);
-            DispersionRenderer.AddTrajectoriesToGroup(ballTrajectories, groupId, color, showDispersionCircle: showDispersionCircle);
+            DispersionRenderer.AddTrajectoriesToGroup(ballTrajectories, groupId, color, showsEllipse: showDispersionCircle);
         }
 
         private void AddNormalizedBallPositions(Guid groupId, bool isNormalized, bool showDispersionCircle, IReadOnlyList<StrokeWrapper> orderedStrokes, SKColor color)
         {
             var ballPositions = GetBalls(groupId, isNormalized, orderedStrokes, (measurement) => measurement.BallPositions);
             UpdateMaximumPositions(orderedStrokes);
-            DispersionRenderer.AddBallPositionsToGroup(ballPositions, groupId, color, showDispersionCircle: showDispersionCircle);
+            DispersionRenderer.AddBallPositionsToGroup(ballPositions, groupId, color, showsEllipse: showDispersionCircle);
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.MainScreen.QuickLogin
 
             // A failure reason left by the connecting screen is shown once, then reset so it does
             // not repeat on the next appearance.
-            if (_pinClientService.LastConnectFailReason != ConnectFailReason.Unknown)
+            if (_pinClientService.LastConnectFailReason != ConnectFailReason.None)
             {
                 if (LastContentWasQr)
                 {
@@ -101,14 +101,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.MainScreen.QuickLogin
                 {
                     ShowBanner(Strings.QuickLoginPinError, 10);
                 }
-                _pinClientService.LastConnectFailReason = ConnectFailReason.Unknown;
+                _pinClientService.LastConnectFailReason = ConnectFailReason.None;
             }
         }
 
         private Task DoCloseCommand()
         {
             // Clears the reason so a stale failure is not shown the next time this screen opens.
-            _pinClientService.LastConnectFailReason = ConnectFailReason.Unknown;
+            _pinClientService.LastConnectFailReason = ConnectFailReason.None;
             return _navigationService.ChangePresentation(new MvxPopToRootPresentationHint());
         }
 

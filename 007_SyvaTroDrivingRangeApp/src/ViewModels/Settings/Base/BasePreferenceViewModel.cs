@@ -6,7 +6,7 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using SyvaTro.AppCore.Services.Interfaces;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Base

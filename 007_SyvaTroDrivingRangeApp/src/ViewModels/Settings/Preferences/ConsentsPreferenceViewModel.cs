@@ -8,7 +8,7 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using SyvaTro.DrivingRangeApp.Models.TermsAndConditions;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
@@ -94,7 +94,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
                 {
                     // Consents are denied before the partner list is fetched, so the list shown
                     // already reflects the denial.
-                    await _profileService.DenyConsents();
+                    await _profileService.DenyConsents(CancellationToken.None);
                 }
                 // After 10 seconds the token cancels and the OperationCanceledException handler
                 // shows a timeout alert and closes the screen.
@@ -134,7 +134,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
                     if (item.Kind == "CoachDataSharing")
                     {
                         title = accountConsent?.ExtraInfo;
-                        type = ProfileConsentSourceType.Facility;
+                        type = ProfileConsentSourceType.Coach;
                         facilityId = consent.Partner.Id;
                     }
 
@@ -170,11 +170,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
             }
 
             // Facility consents never open a details page, even when they have a URL.
-            if (!string.IsNullOrEmpty(itemModel.ConsentUrl) && itemModel.ConsentType != ProfileConsentSourceType.Facility)
+            if (!string.IsNullOrEmpty(itemModel.ConsentUrl) && itemModel.ConsentType != ProfileConsentSourceType.Coach)
             {
                 await NavigationService.Navigate<TermsAndConditionsDetailsViewModel, TermsAndConditionsDetailsParameter>(new TermsAndConditionsDetailsParameter
                 {
-                    Page = TermsAndConditionsDetailsParameterPage.Onboarding,
+                    Page = TermsAndConditionsDetailsParameterPage.Consent,
                     Link = itemModel.ConsentUrl
                 });
             }
@@ -239,14 +239,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
                     return;
                 }
 
-                if (itemModel.ConsentType != ProfileConsentSourceType.Facility)
+                if (itemModel.ConsentType != ProfileConsentSourceType.Coach)
                 {
                     return;
                 }
 
                 // The grouping runs each time it is enumerated, so it sees the IsAccepted values
                 // as they are at the loop below.
-                var facilitiesConsents = ConsentsModels.OfType<SettingsConsentItemModel>().Where(pc => pc.ConsentType == ProfileConsentSourceType.Facility).GroupBy(c => c.FacilityId);
+                var facilitiesConsents = ConsentsModels.OfType<SettingsConsentItemModel>().Where(pc => pc.ConsentType == ProfileConsentSourceType.Coach).GroupBy(c => c.FacilityId);
 
                 // If consents are declined we need to disable the other partners based on the combination of the key and the fasilityId
                 var isDeclining = !itemModel.IsAccepted;

@@ -8,7 +8,7 @@ using System.Reactive.Linq;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Interfaces;
 using SyvaTro.DrivingRangeApp.Models;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
@@ -97,7 +97,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
             else
             {
                 _progressHudService.ShowAsync();
-                _friendsConsentsRepository.ModifySharePlayedRoundsConsent(sharePlayedRounds)
+                _friendsConsentsRepository.ModifySharePlayedRoundsConsent(sharePlayedRounds, default)
                     .SubscribeOn(RxApp.TaskpoolScheduler)
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(sharePlayedRoundsConsent =>

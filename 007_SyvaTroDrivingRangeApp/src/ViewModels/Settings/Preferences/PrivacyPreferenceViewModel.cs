@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Interfaces;
 using SyvaTro.DrivingRangeApp.Models;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;

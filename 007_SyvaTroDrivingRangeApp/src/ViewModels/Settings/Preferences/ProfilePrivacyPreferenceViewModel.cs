@@ -11,7 +11,7 @@ using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Interfaces;
 using SyvaTro.DrivingRangeApp.Models;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.States;
@@ -113,14 +113,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
 
             _privacyModels.Add(new SettingsHeaderModel(Strings.Consent_WhoCanFindMe_Title));
 
-            var anyoneOption = new SettingsSelectableItemModel(Strings.Consent_WhoCanFindMe_Anyone, searchConsent == Everyone);
+            var anyoneOption = new SettingsSelectableItemModel(Strings.Consent_WhoCanFindMe_Anyone, searchConsent == Anyone);
             // The command ignores its bool argument: choosing an option always requests that
             // option, even if it is already selected.
-            anyoneOption.ValueChangedCommand = new MvxCommand<bool>(_ => OnSearchConsentChanged(Everyone, anyoneOption));
+            anyoneOption.ValueChangedCommand = new MvxCommand<bool>(_ => OnSearchConsentChanged(Anyone, anyoneOption));
             _privacyModels.Add(anyoneOption);
 
-            var playedWithOption = new SettingsSelectableItemModel(Strings.Consent_WhoCanFindMe_PlayedWith, searchConsent == FriendsOfFriends);
-            playedWithOption.ValueChangedCommand = new MvxCommand<bool>(_ => OnSearchConsentChanged(FriendsOfFriends, playedWithOption));
+            var playedWithOption = new SettingsSelectableItemModel(Strings.Consent_WhoCanFindMe_PlayedWith, searchConsent == Played);
+            playedWithOption.ValueChangedCommand = new MvxCommand<bool>(_ => OnSearchConsentChanged(Played, playedWithOption));
             _privacyModels.Add(playedWithOption);
 
             var nobodyOption = new SettingsSelectableItemModel(Strings.Consent_WhoCanFindMe_Nobody, searchConsent == Nobody);
@@ -184,7 +184,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
             // The request runs off the UI thread and results come back on the main thread, because
             // they touch the HUD and the toggle models.
             _friendsConsentsRepository
-                .ModifyShowFullNameFriendsConsent(showName)
+                .ModifyShowFullNameFriendsConsent(showName, default)
                 .SubscribeOn(RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(showNameConsent =>
@@ -216,7 +216,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
             _progressHudService.ShowAsync();
 
             _friendsConsentsRepository
-                .ModifyShowFullNameTournamentsConsent(showName)
+                .ModifyShowFullNameTournamentsConsent(showName, default)
                 .SubscribeOn(RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(showNameConsent =>
@@ -246,7 +246,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
             _progressHudService.ShowAsync();
 
             _friendsConsentsRepository
-                .ModifyShowEmailConsent(showEmail)
+                .ModifyShowEmailConsent(showEmail, default)
                 .SubscribeOn(RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(showEmailConsent =>
@@ -276,7 +276,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
             _progressHudService.ShowAsync();
 
             _friendsConsentsRepository
-                .ModifyShowPictureConsent(showPicture)
+                .ModifyShowPictureConsent(showPicture, default)
                 .SubscribeOn(RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(showPictureConsent =>
@@ -308,7 +308,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
             // No scheduler switch here, so the callbacks run on whatever thread the repository
             // emits on.
             _friendsConsentsRepository
-                .ModifySearchConsent(searchConsent)
+                .ModifySearchConsent(searchConsent, default)
                 .Subscribe(_ =>
                 {
                     _progressHudService.Dismiss();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using SyvaTro.AppCore.Services.Interfaces;
-using SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
+using static SyvaTro.DrivingRangeApp.Models.Settings.SettingsModels;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Settings.Base;

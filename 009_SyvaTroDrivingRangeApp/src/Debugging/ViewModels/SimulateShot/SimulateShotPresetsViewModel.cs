@@ -9,7 +9,6 @@ using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
 using SyvaTro.DrivingRangeApp.Debugging.Models;
 using SyvaTro.DrivingRangeApp.Debugging.Services;
-using SyvaTro.DrivingRangeApp.Models.Navigation;
 using SyvaTro.DrivingRangeApp.Services;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;

@@ -15,6 +15,8 @@ using SyvaTro.Api.Range.Abstractions.Models.Activity.Events;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 {
+    using Activity = SyvaTro.Api.Range.Abstractions.Models.Activity.Activity;
+
     /// <summary>
     /// Simulated activity API. Activity events are built locally and pushed straight to the
     /// connected demo sockets instead of going through a server.
@@ -68,7 +70,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
             // error path as with the live API.
             if (_demoRangeClient.DemoSessionApi.CurrentActivity == null)
             {
-                throw new ApiRequestException(HttpStatusCode.NotFound, string.Empty, string.Empty, HttpMethod.Post);
+                throw new ApiRequestException(HttpStatusCode.NotFound, string.Empty, string.Empty, HttpMethod.Post, null);
             }
             
             // The ended event is built from the demo session's current activity, not from the
@@ -135,7 +137,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
             // the error surfaces when the task is awaited.
             if (_demoRangeClient.DemoSessionApi.CurrentActivity == null)
             {
-                return Task.FromException(new ApiRequestException(HttpStatusCode.NotFound, string.Empty, string.Empty, HttpMethod.Post));
+                return Task.FromException(new ApiRequestException(HttpStatusCode.NotFound, string.Empty, string.Empty, HttpMethod.Post, null));
             }
 
             CurrentTarget = target;
@@ -154,7 +156,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
         {
             if (_demoRangeClient.DemoSessionApi.CurrentActivity == null)
             {
-                return Task.FromException(new ApiRequestException(HttpStatusCode.NotFound, string.Empty, string.Empty, HttpMethod.Post));
+                return Task.FromException(new ApiRequestException(HttpStatusCode.NotFound, string.Empty, string.Empty, HttpMethod.Post, null));
             }
 
             CurrentClub = club;

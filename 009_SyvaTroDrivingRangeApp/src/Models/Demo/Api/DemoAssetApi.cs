@@ -38,7 +38,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
             return Task.FromResult(_demoService.ApiData.AssetModels);
         }
 
-        public Task<(Stream Stream, string eTag)> DownloadImageAsync( 
+        public Task<(Stream stream, string siteId)> DownloadImageAsync( 
             string type, 
             CancellationToken cancellationToken = default, 
             string apiVersion = "1.0")
@@ -47,7 +47,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
         }
 
         /// <inheritdoc />
-        public Task<(Stream Stream, string CorrelationId)> DownloadModelAsync(
+        public Task<(Stream stream, string siteId)> DownloadModelAsync(
             string type,  
             CancellationToken cancellationToken = default, 
             string apiVersion = "1.0")

@@ -11,6 +11,8 @@ using SyvaTro.Api.Range.Abstractions.Models.Assets;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 {
+    using Activity = SyvaTro.Api.Range.Abstractions.Models.Activity.Activity;
+
     /// <summary>
     /// Demo activity history: nothing is stored, so lists come back empty and single items, pages
     /// and streams come back null.

@@ -11,6 +11,8 @@ using SyvaTro.DrivingRangeApp.Models.Events.Activity;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 {
+    using Activity = SyvaTro.Api.Range.Abstractions.Models.Activity.Activity;
+
     /// <summary>
     /// Simulates invitations by pushing activity messages over the demo web sockets instead of the
     /// service.

@@ -11,6 +11,8 @@ using SyvaTro.DrivingRangeApp.Services.Interfaces;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 {
+    using Player = SyvaTro.Api.Range.Abstractions.Models.LeaderBoard.Player;
+
     /// <summary>
     /// Offline leaderboard with fixed sample rankings, two game boards and two recent venues, with
     /// no network access.
@@ -40,7 +42,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
             // Hit It boards show points in the thousands, with a leader of 4550. Every other board
             // shows the smaller values, with a leader of 280.
             var isHitIt =
-                activityId == ActivityTypeId.TypeIdWithRevision(ActivityTypeId.DrHitIt);
+                activityId == ActivityTypeId.TypeIdWithRevision(ActivityTypeId.HitIt);
             // Positions use competition ranking. The two players with equal scores both get 6 and
             // the label "T6", and the next player is 8.
             var results = new[]
@@ -125,7 +127,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
             {
                 new LeaderBoardCombination()
                 {
-                    ActivityType = ActivityTypeId.TypeIdWithRevision(ActivityTypeId.DrBullsEye),
+                    ActivityType = ActivityTypeId.TypeIdWithRevision(ActivityTypeId.BullsEye),
                     Facility = new LeaderBoardFacility()
                     {
                         Id = "1",
@@ -135,7 +137,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
                 },
                 new LeaderBoardCombination()
                 {
-                    ActivityType = ActivityTypeId.TypeIdWithRevision(ActivityTypeId.DrBullsEye),
+                    ActivityType = ActivityTypeId.TypeIdWithRevision(ActivityTypeId.BullsEye),
                     Facility = new LeaderBoardFacility()
                     {
                         Id = "2",
@@ -164,7 +166,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
                             Name = "Bull's Eye",
                             Definition = new Definition
                             {
-                                ActivityIds = new []{ActivityTypeId.TypeIdWithRevision(ActivityTypeId.DrBullsEye)},
+                                ActivityIds = new []{ActivityTypeId.TypeIdWithRevision(ActivityTypeId.BullsEye)},
                                 IncludeAnonymous = true,
                                 Skip = 0,
                                 Take = 25
@@ -176,7 +178,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
                             Name = "Hit It!",
                             Definition = new Definition
                             {
-                                ActivityIds = new []{ActivityTypeId.TypeIdWithRevision(ActivityTypeId.DrHitIt)},
+                                ActivityIds = new []{ActivityTypeId.TypeIdWithRevision(ActivityTypeId.HitIt)},
                                 IncludeAnonymous = true,
                                 Skip = 0,
                                 Take = 25

@@ -8,11 +8,12 @@ using SyvaTro.Api.Range.Abstractions.Interfaces;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Activity;
 using SyvaTro.Api.Range.Abstractions.Models.Activity.Events;
-using SyvaTro.Api.Range.Abstractions.Models.OperationResult;
 using SyvaTro.Api.Range.Abstractions.Models.Session;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 {
+    using Activity = SyvaTro.Api.Range.Abstractions.Models.Activity.Activity;
+
     /// <summary>
     /// In-memory session service for offline use: one primary session plus one session per guest
     /// login, with no network calls.

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using SyvaTro.Api.Range.Abstractions.Authentication;
 using SyvaTro.Api.Range.Abstractions.Interfaces;
-using SyvaTro.Api.Range.Abstractions.Models.Data;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.Api

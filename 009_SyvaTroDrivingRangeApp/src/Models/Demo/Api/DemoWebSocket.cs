@@ -6,7 +6,7 @@ using SyvaTro.Api.Range.Abstractions.Interfaces;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.Api.Range.Abstractions.Models.Activity;
 using SyvaTro.Api.Range.Abstractions.Models.Session.Events;
-using SyvaTro.AppCore.Net.WebSockets;
+using SyvaTro.Api.Devices.Net.WebSockets;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 {

@@ -138,8 +138,8 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
             bag.Add(new BagClubModel(new MyBagClub { DisplayName = "60° Wedge", Data = new MyBagClubData { ClubHead = new ClubHead { Kind = "Wedge", Type = "60Wedge" } }, IsRetired = false }, 100, ConvertMetersToCurrentUnit(100), true));
             bag.Add(new BagClubModel(new MyBagClub { DisplayName = "3 Iron", Data = new MyBagClubData { ClubHead = new ClubHead { Kind = "Iron", Type = "3Iron" } }, IsRetired = false }, 194, ConvertMetersToCurrentUnit(194), true));
             bag.Add(new BagClubModel(new MyBagClub { DisplayName = "9 Iron", Data = new MyBagClubData { ClubHead = new ClubHead { Kind = "Iron", Type = "9Iron" } }, IsRetired = false }, 135, ConvertMetersToCurrentUnit(135), true));
-            bag.Add(new BagClubModel(new MyBagClub { DisplayName = "5 Wood", Data = new MyBagClubData { ClubHead = new ClubHead { Kind = "Wood", Type = "5Wood" } }, IsRetired = true }, 210, ConvertMetersToCurrentUnit(210), isInBag: false));
-            bag.Add(new BagClubModel(new MyBagClub { DisplayName = "1 Iron", Data = new MyBagClubData { ClubHead = new ClubHead { Kind = "Iron", Type = "1Iron" } }, IsRetired = true }, 200, ConvertMetersToCurrentUnit(200), isInBag: false));
+            bag.Add(new BagClubModel(new MyBagClub { DisplayName = "5 Wood", Data = new MyBagClubData { ClubHead = new ClubHead { Kind = "Wood", Type = "5Wood" } }, IsRetired = true }, 210, ConvertMetersToCurrentUnit(210), isActive: false));
+            bag.Add(new BagClubModel(new MyBagClub { DisplayName = "1 Iron", Data = new MyBagClubData { ClubHead = new ClubHead { Kind = "Iron", Type = "1Iron" } }, IsRetired = true }, 200, ConvertMetersToCurrentUnit(200), isActive: false));
 
             return bag;
         }

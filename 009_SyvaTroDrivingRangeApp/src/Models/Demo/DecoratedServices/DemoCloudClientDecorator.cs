@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
@@ -15,6 +16,8 @@ using ActivityApi = SyvaTro.DrivingRangeApp.Models.Demo.Api.DemoCloudActivityApi
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
 {
+    using Facility = SyvaTro.Api.Range.Abstractions.Models.Facility.Facility;
+
     public partial class DemoCloudClientDecorator : ICloudClient
     {
         private readonly CloudClient _decoratedService;
@@ -190,5 +193,22 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
             // Demo mode reports every site as not found.
             return Task.FromResult<CloudSite?>(null);
         }
+
+        /// <summary>
+        /// The site list and the facility, advertisement, tournament and SignalR calls have no
+        /// demo variant and always reach the real service.
+        /// </summary>
+        public Task<List<CloudSite>> GetSitesAsync(CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.GetSitesAsync(cancellationToken, apiVersion);
+        public Task<LicenseResponse> GetRadarLicensesAsync(string entityId, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.GetRadarLicensesAsync(entityId, cancellationToken, apiVersion);
+        public Task<FacilityResponse> GetUserFacilitiesAsync(string userId, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.GetUserFacilitiesAsync(userId, cancellationToken, apiVersion);
+        public Task<List<Installation>> GetFacilityInstallationsAsync(Facility facility, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.GetFacilityInstallationsAsync(facility, cancellationToken, apiVersion);
+        public Task<Installation> CreateFacilityInstallationAsync(Facility facility, string name, string type, string installationId, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.CreateFacilityInstallationAsync(facility, name, type, installationId, cancellationToken, apiVersion);
+        public Task<FacilityModel> GetFacilitySimulatorInstallationsAsync(Facility facility, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.GetFacilitySimulatorInstallationsAsync(facility, cancellationToken, apiVersion);
+        public Task<Installation> UpdateFacilityInstallationAsync(Facility facility, SimulatorInstallation simInstallation, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.UpdateFacilityInstallationAsync(facility, simInstallation, cancellationToken, apiVersion);
+        public Task<AdvertisementResponse> GetAdvertisementFeedAsync(Facility facility, string courseIdentifier, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.GetAdvertisementFeedAsync(facility, courseIdentifier, cancellationToken, apiVersion);
+        public Task<TournamentsResponse> GetTournamentsFeedAsync(Facility facility, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.GetTournamentsFeedAsync(facility, cancellationToken, apiVersion);
+        public Task<SubscribeResponse> SubscribeSignalR(string connectionId, Facility facility, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.SubscribeSignalR(connectionId, facility, cancellationToken, apiVersion);
+        public Task<SubscribeResponse> UnsubscribeSignalR(string connectionId, Facility facility, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.UnsubscribeSignalR(connectionId, facility, cancellationToken, apiVersion);
+        public Task<ConnectionResponse> SignalRConnections(Facility facility, CancellationToken cancellationToken = new(), string apiVersion = "1.0") => _decoratedService.SignalRConnections(facility, cancellationToken, apiVersion);
     }
 }

@@ -168,7 +168,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
         /// While the demo runs, tokens come from memory. They are null until SetAccessTokens is
         /// called during the demo, so the stored login tokens are never exposed to the demo.
         /// </summary>
-        public Task<(string AccessToken, string RefreshToken)> GetAccessTokens()
+        public Task<(string accessToken, string refreshToken)> GetAccessTokens()
         {
             if (DemoService.Enabled)
             {

@@ -1,4 +1,3 @@
-using SyvaTro.DrivingRangeApp.Models.Events.GamesAndActivities;
 using SyvaTro.AppCore.Models.EventService;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Activity

@@ -1,6 +1,5 @@
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.AppCore.Models.EventService;
-using SyvaTro.DrivingRangeApp.Models.Sites;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Bays
 {

@@ -1,5 +1,4 @@
 using SyvaTro.AppCore.Models.EventService;
-using SyvaTro.DrivingRangeApp.Models.Asset;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Course
 {

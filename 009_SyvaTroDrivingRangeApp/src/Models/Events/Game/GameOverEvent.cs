@@ -1,8 +1,6 @@
 using System;
 using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.DrivingRangeApp.Models.Games;
-using SyvaTro.DrivingRangeApp.Models.Leaderboards;
-using SyvaTro.DrivingRangeApp.Models.Profiles;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Game
 {

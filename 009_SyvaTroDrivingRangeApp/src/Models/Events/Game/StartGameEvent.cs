@@ -1,6 +1,5 @@
 using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.DrivingRangeApp.Models.Games;
-using SyvaTro.DrivingRangeApp.Models.VirtualGolf;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Game
 {

@@ -1,5 +1,4 @@
 using SyvaTro.AppCore.Models.EventService;
-using SyvaTro.DrivingRangeApp.Models.VirtualGolf;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Game
 {

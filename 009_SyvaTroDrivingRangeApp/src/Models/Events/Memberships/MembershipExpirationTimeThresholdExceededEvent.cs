@@ -1,6 +1,5 @@
 using System.Drawing.Drawing2D;
 using SyvaTro.AppCore.Models.EventService;
-using SyvaTro.DrivingRangeApp.Models.Profiles;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Memberships
 {

@@ -3,6 +3,8 @@ using SyvaTro.AppCore.Models.EventService;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Session
 {
+    using Activity = SyvaTro.Api.Range.Abstractions.Models.Activity.Activity;
+
     /// <summary>
     /// Carries the activity of the resumed session.
     /// </summary>

@@ -3,7 +3,6 @@ using SyvaTro.DrivingRangeApp.Models.Trajectories;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Renderings;
 using SyvaTro.Graphics3D;
-using SyvaTro.Graphics3D.RenderTextures;
 
 namespace SyvaTro.DrivingRangeApp.Models.Games.CourseModels
 {

@@ -7,7 +7,6 @@ using MvvmCross.ViewModels;
 using SyvaTro.Api.Range.Abstractions.Data;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.DrivingRangeApp.Extensions;
-using SyvaTro.DrivingRangeApp.Models.Events.BallFlight;
 using SyvaTro.DrivingRangeApp.Models.Events.Game;
 using SyvaTro.DrivingRangeApp.Models.Games.GameRenderings;
 using SyvaTro.DrivingRangeApp.Models.Games.Templates;
@@ -20,9 +19,6 @@ using SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays;
 using SyvaTro.DrivingRangeApp.Skia.Renderings;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Games;
-using SyvaTro.Golf.Core.Models;
-using DistanceExtensions = SyvaTro.Golf.MeasurementSystems.Extensions.DistanceExtensions;
-using IModel = SyvaTro.Api.Range.Abstractions.Data.IModel;
 using OverlayViews = SyvaTro.DrivingRangeApp.Skia.Overlays.OverlayViews;
 using SkiaOverlays = SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays;
 

@@ -4,7 +4,6 @@ using SyvaTro.DrivingRangeApp.Models.Games.GameRenderings;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Skia.Renderings;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
-using SyvaTro.Golf.MeasurementSystems.Extensions;
 using Microsoft.Extensions.Logging;
 
 namespace SyvaTro.DrivingRangeApp.Models.Games.GameModels

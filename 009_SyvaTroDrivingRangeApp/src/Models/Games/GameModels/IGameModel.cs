@@ -3,22 +3,18 @@ using SyvaTro.Api.Range.Abstractions.Data;
 using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Models.Events.Game;
-using SyvaTro.DrivingRangeApp.Models.Events.TrajectoryAnimations;
 using SyvaTro.DrivingRangeApp.Models.Games.GameRenderings;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.Api.Range.Abstractions.Extensions;
 using SyvaTro.Api.Range.Abstractions;
 using System.Timers;
-using SyvaTro.DrivingRangeApp.Models.Events.BallFlight;
 using System;
-using SyvaTro.DrivingRangeApp.Extensions.Camera;
 using SkiaSharp;
 using SyvaTro.DrivingRangeApp.Models.Games.CourseModels;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Overlays.OverlayViews;
 using SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays;
-using SyvaTro.Golf.MeasurementSystems.Extensions;
 
 namespace SyvaTro.DrivingRangeApp.Models.Games.GameModels
 {
@@ -27,7 +23,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.GameModels
     /// rendering changes to the main thread, so callers may invoke these methods from other
     /// threads.
     /// </summary>
-    public interface IGameModel
+    public partial interface IGameModel
     {
         /// <summary>
         /// Called when new live trajectory data is available during a live shot

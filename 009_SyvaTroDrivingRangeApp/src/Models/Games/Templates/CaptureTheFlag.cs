@@ -18,7 +18,6 @@ using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Overlays.OverlayViews;
 using SyvaTro.DrivingRangeApp.ViewModels.Games;
-using SyvaTro.Golf.Events.Games;
 
 namespace SyvaTro.DrivingRangeApp.Models.Games.Templates
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using SyvaTro.Api.Measures;
 using SyvaTro.Api.Range.Abstractions.Models;
-using SyvaTro.DrivingRangeApp.Collections;
 using SyvaTro.DrivingRangeApp.Constants;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Models.Activity;

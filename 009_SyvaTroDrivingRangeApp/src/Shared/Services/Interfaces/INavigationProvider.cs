@@ -11,11 +11,11 @@ namespace SyvaTro.DrivingRangeApp.Shared.Services.Interfaces
     /// </summary>
     public interface INavigationProvider
     {
-        (List<Task>, List<Type>, int) GetInitialKioskViewModelsAndTabTypes();
+        (List<Task> tasks, List<Type> types, int tabIndex) GetInitialKioskViewModelsAndTabTypes();
 
-        (List<Task>, List<Type>, int) GetInitialPersonalKioskViewModelsAndTabTypes();
+        (List<Task> tasks, List<Type> types, int tabIndex) GetInitialPersonalKioskViewModelsAndTabTypes();
 
-        (List<Task>, List<Type>, int) GetInitialPhoneViewModelsAndTabTypes();
+        (List<Task> tasks, List<Type> types, int tabIndex) GetInitialPhoneViewModelsAndTabTypes();
 
         /// <summary>
         /// Returns whether the navigation took place.

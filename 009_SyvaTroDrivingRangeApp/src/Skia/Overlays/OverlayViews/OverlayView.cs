@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Xml.Serialization;
 using MvvmCross.ViewModels;
-using SyvaTro.Graphics3D.Overlays;
 using SyvaTro.SkiaCore.Extensions;
 
 namespace SyvaTro.DrivingRangeApp.Skia.Overlays.OverlayViews

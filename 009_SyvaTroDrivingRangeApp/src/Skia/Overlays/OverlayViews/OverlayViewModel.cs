@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Numerics;
 using SyvaTro.Api.Measures;
 using SyvaTro.AppCore.Extensions;
-using SyvaTro.Graphics3D.Overlays;
 using SyvaTro.SkiaCore.Extensions;
 
 namespace SyvaTro.DrivingRangeApp.Skia.Overlays.OverlayViews

@@ -13,6 +13,7 @@ using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Debugging.Models;
 using SyvaTro.DrivingRangeApp.Debugging.Services;
+using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Models.Bays;
 using SyvaTro.DrivingRangeApp.Models.Events.Strokes;
 using SyvaTro.DrivingRangeApp.Models.Onboarding;
@@ -201,7 +202,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection
                         string.Empty,
                         Strings.DynamicBayLocationView_Clear_Shots_ConfirmClearText,
                         Strings.Confirm,
-                        Strings.Cancel) == UserInteractionResult.Ok)
+                        Strings.Cancel) == UserInteractionResultType.Ok)
                 {
                     // The selection is dropped before the strokes are removed, so no selected
                     // target is left behind once its shot is cleared.

@@ -5,7 +5,6 @@ using SyvaTro.Api.Range.Abstractions.Models;
 using SyvaTro.AppCore.ImageLoading;
 using SyvaTro.AppCore.Models;
 using SyvaTro.AppCore.Models.Scenes;
-using SyvaTro.AppCore.QueryObjects;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Renderers;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
@@ -117,7 +116,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection
         /// The view passed in is ignored: the dynamic-bays hit-area view is always shown, at zoom
         /// level two.
         /// </summary>
-        public override void ChangeView(IView view)
+        public override void ChangeView(IView view = null)
         {
             base.ChangeView(GetView(CourseService, Models.Courses.ViewType.DynamicBaysHitArea));
             ViewZoom = SkiaCore.SkiaViewBasesShared.QuavitoViewZoom.Two;

@@ -7,14 +7,12 @@ using Microsoft.Extensions.Logging;
 using MvvmCross.Navigation;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Debugging.Services;
-using SyvaTro.DrivingRangeApp.Extensions.LiveTrajectory;
 using SyvaTro.DrivingRangeApp.Models.Bays;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice.Trajectory;
-using SyvaTro.Api.Data.Protobuf.Globals;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
 {

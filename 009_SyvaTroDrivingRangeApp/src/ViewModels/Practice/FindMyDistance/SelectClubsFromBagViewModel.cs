@@ -6,6 +6,7 @@ using MvvmCross.Navigation;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Models;
+using SyvaTro.DrivingRangeApp.Models.Bays;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
 using SyvaTro.DrivingRangeApp.Repositories.Interfaces;
 using SyvaTro.DrivingRangeApp.Resources;

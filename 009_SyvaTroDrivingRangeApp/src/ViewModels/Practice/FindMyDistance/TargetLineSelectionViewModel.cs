@@ -6,7 +6,6 @@ using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Debugging.Services;
 using SyvaTro.DrivingRangeApp.Models.Bays;
 using SyvaTro.DrivingRangeApp.Resources;
-using SyvaTro.Api.Data.Protobuf.Globals;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Skia.Renderings;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;

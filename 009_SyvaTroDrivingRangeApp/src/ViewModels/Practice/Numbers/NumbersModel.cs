@@ -12,6 +12,7 @@ using SyvaTro.DrivingRangeApp.Models.SelectableViews;
 using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.Resources;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
+using MeasuredProperties = SyvaTro.Api.Measures.Golf.Range.IMeasurement;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Numbers
 {

@@ -4,7 +4,6 @@ using Microsoft.Extensions.Logging;
 using SyvaTro.Api.Measures.Units;
 using SyvaTro.Api.Range.Abstractions.Data;
 using SyvaTro.Api.Range.Abstractions.Models;
-using SyvaTro.DrivingRangeApp.Extensions.Range;
 using SyvaTro.DrivingRangeApp.Models.Courses;
 using SyvaTro.DrivingRangeApp.Models.SelectableViews;
 using SyvaTro.DrivingRangeApp.Models.Strokes;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using SyvaTro.AppCore.Models.EventService;
 using SyvaTro.DrivingRangeApp.Models.Games;
-using SyvaTro.DrivingRangeApp.Models.Leaderboards;
 
 namespace SyvaTro.DrivingRangeApp.Models.Events.Game.Activity
 {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Numerics;
 using SyvaTro.Api.Measures;
+using Units = SyvaTro.Api.Measures.Units;
 using SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Interfaces;
 
 namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory

@@ -9,10 +9,12 @@ using System.Numerics;
 using System.Threading.Tasks;
 using SyvaTro.Api.Data.Golf;
 using SyvaTro.Api.Measures;
+using Units = SyvaTro.Api.Measures.Units;
 using SyvaTro.Api.Range.Abstractions.Data;
 using SyvaTro.DrivingRangeApp.Constants;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.Graphics3D.Skia;
+using LiveTrajectory = SyvaTro.Api.Range.Abstractions.Data.LiveTrajectory;
 
 namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
 {

@@ -1,0 +1,8 @@
+namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Base
+{
+    public enum SelectionType
+    {
+        SingleSelection,
+        MultiSelection
+    }
+}
