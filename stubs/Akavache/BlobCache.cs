@@ -1,8 +1,8 @@
 // Stands in for Akavache's BlobCache (not served): the caches of the started application, kept as
 // JSON files under the data folder (SYVATRO_DATA_DIR)/<application name>/.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
-using System.Threading;
 using SyvaTro.Stubs;
 
 namespace Akavache
@@ -10,7 +10,7 @@ namespace Akavache
     public static class BlobCache
     {
         private static string _applicationName;
-        private static JsonFileBlobCache _localMachine;
+        private static readonly ConcurrentDictionary<string, JsonFileBlobCache> LocalMachineByFolder = new ConcurrentDictionary<string, JsonFileBlobCache>();
 
         public static string ApplicationName
         {
@@ -18,7 +18,10 @@ namespace Akavache
             set => _applicationName = value;
         }
 
-        public static JsonFileBlobCache LocalMachine => LazyInitializer.EnsureInitialized(ref _localMachine,
-            () => new JsonFileBlobCache(Path.Combine(JsonFileStore.DataDirectory, ApplicationName, "LocalMachine")));
+        /// <summary>
+        /// One cache for each data folder, made at its first use.
+        /// </summary>
+        public static JsonFileBlobCache LocalMachine => LocalMachineByFolder.GetOrAdd(
+            Path.Combine(JsonFileStore.DataDirectory, ApplicationName, "LocalMachine"), directory => new JsonFileBlobCache(directory));
     }
 }

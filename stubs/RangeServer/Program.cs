@@ -652,7 +652,7 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
 
 site.MapGet("/memberships/me", Authed((ctx, me, body) => Results.Json(new
 {
-    rangeMembership = new { isRequired = (bool)state.Site["isMembershipRequired"], expiresAt = (DateTimeOffset?)null },
+    rangeMembership = new { isRequired = (bool)state.Site["isMembershipRequired"], expiresAt = me.MembershipExpiresAt },
     virtualGolfMembership = new { isRequired = (bool)state.Site["isVirtualGolfMembershipRequired"], expiresAt = (DateTimeOffset?)null }
 })));
 

@@ -71,6 +71,7 @@ public class State
             GivenName = (string)seeded["givenName"],
             FamilyName = (string)seeded["familyName"],
             Hcp = (double?)seeded["hcp"],
+            MembershipExpiresAt = (DateTimeOffset?)seeded["membershipExpiresAt"],
             Scopes = seeded["scopes"].AsArray().Select(s => (string)s).ToArray()
         };
         foreach (var type in seeded["bag"].AsArray().Select(t => (string)t))
@@ -368,6 +369,8 @@ public class State
         public bool? MarketingConsent { get; set; }
         public bool? FacilityMarketingConsent { get; set; }
         public string[] Scopes { get; set; }
+        // The range membership that a test's own seed may grant; the default seed grants none.
+        public DateTimeOffset? MembershipExpiresAt { get; set; }
         public byte[] Picture { get; set; }
         public List<JsonObject> Bag { get; } = new();
         public Dictionary<string, JsonObject> Consents { get; } = new();

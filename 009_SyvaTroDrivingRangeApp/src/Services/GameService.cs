@@ -1149,6 +1149,8 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 await DefaultRetryPolicy.ExecuteAsync(() => _siteService.RangeClient.InvitationApi.AcceptAsync(invitation)).ConfigureAwait(false);
                 _settingsService.CurrentActivityId = invitation.Activity.Id;
+                // The accepted game becomes this device's game, as a created or resumed one does.
+                CurrentGame = GetOrCreateGame(invitation.Activity.Id, invitation.Activity.Type);
 
                 return new ActivityOnboardingParameters
                 {
