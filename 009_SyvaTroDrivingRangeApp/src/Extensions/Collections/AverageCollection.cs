@@ -100,7 +100,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
             if (item.Id == group.ReferenceItem.Id)
             {
                 var list = _listOfStrokes
-                    .Where(x => x.Club == item.Club)
+                    .Where(x => Grouping(group, x))
                     .ToList()
                     .OrderByDescending(x => x.Measurement.Time)
                     .ToList();

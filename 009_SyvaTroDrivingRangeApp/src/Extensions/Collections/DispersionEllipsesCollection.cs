@@ -128,7 +128,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
             if (item.Id == eLeaf.ReferenceItem.Id)
             {
                 var remainingConsistentItems = _listOfStrokes
-                    .Where(x => x.Club == item.Club)
+                    .Where(x => Grouping(eLeaf, x))
                     .OrderByDescending(x => x.Measurement.Time)
                     .ToList();
 
