@@ -691,7 +691,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
         /// </summary>
         private void UpdateClubItems(Club selectedClub)
         {
-            var enabledClubItems = _clubItems.Where(c => !c.IsHeaderItem);
+            var enabledClubItems = ClubItems.Where(c => !c.IsHeaderItem);
 
             foreach (var clubItem in enabledClubItems)
             {
