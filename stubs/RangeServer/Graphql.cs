@@ -1,5 +1,5 @@
 // Part of the RangeServer stand-in (see Program.cs): answers the GraphQL operations the app sends,
-// by operation name (the query texts are not in the project), from the same state as the REST calls
+// by operation name (the query texts are in 014/src/Queries/Graphql), from the same state as the REST calls
 // and in the response paths the client reads.
 using System;
 using System.Collections.Generic;
@@ -47,7 +47,8 @@ public static class Graphql
                     hidden.Hidden = !query.Contains("unhide", StringComparison.OrdinalIgnoreCase);
                 }
 
-                return new JsonObject { ["hideActivity"] = hidden != null };
+                var field = query.Contains("unhideActivity", StringComparison.OrdinalIgnoreCase) ? "unhideActivity" : "hideActivity";
+                return new JsonObject { [field] = hidden == null ? null : new JsonObject { ["id"] = hidden.Id } };
             case "ProfileStat":
                 return Me(new JsonObject
                 {
@@ -153,7 +154,8 @@ public static class Graphql
             ["type"] = (string)view["type"],
             ["resolution"] = (string)view["tags"]?["resolutionId"],
             ["image"] = view["image"] == null ? null : Image(view),
-            ["camera"] = view["camera"]?.DeepClone()
+            ["camera"] = view["camera"]?.DeepClone(),
+            ["tags"] = new JsonArray(view["tags"].AsObject().Select(t => (JsonNode)new JsonObject { ["key"] = t.Key, ["value"] = t.Value?.DeepClone() }).ToArray())
         };
         return new JsonObject
         {
@@ -209,11 +211,26 @@ public static class Graphql
             ["targetId"] = (string)stroke["targetId"],
             ["targetPosition"] = target == null ? null : new JsonArray((double)target["X"], (double)target["Y"], (double)target["Z"]),
             ["club"] = (string)stroke["club"],
-            ["measurement"] = stroke["measurement"].DeepClone(),
-            ["siteMeasurement"] = stroke["siteMeasurement"].DeepClone(),
-            ["proBallMeasurement"] = stroke["proBallMeasurement"].DeepClone(),
+            ["measurement"] = Measurement(stroke["measurement"]),
+            ["siteMeasurement"] = Measurement(stroke["siteMeasurement"]),
+            ["proBallMeasurement"] = Measurement(stroke["proBallMeasurement"]),
             ["player"] = new JsonObject { ["id"] = player?.Sub, ["name"] = player?.Nickname, ["isTempAccount"] = player?.Temp }
         };
+    }
+
+    /// <summary>
+    /// The site's measurement; its fits were measured and are valid over their whole time interval.
+    /// </summary>
+    private static JsonNode Measurement(JsonNode measurement)
+    {
+        var copy = measurement?.DeepClone();
+        foreach (var trajectory in copy?["ballTrajectory"]?.AsArray() ?? new JsonArray())
+        {
+            trajectory["measuredTimeInterval"] ??= trajectory["timeInterval"].DeepClone();
+            trajectory["validTimeInterval"] ??= trajectory["timeInterval"].DeepClone();
+        }
+
+        return copy;
     }
 
     private static JsonArray Friendships(State state, State.Account me, string status, bool? sentByMe) =>

@@ -59,7 +59,7 @@ namespace SyvaTro.DrivingRangeApp.IoC
             
             provider.RegisterTypeAsSingleton<IPropertyInfoService, PropertyInfoService>();
             provider.RegisterTypeAsSingleton<IParameterService, ParameterService>();
-            provider.RegisterTypeAsSingleton<IMeasurementValueService, ProMeasurementValueService>();
+            provider.RegisterTypeAsSingleton<IMeasurementValueService, MeasurementValueService>();
             provider.RegisterTypeAsSingleton<IProfileService, ProfileService>();
             provider.RegisterTypeAsSingleton<ISiteService, SiteService>();
             provider.RegisterTypeAsSingleton<IStrokeService, StrokeService>();
