@@ -16,11 +16,6 @@ namespace SyvaTro.Api.Devices
         public static readonly FirmwareUpdateProvider Stable = new FirmwareUpdateProvider();
         public static readonly FirmwareUpdateProvider Beta = new FirmwareUpdateProvider("beta");
 
-        /// <summary>
-        /// The update service's address; a run or test points it at a server of its own.
-        /// </summary>
-        public static string BaseUrl { get; set; } = "https://update.syvatro.dk";
-
         private readonly string _channel;
 
         public FirmwareUpdateProvider(string channel = null)
@@ -30,7 +25,7 @@ namespace SyvaTro.Api.Devices
 
         public async Task<FirmwareRelease> GetLatest(string modelType = "TMA3B")
         {
-            var query = new StringBuilder($"{BaseUrl}/api/software/{modelType}/");
+            var query = new StringBuilder($"https://update.syvatro.dk/api/software/{modelType}/");
             // The channel becomes a path segment before "latest", e.g. {modelType}/beta/latest.
             if (_channel != null)
                 query.Append(_channel).Append("/");

@@ -11,11 +11,6 @@ namespace SyvaTro.Api.Devices
     public static class LicenseUpdate
     {
         /// <summary>
-        /// The licence service's address; a run or test points it at a server of its own.
-        /// </summary>
-        public static string BaseUrl { get; set; } = "https://update.example";
-
-        /// <summary>
         /// Reads the serial number from the device, then fetches its licence from the update
         /// service.
         /// </summary>
@@ -32,7 +27,7 @@ namespace SyvaTro.Api.Devices
         {
             // Escaping keeps the serial to a single path segment; a null serial makes
             // EscapeDataString throw ArgumentNullException.
-            var requestUri = $"{BaseUrl}/api/license/{Uri.EscapeDataString(serialNumber)}";
+            var requestUri = $"https://update.example/api/license/{Uri.EscapeDataString(serialNumber)}";
 
             var httpClient = HttpFactory.Default.Create();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));

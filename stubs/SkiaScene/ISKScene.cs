@@ -1,5 +1,6 @@
-// Plain stand-in for SkiaScene's ISKScene (not served): the scene a gesture responder moves. Only the
-// Android render view drives a scene; the built code names the type and calls none of its members.
+// Plain stand-in for SkiaScene (not served): two 003 renderers import this namespace but use nothing
+// from it (only the Android gesture responder, out of the build, drives a scene); this empty
+// interface only lets that import resolve.
 namespace SkiaScene
 {
     public interface ISKScene

@@ -1,22 +1,8 @@
-// Stands in for the Xam.Animations package, which no registry here serves: an animation of a view's
-// opacity over a duration, as the view layer plays it.
-using System;
-
+// Stands in for the Xam.Animations package, which no registry here serves: an animation of a view,
+// which only the Android view layer plays; the built code hands it on and reads nothing from it.
 namespace Xam.Animations
 {
     public class TransformAnimation
     {
-        public TransformAnimation(TimeSpan duration, float fromOpacity, float toOpacity)
-        {
-            Duration = duration;
-            FromOpacity = fromOpacity;
-            ToOpacity = toOpacity;
-        }
-
-        public TimeSpan Duration { get; }
-
-        public float FromOpacity { get; }
-
-        public float ToOpacity { get; }
     }
 }

@@ -7,6 +7,7 @@ using SyvaTro.Graphics3D.Projection;
 using SyvaTro.Graphics3D.Skia;
 using SyvaTro.SkiaCore.Helper;
 using SkiaSharp;
+using SkiaScene;
 using SyvaTro.SkiaCore.Interaction;
 using SyvaTro.SkiaCore.Interfaces;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using SkiaSharp;
+using SkiaScene;
 using SyvaTro.SkiaCore.Interaction;
 using SyvaTro.SkiaCore.Interfaces;
 

@@ -11,16 +11,14 @@ namespace GraphQL.Client.Http
     public class GraphQLHttpClient : IDisposable
     {
         private readonly HttpClient _httpClient = new HttpClient();
+        private readonly GraphQLHttpClientOptions _options;
+        private readonly IGraphQLJsonSerializer _serializer;
 
         public GraphQLHttpClient(string endPoint, IGraphQLJsonSerializer serializer)
         {
-            Options = new GraphQLHttpClientOptions { EndPoint = new Uri(endPoint) };
-            JsonSerializer = serializer;
+            _options = new GraphQLHttpClientOptions { EndPoint = new Uri(endPoint) };
+            _serializer = serializer;
         }
-
-        public GraphQLHttpClientOptions Options { get; }
-
-        public IGraphQLJsonSerializer JsonSerializer { get; }
 
         public Task<GraphQLResponse<TResponse>> SendQueryAsync<TResponse>(GraphQLRequest request, CancellationToken cancellationToken = default)
             => SendAsync<TResponse>(request, cancellationToken);
@@ -40,7 +38,7 @@ namespace GraphQL.Client.Http
                 Variables = request.Variables
             };
 
-            using var message = httpRequest.ToHttpRequestMessage(Options, JsonSerializer);
+            using var message = httpRequest.ToHttpRequestMessage(_options, _serializer);
             using var reply = await _httpClient.SendAsync(message, cancellationToken).ConfigureAwait(false);
             var body = await reply.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
             if (!reply.IsSuccessStatusCode)
@@ -48,7 +46,7 @@ namespace GraphQL.Client.Http
                 throw new HttpRequestException($"GraphQL request failed with {(int)reply.StatusCode} {reply.ReasonPhrase}: {body}", null, reply.StatusCode);
             }
 
-            return JsonSerializer.DeserializeToResponse<TResponse>(body);
+            return _serializer.DeserializeToResponse<TResponse>(body);
         }
 
         public void Dispose() => _httpClient.Dispose();

@@ -23,17 +23,17 @@ namespace MvvmCross.Navigation
 
         public Task<bool> Navigate<TViewModel>(IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
             where TViewModel : IMvxViewModel
-            => Show(_locator.Load(typeof(TViewModel), null, null, null), presentationBundle);
+            => Show(_locator.Load(typeof(TViewModel), null, null, null));
 
         public Task<bool> Navigate<TViewModel, TParameter>(TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
             where TViewModel : IMvxViewModel<TParameter>
             => Navigate(typeof(TViewModel), param, presentationBundle, cancellationToken);
 
         public Task<bool> Navigate<TParameter>(Type viewModelType, TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
-            => Show(_locator.Load(viewModelType, param, null, null, null), presentationBundle);
+            => Show(_locator.Load(viewModelType, param, null, null, null));
 
         public Task<bool> Navigate(IMvxViewModel viewModel, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
-            => Show(viewModel, presentationBundle);
+            => Show(viewModel);
 
         /// <summary>
         /// False only when the host registered an IMvxViewFinder that has no view for it.
@@ -48,10 +48,9 @@ namespace MvvmCross.Navigation
         public Task<bool> ChangePresentation(MvxPresentationHint hint, CancellationToken cancellationToken = default)
             => Presenter.ChangePresentation(hint);
 
-        private static async Task<bool> Show(IMvxViewModel viewModel, IMvxBundle presentationBundle)
+        private static async Task<bool> Show(IMvxViewModel viewModel)
         {
-            var request = new MvxViewModelInstanceRequest(viewModel) { PresentationValues = presentationBundle?.Data };
-            var shown = await Presenter.Show(request);
+            var shown = await Presenter.Show(new MvxViewModelInstanceRequest(viewModel));
             if (viewModel.InitializeTask != null)
                 await viewModel.InitializeTask.Task;
             return shown;

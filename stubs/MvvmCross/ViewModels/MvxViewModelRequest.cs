@@ -1,6 +1,5 @@
 // Stands in for MvvmCross (not served here): what the presenter is asked to show.
 using System;
-using System.Collections.Generic;
 
 namespace MvvmCross.ViewModels
 {
@@ -12,11 +11,6 @@ namespace MvvmCross.ViewModels
         }
 
         public Type ViewModelType { get; }
-
-        /// <summary>
-        /// The presentation bundle's values, for the presenter.
-        /// </summary>
-        public IDictionary<string, string> PresentationValues { get; set; }
     }
 
     public class MvxViewModelRequest<TViewModel> : MvxViewModelRequest where TViewModel : IMvxViewModel
