@@ -14,7 +14,7 @@ public static class Assets
 
     /// <summary>
     /// Splash, top views per resolution, down-the-line and hit-it views per bay and resolution, and a
-    /// landing view per target; each view's Type is the name its image downloads under.
+    /// landing view per target, and the hit areas; each view's Type is the name its image downloads under.
     /// </summary>
     public static JsonObject Course(State state)
     {
@@ -22,7 +22,16 @@ public static class Assets
         var target = course["target"].AsArray().Select(v => (double)v).ToArray();
         var landing = target[0];
         var launch = new JsonArray();
-        foreach (var bay in state.Bays)
+        var areas = state.Seed["launchAreas"].AsArray().Select(a => (Id: (string)a["id"], Name: (string)a["name"], Points: a["points"].AsArray(),
+            Centre: Enumerable.Range(0, 3).Select(i => a["points"].AsArray().Average(p => (double)p[i])).ToArray())).ToList();
+        // Dynamic bays take their views from the nearest dynamic launch: each launch area's centre
+        // has one, and so has each spot hit from.
+        var centres = areas.Select(a => new JsonObject
+        {
+            ["id"] = a.Id, ["name"] = a.Name, ["isDynamic"] = true,
+            ["siteLocation"] = new JsonObject { ["X"] = a.Centre[0], ["Y"] = a.Centre[1], ["Z"] = a.Centre[2] }
+        });
+        foreach (var bay in state.Bays.Concat(centres))
         {
             var at = Point(bay["siteLocation"]);
             foreach (var angle in new[] { "downtheline", "hitit" })
@@ -34,6 +43,7 @@ public static class Assets
                     view["tags"]["bayId"] = (string)bay["id"];
                     view["tags"]["bayName"] = (string)bay["name"];
                     view["tags"]["angle"] = angle;
+                    view["tags"]["type"] = (bool?)bay["isDynamic"] == true ? "DynamicLaunch" : null;
                     view["siteLocation"] = new JsonArray(at[0], at[1], at[2]);
                     launch.Add(view);
                 }
@@ -41,6 +51,25 @@ public static class Assets
         }
 
         var depth = state.Targets.Max(t => (double)t["siteLocation"]["X"]);
+        // Hit areas, looked at from straight above: the whole range, and each launch area with its vertices.
+        var hitAreas = new JsonArray();
+        foreach (var resolution in Resolutions.Where(r => r.StartsWith("landscape")))
+        {
+            var top = View("top_hit_area_" + resolution, resolution, new[] { depth * 0.6, depth * 1.2, 0 }, new[] { depth * 0.6, 0, 0 });
+            top["tags"]["type"] = "TopHitArea";
+            hitAreas.Add(top);
+            foreach (var area in areas)
+            {
+                var span = area.Points.Max(p => Math.Max(Math.Abs((double)p[0] - area.Centre[0]), Math.Abs((double)p[2] - area.Centre[2])));
+                var view = View($"hit_area_{area.Id}_{resolution}", resolution, new[] { area.Centre[0], 4 * span, area.Centre[2] }, area.Centre);
+                view["tags"]["type"] = "HitArea";
+                view["tags"]["hitAreaId"] = area.Id;
+                view["tags"]["hitAreaName"] = area.Name;
+                view["vertices"] = area.Points.DeepClone();
+                hitAreas.Add(view);
+            }
+        }
+
         return new JsonObject
         {
             ["name"] = (string)course["name"],
@@ -56,7 +85,8 @@ public static class Assets
                 ["tags"] = new JsonObject { ["targetId"] = (string)t["id"], ["targetName"] = (string)t["name"] },
                 ["siteLocation"] = new JsonArray(Point(t["siteLocation"]).Select(v => (JsonNode)v).ToArray())
             }).ToArray()),
-            ["heights"] = course["heights"].DeepClone()
+            ["heights"] = course["heights"].DeepClone(),
+            ["hitAreas"] = hitAreas
         };
     }
 
@@ -67,7 +97,7 @@ public static class Assets
     public static byte[] Image(State state, string type)
     {
         var course = Course(state);
-        var image = new[] { course["splash"] }.Concat(course["launch"].AsArray()).Concat(course["top"].AsArray())
+        var image = new[] { course["splash"] }.Concat(course["launch"].AsArray()).Concat(course["top"].AsArray()).Concat(course["hitAreas"].AsArray())
             .FirstOrDefault(v => (string)v["type"] == type)?["image"];
         if (image == null)
         {

@@ -318,6 +318,23 @@ site.MapDelete("/sessions/{id}/strokes/{strokeId}", Authed((ctx, me, body) =>
     return Results.Ok(new { });
 }));
 
+// subscribe_/unsubscribe_dynamicbay_launch_measurements: the session's socket with the posted
+// connection id starts or stops getting a DynamicBayLaunchMeasurementEvent for each ball hit on the grass.
+foreach (var (verb, listen) in new[] { ("subscribe", true), ("unsubscribe", false) })
+{
+    site.MapPost($"/sessions/{{id}}/dynamicbay_launch_measurements/{verb}", Authed((ctx, me, body) =>
+    {
+        var session = MySession(ctx, me);
+        if (session is not { Ended: false })
+        {
+            return Results.NotFound();
+        }
+
+        _ = listen ? session.LaunchListeners.Add((string)body["connectionId"]) : session.LaunchListeners.Remove((string)body["connectionId"]);
+        return Results.Ok(new { });
+    }));
+}
+
 // The session websocket (the session's all_notifications link).
 site.Map("/sessions/{id}/notifications", async (HttpContext ctx, string id) =>
 {
@@ -576,8 +593,22 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
         return Fail(403, "Forbidden", "Simulating shots needs the dr:simulator scope.");
     }
 
+    // A ball hit on the grass (dynamicBay, at dynamicBayLocation in a launch area) is announced as a
+    // launch from its spot, the dynamic bay there; it is a stroke only once an activity holds the spot.
+    var spot = (bool?)body["dynamicBay"] == true ? state.DynamicBay(body["dynamicBayLocation"]) : null;
+    if ((bool?)body["dynamicBay"] == true && spot == null)
+    {
+        return Fail(400, "OutsideLaunchAreas", "Give dynamicBayLocation [x, y, z] inside a launch area.");
+    }
+
+    var launched = spot == null ? null : state.AnnounceLaunch(spot);
+    if ((bool?)launched?["isBayClaimable"] == true)
+    {
+        return Results.Json(launched);
+    }
+
     var busy = state.Bays.Select(b => (string)b["id"]).Where(b => state.ActivityOnBay(b) != null).ToList();
-    var bayId = (string)body["bayId"]
+    var bayId = (string)spot?["id"] ?? (string)body["bayId"]
                 ?? state.Activities.Where(a => a.EndedAt == null).SelectMany(a => a.Players).FirstOrDefault(p => p.Sub == me.Sub)?.BayId
                 ?? (busy.Count == 1 ? busy[0] : null);
     var activity = bayId == null ? null : state.ActivityOnBay(bayId);

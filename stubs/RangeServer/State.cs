@@ -198,12 +198,91 @@ public class State
         var view = bay.DeepClone().AsObject();
         var id = (string)bay["id"];
         var occupied = ActivityOnBay(id) != null;
-        view["isDynamic"] = false;
+        view["isDynamic"] = (bool?)bay["isDynamic"] == true;
         view["isOccupied"] = occupied;
         view["isClaimable"] = !occupied;
         view["availability"] = occupied ? "Occupied" : "Available";
         view["_links"] = Links(("add_player", "POST", $"{baseUrl}/api/bays/{id}/players"), ("select_player", "POST", $"{baseUrl}/api/bays/{id}/current_player"));
         return view;
+    }
+
+    /// <summary>
+    /// The dynamic bay (a spot on the grass) that a ball launched at the site location [x, y, z] is
+    /// hit from: a dynamic bay within a metre of it, else a new one there. Null when the location
+    /// lies in no launch area.
+    /// </summary>
+    public JsonObject DynamicBay(JsonNode location)
+    {
+        var at = (location as JsonArray)?.Select(v => (double)v).ToArray();
+        if (at?.Length != 3 || !Seed["launchAreas"].AsArray().Any(a => Inside(a["points"].AsArray(), at[0], at[2])))
+        {
+            return null;
+        }
+
+        var dynamicBays = Bays.Where(b => (bool?)b["isDynamic"] == true).ToList();
+        var bay = dynamicBays.FirstOrDefault(b => Math.Abs((double)b["siteLocation"]["X"] - at[0]) < 1 && Math.Abs((double)b["siteLocation"]["Z"] - at[2]) < 1);
+        if (bay == null)
+        {
+            var number = dynamicBays.Count + 1;
+            bay = new JsonObject
+            {
+                ["id"] = "dynamic-bay-" + number,
+                ["name"] = "Grass " + number,
+                ["description"] = "",
+                ["siteLocation"] = new JsonObject { ["X"] = at[0], ["Y"] = at[1], ["Z"] = at[2] },
+                ["isDynamic"] = true
+            };
+            bay["worldLocation"] = World(bay["siteLocation"]);
+            Bays.Add(bay);
+        }
+
+        return bay;
+    }
+
+    /// <summary>
+    /// Sends a DynamicBayLaunchMeasurementEvent for a ball hit from the dynamic bay to every socket
+    /// whose session listens for them; gives its payload.
+    /// </summary>
+    public JsonObject AnnounceLaunch(JsonObject bay)
+    {
+        var at = bay["siteLocation"];
+        var occupied = ActivityOnBay((string)bay["id"]) != null;
+        var launch = new JsonObject
+        {
+            ["id"] = Guid.NewGuid().ToString(),
+            ["bayId"] = (string)bay["id"],
+            ["bayName"] = (string)bay["name"],
+            ["bayPosition"] = new JsonArray((double)at["X"], (double)at["Y"], (double)at["Z"]),
+            ["teePosition"] = new JsonArray((double)at["X"], (double)at["Y"], (double)at["Z"]),
+            ["isOccupied"] = occupied,
+            ["isBayClaimable"] = !occupied,
+            ["timestamp"] = DateTimeOffset.UtcNow
+        };
+        var text = Envelope("DynamicBayLaunchMeasurementEvent", launch);
+        foreach (var session in Sessions.Where(s => !s.Ended))
+        {
+            session.Sockets.Where(s => session.LaunchListeners.Contains(s.ConnectionId)).ToList().ForEach(s => s.Post(text));
+        }
+
+        return launch;
+    }
+
+    /// <summary>
+    /// Whether the point (x, z) lies in the polygon of [x, y, z] points (even-odd rule).
+    /// </summary>
+    private static bool Inside(JsonArray polygon, double x, double z)
+    {
+        var inside = false;
+        for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
+        {
+            double xi = (double)polygon[i][0], zi = (double)polygon[i][2], xj = (double)polygon[j][0], zj = (double)polygon[j][2];
+            if ((zi > z) != (zj > z) && x < (xj - xi) * (z - zi) / (zj - zi) + xi)
+            {
+                inside = !inside;
+            }
+        }
+
+        return inside;
     }
 
     public JsonObject SessionView(string baseUrl, Session session)
@@ -223,6 +302,8 @@ public class State
                 ("create_activity", "POST", path + "/activities"),
                 ("incoming_invitations", "GET", path + "/invitations/incoming"),
                 ("strokes", "GET", path + "/strokes"),
+                ("subscribe_dynamicbay_launch_measurements", "POST", path + "/dynamicbay_launch_measurements/subscribe"),
+                ("unsubscribe_dynamicbay_launch_measurements", "POST", path + "/dynamicbay_launch_measurements/unsubscribe"),
                 ("all_notifications", "GET", "ws" + path.Substring(4) + "/notifications"))
         };
     }
@@ -387,6 +468,8 @@ public class State
         public DateTimeOffset LastSeen { get; set; } = DateTimeOffset.UtcNow;
         public bool Ended => EndedAt != null;
         public List<Socket> Sockets { get; } = new();
+        // The connection ids of the session's sockets that listen for dynamic-bay launches.
+        public HashSet<string> LaunchListeners { get; } = new();
     }
 
     public class Activity
