@@ -143,7 +143,7 @@ namespace SyvaTro.Api.Range
         }
 
         [Obsolete("use SubscribeToDynamicBayMeasurements")]
-        public Task SubscribeToDynamicBayLaunchMeasurements(CancellationToken cancellationToken = default(CancellationToken), string apiVersion="1.0")
+        public async Task SubscribeToDynamicBayLaunchMeasurements(CancellationToken cancellationToken = default(CancellationToken), string apiVersion="1.0")
         {
             CheckIfDisposed();
             // Returns a completed task instead of throwing when there is no socket, so callers
@@ -151,17 +151,22 @@ namespace SyvaTro.Api.Range
             if (_webSocket == null)
             {
                 _logger.LogInformation("Can not subscribe to DynamicBayLaunchMeasurements because there is no websocket connection");
-                return Task.CompletedTask;
+                return;
             }
 
             // The connection id only arrives with ConnectionEstablishedEvent after the socket
-            // opens. Subscribing between OpenAsync and that event lands here.
+            // opens. Subscribing between OpenAsync and that event waits up to 5 s for it, then lands here.
+            for (var wait = 0; wait < 100 && string.IsNullOrWhiteSpace(WebsocketConnectionId); wait++)
+            {
+                await Task.Delay(50, cancellationToken).ConfigureAwait(false);
+            }
+
             if (string.IsNullOrWhiteSpace(WebsocketConnectionId))
             {
                 _logger.LogCritical("Can not subscribe to DynamicBayLaunchMeasurements because there is no WebsocketConnectionId, but there is an open websocket");
-                return Task.CompletedTask;
+                return;
             }
-            return _rangeClient.SessionApi.SubscribeToDynamicBayLaunchMeasurements(Session, WebsocketConnectionId, Login, cancellationToken, apiVersion);
+            await _rangeClient.SessionApi.SubscribeToDynamicBayLaunchMeasurements(Session, WebsocketConnectionId, Login, cancellationToken, apiVersion).ConfigureAwait(false);
         }
 
         public Task SubscribeToDynamicBayMeasurements(CancellationToken cancellationToken = default(CancellationToken), string apiVersion="1.0")
