@@ -103,7 +103,9 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
             }
 
             var tasks = new List<Task>();
-            foreach (var hitArea in hitAreas)
+            // Each hit area is listed once per resolution but looked up for this device's, so each
+            // id is downloaded once; two downloads of one file would clash.
+            foreach (var hitArea in hitAreas.DistinctBy(h => h.Tags.HitAreaId))
             {
                 // Throws on the first hit area that has no view for this device, which stops the
                 // loop before anything is awaited. Downloads already started keep running.
