@@ -2,19 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Numerics;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
+using SkiaSharp;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
 using SyvaTro.DrivingRangeApp.Host;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
+using SyvaTro.DrivingRangeApp.Skia.Renderers;
 using SyvaTro.DrivingRangeApp.ViewModels.Home;
 using SyvaTro.DrivingRangeApp.ViewModels.Membership;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice;
+using SyvaTro.Graphics3D.Skia;
+using SyvaTro.SkiaCore.Interaction;
+using SyvaTro.SkiaCore.Skia3dRenderings;
 using Xunit;
 
 namespace SyvaTro.Tests.App.Jobs
@@ -67,6 +73,49 @@ namespace SyvaTro.Tests.App.Jobs
             var session = app.Resolve<ISessionService>();
             Assert.Equal(("bay-2", "urn:syvatro:dr:practice:1"), (session.Bay.Id, session.CurrentActivity.Type));
             Assert.Equal("bay-2", app.Resolve<INavigationFlowService>().LastSelectedBay.Bay.Id);
+        }
+
+        /// <summary>
+        /// J4 on a Dynamic site: a ball hit on the grass shows its spot on the hit-area map; tapping
+        /// the spot and confirming claims it as a dynamic bay, the practice starts on it and the
+        /// next ball from there lands in the table.
+        /// </summary>
+        [Fact]
+        public async Task ClaimingASpotOnTheGrassStartsThePracticeOnThatDynamicBay()
+        {
+            await using var app = await AppTestHost.StartAsync(changeSeed: seed =>
+            {
+                GrantMembership(seed);
+                seed["site"]["bayType"] = "Dynamic";
+            });
+            await Golfer.SignInAsync(app);
+            await HomeAsync(app);
+            await app.Send("StartPracticeCommand");
+            var location = await app.WaitFor<DynamicBayLocationViewModel>();
+            var site = app.Resolve<ISiteService>();
+            var spot = new[] { 0.5, 0, 3 };
+            Task Grass() => site.SimulateShot(new SimulateShotRequest { DynamicBay = true, DynamicBayLocation = spot, Carry = 100, NotRandom = true, SpeedFactor = 20, SkipLiveMeasurements = true });
+            // The screen listens for launches once it has appeared; balls hit before then go unseen.
+            for (var i = 0; i < 20 && !location.CanClearShots; i++)
+            {
+                await Grass();
+                await Task.Delay(500);
+            }
+
+            // A tap on the map as the render view gives it: a frame is drawn, then the spot's pixel
+            // is touched.
+            var renderer = (SkiaScene3dRenderer)location.RenderViewModel.Renderer;
+            using var frame = renderer.GetCurrentCanvasAsBitmap(new SKRect(0, 0, 1920, 1080));
+            new SkiaRenderer(new SKCanvas(frame), renderer.Camera).GetPixelPosition(new Vector3(0.5f, 0, 3), out var pixel);
+            renderer.ChildRenderings.OfType<BayLocationRendering>().Single().OnTouch(Guid.NewGuid(), pixel.X, pixel.Y, TouchActionType.Up);
+            Assert.True(location.CanIdentify);
+
+            await app.Send("YesCommand");
+            var practice = await app.WaitFor<PracticeViewModel>();
+            var session = app.Resolve<ISessionService>();
+            Assert.Equal(("dynamic-bay-1", true, "urn:syvatro:dr:practice:1"), (session.Bay.Id, session.Bay.IsDynamic, session.CurrentActivity.Type));
+            await Grass();
+            await AppTestHost.WaitUntil(() => practice.CurrentCollection.Count() == 1);
         }
 
         /// <summary>
