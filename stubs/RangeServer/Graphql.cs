@@ -17,17 +17,20 @@ public static class Graphql
         {
             case "ActivityList":
                 var kinds = (variables["activityKinds"] as JsonArray)?.Select(k => (string)k).ToList();
+                var includeHidden = (bool?)variables["includeHidden"] == true;
                 var mine = state.Activities
-                    .Where(a => a.Players.Any(p => p.Sub == me.Sub) && ((bool?)variables["includeHidden"] == true || !a.Hidden))
-                    .Where(a => kinds == null || kinds.Contains(Kind(a)))
-                    .OrderByDescending(a => a.CreatedAt).ToList();
+                    .Where(a => a.Players.Any(p => p.Sub == me.Sub) && (includeHidden || !a.Hidden))
+                    .Select(a => Activity(state, me, a, baseUrl))
+                    .Concat(History.Of(state, me).Where(a => includeHidden || (bool?)a["hidden"] != true).Select(a => History.Node(state, a, baseUrl)))
+                    .Where(a => kinds == null || kinds.Contains((string)a["kind"]))
+                    .OrderByDescending(a => (DateTimeOffset)a["time"]).ToList();
                 var skip = (int?)variables["skip"] ?? 0;
                 var take = (int?)variables["take"] ?? 30;
                 return Me(new JsonObject
                 {
                     ["activities"] = new JsonObject
                     {
-                        ["items"] = new JsonArray(mine.Skip(skip).Take(take).Select(a => (JsonNode)Activity(state, me, a, baseUrl)).ToArray()),
+                        ["items"] = new JsonArray(mine.Skip(skip).Take(take).ToArray()),
                         ["pageInfo"] = new JsonObject { ["hasNextPage"] = skip + take < mine.Count, ["hasPreviousPage"] = skip > 0 },
                         ["totalCount"] = mine.Count
                     }
@@ -39,7 +42,8 @@ public static class Graphql
             case "RangeGameReport":
             case "RangePracticeReport":
                 var activity = state.Activities.FirstOrDefault(a => a.Id == (string)variables["id"] && a.Players.Any(p => p.Sub == me.Sub));
-                return new JsonObject { ["node"] = activity == null ? null : Activity(state, me, activity, baseUrl) };
+                var past = History.Of(state, me).FirstOrDefault(a => (string)a["id"] == (string)variables["id"]);
+                return new JsonObject { ["node"] = activity != null ? Activity(state, me, activity, baseUrl) : past == null ? null : History.Node(state, past, baseUrl) };
             case "HideActivityMutation":
                 var hidden = state.Activities.FirstOrDefault(a => a.Id == (string)variables["id"] && a.Players.Any(p => p.Sub == me.Sub));
                 if (hidden != null)
@@ -47,13 +51,23 @@ public static class Graphql
                     hidden.Hidden = !query.Contains("unhide", StringComparison.OrdinalIgnoreCase);
                 }
 
+                var hiddenPast = History.Of(state, me).FirstOrDefault(a => (string)a["id"] == (string)variables["id"]);
+                if (hiddenPast != null)
+                {
+                    hiddenPast["hidden"] = !query.Contains("unhide", StringComparison.OrdinalIgnoreCase);
+                }
+
                 var field = query.Contains("unhideActivity", StringComparison.OrdinalIgnoreCase) ? "unhideActivity" : "hideActivity";
-                return new JsonObject { [field] = hidden == null ? null : new JsonObject { ["id"] = hidden.Id } };
+                var hiddenId = hidden?.Id ?? (string)hiddenPast?["id"];
+                return new JsonObject { [field] = hiddenId == null ? null : new JsonObject { ["id"] = hiddenId } };
             case "ProfileStat":
+                // The account's course rounds, newest first: their scorecards and the stats their shots give.
+                var rounds = History.Of(state, me).Where(a => (string)a["kind"] == "COURSE_PLAY").OrderByDescending(a => (DateTimeOffset)a["time"])
+                    .Select(a => History.Scorecard(state, a, baseUrl)).ToList();
                 return Me(new JsonObject
                 {
-                    ["scorecards"] = new JsonArray(),
-                    ["stat"] = new JsonArray(),
+                    ["scorecards"] = new JsonArray(rounds.Select(r => (JsonNode)new JsonObject { ["grossScore"] = r["grossScore"].DeepClone() }).ToArray()),
+                    ["stat"] = new JsonArray(rounds.Select(r => (JsonNode)History.RoundStat(r)).ToArray()),
                     ["friends"] = new JsonObject { ["accepted"] = Friendships(state, me, "ACCEPTED", null), ["received"] = Friendships(state, me, "PENDING", false) },
                     ["profile"] = Privacy(me)
                 });
@@ -221,7 +235,7 @@ public static class Graphql
     /// <summary>
     /// The site's measurement; its fits were measured and are valid over their whole time interval.
     /// </summary>
-    private static JsonNode Measurement(JsonNode measurement)
+    public static JsonNode Measurement(JsonNode measurement)
     {
         var copy = measurement?.DeepClone();
         foreach (var trajectory in copy?["ballTrajectory"]?.AsArray() ?? new JsonArray())

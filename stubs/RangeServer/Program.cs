@@ -1,6 +1,7 @@
 // Stand-in for the servers the driving-range app talks to and that can't be had here: the venue site
 // server, the cloud API, the login server (password and refresh-token grants, an OIDC code+PKCE
-// provider), the GraphQL API and the session websocket, with the simulator API as the shot source.
+// provider), the GraphQL API, the session websocket and the portal's terms and privacy texts, with the
+// simulator API as the shot source.
 // One port serves all three base URLs (SiteBaseUrl, CloudAPIBaseUrl, CloudLoginBaseUrl): GET /api
 // holds the union of their links. State is in memory, seeded from seed.json (State.cs); every answer
 // is computed from it and from what was posted.
@@ -823,6 +824,12 @@ cloud.MapPost("/pincodes", Authed((ctx, me, body) =>
 }));
 
 app.MapHub<PinHub>("/hubs/pin");
+
+// ---- Portal: the privacy notice and the terms the settings show, as the seed words them ----
+
+app.MapGet("/api/properties/GetPrivacyPolicy", () => Results.Json(new[] { new { value = (string)state.Seed["portalTexts"]["privacyPolicy"] } }));
+
+app.MapGet("/api/properties/GetTermsAndConditions", () => Results.Json(new[] { new { value = (string)state.Seed["portalTexts"]["termsAndConditions"] } }));
 
 // ---- Login server: account API ----
 

@@ -32,6 +32,8 @@ public class State
     public List<Account> Accounts { get; } = new();
     public List<Session> Sessions { get; } = new();
     public List<Activity> Activities { get; } = new();
+    // Past activities of accounts from their other devices (course rounds, sessions, tests), as seeded.
+    public List<JsonObject> PastActivities { get; }
     public List<Invitation> Invitations { get; } = new();
     public List<Friendship> Friendships { get; } = new();
     public Dictionary<string, Grant> Grants { get; } = new();
@@ -40,6 +42,7 @@ public class State
     private State(JsonObject seed)
     {
         Seed = seed;
+        PastActivities = seed["pastActivities"]?.AsArray().Select(a => a.AsObject()).ToList() ?? new List<JsonObject>();
         Bays = seed["bays"].AsArray().Select(b => b.AsObject()).ToList();
         Targets = seed["targets"].AsArray().Select(t => t.AsObject()).ToList();
         Bays.ForEach(b => b["worldLocation"] = World(b["siteLocation"]));
