@@ -50,12 +50,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities {
             );
 
         /// <summary>
-        /// Falls back to a single chart entry built from the combine score when base processing
-        /// produced no chart data.
+        /// Adds the chart of the targets' scores that base processing collected, with the combine
+        /// score as its average.
         /// </summary>
         protected override void ProcessStrokes() {
             base.ProcessStrokes();
-            if (ChartList.IsNullOrEmpty()) {
+            if (!ChartList.IsNullOrEmpty()) {
                 AddChartData(ChartList, _combineItem?.score ?? 0);
             }
         }

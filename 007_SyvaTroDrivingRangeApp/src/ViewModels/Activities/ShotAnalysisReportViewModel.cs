@@ -70,6 +70,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
             PracticeTablePropertyInfoService = new ProTablePropertyInfoService();
             MeasurementValueService = new ProMeasurementValueService(sessionService);
             ParameterService = new ProParameterService();
+            // Pro measurements carry no CarryActual: the club cards average their Carry.
+            UseCarryActual = false;
             PracticeReportBottomBarModel = new ShotAnalysisBottomBarModel();
             _defaultValuesFormat = "N1";
             SkiaRenderViewModel = new ShotAnalysisRendererViewModel(platformHelperService.GetDeviceScale(), sceneReaderService, imageLoader);

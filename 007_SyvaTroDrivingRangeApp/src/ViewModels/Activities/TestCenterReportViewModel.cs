@@ -47,11 +47,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities {
             );
 
         /// <summary>
-        /// When base processing left the chart empty, one entry is added from the average score.
+        /// Adds the chart of the targets' scores that base processing collected, with the average
+        /// score as its average.
         /// </summary>
         protected override void ProcessStrokes() {
             base.ProcessStrokes();
-            if (ChartList.IsNullOrEmpty()) {
+            if (!ChartList.IsNullOrEmpty()) {
                 AddChartData(ChartList, _testItem?.avgScore ?? 0);
             }
         }
