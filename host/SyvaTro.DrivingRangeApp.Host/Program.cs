@@ -10,8 +10,8 @@ namespace SyvaTro.DrivingRangeApp.Host
 {
     /// <summary>
     /// Starts the app on the console. Settings come from the command line (--Name=value) or else the
-    /// environment: SiteBaseUrl, CloudAPIBaseUrl and CloudLoginBaseUrl, written into the app's
-    /// settings before it starts, and the data folder, --DataDir or SYVATRO_DATA_DIR.
+    /// environment: SiteBaseUrl, CloudAPIBaseUrl, CloudLoginBaseUrl and PortalBaseUrl, written into the
+    /// app's settings before it starts, and the data folder, --DataDir or SYVATRO_DATA_DIR.
     /// </summary>
     public static class Program
     {
@@ -44,7 +44,8 @@ namespace SyvaTro.DrivingRangeApp.Host
             {
                 (nameof(settings.SiteBaseUrl), uri => settings.SiteBaseUrl = uri),
                 (nameof(settings.CloudAPIBaseUrl), uri => settings.CloudAPIBaseUrl = uri),
-                (nameof(settings.CloudLoginBaseUrl), uri => settings.CloudLoginBaseUrl = uri)
+                (nameof(settings.CloudLoginBaseUrl), uri => settings.CloudLoginBaseUrl = uri),
+                (nameof(settings.PortalBaseUrl), uri => settings.PortalBaseUrl = uri)
             })
             {
                 if (!string.IsNullOrEmpty(Setting(name)))

@@ -179,7 +179,7 @@ namespace SyvaTro.Tests.App
             settings?.Invoke(new SettingsService());
             var started = _input.NextRead;
             var url = "=" + ServerUrl.AbsoluteUri;
-            _host = Program.RunAsync(new[] { "--DataDir=" + DataFolder, "--SiteBaseUrl" + url, "--CloudAPIBaseUrl" + url, "--CloudLoginBaseUrl" + url }, _input, _output);
+            _host = Program.RunAsync(new[] { "--DataDir=" + DataFolder, "--SiteBaseUrl" + url, "--CloudAPIBaseUrl" + url, "--CloudLoginBaseUrl" + url, "--PortalBaseUrl" + url }, _input, _output);
             if (await Task.WhenAny(started, _host) == _host)
             {
                 await _host;

@@ -12,7 +12,7 @@ namespace SyvaTro.DrivingRangeApp.Helpers
 {
     public static class HttpClientHelper
     {
-        public static System.Net.Http.HttpClient HttpClient { get; set; }
+        public static System.Net.Http.HttpClient HttpClient { get; set; } = new System.Net.Http.HttpClient();
 
         private static readonly JsonSerializer _serializer = new JsonSerializer();
 

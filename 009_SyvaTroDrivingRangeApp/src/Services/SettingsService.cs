@@ -57,6 +57,12 @@ namespace SyvaTro.DrivingRangeApp.Services
             set => SetUri(nameof(GolfPortalBaseUrl), value);
         }
 
+        public Uri PortalBaseUrl
+        {
+            get => GetUri(nameof(PortalBaseUrl), default);
+            set => SetUri(nameof(PortalBaseUrl), value);
+        }
+
         public string AccountId
         {
             get => Preferences.Get(nameof(AccountId), default(string));

@@ -274,11 +274,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
         {
             // The second argument is passed through to the helper unchanged; a null result leaves
             // the field as it was, so a failed fetch keeps the old text rather than clearing it.
-            var accessTokenPrivacy = await HttpClientHelper.GetListAsync<TermsAndConditions>("https://range-portal.example/api/properties/GetPrivacyPolicy", 10);
+            var portal = _settingsService.PortalBaseUrl?.ToString() ?? "https://range-portal.example/";
+            var accessTokenPrivacy = await HttpClientHelper.GetListAsync<TermsAndConditions>(portal + "api/properties/GetPrivacyPolicy", 10);
             if (accessTokenPrivacy != null)
                 _htmlSourcePrivacy = accessTokenPrivacy.Value;
 
-            var accessTokenTerms = await HttpClientHelper.GetListAsync<TermsAndConditions>("https://range-portal.example/api/properties/GetTermsAndConditions", 10);
+            var accessTokenTerms = await HttpClientHelper.GetListAsync<TermsAndConditions>(portal + "api/properties/GetTermsAndConditions", 10);
             if (accessTokenTerms != null)
                 _htmlSourceTerms = accessTokenTerms.Value;
         }

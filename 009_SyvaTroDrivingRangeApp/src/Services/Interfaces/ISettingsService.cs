@@ -27,6 +27,12 @@ namespace SyvaTro.DrivingRangeApp.Services.Interfaces
 
         Uri GolfPortalBaseUrl { get; set; }
 
+        /// <summary>
+        /// Where the settings screens fetch the terms and the privacy notice; null for the portals
+        /// they name.
+        /// </summary>
+        Uri PortalBaseUrl { get; set; }
+
         string AccountId { get; set; }
 
         /// <summary>

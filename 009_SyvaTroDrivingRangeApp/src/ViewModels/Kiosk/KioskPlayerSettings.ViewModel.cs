@@ -298,13 +298,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Kiosk
         /// </summary>
         private async Task LoadHtml()
         {
-            var privacyNotice = await HttpClientHelper.GetListAsync<Models.TermsAndConditions.TermsAndConditions>("https://portal.example/api/properties/GetPrivacyPolicy", 10);
+            var portal = _settingsService.PortalBaseUrl?.ToString() ?? "https://portal.example/";
+            var privacyNotice = await HttpClientHelper.GetListAsync<Models.TermsAndConditions.TermsAndConditions>(portal + "api/properties/GetPrivacyPolicy", 10);
             if (privacyNotice != null)
             {
                 _htmlSourcePrivacy = privacyNotice.Value;
             }
             
-            var termsAndConditions = await HttpClientHelper.GetListAsync<Models.TermsAndConditions.TermsAndConditions>("https://portal.example/api/properties/GetTermsAndConditions", 10);
+            var termsAndConditions = await HttpClientHelper.GetListAsync<Models.TermsAndConditions.TermsAndConditions>(portal + "api/properties/GetTermsAndConditions", 10);
             if (termsAndConditions != null)
             {
                 _htmlSourceTerms = termsAndConditions.Value;

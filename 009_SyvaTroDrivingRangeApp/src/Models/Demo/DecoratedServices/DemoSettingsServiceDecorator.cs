@@ -229,6 +229,12 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
             set => _decoratedService.GolfPortalBaseUrl = value;
         }
 
+        public Uri PortalBaseUrl
+        {
+            get => _decoratedService.PortalBaseUrl;
+            set => _decoratedService.PortalBaseUrl = value;
+        }
+
         public string AccountId
         {
             get => DemoService.Enabled ? _accountId : _decoratedService.AccountId;
