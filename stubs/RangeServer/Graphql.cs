@@ -68,7 +68,7 @@ public static class Graphql
                         ["sent"] = Friendships(state, me, "PENDING", true),
                         ["received"] = Friendships(state, me, "PENDING", false)
                     },
-                    ["playedWith"] = new JsonArray(playedWith.Select(a => (JsonNode)new JsonObject { ["person"] = Person(a) }).ToArray())
+                    ["playedWith"] = new JsonArray(playedWith.Select(a => (JsonNode)People(state, me, a)).ToArray())
                 });
             case "SearchFriends":
                 var term = (string)variables["searchTerm"] ?? "";
@@ -79,7 +79,7 @@ public static class Graphql
                 {
                     ["friends"] = new JsonObject
                     {
-                        ["persons"] = new JsonObject { ["items"] = new JsonArray(found.Select(a => (JsonNode)new JsonObject { ["person"] = Person(a) }).ToArray()) }
+                        ["persons"] = new JsonObject { ["items"] = new JsonArray(found.Select(a => (JsonNode)People(state, me, a)).ToArray()) }
                     }
                 });
             case "AddFriend":
@@ -93,8 +93,9 @@ public static class Graphql
                 state.Friendships.Add(friendship);
                 return Me(new JsonObject { ["friends"] = new JsonObject { ["addFriend"] = Friendship(state, me, friendship) } });
             case "FriendshipRequest":
-                var request = state.Friendships.FirstOrDefault(f => f.Id == (string)variables["friendshipId"] && (f.FromSub == me.Sub || f.ToSub == me.Sub));
                 var answer = new[] { "accept", "decline", "cancel" }.FirstOrDefault(a => query.Contains(a, StringComparison.OrdinalIgnoreCase));
+                // Only the one asked accepts or declines; either side cancels a request or ends a friendship.
+                var request = state.Friendships.FirstOrDefault(f => f.Id == (string)variables["friendshipId"] && (f.ToSub == me.Sub || answer == "cancel" && f.FromSub == me.Sub));
                 if (request == null || answer == null)
                 {
                     return null;
@@ -247,11 +248,26 @@ public static class Graphql
             ["status"] = friendship.Status,
             ["friends"] = new JsonArray(new JsonObject
             {
-                ["friend"] = new JsonObject { ["id"] = friendship.Id, ["status"] = friendship.Status, ["createdAt"] = friendship.CreatedAt },
+                ["friend"] = FriendLink(friendship),
                 ["person"] = Person(other)
             })
         };
     }
+
+    /// <summary>
+    /// The open request between the two, or their friendship; null when there is neither.
+    /// </summary>
+    private static State.Friendship Between(State state, State.Account me, State.Account other) =>
+        state.Friendships.LastOrDefault(f => (f.FromSub == me.Sub && f.ToSub == other.Sub || f.FromSub == other.Sub && f.ToSub == me.Sub) && (f.Status == "PENDING" || f.Status == "ACCEPTED"));
+
+    private static JsonObject People(State state, State.Account me, State.Account other) => new()
+    {
+        ["friend"] = FriendLink(Between(state, me, other)),
+        ["person"] = Person(other)
+    };
+
+    private static JsonObject FriendLink(State.Friendship friendship) =>
+        friendship == null ? null : new JsonObject { ["id"] = friendship.Id, ["status"] = friendship.Status, ["createdAt"] = friendship.CreatedAt };
 
     private static JsonObject Person(State.Account account) => new()
     {

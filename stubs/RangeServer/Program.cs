@@ -997,7 +997,8 @@ app.MapGet("/.well-known/openid-configuration", (HttpContext ctx) =>
 app.MapGet("/.well-known/openid-configuration/jwks", () => Results.Json(state.Jwt.KeySet()));
 
 // authorize: with a valid username and password (query parameters, or the form this page shows) it
-// redirects to redirect_uri with a code; the token endpoint exchanges the code, checking PKCE.
+// redirects to redirect_uri with a code; the token endpoint exchanges the code, checking PKCE. With
+// prompt=create the page signs up: the name and password make a new account.
 app.MapMethods("/connect/authorize", new[] { "GET", "POST" }, async (HttpContext ctx) =>
 {
     var form = ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : null;
@@ -1009,16 +1010,24 @@ app.MapMethods("/connect/authorize", new[] { "GET", "POST" }, async (HttpContext
     }
 
     State.Account account;
+    var signUp = Param("prompt") == "create";
+    var taken = false;
     lock (state)
     {
         account = state.Accounts.FirstOrDefault(a => !a.Temp && string.Equals(a.Username, Param("username"), StringComparison.OrdinalIgnoreCase) && a.Password == Param("password"));
+        // The sign-up page (prompt=create) makes a new account from the name and password; a name in use is refused.
+        if (signUp && !string.IsNullOrEmpty(Param("username")) && !string.IsNullOrEmpty(Param("password")))
+        {
+            taken = state.Accounts.Any(a => !a.Temp && string.Equals(a.Username, Param("username"), StringComparison.OrdinalIgnoreCase));
+            account = taken ? null : state.AddAccount(Param("username"), Param("password"));
+        }
     }
 
     if (account == null)
     {
         var hidden = string.Concat(ctx.Request.Query.Where(q => q.Key != "username" && q.Key != "password")
             .Select(q => $"<input type=\"hidden\" name=\"{WebUtility.HtmlEncode(q.Key)}\" value=\"{WebUtility.HtmlEncode(q.Value)}\">"));
-        var error = Param("username") == null ? "" : "<p>Wrong user name or password.</p>";
+        var error = Param("username") == null ? "" : taken ? "<p>That user name is taken.</p>" : signUp ? "<p>Choose a user name and a password.</p>" : "<p>Wrong user name or password.</p>";
         return Results.Content($"<html><body><form method=\"post\" action=\"/connect/authorize\">{hidden}{error}<input name=\"username\"><input name=\"password\" type=\"password\"><button>Sign in</button></form></body></html>", "text/html");
     }
 

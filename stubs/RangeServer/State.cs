@@ -60,7 +60,13 @@ public class State
             }).ToArray())
         }).ToList();
 
-        var seeded = seed["account"];
+        Accounts.Add(SeededAccount(seed["account"]));
+        // The other players, in the account's shape, for friends and games between accounts.
+        Accounts.AddRange(seed["players"]?.AsArray().Select(SeededAccount) ?? Enumerable.Empty<Account>());
+    }
+
+    private Account SeededAccount(JsonNode seeded)
+    {
         var account = new Account
         {
             Sub = (string)seeded["sub"],
@@ -79,7 +85,7 @@ public class State
             account.Bag.Add(NewBagClub(account, ClubName(type), type, false));
         }
 
-        Accounts.Add(account);
+        return account;
     }
 
     public static State Load(string path) => new(JsonNode.Parse(File.ReadAllText(path)).AsObject());
@@ -97,6 +103,21 @@ public class State
     public Account AddTempAccount(string nickname)
     {
         var account = new Account { Sub = Guid.NewGuid().ToString(), Nickname = nickname, Temp = true, Scopes = new[] { "dr:play" } };
+        Accounts.Add(account);
+        return account;
+    }
+
+    /// <summary>
+    /// An account made on the sign-up page: the user name is its e-mail address and, before the @,
+    /// its player name.
+    /// </summary>
+    public Account AddAccount(string username, string password)
+    {
+        var account = new Account
+        {
+            Sub = Guid.NewGuid().ToString(), Username = username, Password = password, Email = username, Nickname = username.Split('@')[0],
+            Scopes = new[] { "openid", "profile", "offline_access", "dr:play" }
+        };
         Accounts.Add(account);
         return account;
     }

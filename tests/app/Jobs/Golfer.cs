@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using SyvaTro.Api.Range.Gql;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.MainScreen;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding;
@@ -72,12 +75,25 @@ namespace SyvaTro.Tests.App.Jobs
             return (string)(await Json(await http.PostAsJsonAsync("api/pincodes", new { hostId = "kiosk-1", sessionId = "kiosk-session-1" })))["pinCode"];
         }
 
-        private static async Task<HttpClient> ClientAsync(Uri server)
+        /// <summary>
+        /// A GraphQL operation, by the file of its query text in 014, as a seeded player's own
+        /// device sends it; gives its data.
+        /// </summary>
+        public static async Task<JsonNode> GraphqlAsync(Uri server, string email, string password, string file, object variables)
+        {
+            using var resource = typeof(GraphQLApi).Assembly.GetManifestResourceStream("SyvaTro.Api.Range.Gql." + file);
+            var query = await new StreamReader(resource).ReadToEndAsync();
+            using var http = await ClientAsync(server, email, password);
+            var operation = query.Split('(', '{')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries).Last();
+            return (await Json(await http.PostAsJsonAsync("graphql", new { operationName = operation, query, variables })))["data"];
+        }
+
+        private static async Task<HttpClient> ClientAsync(Uri server, string email = Email, string password = Password)
         {
             var http = new HttpClient { BaseAddress = server };
             var token = await http.PostAsync("connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
             {
-                ["grant_type"] = "password", ["username"] = Email, ["password"] = Password, ["client_id"] = "tests"
+                ["grant_type"] = "password", ["username"] = email, ["password"] = password, ["client_id"] = "tests"
             }));
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", (string)(await Json(token))["access_token"]);
             return http;
