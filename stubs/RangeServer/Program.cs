@@ -731,7 +731,8 @@ cloud.MapGet("/Leaderboard/definitions", Authed((ctx, me, body) => Results.Json(
 })));
 
 // get_leaderboard (sent without a login): each player's best Value1 in the ended games of the
-// definition's activity types, from the leaderboards the games posted as ActivityData.
+// definition's activity types, from the leaderboards the games posted as ActivityData; a definition
+// with tags ranks only the rows that carry all of them (a championship's games).
 cloud.MapGet("/leaderboard", (HttpContext ctx) =>
 {
     var query = ctx.Request.Query;
@@ -742,6 +743,7 @@ cloud.MapGet("/leaderboard", (HttpContext ctx) =>
     }
 
     var types = definition["activityIds"].AsArray().Select(t => (string)t).ToList();
+    var tags = definition["tagIds"]?.AsArray().Select(t => (string)t).ToList() ?? new List<string>();
     bool Listed(string name, string value) => string.IsNullOrEmpty(query[name]) || query[name].ToString().Split(',').Contains(value);
     var today = DateTimeOffset.UtcNow.Date;
     var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
@@ -774,6 +776,7 @@ cloud.MapGet("/leaderboard", (HttpContext ctx) =>
             .Where(a => a.EndedAt != null && types.Contains(a.Type) && a.CreatedAt.UtcDateTime >= from && a.CreatedAt.UtcDateTime < to)
             .SelectMany(a => (a.ActivityData?["leaderBoard"] as JsonArray)?.ToList() ?? new List<JsonNode>())
             .Where(r => query["includeAnonymous"] != "false" || (bool?)r["player"]?["isAnonymous"] != true)
+            .Where(r => tags.All(tag => (r["tags"] as JsonArray)?.Any(t => (string)t?["id"] == tag) == true))
             .GroupBy(r => (string)r["player"]?["id"])
             .Select(g => g.OrderByDescending(r => (double?)r["value1"] ?? 0).First())
             .OrderByDescending(r => (double?)r["value1"] ?? 0).ToList();
