@@ -567,8 +567,9 @@ site.MapPost("/bays/{id}/current_player", Authed((ctx, me, body) =>
 }));
 
 // simulate_shot: the shot source. The shot lands on the bay's running activity (the posted bay, else
-// the caller's own, else the only bay in use) as a stroke of the bay's active player: launch data at
-// once, the live trajectory, then the final measurement once the ball has landed.
+// the caller's latest, else the only bay in use) as a stroke of the bay's active player: launch data at
+// once, the live trajectory, then the final measurement once the ball has landed. On the site the
+// flight starts at the bay and heads for the target.
 site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
 {
     if (!me.Scopes.Contains("dr:simulator"))
@@ -578,7 +579,7 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
 
     var busy = state.Bays.Select(b => (string)b["id"]).Where(b => state.ActivityOnBay(b) != null).ToList();
     var bayId = (string)body["bayId"]
-                ?? state.Activities.Where(a => a.EndedAt == null).SelectMany(a => a.Players).FirstOrDefault(p => p.Sub == me.Sub)?.BayId
+                ?? state.Activities.Where(a => a.EndedAt == null).SelectMany(a => a.Players).LastOrDefault(p => p.Sub == me.Sub)?.BayId
                 ?? (busy.Count == 1 ? busy[0] : null);
     var activity = bayId == null ? null : state.ActivityOnBay(bayId);
     if (activity == null)
@@ -600,6 +601,9 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
 
     var id = Guid.NewGuid();
     var time = DateTimeOffset.UtcNow;
+    // The flight starts at the bay, its line heading for the target (down the range without one).
+    var place = new Shot.Place((double)at["X"], (double)at["Y"], (double)at["Z"],
+        target == null ? 0 : Math.Atan2((double)target["Z"] - (double)at["Z"], (double)target["X"] - (double)at["X"]));
     var account = state.FindAccount(player.Sub);
     JsonObject Stroke(JsonObject measurement, JsonObject proBall) => new()
     {
@@ -616,12 +620,12 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
         ["player"] = new JsonObject { ["id"] = player.Sub, ["name"] = player.Nickname, ["isTempAccount"] = account?.Temp == true },
         ["activityId"] = activity.Id,
         ["measurement"] = measurement,
-        ["siteMeasurement"] = measurement.DeepClone(),
+        ["siteMeasurement"] = Shot.OnSite(measurement, place),
         ["proBallMeasurement"] = proBall
     };
     var launchStroke = Stroke(Shot.LaunchData(launch, id, time), null);
-    var finalStroke = Stroke(Shot.Measurement(launch, id, time, distance), Shot.Measurement(Shot.PremiumBall(launch), id, time, distance));
-    var live = new { id, bayId, sessionId = player.SessionId, player = new { id = player.Sub, name = player.Nickname }, positionList = Shot.Positions(launch) };
+    var finalStroke = Stroke(Shot.Measurement(launch, id, time, distance), Shot.OnSite(Shot.Measurement(Shot.PremiumBall(launch), id, time, distance), place));
+    var live = new { id, bayId, sessionId = player.SessionId, player = new { id = player.Sub, name = player.Nickname }, positionList = Shot.OnSite(Shot.Positions(launch), place) };
     var speed = Math.Max((double?)body["speedFactor"] ?? 1, 0.1);
     var skipLive = (bool?)body["skipLiveMeasurements"] == true;
     _ = Task.Run(async () =>

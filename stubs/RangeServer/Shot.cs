@@ -19,6 +19,12 @@ public static class Shot
     public record Launch(double BallSpeed, double LaunchAngle, double LaunchDirection, double SpinRate, double SpinAxis);
 
     /// <summary>
+    /// Where a flight starts on the site (the bay's site location) and the bearing of the bay's
+    /// line from the site's X axis toward Z, in radians.
+    /// </summary>
+    public record Place(double X, double Y, double Z, double Heading);
+
+    /// <summary>
     /// The posted ball launch as given, else a 12 degree launch that carries the asked carry: a
     /// carry range, a carry with a spread in percent, or the target's distance when nothing is asked.
     /// Null when there is nothing to go on.
@@ -109,6 +115,40 @@ public static class Shot
     }
 
     /// <summary>
+    /// The measurement as the site sees it: its trajectory fits turned onto the bay's line and
+    /// started at the bay.
+    /// </summary>
+    public static JsonObject OnSite(JsonObject measurement, Place at)
+    {
+        var site = measurement.DeepClone().AsObject();
+        foreach (var trajectory in site["ballTrajectory"]?.AsArray() ?? new JsonArray())
+        {
+            var x = trajectory["xFit"].AsArray().Select(c => (double)c).ToArray();
+            var z = trajectory["zFit"].AsArray().Select(c => (double)c).ToArray();
+            trajectory["xFit"] = Fit(at.X, x, Math.Cos(at.Heading), z, -Math.Sin(at.Heading));
+            trajectory["yFit"] = Fit(at.Y, trajectory["yFit"].AsArray().Select(c => (double)c).ToArray(), 1, Array.Empty<double>(), 0);
+            trajectory["zFit"] = Fit(at.Z, x, Math.Sin(at.Heading), z, Math.Cos(at.Heading));
+        }
+
+        return site;
+    }
+
+    /// <summary>
+    /// LiveTrajectory positions as the site sees them: turned onto the bay's line and started at
+    /// the bay.
+    /// </summary>
+    public static JsonArray OnSite(JsonArray positions, Place at)
+    {
+        foreach (var position in positions)
+        {
+            position["position"] = Turn(position["position"], at, true);
+            position["velocity"] = Turn(position["velocity"], at, false);
+        }
+
+        return positions;
+    }
+
+    /// <summary>
     /// The flight sampled every tenth of a second, as LiveTrajectory positions.
     /// </summary>
     public static JsonArray Positions(Launch launch)
@@ -126,6 +166,20 @@ public static class Shot
     }
 
     public static double HangTime(Launch launch) => new Flight(launch).HangTime;
+
+    /// <summary>
+    /// The polynomial start + a x(t) + b z(t), by its coefficients.
+    /// </summary>
+    private static JsonArray Fit(double start, double[] x, double a, double[] z, double b) =>
+        new(Enumerable.Range(0, Math.Max(x.Length, z.Length))
+            .Select(i => (JsonNode)((i == 0 ? start : 0) + a * x.ElementAtOrDefault(i) + b * z.ElementAtOrDefault(i))).ToArray());
+
+    private static JsonArray Turn(JsonNode vector, Place at, bool move)
+    {
+        var (x, y, z) = ((double)vector[0], (double)vector[1], (double)vector[2]);
+        var (cos, sin) = (Math.Cos(at.Heading), Math.Sin(at.Heading));
+        return new JsonArray((move ? at.X : 0) + cos * x - sin * z, (move ? at.Y : 0) + y, (move ? at.Z : 0) + sin * x + cos * z);
+    }
 
     private static JsonObject Trajectory(string kind, double[] x, double[] y, double[] z, double start, double end) => new()
     {
