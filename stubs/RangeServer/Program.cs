@@ -585,8 +585,9 @@ site.MapPost("/bays/{id}/current_player", Authed((ctx, me, body) =>
 }));
 
 // simulate_shot: the shot source. The shot lands on the bay's running activity (the posted bay, else
-// the caller's own, else the only bay in use) as a stroke of the bay's active player: launch data at
-// once, the live trajectory, then the final measurement once the ball has landed.
+// the caller's latest, else the only bay in use) as a stroke of the bay's active player: launch data at
+// once, the live trajectory, then the final measurement once the ball has landed. On the site the
+// flight starts at the bay and heads for the target.
 site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
 {
     if (!me.Scopes.Contains("dr:simulator"))
@@ -610,7 +611,7 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
 
     var busy = state.Bays.Select(b => (string)b["id"]).Where(b => state.ActivityOnBay(b) != null).ToList();
     var bayId = (string)spot?["id"] ?? (string)body["bayId"]
-                ?? state.Activities.Where(a => a.EndedAt == null).SelectMany(a => a.Players).FirstOrDefault(p => p.Sub == me.Sub)?.BayId
+                ?? state.Activities.Where(a => a.EndedAt == null).SelectMany(a => a.Players).LastOrDefault(p => p.Sub == me.Sub)?.BayId
                 ?? (busy.Count == 1 ? busy[0] : null);
     var activity = bayId == null ? null : state.ActivityOnBay(bayId);
     if (activity == null)
@@ -632,6 +633,9 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
 
     var id = Guid.NewGuid();
     var time = DateTimeOffset.UtcNow;
+    // The flight starts at the bay, its line heading for the target (down the range without one).
+    var place = new Shot.Place((double)at["X"], (double)at["Y"], (double)at["Z"],
+        target == null ? 0 : Math.Atan2((double)target["Z"] - (double)at["Z"], (double)target["X"] - (double)at["X"]));
     var account = state.FindAccount(player.Sub);
     JsonObject Stroke(JsonObject measurement, JsonObject proBall) => new()
     {
@@ -648,12 +652,12 @@ site.MapPost("/simulator/shots", Authed((ctx, me, body) =>
         ["player"] = new JsonObject { ["id"] = player.Sub, ["name"] = player.Nickname, ["isTempAccount"] = account?.Temp == true },
         ["activityId"] = activity.Id,
         ["measurement"] = measurement,
-        ["siteMeasurement"] = measurement.DeepClone(),
+        ["siteMeasurement"] = Shot.OnSite(measurement, place),
         ["proBallMeasurement"] = proBall
     };
     var launchStroke = Stroke(Shot.LaunchData(launch, id, time), null);
-    var finalStroke = Stroke(Shot.Measurement(launch, id, time, distance), Shot.Measurement(Shot.PremiumBall(launch), id, time, distance));
-    var live = new { id, bayId, sessionId = player.SessionId, player = new { id = player.Sub, name = player.Nickname }, positionList = Shot.Positions(launch) };
+    var finalStroke = Stroke(Shot.Measurement(launch, id, time, distance), Shot.OnSite(Shot.Measurement(Shot.PremiumBall(launch), id, time, distance), place));
+    var live = new { id, bayId, sessionId = player.SessionId, player = new { id = player.Sub, name = player.Nickname }, positionList = Shot.OnSite(Shot.Positions(launch), place) };
     var speed = Math.Max((double?)body["speedFactor"] ?? 1, 0.1);
     var skipLive = (bool?)body["skipLiveMeasurements"] == true;
     _ = Task.Run(async () =>
@@ -763,7 +767,8 @@ cloud.MapGet("/Leaderboard/definitions", Authed((ctx, me, body) => Results.Json(
 })));
 
 // get_leaderboard (sent without a login): each player's best Value1 in the ended games of the
-// definition's activity types, from the leaderboards the games posted as ActivityData.
+// definition's activity types, from the leaderboards the games posted as ActivityData; a definition
+// with tags ranks only the rows that carry all of them (a championship's games).
 cloud.MapGet("/leaderboard", (HttpContext ctx) =>
 {
     var query = ctx.Request.Query;
@@ -774,6 +779,7 @@ cloud.MapGet("/leaderboard", (HttpContext ctx) =>
     }
 
     var types = definition["activityIds"].AsArray().Select(t => (string)t).ToList();
+    var tags = definition["tagIds"]?.AsArray().Select(t => (string)t).ToList() ?? new List<string>();
     bool Listed(string name, string value) => string.IsNullOrEmpty(query[name]) || query[name].ToString().Split(',').Contains(value);
     var today = DateTimeOffset.UtcNow.Date;
     var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
@@ -806,6 +812,7 @@ cloud.MapGet("/leaderboard", (HttpContext ctx) =>
             .Where(a => a.EndedAt != null && types.Contains(a.Type) && a.CreatedAt.UtcDateTime >= from && a.CreatedAt.UtcDateTime < to)
             .SelectMany(a => (a.ActivityData?["leaderBoard"] as JsonArray)?.ToList() ?? new List<JsonNode>())
             .Where(r => query["includeAnonymous"] != "false" || (bool?)r["player"]?["isAnonymous"] != true)
+            .Where(r => tags.All(tag => (r["tags"] as JsonArray)?.Any(t => (string)t?["id"] == tag) == true))
             .GroupBy(r => (string)r["player"]?["id"])
             .Select(g => g.OrderByDescending(r => (double?)r["value1"] ?? 0).First())
             .OrderByDescending(r => (double?)r["value1"] ?? 0).ToList();
@@ -1035,7 +1042,8 @@ app.MapGet("/.well-known/openid-configuration", (HttpContext ctx) =>
 app.MapGet("/.well-known/openid-configuration/jwks", () => Results.Json(state.Jwt.KeySet()));
 
 // authorize: with a valid username and password (query parameters, or the form this page shows) it
-// redirects to redirect_uri with a code; the token endpoint exchanges the code, checking PKCE.
+// redirects to redirect_uri with a code; the token endpoint exchanges the code, checking PKCE. With
+// prompt=create the page signs up: the name and password make a new account.
 app.MapMethods("/connect/authorize", new[] { "GET", "POST" }, async (HttpContext ctx) =>
 {
     var form = ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : null;
@@ -1047,16 +1055,24 @@ app.MapMethods("/connect/authorize", new[] { "GET", "POST" }, async (HttpContext
     }
 
     State.Account account;
+    var signUp = Param("prompt") == "create";
+    var taken = false;
     lock (state)
     {
         account = state.Accounts.FirstOrDefault(a => !a.Temp && string.Equals(a.Username, Param("username"), StringComparison.OrdinalIgnoreCase) && a.Password == Param("password"));
+        // The sign-up page (prompt=create) makes a new account from the name and password; a name in use is refused.
+        if (signUp && !string.IsNullOrEmpty(Param("username")) && !string.IsNullOrEmpty(Param("password")))
+        {
+            taken = state.Accounts.Any(a => !a.Temp && string.Equals(a.Username, Param("username"), StringComparison.OrdinalIgnoreCase));
+            account = taken ? null : state.AddAccount(Param("username"), Param("password"));
+        }
     }
 
     if (account == null)
     {
         var hidden = string.Concat(ctx.Request.Query.Where(q => q.Key != "username" && q.Key != "password")
             .Select(q => $"<input type=\"hidden\" name=\"{WebUtility.HtmlEncode(q.Key)}\" value=\"{WebUtility.HtmlEncode(q.Value)}\">"));
-        var error = Param("username") == null ? "" : "<p>Wrong user name or password.</p>";
+        var error = Param("username") == null ? "" : taken ? "<p>That user name is taken.</p>" : signUp ? "<p>Choose a user name and a password.</p>" : "<p>Wrong user name or password.</p>";
         return Results.Content($"<html><body><form method=\"post\" action=\"/connect/authorize\">{hidden}{error}<input name=\"username\"><input name=\"password\" type=\"password\"><button>Sign in</button></form></body></html>", "text/html");
     }
 
