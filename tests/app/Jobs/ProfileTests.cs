@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using SyvaTro.DrivingRangeApp.Interfaces;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.MainScreen;
@@ -92,6 +94,17 @@ namespace SyvaTro.Tests.App.Jobs
             await app.Send("ItemSelectedCommand 3"); // account header, profile, password, privacy
             var privacy = await app.WaitFor<PrivacyPreferenceViewModel>();
             Assert.Equal(2, privacy.SettingsStateObservable().Value.Count);
+        }
+
+        /// <summary>
+        /// J13: the friends list loads from the cloud; with no friends it has no section and no error.
+        /// </summary>
+        [Fact]
+        public async Task FriendsListLoads()
+        {
+            await using var app = await AppTestHost.StartAsync();
+            await Golfer.SignInAsync(app);
+            Assert.Empty(await app.Resolve<IFriendsRepository>().GetAllFriends(default));
         }
 
         private static IEnumerable<string> Types(IEnumerable<BagClubModel> clubs) =>
