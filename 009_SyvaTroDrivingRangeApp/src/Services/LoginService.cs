@@ -49,6 +49,8 @@ namespace SyvaTro.DrivingRangeApp.Services
             _logger = logger;
             _refreshTokenLoginFactory = refreshTokenLoginFactory;
             _tempAuthenticationLoginFactory = tempAuthenticationLoginFactory;
+            // The stored login is there from the start, before anything asks who is signed in.
+            InitializeAsync().GetAwaiter().GetResult();
         }
 
         public ILogin Login { get; private set; }

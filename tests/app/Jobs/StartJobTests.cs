@@ -65,6 +65,20 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
+        /// J1: after an update what's new shows again (VersionTracking keeps this run's first
+        /// launch); closing it leads a signed-in golfer to the main tabs.
+        /// </summary>
+        [Fact]
+        public async Task AfterAnUpdateWhatsNewLeadsASignedInGolferToTheMainTabs()
+        {
+            await using var app = await AppTestHost.StartAsync();
+            await Golfer.SignInAsync(app);
+            await app.RestartAsync();
+            await app.Send("CloseCommand");
+            await app.WaitFor<MainActivityViewModel>();
+        }
+
+        /// <summary>
         /// J21: a cloud whose minimum app version is above the app's sends the app to the update
         /// screen once the main tabs bring up the profile service, and that screen can't be closed.
         /// </summary>
