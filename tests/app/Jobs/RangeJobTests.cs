@@ -96,10 +96,11 @@ namespace SyvaTro.Tests.App.Jobs
             Assert.InRange(rows.Max() / rows.Min(), 1.35, 1.45);
             Assert.Equal(rows.Average(), Carry(practice.CurrentCollection.AverageItem.ValueStrings), 1);
 
-            // Deleting the latest shot takes it out of the table and its average.
+            // Deleting the latest shot takes it out of the table and its average, and the tiles that showed it reset.
             await app.Send("DeleteLatestShotCommand");
             Assert.Equal(rows.Min(), Carry(practice.CurrentCollection.Single().ValueStrings));
             Assert.Equal(rows.Min(), Carry(practice.CurrentCollection.AverageItem.ValueStrings));
+            Assert.Equal("-", practice.NumbersModel.Tiles.Single(t => t.FormatInfo == "CarryActual").ShownValue);
         }
 
         /// <summary>

@@ -30,8 +30,17 @@ namespace SyvaTro.DrivingRangeApp.Models.Trajectories
             _trajectoryRendering.AddLiveTrajectory(liveTrajectory, startTime);
         }
 
+        /// <summary>
+        /// A null stroke (the shown one was deleted) clears the flights.
+        /// </summary>
         public void OnMeasurement(StrokeWrapper stroke, bool isShowingTotal)
         {
+            if (stroke == null)
+            {
+                ClearTrajectories();
+                return;
+            }
+
             _trajectoryRendering.OnFinalMeasurement(stroke.Id, stroke.SiteMeasurement.BallTrajectory, isShowingTotal);
         }
 
