@@ -34,9 +34,10 @@ namespace SyvaTro.Tests.Measures
 
             Assert.Equal("109.4 yds", RangeFormatting.Us["Carry"][shot].ToString("U", inv));
             Assert.Equal("100.0 mph", RangeFormatting.Us["BallSpeed"][shot].ToString("U", inv));
-            Assert.Equal("160.9 km/h", RangeFormatting.European["BallSpeed"][shot].ToString("U", inv));
-            Assert.Equal("10.0L ft", RangeFormatting.Us["CarrySide"][shot].ToString("U", inv));
-            Assert.Equal("360.0R in", RangeFormatting.Korean["CarrySide"][new RangeMeasurement { CarrySide = 9.144 }].ToString("U", inv));
+            Assert.Equal("160.9 km/h", RangeFormatting.EuropeanKilometer["BallSpeed"][shot].ToString("U", inv));
+            Assert.Equal(("100.0 m", "44.7 m/s"), (RangeFormatting.Metric["Carry"][shot].ToString("U", inv), RangeFormatting.Metric["BallSpeed"][shot].ToString("U", inv)));
+            Assert.Equal("120.0L in", RangeFormatting.Us["CarrySide"][shot].ToString("U", inv));
+            Assert.Equal("30.0R ft", RangeFormatting.Korean["CarrySide"][new RangeMeasurement { CarrySide = 9.144 }].ToString("U", inv));
             Assert.Equal("109.4 yards", RangeFormatting.Us["Carry"][shot].ToString("V", new CultureInfo("en-US")));
             Assert.Equal("Ball Speed", RangeFormatting.Us["BallSpeed"].TranslatedTitle(new CultureInfo("en-US")));
             Assert.Equal("Target", RangeFormatting.Us["TargetDistance"].TranslatedTitle(new CultureInfo("en-US"), isShortTitle: true));

@@ -46,38 +46,34 @@ namespace SyvaTro.Api.Measures.Golf
             SideFormatter = e => e.To<Inches>()
         };
 
-        /// <summary>
-        /// Despite its name, this table formats in miles per hour, yards and feet, so its results
-        /// are not metric units.
-        /// </summary>
         public static readonly MeasurementFormatInfo<IMeasurement> Metric = new MeasurementFormatInfo<IMeasurement>(Titles)
         {
-            SpeedFormatter = s => s.To<MilesPerHour>(),
-            PlusMinusFormatter = e => e.To<MilesPerHour>(),
-            LengthFormatter = e => e.To<Yards>(),
-            ApexPointFormatter = e => e.To<Yards>(),
-            PlusMinusWidthFormatter = e => e.To<Yards>(),
-            OffsetFormatter = e => e.To<Feet>(),
-            SideFormatter = e => e.To<Feet>()
+            SpeedFormatter = s => s.To<MetersPerSecond>(),
+            PlusMinusFormatter = e => e.To<MetersPerSecond>(),
+            LengthFormatter = e => e.To<Meters>(),
+            ApexPointFormatter = e => e.To<Meters>(),
+            PlusMinusWidthFormatter = e => e.To<Meters>(),
+            OffsetFormatter = e => e.To<Meters>(),
+            SideFormatter = e => e.To<Meters>()
         };
         /// <summary>
-        /// The right operand supplies speed and plus-minus, overriding the yard-based plus-minus
+        /// The right operand supplies speed and plus-minus, overriding the metre-based plus-minus
         /// from the left when + lets the later value win.
         /// </summary>
-        public static readonly MeasurementFormatInfo<IMeasurement> European = YardsFeet + KilometersPerHour;
+        public static readonly MeasurementFormatInfo<IMeasurement> European = Metric + MilesPerHour;
         /// <summary>
         /// Same unit set as Metric except speed, which the KilometersPerHour table replaces.
         /// </summary>
         public static readonly MeasurementFormatInfo<IMeasurement> EuropeanKilometer = Metric + KilometersPerHour;
-        public static readonly MeasurementFormatInfo<IMeasurement> Us = YardsFeet + MilesPerHour;
-        public static readonly MeasurementFormatInfo<IMeasurement> Japanese = Metric + MilesPerHour;
-        public static readonly MeasurementFormatInfo<IMeasurement> Korean = FeetInches + MilesPerHour;
+        public static readonly MeasurementFormatInfo<IMeasurement> Us = FeetInches + MilesPerHour;
+        public static readonly MeasurementFormatInfo<IMeasurement> Japanese = Metric + YardsFeet;
+        public static readonly MeasurementFormatInfo<IMeasurement> Korean = YardsFeet + MilesPerHour;
 
         /// <summary>
         /// Starts as an equivalent of European but is built as a separate instance, so it is not
         /// reference-equal to European; code that sets Current changes every later caller's display
         /// units.
         /// </summary>
-        public static MeasurementFormatInfo<IMeasurement> Current { get; set; } = YardsFeet + KilometersPerHour;
+        public static MeasurementFormatInfo<IMeasurement> Current { get; set; } = Metric + MilesPerHour;
     }
 }

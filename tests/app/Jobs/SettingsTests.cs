@@ -37,7 +37,7 @@ namespace SyvaTro.Tests.App.Jobs
             var units = await app.WaitFor<UnitsPreferenceViewModel>();
             await app.Send($"SelectionChangedCommand {units.SettingsModels.IndexOf(units.SettingsModels.Single(m => m.Text == target.DisplayName))}");
             Assert.Equal(target.DisplayName, unitsRow.Value);
-            Assert.Equal(target == unitSystems.Us ? "mph" : "km/h", app.Resolve<IPropertyInfoService>().GetMeasurementPropertyFormatInfo("BallSpeed").ShortUnit);
+            Assert.Equal(target == unitSystems.Us ? "yds" : "m", app.Resolve<IPropertyInfoService>().GetMeasurementPropertyFormatInfo("Carry").ShortUnit);
 
             await app.Send("back");
             await app.Send("SignOutCommand");

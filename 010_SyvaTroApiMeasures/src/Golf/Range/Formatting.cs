@@ -48,25 +48,25 @@ namespace SyvaTro.Api.Measures.Golf.Range
 		
 		public static readonly MeasurementFormatInfo<IMeasurement> Metric = new MeasurementFormatInfo<IMeasurement>(Titles)
 		{
-			SpeedFormatter = s => s.To<Units.MilesPerHour>(),
-			PlusMinusFormatter = e => e.To<Units.MilesPerHour>(),
-			LengthFormatter = e => e.To<Units.Yards>(),
-			ApexPointFormatter = e => e.To<Units.Yards>(),
-			PlusMinusWidthFormatter = e => e.To<Units.Yards>(),
-			OffsetFormatter = e => e.To<Units.Feet>(),
-			SideFormatter = e => e.To<Units.Feet>()
+			SpeedFormatter = s => s.To<Units.MetersPerSecond>(),
+			PlusMinusFormatter = e => e.To<Units.MetersPerSecond>(),
+			LengthFormatter = e => e.To<Units.Meters>(),
+			ApexPointFormatter = e => e.To<Units.Meters>(),
+			PlusMinusWidthFormatter = e => e.To<Units.Meters>(),
+			OffsetFormatter = e => e.To<Units.Meters>(),
+			SideFormatter = e => e.To<Units.Meters>()
 		};
 		
-		public static readonly MeasurementFormatInfo<IMeasurement> European = YardsFeet + KilometersPerHour;
-		public static readonly MeasurementFormatInfo<IMeasurement> Us = YardsFeet + MilesPerHour;
-		public static readonly MeasurementFormatInfo<IMeasurement> Japanese = Metric + MilesPerHour;
-		public static readonly MeasurementFormatInfo<IMeasurement> Korean = FeetInches + MilesPerHour;
+		public static readonly MeasurementFormatInfo<IMeasurement> European = Metric + MilesPerHour;
+		public static readonly MeasurementFormatInfo<IMeasurement> Us = FeetInches + MilesPerHour;
+		public static readonly MeasurementFormatInfo<IMeasurement> Japanese = Metric + YardsFeet;
+		public static readonly MeasurementFormatInfo<IMeasurement> Korean = YardsFeet + MilesPerHour;
 		public static readonly MeasurementFormatInfo<IMeasurement> EuropeanKilometer = Metric + KilometersPerHour;
 		
 		/// <summary>
 		/// Shared mutable default; setting it changes output for all range readings.
 		/// </summary>
-		public static MeasurementFormatInfo<IMeasurement> Current { get; set; } = YardsFeet + KilometersPerHour;
+		public static MeasurementFormatInfo<IMeasurement> Current { get; set; } = Metric + MilesPerHour;
 	}
 }
 
