@@ -211,26 +211,28 @@ namespace SyvaTro.Api.Range.Gql
         /// </summary>
         private Node DeserializeActivity( string json, ActivityKind activityKind )
         {
+            // Strings, ISO times among them, stay as the server sent them.
+            var settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
             switch ( activityKind )
             {
                 case ActivityKind.RANGE_PRACTICE:
-                    return JsonConvert.DeserializeObject<RangePracticeActivity>( json );
+                    return JsonConvert.DeserializeObject<RangePracticeActivity>( json, settings );
                 case ActivityKind.RANGE_FIND_MY_DISTANCE:
-                    return JsonConvert.DeserializeObject<RangePracticeActivity>( json );
+                    return JsonConvert.DeserializeObject<RangePracticeActivity>( json, settings );
                 case ActivityKind.RANGE_BULLS_EYE:
-                    return JsonConvert.DeserializeObject<RangeGameActivity>( json );
+                    return JsonConvert.DeserializeObject<RangeGameActivity>( json, settings );
                 case ActivityKind.RANGE_CAPTURE_THE_FLAG:
-                    return JsonConvert.DeserializeObject<RangeGameActivity>( json );
+                    return JsonConvert.DeserializeObject<RangeGameActivity>( json, settings );
                 case ActivityKind.RANGE_HIT_IT:
-                    return JsonConvert.DeserializeObject<RangeGameActivity>( json );
+                    return JsonConvert.DeserializeObject<RangeGameActivity>( json, settings );
                 case ActivityKind.COURSE_PLAY:
-                    return JsonConvert.DeserializeObject<CoursePlayActivity>( json );
+                    return JsonConvert.DeserializeObject<CoursePlayActivity>( json, settings );
                 case ActivityKind.COMBINE_TEST:
-                    return JsonConvert.DeserializeObject<CombineTestActivity>( json );
+                    return JsonConvert.DeserializeObject<CombineTestActivity>( json, settings );
                 case ActivityKind.TEST:
-                    return JsonConvert.DeserializeObject<TestActivity>( json );
+                    return JsonConvert.DeserializeObject<TestActivity>( json, settings );
                 case ActivityKind.SESSION:
-                    return JsonConvert.DeserializeObject<SessionActivity>( json );
+                    return JsonConvert.DeserializeObject<SessionActivity>( json, settings );
                 default:
                     throw new InvalidOperationException( $"Dunno how to deserialize data for {activityKind}" );
             }

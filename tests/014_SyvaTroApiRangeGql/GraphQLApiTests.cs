@@ -20,15 +20,7 @@ namespace SyvaTro.Tests.Gql
         [Fact]
         public async Task ProfileStats_PostsTheQueryWithTheToken_AndErrorsBecomeErrorResponseException()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var endpoint = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/graphql/";
-            listener.Stop();
-            using var server = new HttpListener();
-            server.Prefixes.Add(endpoint);
-            server.Start();
-            var login = new RefreshTokenLogin("app", "token-1", "refresh-1", DateTimeOffset.UtcNow.AddHours(1));
-            var api = new GraphQLApi(NullLoggerFactory.Instance, () => login, () => endpoint);
+            using var server = Listen(out var api);
 
             var statsTask = api.GetProfileStats();
             var (request, authorization) = await Answer(server,
@@ -46,6 +38,37 @@ namespace SyvaTro.Tests.Gql
             await Answer(server, "{\"errors\":[{\"message\":\"Not signed in\"}],\"data\":null}");
             var error = await Assert.ThrowsAsync<ErrorResponseException>(() => failing);
             Assert.Equal("Not signed in", error.Response.Errors.Single().Description);
+        }
+
+        /// <summary>
+        /// String fields reach the models as the server sent them, so the app parses ISO times
+        /// whatever its culture.
+        /// </summary>
+        [Fact]
+        public async Task Activity_KeepsTheServersTimeText()
+        {
+            using var server = Listen(out var api);
+
+            var activity = api.GetActivity("a-1", ActivityKind.RANGE_PRACTICE);
+            await Answer(server, "{\"data\":{\"node\":{\"strokes\":[{\"measurement\":{\"time\":\"2026-01-25T16:08:14.5+00:00\"}}]}}}");
+            Assert.Equal("2026-01-25T16:08:14.5+00:00", ((RangePracticeActivity)await activity).strokes.Single().measurement.time);
+        }
+
+        /// <summary>
+        /// A listener on a free loopback port, and the client pointed at it.
+        /// </summary>
+        private static HttpListener Listen(out GraphQLApi api)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var endpoint = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/graphql/";
+            listener.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add(endpoint);
+            server.Start();
+            var login = new RefreshTokenLogin("app", "token-1", "refresh-1", DateTimeOffset.UtcNow.AddHours(1));
+            api = new GraphQLApi(NullLoggerFactory.Instance, () => login, () => endpoint);
+            return server;
         }
 
         private static async Task<(JObject Request, string Authorization)> Answer(HttpListener server, string reply)

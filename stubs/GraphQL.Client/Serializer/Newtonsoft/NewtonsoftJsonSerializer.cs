@@ -21,7 +21,10 @@ namespace GraphQL.Client.Serializer.Newtonsoft
         public string SerializeToString(GraphQLRequest request) => JsonConvert.SerializeObject(
             new { request.Query, request.OperationName, request.Variables }, RequestSettings);
 
+        /// <summary>
+        /// Strings, ISO times among them, are handed on as the server sent them.
+        /// </summary>
         public GraphQLResponse<TResponse> DeserializeToResponse<TResponse>(string json)
-            => JsonConvert.DeserializeObject<GraphQLResponse<TResponse>>(json);
+            => JsonConvert.DeserializeObject<GraphQLResponse<TResponse>>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
     }
 }
