@@ -1,4 +1,9 @@
+using System.Numerics;
 using System.Threading.Tasks;
+using SyvaTro.Api.Range.Abstractions.Models;
+using SyvaTro.DrivingRangeApp.Models.Games;
+using SyvaTro.DrivingRangeApp.Models.Games.Templates;
+using SyvaTro.DrivingRangeApp.Models.Strokes;
 using SyvaTro.DrivingRangeApp.ViewModels.Games;
 using SyvaTro.DrivingRangeApp.ViewModels.Home;
 using Xunit;
@@ -24,6 +29,28 @@ namespace SyvaTro.Tests.App.Jobs
             // The shot scores when its carry has flown, seconds after it reaches the screen.
             game.DemoSimulateShotCommand.Execute();
             await AppTestHost.WaitUntil(() => game.ActivePlayer.TotalScore >= 50);
+        }
+
+        /// <summary>
+        /// The best score counts: a ball in the 150 m target's circle that lies nearer the pin of a
+        /// missed target scores the circle's points.
+        /// </summary>
+        [Fact]
+        public void ABallInAFarTargetsCircleScoresItsPoints()
+        {
+            Target At(string id, double x, double z) => new Target { Id = id, SiteLocation = new SiteCoordinate { X = x, Z = z } };
+            var result = new BullsEyeGame().ScoreFromStroke(new LandedStroke(new Vector3(135, 0, 6)), new Bay { SiteLocation = new SiteCoordinate() },
+                new[] { At("near", 130, 20), At("far", 150, 0) }, null, "Carry", null, new GamePlayer());
+            Assert.Equal(("far", 400), (result.Target.Id, result.Score));
+        }
+
+        private class LandedStroke : StrokeWrapper
+        {
+            public LandedStroke(Vector3 carry) : base(false, null, null)
+            {
+                SiteFirstBallPosition = Vector3.Zero;
+                SiteCarryBallPosition = carry;
+            }
         }
     }
 }

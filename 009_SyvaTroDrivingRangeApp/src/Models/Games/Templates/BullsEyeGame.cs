@@ -134,14 +134,12 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.Templates
 
             var distance = firstBallPosition.Value.DistanceTo(bp);
 
-            // Sorted ascending, so First() picks the lowest score across targets; an empty target
+            // Sorted descending, so First() picks the best score across targets; an empty target
             // list makes First() throw.
             var scoreResults = targets
                 .Select(t => ScoreForTarget(t, bay, bp.X, bp.Z))
-                .OrderBy(s => s.Score);
+                .OrderByDescending(s => s.Score);
 
-            // The lowest score is 50 whenever any target was missed, so the nearest-target
-            // fallback below also applies when another target was hit.
             var scoreResult = scoreResults.First();
 
             // If the score is a 50 because no target was hit, select the closest target
