@@ -1,10 +1,13 @@
 // Stands in for the in-app sign-in page (the web view of 012 LoginFragment, the OIDC client's
 // browser): it follows the authorize URL with HttpClient. Where the login server answers with its
-// sign-in page, the user name and password are asked on the console and posted back to that URL, until
-// the server redirects to the app's callback URL, which is the result. An empty user name cancels.
+// sign-in page, its text (such as an error; not its buttons) is printed, the user name and password are
+// asked on the console and posted back to that URL, until the server redirects to the app's callback URL,
+// which is the result. An empty user name cancels.
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using IdentityModel.OidcClient.Browser;
@@ -43,6 +46,12 @@ namespace SyvaTro.DrivingRangeApp.Platforms.Console
                     if (!response.IsSuccessStatusCode)
                     {
                         return new BrowserResult { ResultType = BrowserResultType.HttpError, Error = response.StatusCode.ToString() };
+                    }
+
+                    var text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(await response.Content.ReadAsStringAsync(cancellationToken), "<(button|script|style)[^>]*>.*?</\\1>|<[^>]*>", " ", RegexOptions.Singleline), @"\s+", " ")).Trim();
+                    if (text.Length > 0)
+                    {
+                        _console.Output.WriteLine($"(sign-in page) {text}");
                     }
 
                     var userName = await _console.AskAsync("(sign-in page) User name (empty cancels):");
