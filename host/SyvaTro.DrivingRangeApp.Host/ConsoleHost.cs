@@ -1,26 +1,34 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using SyvaTro.AppCore.ViewModels;
+using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Platforms.Console;
+using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 
 namespace SyvaTro.DrivingRangeApp.Host
 {
     /// <summary>
-    /// Runs the app and shows the current view model as text: its type, its public properties and
-    /// its commands. Each line read runs "Command [argument]", "set Property value", "back" or
-    /// "quit"; "Property index" opens a listed view model request, as a view that hosts child
-    /// views does; an empty line shows the screen again. A line that an open dialog waits for
-    /// answers the dialog.
+    /// Runs the app and shows the current view model as text, as its Android view shows it: its
+    /// public properties (lists with their items, models with their values one level down), the
+    /// states its ObservableData members posted, its commands and methods; banners are printed as
+    /// they come. Each line read runs "Command [argument]" or "Method [argument]", taps an item
+    /// ("List index"), "set Property value", "back" or "quit"; a name may be a path such as
+    /// "HomeItems[3].Items". An empty line shows the screen again. A line that an open dialog
+    /// waits for answers the dialog.
     /// </summary>
     public class ConsoleHost
     {
@@ -28,13 +36,16 @@ namespace SyvaTro.DrivingRangeApp.Host
         private readonly TextReader _input;
         private readonly PlatformConsole _console;
         private readonly ConsolePresenter _presenter = new ConsolePresenter();
+        private readonly ConditionalWeakTable<object, Dictionary<string, Dictionary<Type, object>>> _states = new ConditionalWeakTable<object, Dictionary<string, Dictionary<Type, object>>>();
         private Task _running = Task.CompletedTask;
         private bool _waitingForLine;
+        private int _showing;
 
         public ConsoleHost(TextReader input, TextWriter output)
         {
             _input = input;
             _console = new PlatformConsole(output);
+            _presenter.Creating += Watch;
         }
 
         private TextWriter Output => _console.Output;
@@ -130,14 +141,15 @@ namespace SyvaTro.DrivingRangeApp.Host
             var commands = Properties(viewModel).Where(p => typeof(ICommand).IsAssignableFrom(p.PropertyType)).ToList();
             foreach (var property in Properties(viewModel).Except(commands))
             {
-                Output.WriteLine($"{property.Name} = {Text(Value(property, viewModel))}");
-                if (Value(property, viewModel) is IEnumerable items && !(items is string))
+                Describe(property.Name, Value(property, viewModel), string.Empty, true);
+            }
+
+            foreach (var (name, states) in _states.TryGetValue(viewModel, out var observed) ? observed : new Dictionary<string, Dictionary<Type, object>>())
+            {
+                Output.WriteLine($"{name}:");
+                foreach (var state in Snapshot(states))
                 {
-                    var index = 0;
-                    foreach (var item in items.Cast<object>().Take(30))
-                    {
-                        Output.WriteLine($"  [{index++}] {Summary(item)}");
-                    }
+                    Describe(null, state, "  ", true);
                 }
             }
 
@@ -146,34 +158,176 @@ namespace SyvaTro.DrivingRangeApp.Host
                 null => string.Empty,
                 var type => $" <{type.Name}>"
             })));
+            if (Methods(viewModel).Any())
+            {
+                Output.WriteLine("Methods: " + string.Join(", ", Methods(viewModel).Select(m => m.Name + string.Concat(m.GetParameters().Select(p => $" <{p.ParameterType.Name}>")))));
+            }
+
             Output.Write("> ");
             Output.Flush();
         }
 
-        private Task Run(string name, string argument)
+        /// <summary>
+        /// A value as its view shows it: a list with its items, a model with its plain values and,
+        /// when expanded, its lists one level down.
+        /// </summary>
+        private void Describe(string name, object value, string indent, bool expand)
         {
-            var viewModel = _presenter.Current;
-            var property = Properties(viewModel).FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))
-                ?? throw new InvalidOperationException($"{viewModel.GetType().Name} has no {name}.");
-            if (Value(property, viewModel) is ICommand command)
+            Output.WriteLine(name == null ? indent + Summary(value, false) : $"{indent}{name} = {Summary(value, false)}");
+            if (Items(value) is { } items)
             {
-                var parameter = argument == null ? null : Convert(argument, Parameter(command) ?? typeof(string), viewModel);
-                if (!command.CanExecute(parameter))
+                var index = 0;
+                foreach (var item in items)
                 {
-                    Output.WriteLine($"({property.Name} can't run now)");
-                    return Task.CompletedTask;
+                    Output.WriteLine($"{indent}  [{index++}] {Summary(item, true)}");
                 }
+            }
+            else if (expand && IsModel(value))
+            {
+                foreach (var property in Properties(value).Where(p => Items(Value(p, value)) != null))
+                {
+                    Describe(property.Name, Value(property, value), indent + "  ", false);
+                }
+            }
+        }
 
-                return command is IMvxAsyncCommand asyncCommand ? asyncCommand.ExecuteAsync(parameter) : Task.Run(() => command.Execute(parameter));
+        /// <summary>
+        /// Hooks a view model up as its Android view does before it appears: its banners are
+        /// printed, and the states that its ObservableData members post are kept, the latest of
+        /// each kind.
+        /// </summary>
+        private void Watch(IMvxViewModel viewModel)
+        {
+            (viewModel as BaseViewModel)?.BannerRequest.Subscribe(banner => Output.WriteLine($"(banner) {banner.Text}"));
+            var observed = _states.GetOrCreateValue(viewModel);
+            var members = viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0)
+                .Select(p => (p.Name, Type: p.PropertyType, Get: (Func<object>)(() => p.GetValue(viewModel))))
+                .Concat(viewModel.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => !m.IsSpecialName && m.GetParameters().Length == 0)
+                    .Select(m => (Name: m.Name + "()", Type: m.ReturnType, Get: (Func<object>)(() => m.Invoke(viewModel, null)))));
+            foreach (var (name, type, get) in members.Where(m => Observed(m.Type) != null))
+            {
+                var states = observed[name] = new Dictionary<Type, object>();
+                typeof(ConsoleHost).GetMethod(nameof(Observe), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(Observed(type))
+                    .Invoke(null, new[] { get(), (Action<object>)(state => Keep(viewModel, states, state)) });
+            }
+        }
+
+        /// <summary>
+        /// A state that the current screen posts while the host waits for a line shows the screen
+        /// again, once for the states posted together.
+        /// </summary>
+        private void Keep(IMvxViewModel viewModel, Dictionary<Type, object> states, object state)
+        {
+            lock (states)
+            {
+                states[state?.GetType() ?? typeof(object)] = state;
             }
 
-            var request = (Value(property, viewModel) as IEnumerable)?.Cast<object>().ElementAtOrDefault(int.Parse(argument ?? "-1")) switch
+            if (_waitingForLine && viewModel == _presenter.Current && Interlocked.Exchange(ref _showing, 1) == 0)
             {
-                MvxViewModelRequest itself => itself,
-                var item => item?.GetType().GetProperties().Where(p => p.PropertyType == typeof(MvxViewModelRequest))
-                    .Select(p => (MvxViewModelRequest)p.GetValue(item)).FirstOrDefault()
-            };
-            return request != null ? _presenter.Show(request) : throw new InvalidOperationException($"{property.Name} is no command.");
+                Task.Delay(200).ContinueWith(_ =>
+                {
+                    _showing = 0;
+                    if (_waitingForLine && !_console.HasQuestion)
+                    {
+                        Show(_presenter.Current);
+                    }
+                });
+            }
+        }
+
+        private static void Observe<T>(ObservableData<T> data, Action<object> keep) => data?.Observe(state => keep(state));
+
+        /// <summary>
+        /// The T of an ObservableData type, else null.
+        /// </summary>
+        private static Type Observed(Type type) => type == null ? null
+            : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(ObservableData<>) ? type.GetGenericArguments()[0] : Observed(type.BaseType);
+
+        private static List<object> Snapshot(Dictionary<Type, object> states)
+        {
+            lock (states)
+            {
+                return states.Values.ToList();
+            }
+        }
+
+        /// <summary>
+        /// "Path [argument]": runs the command at the path with the argument, calls the method
+        /// there with it, or taps the item at the path, or at the argument's index in the list
+        /// at the path.
+        /// </summary>
+        private Task Run(string path, string argument)
+        {
+            var (owner, target) = Resolve(_presenter.Current, path);
+            switch (target)
+            {
+                case ICommand command:
+                    return Execute(command, argument == null ? null : Convert(argument, Parameter(command) ?? typeof(string), owner), path);
+                case MethodInfo method:
+                    return method.Invoke(owner, method.GetParameters().Select(p => Convert(argument ?? string.Empty, p.ParameterType, owner)).ToArray()) as Task ?? Task.CompletedTask;
+                default:
+                    return Tap(argument == null ? target : Items(target)?.ElementAtOrDefault(int.Parse(argument)) ?? throw new InvalidOperationException($"{path} has no item {argument}."), path);
+            }
+        }
+
+        /// <summary>
+        /// Taps an item as its view does: opens its view model request, else runs its command with
+        /// its command parameter, else calls its action with the item itself where that fits; an
+        /// item without any of them is shown.
+        /// </summary>
+        private Task Tap(object item, string name)
+        {
+            var values = item?.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0).Select(p => Value(p, item)).ToList() ?? new List<object>();
+            if ((item as MvxViewModelRequest ?? values.OfType<MvxViewModelRequest>().FirstOrDefault()) is { } request)
+            {
+                return _presenter.Show(request);
+            }
+
+            if (values.OfType<ICommand>().FirstOrDefault() is { } command)
+            {
+                return Execute(command, item.GetType().GetProperty("CommandParameter")?.GetValue(item), name);
+            }
+
+            if (values.OfType<Delegate>().FirstOrDefault() is { } action)
+            {
+                return action.DynamicInvoke(action.GetType().GetMethod("Invoke").GetParameters().Select(p => p.ParameterType.IsInstanceOfType(item) ? item : null).ToArray()) as Task ?? Task.CompletedTask;
+            }
+
+            Describe(name, item, string.Empty, true);
+            return Task.CompletedTask;
+        }
+
+        private Task Execute(ICommand command, object parameter, string name)
+        {
+            if (!command.CanExecute(parameter))
+            {
+                Output.WriteLine($"({name} can't run now)");
+                return Task.CompletedTask;
+            }
+
+            return command is IMvxAsyncCommand asyncCommand ? asyncCommand.ExecuteAsync(parameter) : Task.Run(() => command.Execute(parameter));
+        }
+
+        /// <summary>
+        /// Follows a path of property names and list indexes ("HomeItems.3.Items" or
+        /// "HomeItems[3].Items") from the view model; gives the object of the last step and what
+        /// that step reaches: a value, or a method of that object.
+        /// </summary>
+        private static (object Owner, object Target) Resolve(object viewModel, string path)
+        {
+            object owner = null, target = viewModel;
+            foreach (var step in path.Replace('[', '.').Replace("]", string.Empty).Split('.', StringSplitOptions.RemoveEmptyEntries))
+            {
+                owner = target;
+                var property = Properties(owner).FirstOrDefault(p => string.Equals(p.Name, step, StringComparison.OrdinalIgnoreCase));
+                target = int.TryParse(step, out var index) && Items(owner) is { } items ? items.ElementAtOrDefault(index)
+                    : property != null ? Value(property, owner)
+                    : Methods(owner).FirstOrDefault(m => string.Equals(m.Name, step, StringComparison.OrdinalIgnoreCase))
+                        ?? throw new InvalidOperationException($"{owner?.GetType().Name ?? "null"} has no {step}.");
+            }
+
+            return (owner, target);
         }
 
         private static Task Attempt(Func<Task> work)
@@ -190,19 +344,20 @@ namespace SyvaTro.DrivingRangeApp.Host
 
         private Task Set(string assignment)
         {
-            var viewModel = _presenter.Current;
             var words = assignment.Split(' ', 2);
-            var property = Properties(viewModel).FirstOrDefault(p => string.Equals(p.Name, words[0], StringComparison.OrdinalIgnoreCase) && p.CanWrite)
-                ?? throw new InvalidOperationException($"{viewModel.GetType().Name} has no settable {words[0]}.");
-            property.SetValue(viewModel, Convert(words.ElementAtOrDefault(1) ?? string.Empty, property.PropertyType, viewModel));
+            var (owner, _) = Resolve(_presenter.Current, words[0]);
+            var name = words[0].Split('.').Last();
+            var property = Properties(owner).FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase) && p.CanWrite)
+                ?? throw new InvalidOperationException($"{owner.GetType().Name} has no settable {name}.");
+            property.SetValue(owner, Convert(words.ElementAtOrDefault(1) ?? string.Empty, property.PropertyType, owner));
             return Task.CompletedTask;
         }
 
         /// <summary>
         /// Text that the type's converter reads, else the item at that index of a listed collection
-        /// that fits the type; "null" is null.
+        /// that fits the type, else the value at that path from the owner; "null" is null.
         /// </summary>
-        private static object Convert(string text, Type type, object viewModel)
+        private object Convert(string text, Type type, object owner)
         {
             if (text == "null")
             {
@@ -215,14 +370,38 @@ namespace SyvaTro.DrivingRangeApp.Host
                 return type.IsAssignableFrom(typeof(string)) ? text : converter.ConvertFromInvariantString(text);
             }
 
-            return int.TryParse(text, out var index)
-                ? Properties(viewModel).Select(p => Value(p, viewModel)).OfType<IEnumerable>().Where(items => !(items is string))
-                    .Select(items => items.Cast<object>().ElementAtOrDefault(index)).FirstOrDefault(type.IsInstanceOfType)
-                : throw new InvalidOperationException($"\"{text}\" is no {type.Name}.");
+            if (int.TryParse(text, out var index))
+            {
+                return Lists(owner).Select(items => items.ElementAtOrDefault(index)).FirstOrDefault(type.IsInstanceOfType);
+            }
+
+            var (_, value) = Resolve(owner, text);
+            return type.IsInstanceOfType(value) ? value : throw new InvalidOperationException($"\"{text}\" is no {type.Name}.");
+        }
+
+        /// <summary>
+        /// The lists that the screen shows of an object: its own, those of its models one level
+        /// down, and those of the states it posted.
+        /// </summary>
+        private IEnumerable<IEnumerable<object>> Lists(object owner)
+        {
+            var values = Properties(owner).Select(p => Value(p, owner))
+                .Concat(_states.TryGetValue(owner, out var observed) ? observed.Values.SelectMany(Snapshot) : Enumerable.Empty<object>()).ToList();
+            return values.Concat(values.Where(IsModel).SelectMany(model => Properties(model).Select(p => Value(p, model))))
+                .Select(Items).Where(items => items != null);
         }
 
         private static PropertyInfo[] Properties(object viewModel) => viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-            .Where(p => p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly != typeof(MvxViewModel).Assembly).ToArray();
+            .Where(p => p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly != typeof(MvxViewModel).Assembly && Observed(p.PropertyType) == null).ToArray();
+
+        /// <summary>
+        /// The public methods of the app's own that a view calls: none or one argument, no
+        /// ObservableData (whose states the screen shows), no lifecycle of a framework's interface.
+        /// </summary>
+        private static IEnumerable<MethodInfo> Methods(object owner) => owner.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .Where(m => !m.IsSpecialName && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1 && Observed(m.ReturnType) == null
+                && m.GetBaseDefinition().DeclaringType.Namespace?.StartsWith(nameof(SyvaTro)) == true
+                && !owner.GetType().GetInterfaces().Where(i => i.Namespace?.StartsWith(nameof(SyvaTro)) != true).SelectMany(i => i.GetMethods()).Any(i => i.Name == m.Name));
 
         private static object Value(PropertyInfo property, object viewModel)
         {
@@ -240,18 +419,70 @@ namespace SyvaTro.DrivingRangeApp.Host
             .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxCommand<>))?.GetGenericArguments()[0];
 
         /// <summary>
-        /// An item without text of its own shows its type and its plain values.
+        /// The items of a list, or the spots of a render view model that its view taps; else null.
         /// </summary>
-        private static string Summary(object item) => item == null || item.ToString() != item.GetType().ToString()
-            ? Text(item)
-            : $"{item.GetType().Name} {{ " + string.Join(", ", Properties(item)
-                .Where(p => p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string) || p.PropertyType == typeof(Type))
-                .Select(p => $"{p.Name} = {Text(Value(p, item) is Type type ? type.Name : Value(p, item))}")) + " }";
+        private static IEnumerable<object> Items(object value) => value switch
+        {
+            string => null,
+            IEnumerable items => items.Cast<object>().ToList(),
+            QuavitoBaseSkiaRenderViewModel render => render.Renderer?.ChildRenderings
+                .SelectMany(r => r.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Select(f => f.GetValue(r)))
+                .OfType<IEnumerable>().Where(spots => !(spots is string)).SelectMany(spots => spots.Cast<object>())
+                .Where(spot => spot?.GetType().GetProperty("OnTapAction") != null).ToList(),
+            _ => null
+        };
+
+        /// <summary>
+        /// An object of the app's own that no text converter reads.
+        /// </summary>
+        private static bool IsModel(object value) => value?.GetType().Namespace?.StartsWith(nameof(SyvaTro)) == true && !IsPlain(value.GetType());
+
+        /// <summary>
+        /// A model's own text (a record's is not one).
+        /// </summary>
+        private static bool HasText(object model) => model.ToString() != model.GetType().ToString() && model.GetType().GetMethod("<Clone>$") == null;
+
+        /// <summary>
+        /// A model shows its own text or else its type and plain values but empty ones (null,
+        /// blank, a value type's default), and inline the labels of its plain lists.
+        /// </summary>
+        private static string Summary(object item, bool inline)
+        {
+            if (Items(item) is { } items)
+            {
+                return $"({items.Count()} items)";
+            }
+
+            if (!IsModel(item))
+            {
+                return Text(item);
+            }
+
+            var hasText = HasText(item);
+            var values = Properties(item).Select(p => (p, Value: Value(p, item)))
+                .Where(v => !hasText && IsPlain(v.p.PropertyType) && !IsEmpty(v.Value) || inline && Items(v.Value) != null && !IsModel(v.Value))
+                .Select(v => $"{v.p.Name} = {(Items(v.Value) is { } list ? $"[{string.Join(", ", list.Select(Label))}]" : Text(v.Value))}").ToList();
+            return hasText && values.Count == 0 ? Text(item) : $"{(hasText ? Text(item) : item.GetType().Name)} {{ {string.Join(", ", values)} }}";
+        }
+
+        /// <summary>
+        /// A short name: a pair's key and value, a model's own text or first text.
+        /// </summary>
+        private static string Label(object item) => item?.GetType() is { IsGenericType: true } type && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>)
+            ? $"{Label(type.GetProperty("Key").GetValue(item))} = {Label(type.GetProperty("Value").GetValue(item))}"
+            : IsModel(item) && !HasText(item) ? Properties(item).Where(p => p.PropertyType == typeof(string)).Select(p => Value(p, item) as string).FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? item.GetType().Name
+            : Text(item);
+
+        private static bool IsEmpty(object value) => value == null || value is string text && string.IsNullOrWhiteSpace(text)
+            || value.GetType().IsValueType && value.Equals(Activator.CreateInstance(value.GetType()));
+
+        private static bool IsPlain(Type type) => type == typeof(Type) || TypeDescriptor.GetConverter(type).CanConvertFrom(typeof(string));
 
         private static string Text(object value) => value switch
         {
             null => "null",
             string text => text,
+            Type type => type.Name,
             IEnumerable items => $"({items.Cast<object>().Count()} items)",
             _ => value.ToString()
         };

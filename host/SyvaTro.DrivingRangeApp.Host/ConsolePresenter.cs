@@ -38,6 +38,11 @@ namespace SyvaTro.DrivingRangeApp.Host
         /// </summary>
         public event EventHandler Changed;
 
+        /// <summary>
+        /// Raised with a view model before it appears, when its view would bind to it.
+        /// </summary>
+        public event Action<IMvxViewModel> Creating;
+
         public int Count
         {
             get
@@ -59,6 +64,7 @@ namespace SyvaTro.DrivingRangeApp.Host
                 property.SetValue(viewModel, Mvx.IoCProvider.Resolve<IBrowser>());
             }
 
+            Creating?.Invoke(viewModel);
             var previous = Current;
             lock (_stack)
             {

@@ -11,9 +11,10 @@ namespace SyvaTro.Tests.App.Jobs
     /// </summary>
     internal static class DemoRange
     {
-        public static async Task<AppTestHost> StartAtHomeAsync()
+        /// <param name="app">An app already started on what's new; a new one when null.</param>
+        public static async Task<AppTestHost> StartAtHomeAsync(AppTestHost app = null)
         {
-            var app = await AppTestHost.StartAsync(server: false);
+            app ??= await AppTestHost.StartAsync(server: false);
             foreach (var line in new[] { "CloseCommand", "PlayAsGuestCommand", "FragmentInfo 2", "PlayOnRangeCommand", "StartDemoCommand" })
             {
                 await app.Send(line);
