@@ -39,7 +39,8 @@ namespace SyvaTro.DrivingRangeApp.Host
         private readonly ConditionalWeakTable<object, Dictionary<string, Dictionary<Type, object>>> _states = new ConditionalWeakTable<object, Dictionary<string, Dictionary<Type, object>>>();
         private Task _running = Task.CompletedTask;
         private bool _waitingForLine;
-        private int _showing;
+        private int _posted;
+        private int _shown;
 
         public ConsoleHost(TextReader input, TextWriter output)
         {
@@ -137,6 +138,7 @@ namespace SyvaTro.DrivingRangeApp.Host
 
         private void ShowScreen(IMvxViewModel viewModel)
         {
+            _shown = _posted;
             Output.WriteLine($"=== {viewModel.GetType().Name} ===");
             var commands = Properties(viewModel).Where(p => typeof(ICommand).IsAssignableFrom(p.PropertyType)).ToList();
             foreach (var property in Properties(viewModel).Except(commands))
@@ -213,8 +215,8 @@ namespace SyvaTro.DrivingRangeApp.Host
         }
 
         /// <summary>
-        /// A state that the current screen posts while the host waits for a line shows the screen
-        /// again, once for the states posted together.
+        /// States that the current screen posts, unless shown already, show the screen again once
+        /// the host waits for a line, once for the states posted together.
         /// </summary>
         private void Keep(IMvxViewModel viewModel, Dictionary<Type, object> states, object state)
         {
@@ -223,12 +225,12 @@ namespace SyvaTro.DrivingRangeApp.Host
                 states[state?.GetType() ?? typeof(object)] = state;
             }
 
-            if (_waitingForLine && viewModel == _presenter.Current && Interlocked.Exchange(ref _showing, 1) == 0)
+            var posted = Interlocked.Increment(ref _posted);
+            if (viewModel == _presenter.Current)
             {
                 Task.Delay(200).ContinueWith(_ =>
                 {
-                    _showing = 0;
-                    if (_waitingForLine && !_console.HasQuestion)
+                    if (posted == _posted && _shown != posted && _waitingForLine && !_console.HasQuestion)
                     {
                         Show(_presenter.Current);
                     }
