@@ -212,6 +212,49 @@ namespace SyvaTro.DrivingRangeApp.Host
                 typeof(ConsoleHost).GetMethod(nameof(Observe), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(Observed(type))
                     .Invoke(null, new[] { get(), (Action<object>)(state => Keep(viewModel, states, state)) });
             }
+
+            foreach (var property in viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => Requested(p.PropertyType) != null))
+            {
+                typeof(ConsoleHost).GetMethod(nameof(Listen), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(Requested(property.PropertyType))
+                    .Invoke(null, new[] { property.GetValue(viewModel), (Action<object>)Ask });
+            }
+        }
+
+        private static void Listen<T>(IMvxInteraction<T> interaction, Action<object> ask) => interaction?.Requested += (sender, request) => ask(request);
+
+        /// <summary>
+        /// The T of an IMvxInteraction type, else null.
+        /// </summary>
+        private static Type Requested(Type type) => type.GetInterfaces().Append(type)
+            .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxInteraction<>))?.GetGenericArguments()[0];
+
+        /// <summary>
+        /// A request that carries a callback is a dialog of its view: its texts are printed, and the
+        /// next line, converted to what the callback takes, answers it; an empty line cancels.
+        /// </summary>
+        private async void Ask(object request)
+        {
+            var values = request?.GetType().GetProperties().Select(p => Value(p, request)).ToList() ?? new List<object>();
+            var callback = values.OfType<Delegate>().FirstOrDefault();
+            var type = callback?.GetType().GetMethod("Invoke").GetParameters().FirstOrDefault()?.ParameterType;
+            if (type == null)
+            {
+                return;
+            }
+
+            var choices = type.IsEnum ? $" ({string.Join(", ", Enum.GetNames(type))})" : string.Empty;
+            var line = await _console.AskAsync($"(dialog) {string.Join(" ", values.Where(IsModel).Prepend(request).Select(v => Summary(v, false)))}  <{type.Name}>{choices}");
+            try
+            {
+                if (!string.IsNullOrEmpty(line))
+                {
+                    callback.DynamicInvoke(Convert(line, type, request));
+                }
+            }
+            catch (Exception e)
+            {
+                Output.WriteLine($"(failed) {e.GetBaseException().Message}");
+            }
         }
 
         /// <summary>

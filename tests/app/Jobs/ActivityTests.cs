@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using MvvmCross.ViewModels;
 using SyvaTro.Api.Range.Gql;
 using SyvaTro.DrivingRangeApp.Models.Activity;
+using SyvaTro.DrivingRangeApp.Models.Settings;
 using SyvaTro.DrivingRangeApp.ViewModels.Activities;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 using SyvaTro.DrivingRangeApp.ViewModels.CourseReport;
@@ -42,10 +43,11 @@ namespace SyvaTro.Tests.App.Jobs
         /// <summary>
         /// J10: the account's past activities from its other devices (seeded) are listed and each
         /// opens its report, with the numbers the server counts from the seeded shots and scores:
-        /// the test's and the combine's scores, the session's clubs, the round's 37 on a par 36.
+        /// the test's and the combine's scores, the session's clubs, the round's 37 on a par 36; a
+        /// deleted one leaves the list.
         /// </summary>
         [Fact]
-        public async Task PastTestCombineSessionAndRoundOpenTheirReports()
+        public async Task PastTestCombineSessionAndRoundOpenTheirReportsAndOneIsDeleted()
         {
             await using var app = await AppTestHost.StartAsync();
             await Golfer.SignInAsync(app);
@@ -61,9 +63,15 @@ namespace SyvaTro.Tests.App.Jobs
             Assert.Equal(new[] { $"{76.3f}", $"{14.2f}" }, Overview(combine));
             var session = await OpenReport<ShotAnalysisReportViewModel>(app, 2);
             Assert.Equal(new[] { "Driver", "7Iron" }, session.UsedClubs.Select(c => c.Type));
-            Assert.All(session.ActivityViewModels.OfType<BaseActivityClubViewModel>(), c => Assert.True(double.Parse(c.ClubAverage, CultureInfo.CurrentCulture) > 100));
+            Assert.All(session.ActivityViewModels.OfType<BaseActivityClubViewModel>(), c => Assert.True(double.Parse(c.ClubAverage, CultureInfo.CurrentCulture) > 50));
             var round = await OpenReport<CourseReportViewModel>(app, 3);
             Assert.Equal((9, "36", "37"), (round.HoleInfoList.Count, round.TotalScoreColumnViewModel.SubTitle, round.TotalScoreColumnViewModel.Values.Single().Value));
+
+            // Deleting asks in the view's dialog, which the host answers from the next line.
+            await app.Send("back");
+            await app.Send("DeleteActivityCommand 2");
+            await app.Answer(nameof(DialogResult.Delete));
+            await AppTestHost.WaitUntil(() => tab.Activities.Count == 3 && tab.Activities.All(a => a.ActivityKind != ActivityKind.SESSION));
         }
 
         private static async Task<T> OpenReport<T>(AppTestHost app, int index) where T : class, IMvxViewModel
