@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using MvvmCross.Navigation;
 using Microsoft.Extensions.Logging;
 using SyvaTro.AppCore.Services.Interfaces;
+using SyvaTro.DrivingRangeApp.Constants;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.UseCases;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding;
@@ -22,12 +23,13 @@ namespace SyvaTro.DrivingRangeApp.Services
 
         /// <summary>
         /// Without a profile the user goes to a mandatory sign-in screen in membership mode instead
-        /// of continuing.
+        /// of continuing; after sign-in it starts the activity that the user started on.
         /// </summary>
-        protected override Task<bool> NavigateToWhenNoProfile()
+        protected override Task<bool> NavigateToWhenNoProfile(ActivityType activityType)
         {
             return _navigationService.Navigate<MandatorySignInViewModel, MandatorySignInViewModelParameter>(new MandatorySignInViewModelParameter
             {
+                ActivityType = activityType,
                 IsMembership = true
             });
         }

@@ -503,7 +503,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             if (!_isUserSignedInUseCase.Run())
             {
-                await NavigateToWhenNoProfile().ConfigureAwait(false);
+                await NavigateToWhenNoProfile(parameters.ActivityType).ConfigureAwait(false);
                 return false;
             }
 
@@ -549,7 +549,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             return false;
         }
 
-        protected abstract Task<bool> NavigateToWhenNoProfile();
+        protected abstract Task<bool> NavigateToWhenNoProfile(ActivityType activityType);
 
         private Task ContinueWithConnecting(ActivityOnboardingParameters parameters)
         {

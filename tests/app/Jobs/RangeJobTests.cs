@@ -154,12 +154,15 @@ namespace SyvaTro.Tests.App.Jobs
 
         /// <summary>
         /// J20: the seeded range requires a membership. A guest is asked to sign in first; the
-        /// golfer, who holds none, then gets the no-pass screen instead of a bay.
+        /// golfer then gets the no-pass screen if they hold no membership, else the bays of the
+        /// practice they started.
         /// </summary>
-        [Fact]
-        public async Task WithoutAMembershipTheGateAsksToSignInAndThenShowsNoPass()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task AtTheMembershipGateAGuestSignsInAndGetsNoPassOrTheBays(bool member)
         {
-            await using var app = await AppTestHost.StartAsync();
+            await using var app = await AppTestHost.StartAsync(changeSeed: member ? GrantMembership : null);
             await app.Send("CloseCommand");
             await app.Send("PlayAsGuestCommand");
             await HomeAsync(app);
@@ -172,6 +175,12 @@ namespace SyvaTro.Tests.App.Jobs
             await app.Send("ExecuteOidcCommand");
             await app.Answer(Golfer.Email);
             await app.Answer(Golfer.Password);
+            if (member)
+            {
+                await app.WaitFor<BaySelectionViewModel>();
+                return;
+            }
+
             var gate = await app.WaitFor<NoActiveMembershipPassViewModel>();
             Assert.Equal(SyvaTro.DrivingRangeApp.Resources.Strings.Membership_NoMembershipPassMessage.ToUpper(), gate.MainMessage);
             Assert.Null(app.Resolve<ISessionService>().Bay);
