@@ -15,9 +15,13 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using SyvaTro.AppCore.ViewModels;
+using SyvaTro.DrivingRangeApp.Debugging.Models;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Platforms.Console;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
+using SyvaTro.DrivingRangeApp.ViewModels.Games;
+using SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance;
+using SyvaTro.DrivingRangeApp.ViewModels.Practice.Table;
 
 namespace SyvaTro.DrivingRangeApp.Host
 {
@@ -26,9 +30,10 @@ namespace SyvaTro.DrivingRangeApp.Host
     /// public properties (lists with their items, models with their values one level down), the
     /// states its ObservableData members posted, its commands and methods; banners are printed as
     /// they come. Each line read runs "Command [argument]" or "Method [argument]", taps an item
-    /// ("List index"), "set Property value", "back" or "quit"; a name may be a path such as
-    /// "HomeItems[3].Items". An empty line shows the screen again. A line that an open dialog
-    /// waits for answers the dialog.
+    /// ("List index") or presses it long ("long List index"), "set Property value", "back" or
+    /// "quit"; a name may be a path such as "HomeItems[3].Items", through a posted state's values
+    /// too. An empty line shows the screen again. A line that an open dialog waits for answers the
+    /// dialog.
     /// </summary>
     public class ConsoleHost
     {
@@ -38,6 +43,7 @@ namespace SyvaTro.DrivingRangeApp.Host
         private readonly ConsolePresenter _presenter = new ConsolePresenter();
         private readonly ConditionalWeakTable<object, Dictionary<string, Dictionary<Type, object>>> _states = new ConditionalWeakTable<object, Dictionary<string, Dictionary<Type, object>>>();
         private Task _running = Task.CompletedTask;
+        private Task _resumed = Task.CompletedTask;
         private bool _waitingForLine;
         private int _posted;
         private int _shown;
@@ -47,6 +53,7 @@ namespace SyvaTro.DrivingRangeApp.Host
             _input = input;
             _console = new PlatformConsole(output);
             _presenter.Creating += Watch;
+            _presenter.Appeared += viewModel => _resumed = Attempt(() => Resume(viewModel));
         }
 
         private TextWriter Output => _console.Output;
@@ -80,6 +87,7 @@ namespace SyvaTro.DrivingRangeApp.Host
                         "" => Task.CompletedTask,
                         "back" => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Close(_presenter.Current),
                         "set" => Set(words.ElementAtOrDefault(1) ?? string.Empty),
+                        "long" => LongPress(words.ElementAtOrDefault(1) ?? string.Empty),
                         _ => Run(verb, words.ElementAtOrDefault(1))
                     });
                 }
@@ -102,22 +110,24 @@ namespace SyvaTro.DrivingRangeApp.Host
         }
 
         /// <summary>
-        /// Waits until the work of the line has ended, a dialog waits for an answer, or patience
-        /// runs out; then shows the screen, unless a dialog waits.
+        /// Waits until the work of the line and of the view that it showed has ended, a dialog
+        /// waits for an answer, or patience runs out; then shows the screen, unless a dialog waits.
         /// </summary>
         private async Task Settle()
         {
             var watch = Stopwatch.StartNew();
-            while (!_running.IsCompleted && !_console.HasQuestion && watch.Elapsed < Patience)
+            while (!(_running.IsCompleted && _resumed.IsCompleted) && !_console.HasQuestion && watch.Elapsed < Patience)
             {
                 await Task.Delay(50);
             }
 
-            if (_running.IsFaulted)
+            foreach (var work in new[] { _running, _resumed }.Where(work => work.IsFaulted))
             {
-                Output.WriteLine($"(failed) {_running.Exception.GetBaseException().Message}");
-                _running = Task.CompletedTask;
+                Output.WriteLine($"(failed) {work.Exception.GetBaseException().Message}");
             }
+
+            _running = _running.IsFaulted ? Task.CompletedTask : _running;
+            _resumed = _resumed.IsFaulted ? Task.CompletedTask : _resumed;
 
             if (!_console.HasQuestion)
             {
@@ -312,8 +322,53 @@ namespace SyvaTro.DrivingRangeApp.Host
                 case MethodInfo method:
                     return method.Invoke(owner, method.GetParameters().Select(p => Convert(argument ?? string.Empty, p.ParameterType, owner)).ToArray()) as Task ?? Task.CompletedTask;
                 default:
-                    return Tap(argument == null ? target : Items(target)?.ElementAtOrDefault(int.Parse(argument)) ?? throw new InvalidOperationException($"{path} has no item {argument}."), path);
+                    return Tap(Item(target, path, argument), path);
             }
+        }
+
+        /// <summary>
+        /// The value at the path, or the item at the argument's index in the list there.
+        /// </summary>
+        private static object Item(object target, string path, string argument) => argument == null ? target
+            : Items(target)?.ElementAtOrDefault(int.Parse(argument)) ?? throw new InvalidOperationException($"{path} has no item {argument}.");
+
+        /// <summary>
+        /// "Path [index]": a long press on the item, as the debug menu's view gives it: the item's
+        /// options if it has them, else its long-press command.
+        /// </summary>
+        private Task LongPress(string line)
+        {
+            var words = line.Split(' ', 2);
+            switch (Item(Resolve(_presenter.Current, words[0]).Target, words[0], words.ElementAtOrDefault(1)))
+            {
+                case DebugMenuItem { ShowOptions: { } options }:
+                    options(null);
+                    return Task.CompletedTask;
+                case DebugMenuItem { LongPressActionCommand: { } command } item:
+                    return Execute(command, item, words[0]);
+                default:
+                    throw new InvalidOperationException($"{line} has no long press.");
+            }
+        }
+
+        /// <summary>
+        /// What some Android views do each time they show, beyond binding: the leaderboards tab
+        /// appears again and fetches its board while it has no filters; find my distance's layout
+        /// ends its transition at once.
+        /// </summary>
+        private static Task Resume(IMvxViewModel viewModel)
+        {
+            switch (viewModel)
+            {
+                case GamesLeaderboardsViewModel leaderboards:
+                    leaderboards.ViewAppearing();
+                    return leaderboards.LocationFilterViewModel == null ? leaderboards.FetchLeaderboardCommand.ExecuteAsync() : Task.CompletedTask;
+                case FindMyDistanceViewModel findMyDistance:
+                    findMyDistance.DidTransition = true;
+                    break;
+            }
+
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -356,16 +411,18 @@ namespace SyvaTro.DrivingRangeApp.Host
 
         /// <summary>
         /// Follows a path of property names and list indexes ("HomeItems.3.Items" or
-        /// "HomeItems[3].Items") from the view model; gives the object of the last step and what
-        /// that step reaches: a value, or a method of that object.
+        /// "HomeItems[3].Items") from the view model, where a name that an object lacks may name a
+        /// value of a state that it posted ("FriendsSections[0].Friends"); gives the object of the
+        /// last step and what that step reaches: a value, or a method of that object.
         /// </summary>
-        private static (object Owner, object Target) Resolve(object viewModel, string path)
+        private (object Owner, object Target) Resolve(object viewModel, string path)
         {
             object owner = null, target = viewModel;
             foreach (var step in path.Replace('[', '.').Replace("]", string.Empty).Split('.', StringSplitOptions.RemoveEmptyEntries))
             {
-                owner = target;
-                var property = Properties(owner).FirstOrDefault(p => string.Equals(p.Name, step, StringComparison.OrdinalIgnoreCase));
+                bool Named(PropertyInfo p) => string.Equals(p.Name, step, StringComparison.OrdinalIgnoreCase);
+                owner = Properties(target).Any(Named) ? target : States(target).FirstOrDefault(state => Properties(state).Any(Named)) ?? target;
+                var property = Properties(owner).FirstOrDefault(Named);
                 target = int.TryParse(step, out var index) && Items(owner) is { } items ? items.ElementAtOrDefault(index)
                     : property != null ? Value(property, owner)
                     : Methods(owner).FirstOrDefault(m => string.Equals(m.Name, step, StringComparison.OrdinalIgnoreCase))
@@ -430,11 +487,15 @@ namespace SyvaTro.DrivingRangeApp.Host
         /// </summary>
         private IEnumerable<IEnumerable<object>> Lists(object owner)
         {
-            var values = Properties(owner).Select(p => Value(p, owner))
-                .Concat(_states.TryGetValue(owner, out var observed) ? observed.Values.SelectMany(Snapshot) : Enumerable.Empty<object>()).ToList();
+            var values = Properties(owner).Select(p => Value(p, owner)).Concat(States(owner)).ToList();
             return values.Concat(values.Where(IsModel).SelectMany(model => Properties(model).Select(p => Value(p, model))))
                 .Select(Items).Where(items => items != null);
         }
+
+        /// <summary>
+        /// The latest states that an object posted, of each kind.
+        /// </summary>
+        private IEnumerable<object> States(object owner) => _states.TryGetValue(owner, out var observed) ? observed.Values.SelectMany(Snapshot) : Enumerable.Empty<object>();
 
         private static PropertyInfo[] Properties(object viewModel) => viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly != typeof(MvxViewModel).Assembly && Observed(p.PropertyType) == null).ToArray();
@@ -464,11 +525,14 @@ namespace SyvaTro.DrivingRangeApp.Host
             .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxCommand<>))?.GetGenericArguments()[0];
 
         /// <summary>
-        /// The items of a list, or the spots of a render view model that its view taps; else null.
+        /// The items of a list (the practice table's rows begin with its average and consistency
+        /// rows where its view shows them), or the spots of a render view model that its view taps;
+        /// else null.
         /// </summary>
         private static IEnumerable<object> Items(object value) => value switch
         {
             string => null,
+            TableViewOrderedSection table => (table.UsedGroupedAverages || table.ShowOnlyAveragesIfEmpty && table.Count == 0 ? new object[] { table.AverageItem, table.ConsistencyItem } : new object[0]).Concat(table).ToList(),
             IEnumerable items => items.Cast<object>().ToList(),
             QuavitoBaseSkiaRenderViewModel render => render.Renderer?.ChildRenderings
                 .SelectMany(r => r.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Select(f => f.GetValue(r)))
@@ -500,7 +564,7 @@ namespace SyvaTro.DrivingRangeApp.Host
 
             if (!IsModel(item))
             {
-                return Text(item);
+                return Label(item);
             }
 
             var hasText = HasText(item);
@@ -511,11 +575,12 @@ namespace SyvaTro.DrivingRangeApp.Host
         }
 
         /// <summary>
-        /// A short name: a pair's key and value, a model's own text or first text.
+        /// A short name: a pair's key and value, a model's own text, its name or title, or else its
+        /// first text.
         /// </summary>
         private static string Label(object item) => item?.GetType() is { IsGenericType: true } type && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>)
             ? $"{Label(type.GetProperty("Key").GetValue(item))} = {Label(type.GetProperty("Value").GetValue(item))}"
-            : IsModel(item) && !HasText(item) ? Properties(item).Where(p => p.PropertyType == typeof(string)).Select(p => Value(p, item) as string).FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? item.GetType().Name
+            : IsModel(item) && !HasText(item) ? Properties(item).Where(p => p.PropertyType == typeof(string)).OrderBy(p => p.Name is "Name" or "Title" ? 0 : 1).Select(p => Value(p, item) as string).FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? item.GetType().Name
             : Text(item);
 
         private static bool IsEmpty(object value) => value == null || value is string text && string.IsNullOrWhiteSpace(text)

@@ -43,6 +43,11 @@ namespace SyvaTro.DrivingRangeApp.Host
         /// </summary>
         public event Action<IMvxViewModel> Creating;
 
+        /// <summary>
+        /// Raised with a view model after it appeared, when its view resumes.
+        /// </summary>
+        public event Action<IMvxViewModel> Appeared;
+
         public int Count
         {
             get
@@ -76,6 +81,7 @@ namespace SyvaTro.DrivingRangeApp.Host
             viewModel.ViewCreated();
             viewModel.ViewAppearing();
             viewModel.ViewAppeared();
+            Appeared?.Invoke(viewModel);
             Changed?.Invoke(this, EventArgs.Empty);
             return Task.FromResult(true);
         }
@@ -103,6 +109,7 @@ namespace SyvaTro.DrivingRangeApp.Host
             {
                 Current?.ViewAppearing();
                 Current?.ViewAppeared();
+                Appeared?.Invoke(Current);
             }
 
             Changed?.Invoke(this, EventArgs.Empty);

@@ -50,8 +50,7 @@ namespace SyvaTro.Tests.App.Jobs
                 await AppTestHost.WaitUntil(() => fmd.ShotsTaken.Count == shot);
             }
 
-            // The view tells when its transition has ended; then Done opens the report.
-            await app.Send("set DidTransition True");
+            // Done opens the report.
             await app.Send("NextClubCommand");
             var report = await app.WaitFor<FindMyDistancePracticeResultViewModel>();
             Assert.Equal(club.BagClub.Id, report.UsedClubs.Single().Id);

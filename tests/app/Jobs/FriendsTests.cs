@@ -53,6 +53,10 @@ namespace SyvaTro.Tests.App.Jobs
             Assert.Equal((FriendsStatus.Accepted, "Alex Albatross"), (section.Section.Status, section.Friends.Single().Title));
             var alexes = await Golfer.GraphqlAsync(app.ServerUrl, Alex, AlexPassword, "friends-all.graphql", new { });
             Assert.Equal("Golfer", (string)alexes["me"]["friends"]["accepted"][0]["friends"][0]["person"]["playerName"]);
+            // A tap on the friend's row, by its path in the posted sections, opens his profile.
+            await app.Send("NavigateToCommand FriendsSections[0].Friends[0]");
+            var friend = await app.WaitFor<FriendsProfileViewModel>();
+            await AppTestHost.WaitUntil(() => friend.FriendProfileStateObservable().Value is FriendsProfileState.ProfileState { Friend.Title: "Alex Albatross" });
         }
     }
 }

@@ -41,7 +41,6 @@ namespace SyvaTro.Tests.App.Jobs
             await Golfer.SignInAsync(app);
             await app.Send("FragmentInfo 3");
             var tab = await app.WaitFor<GamesLeaderboardsViewModel>();
-            await app.Send("FetchLeaderboardCommand");
             await AppTestHost.WaitUntil(() => tab.Leaderboard.Count == 2);
             Assert.Equal(new[] { ("GUEST", 900, false), ("GOLFER", 700, true) }, tab.Leaderboard.Select(r => (r.PlayerName, r.PlayerScore, r.IsMe)));
             Assert.Equal(("2", 700), (tab.PlayerNumber, tab.PlayerScore));
