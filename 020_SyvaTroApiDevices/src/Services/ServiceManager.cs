@@ -80,7 +80,7 @@ namespace SyvaTro.Api.Devices.Services
 
             // The type is recorded before the search is broadcast so that replies pass the notify
             // filter.
-            _servicesToSearchFor.Add(serviceType);
+            _servicesToSearchFor.Add(string.IsNullOrEmpty(serviceType) ? null : serviceType);
 
             Send(new WebSocketMessage
             {
