@@ -207,7 +207,7 @@ namespace SyvaTro
             {
                 // (T4 - T1) - (T3 - T2). With T1=0, T2=10, T3=12, T4=30 ms this gives 30 - 2 = 28
                 // ms.
-                var delay = (DestinationTimestamp - OriginateTimestamp) - (ReceiveTimestamp - TransmitTimestamp);
+                var delay = (DestinationTimestamp - OriginateTimestamp) - (TransmitTimestamp - ReceiveTimestamp);
                 return delay;
             }
         }
