@@ -373,6 +373,9 @@ namespace SyvaTro.Api.Devices
                 _connecting.TrySetCanceled();
             });
 
+            // The heartbeat is measured from the moment the socket is opened until a message arrives.
+            _lastPing = DateTime.Now;
+
             Log.Info("Opening websocket at {uri}", _websocketUri);
 
             _webSocketClient =

@@ -23,10 +23,15 @@ namespace SyvaTro.Tests.Devices
             <webSocket>ws://127.0.0.1:9/ws</webSocket><presentationURL>http://127.0.0.1:2869/</presentationURL>
             <friendlyName>Bay 1</friendlyName><serialNumber>1234</serialNumber></device></root>";
 
-        [Fact]
-        public async Task Connect_SubscribesToAllTopicsAndAnswersPing()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(60)]
+        public async Task Connect_SubscribesToAllTopicsAndAnswersPing(int heartbeatSeconds)
         {
-            var (tracker, socket) = await ConnectedTracker();
+            Tracker.WebSocketTimeout = heartbeatSeconds == 0 ? Timeout.InfiniteTimeSpan : TimeSpan.FromSeconds(heartbeatSeconds);
+            Exception error = null;
+            var (tracker, socket) = await ConnectedTracker(t => t.Error += (s, e) => error = e);
+            Tracker.WebSocketTimeout = Timeout.InfiniteTimeSpan;
             var forwarded = new List<WebSocketMessage>();
             tracker.WebsocketMessage += forwarded.Add;
 
@@ -36,6 +41,7 @@ namespace SyvaTro.Tests.Devices
             Assert.Equal("Pong", (string)JObject.Parse(socket.Sent.Last())["Type"]);
             Assert.Empty(forwarded);
             Assert.Equal(1234, tracker.SerialNumber);
+            Assert.Null(error);
         }
 
         [Fact]
@@ -87,10 +93,11 @@ namespace SyvaTro.Tests.Devices
             Assert.Equal(-1.0, metadata.ProjectionAngles.Horizontal);
         }
 
-        private static async Task<(Tracker, FakeSocket)> ConnectedTracker()
+        private static async Task<(Tracker, FakeSocket)> ConnectedTracker(Action<Tracker> before = null)
         {
             var socket = new FakeSocket();
             var tracker = (Tracker)await Tracker.Create(new HttpFactory(new DeviceHandler()), socket, "127.0.0.1", CancellationToken.None);
+            before?.Invoke(tracker);
             var connecting = tracker.Connect();
             socket.Open();
             socket.Receive("{\"Type\":\"Acknowledge\",\"SubType\":\"Subscribe\"}");
