@@ -47,7 +47,7 @@ namespace SyvaTro.Api.Devices
                     // A separate client is needed here so the ProgressMessageHandler sees the
                     // outgoing bytes.
                     httpClient = tracker.CreateHttpClient(tracker.ApiClient.BaseAddress, new[] { pmh });
-                    httpClient.Timeout = TimeSpan.FromSeconds(10);
+                    httpClient.Timeout = Timeout.InfiniteTimeSpan;
                     pmh.HttpSendProgress += progressHandler;
                 }
 
