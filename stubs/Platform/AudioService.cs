@@ -1,4 +1,4 @@
-// Stands in for the Android audio (001 AudioService: text to speech, sounds, background audio): what
+// Stands in for the Android audio (the Android views' AudioService: text to speech, sounds, background audio): what
 // would be spoken or played is printed on the console; a console has no audio session to switch.
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 

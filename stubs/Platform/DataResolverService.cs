@@ -1,4 +1,4 @@
-// Stands in for the Android data resolver (017 QuavitoDataResolverService): compiled resources are
+// Stands in for the Android data resolver (SyvaTro.AppCore's QuavitoDataResolverService): compiled resources are
 // files in the Assets folder beside the program, files are read from disk, and the disk cache is a
 // folder in the temporary folder, as Android's is in the app's cache folder.
 using System.IO;

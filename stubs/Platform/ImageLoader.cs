@@ -1,4 +1,4 @@
-// Stands in for the Android image loader that 001 registers (Glide): images are downloaded once and
+// Stands in for the Android image loader that the Android views register (Glide): images are downloaded once and
 // kept in memory; a prefetch starts the download.
 using System.Collections.Concurrent;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stands in for the Android network service (001 NetworkService): this machine's network interfaces
+// Stands in for the Android network service (the Android views' NetworkService): this machine's network interfaces
 // stand for Wi-Fi and internet, a change of them is published as on Android, the site server's address
 // is looked up in DNS, and MX entries are asked of the system's resolvers.
 using System;

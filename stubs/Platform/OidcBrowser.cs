@@ -1,4 +1,4 @@
-// Stands in for the in-app sign-in page (the web view of 012 LoginFragment, the OIDC client's
+// Stands in for the in-app sign-in page (the web view of the Android LoginFragment, the OIDC client's
 // browser): it follows the authorize URL with HttpClient. Where the login server answers with its
 // sign-in page, its text (such as an error; not its buttons) is printed, the user name and password are
 // asked on the console and posted back to that URL, until the server redirects to the app's callback URL,

@@ -1,4 +1,4 @@
-// Stands in for the Android platform helper (001 PlatformHelperService): what would open another app
+// Stands in for the Android platform helper (the Android views' PlatformHelperService): what would open another app
 // (store, settings, browser, map, phone, mail, video, share) is printed on the console; bundled files
 // come from the Assets folder beside the program; a console phone is no tablet or kiosk, joins no
 // Wi-Fi and has no camera.

@@ -1,4 +1,4 @@
-// Stands in for the Android platform modules (001 BasePlatformSpecificModules, 012
+// Stands in for the Android platform modules (the Android views' BasePlatformSpecificModules and
 // PlatformSpecificModules): registers the console stand-ins in place of the Android services, the
 // sign-in browser that the Android sign-in views are, and the same settings and range client
 // factories.

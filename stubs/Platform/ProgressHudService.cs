@@ -1,4 +1,4 @@
-// Stands in for the Android progress overlay (001 ProgressHudService): each status is printed on the
+// Stands in for the Android progress overlay (the Android views' ProgressHudService): each status is printed on the
 // console; there is no overlay to dismiss.
 using System;
 using System.Threading.Tasks;

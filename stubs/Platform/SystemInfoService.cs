@@ -1,4 +1,4 @@
-// Stands in for the Android system info (001 BaseSystemInfoService, 012 SystemInfoService): the app
+// Stands in for the Android system info (the Android views' BaseSystemInfoService, SystemInfoService): the app
 // assembly's name and version, this machine and its culture; the debug settings can override the
 // version, as on Android, and this is not the kiosk app.
 using System;

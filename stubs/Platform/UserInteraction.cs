@@ -1,4 +1,4 @@
-// Stands in for the Android dialogs (001 UserInteraction): each dialog prints its title, message and
+// Stands in for the Android dialogs (the Android views' UserInteraction): each dialog prints its title, message and
 // buttons on the console, and the next line read answers it: the OK button's text or 1 picks OK, any
 // other line the cancel button.
 using System;

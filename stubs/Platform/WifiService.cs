@@ -1,4 +1,4 @@
-// Stands in for the Android Wi-Fi service (012 WifiService): a console machine joins no range Wi-Fi,
+// Stands in for the Android Wi-Fi service (the Android views' WifiService): a console machine joins no range Wi-Fi,
 // so connecting reports false and there is no Wi-Fi connection to describe.
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,5 +1,5 @@
 // Part of the RangeServer stand-in (see Program.cs): answers the GraphQL operations the app sends,
-// by operation name (the query texts are in 014/src/Queries/Graphql), from the same state as the REST calls
+// by operation name (the query texts are in SyvaTro.Api.Range.Gql/src/Queries/Graphql), from the same state as the REST calls
 // and in the response paths the client reads.
 using System;
 using System.Collections.Generic;

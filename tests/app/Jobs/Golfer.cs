@@ -76,7 +76,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// A GraphQL operation, by the file of its query text in 014, as a seeded player's own
+        /// A GraphQL operation, by the file of its query text in SyvaTro.Api.Range.Gql, as a seeded player's own
         /// device sends it; gives its data.
         /// </summary>
         public static async Task<JsonNode> GraphqlAsync(Uri server, string email, string password, string file, object variables)
