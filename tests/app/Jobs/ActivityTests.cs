@@ -17,7 +17,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class ActivityTests
     {
         /// <summary>
-        /// J10: a practice played on the range shows in the activity tab (GraphQL list) and opens
+        /// A practice played on the range shows in the activity tab (GraphQL list) and opens
         /// as a practice report with its club and shot.
         /// </summary>
         [Fact]
@@ -41,7 +41,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J10: the account's past activities from its other devices (seeded) are listed and each
+        /// The account's past activities from its other devices (seeded) are listed and each
         /// opens its report, with the numbers the server counts from the seeded shots and scores:
         /// the test's and the combine's scores, the session's clubs, the round's 37 on a par 36; a
         /// deleted one leaves the list.

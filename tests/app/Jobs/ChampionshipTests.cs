@@ -16,7 +16,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class ChampionshipTests
     {
         /// <summary>
-        /// J8: the cloud's app configuration turns the championship on until a date; Home shows
+        /// The cloud's app configuration turns the championship on until a date; Home shows
         /// the card with that date, and the signed-in golfer starts it through its rules.
         /// </summary>
         [Fact]

@@ -16,7 +16,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class FindMyDistanceTests
     {
         /// <summary>
-        /// J6: the signed-in golfer (granted a range membership) picks the first club of the bag,
+        /// The signed-in golfer (granted a range membership) picks the first club of the bag,
         /// warms up, hits the six shots a club needs on the range's simulator, and Done opens the
         /// report and updates the bag's average.
         /// </summary>

@@ -16,7 +16,7 @@ namespace SyvaTro.Tests.App.Jobs
         private const string AlexPassword = "range-alex-1";
 
         /// <summary>
-        /// J13: with friends switched on in the debug settings, the golfer finds the seeded Alex and
+        /// With friends switched on in the debug settings, the golfer finds the seeded Alex and
         /// sends a request; once Alex accepts on his own device, each has the other on his friends
         /// list.
         /// </summary>

@@ -11,7 +11,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class KioskTests
     {
         /// <summary>
-        /// J18: on a device in kiosk mode the next player, a guest, goes from the root's tabs to
+        /// On a device in kiosk mode the next player, a guest, goes from the root's tabs to
         /// practice on the range with no guest warning (on a range that asks for no membership).
         /// </summary>
         [Fact]

@@ -14,7 +14,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class LeaderboardTests
     {
         /// <summary>
-        /// J9: a Bullseye game ended on the range (posted by the bay's device) ranks its players on
+        /// A Bullseye game ended on the range (posted by the bay's device) ranks its players on
         /// the cloud's leaderboard; the golfer's tab lists them in order, with the golfer's own row.
         /// </summary>
         [Fact]

@@ -18,7 +18,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class MainTabsTests
     {
         /// <summary>
-        /// J15: quick login needs an account; a guest who confirms is sent to the profile tab.
+        /// Quick login needs an account; a guest who confirms is sent to the profile tab.
         /// </summary>
         [Fact]
         public async Task QuickLoginSendsAGuestToTheProfileTab()
@@ -32,7 +32,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J15: a signed-in golfer enters a kiosk's PIN and is connected to it.
+        /// A signed-in golfer enters a kiosk's PIN and is connected to it.
         /// </summary>
         [Fact]
         public async Task QuickLoginConnectsToAKioskByPin()
@@ -49,7 +49,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J16: the facility tab offers the maker's web page until a range is connected, then the
+        /// The facility tab offers the maker's web page until a range is connected, then the
         /// range's own contact methods.
         /// </summary>
         [Fact]
@@ -80,7 +80,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J19: virtual golf is not in this build: Home has no tile for it, and its command only
+        /// Virtual golf is not in this build: Home has no tile for it, and its command only
         /// says that the app is missing.
         /// </summary>
         [Fact]

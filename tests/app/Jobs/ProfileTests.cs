@@ -18,7 +18,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class ProfileTests
     {
         /// <summary>
-        /// J11: the profile tab shows the account; a changed player name and first name are saved to the login
+        /// The profile tab shows the account; a changed player name and first name are saved to the login
         /// server and the tab shows it.
         /// </summary>
         [Fact]
@@ -45,7 +45,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J12: the bag overview lists the seeded clubs; adding the 5 iron and retiring the 7 iron
+        /// The bag overview lists the seeded clubs; adding the 5 iron and retiring the 7 iron
         /// is saved and the overview follows.
         /// </summary>
         [Fact]
@@ -77,7 +77,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J13: friends is off in this build: the profile tab hides it and the privacy settings
+        /// Friends is off in this build: the profile tab hides it and the privacy settings
         /// have no friends row.
         /// </summary>
         [Fact]
@@ -97,7 +97,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J13: the friends list loads from the cloud; with no friends it has no section and no error.
+        /// The friends list loads from the cloud; with no friends it has no section and no error.
         /// </summary>
         [Fact]
         public async Task FriendsListLoads()

@@ -32,7 +32,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class RangeJobTests
     {
         /// <summary>
-        /// J3: starting a practice away from the range connects to its site server, welcomes the
+        /// Starting a practice away from the range connects to its site server, welcomes the
         /// player with the site's name and loads, then asks for a bay.
         /// </summary>
         [Fact]
@@ -57,7 +57,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J4: picking a bay from the list starts the practice on it: the bay is highlighted, the
+        /// Picking a bay from the list starts the practice on it: the bay is highlighted, the
         /// session holds it and it is kept for the next start, and the practice screen opens.
         /// </summary>
         [Fact]
@@ -76,7 +76,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J4 on a Dynamic site: a ball hit on the grass shows its spot on the hit-area map; tapping
+        /// On a Dynamic site, a ball hit on the grass shows its spot on the hit-area map; tapping
         /// the spot and confirming claims it as a dynamic bay, the practice starts on it and the
         /// next ball from there lands in the table.
         /// </summary>
@@ -119,7 +119,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J5: a shot's numbers show in the tiles, each shot adds a row to the table, whose
+        /// A shot's numbers show in the tiles, each shot adds a row to the table, whose
         /// average row averages them, and deleting the latest shot takes it out again.
         /// </summary>
         [Fact]
@@ -153,7 +153,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J20: the seeded range requires a membership. A guest is asked to sign in first; the
+        /// The seeded range requires a membership. A guest is asked to sign in first; the
         /// golfer then gets the no-pass screen if they hold no membership, else the bays of the
         /// practice they started.
         /// </summary>

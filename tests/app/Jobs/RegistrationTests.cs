@@ -15,7 +15,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class RegistrationTests
     {
         /// <summary>
-        /// J2: a new player picks two clubs, is refused a user name that is taken on the sign-up
+        /// A new player picks two clubs, is refused a user name that is taken on the sign-up
         /// page, signs up under a free one and lands signed in, with the two clubs in the bag.
         /// </summary>
         [Fact]

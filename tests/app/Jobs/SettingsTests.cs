@@ -16,7 +16,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class SettingsTests
     {
         /// <summary>
-        /// J14: picking other units shows on the settings row and in the units the screens format
+        /// Picking other units shows on the settings row and in the units the screens format
         /// with; signing out leaves the app signed out.
         /// </summary>
         [Fact]
@@ -48,7 +48,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J22: the debug menu is for employees only; the seeded golfer's triple tap is refused.
+        /// The debug menu is for employees only; the seeded golfer's triple tap is refused.
         /// </summary>
         [Fact]
         public async Task DebugModeRefusesTheGolfer()

@@ -15,7 +15,7 @@ namespace SyvaTro.Tests.App.Jobs
     public class StartJobTests
     {
         /// <summary>
-        /// J1: the five cards of a first launch are paged through; the last one turns the button
+        /// The five cards of a first launch are paged through; the last one turns the button
         /// into Continue, and going on leads a signed-out user to Get started.
         /// </summary>
         [Fact]
@@ -39,7 +39,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J2: a guest goes straight to the main tabs and is offered to sign in on the profile
+        /// A guest goes straight to the main tabs and is offered to sign in on the profile
         /// tab; signing in there on the login page fills the tab with the account's profile.
         /// </summary>
         [Fact]
@@ -65,7 +65,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J1: after an update what's new shows again (VersionTracking keeps this run's first
+        /// After an update what's new shows again (VersionTracking keeps this run's first
         /// launch); closing it leads a signed-in golfer to the main tabs.
         /// </summary>
         [Fact]
@@ -79,7 +79,7 @@ namespace SyvaTro.Tests.App.Jobs
         }
 
         /// <summary>
-        /// J21: a cloud whose minimum app version is above the app's sends the app to the update
+        /// A cloud whose minimum app version is above the app's sends the app to the update
         /// screen once the main tabs bring up the profile service, and that screen can't be closed.
         /// </summary>
         [Fact]
