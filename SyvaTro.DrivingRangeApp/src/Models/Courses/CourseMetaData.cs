@@ -1,90 +1,62 @@
+using System.Linq;
+using System.Numerics;
+
 namespace SyvaTro.DrivingRangeApp.Models.Courses
 {
     /// <summary>
-    /// Course metadata: the tee and target points plus the image views by kind, the launch and
-    /// landing spots, and the hit areas.
+    /// Height values derived from a course's named heights.
     /// </summary>
-    public class Course
+    public class CourseMetaData
     {
-        public string Name { get; set; }
-        public System.Numerics.Vector3 Tee { get; set; }
-        public System.Numerics.Vector3 Target { get; set; }
-        public View Splash { get; set; }
-        public Launch[] Launch { get; set; }
-        public View[] Side { get; set; }
-        public View[] Top { get; set; }
-        public Landing[] Landing { get; set; }
-        public Offset[] Heights { get; set; }
-        public HitArea[] HitAreas { get; set; }
-    }
-    
-    public class View
-    {
-        public string Name { get; set; }
-        public Image Image { get; set; }
-        public Camera Camera { get; set; }
-        public Tags Tags { get; set; }
-        public string Type { get; set; }
-        public float Height { get; set; }
+        public Vector3 SiteOffset { get; private set; }
 
-        public override string ToString()
+        public float GroundHeight { get; set; }
+
+        public CourseMetaData(Course course)
         {
-            // Throws if Image or Camera is null.
-            return string.Format("Name:{0} Image:{1} Position:{2} Look: {3} FOV: {4}", Name, Image.Uri, Camera.Position, Camera.LookAt, Camera.FieldOfView);
+            SiteOffset = UpdateSiteOffset(course);
+            GroundHeight = UpdateGroundHeight(course);
         }
-    }
 
-    public class Camera
-    {
+        /// <summary>
+        /// The "Transform" height becomes a purely vertical offset, for example 12.5 gives (0,
+        /// 12.5, 0). A missing height list or entry gives zero.
+        /// </summary>
+        private Vector3 UpdateSiteOffset(Course course)
+        {
+            if (course?.Heights is null)
+            {
+                return Vector3.Zero;
+            }
 
-        public System.Numerics.Vector3 Position { get; set; }
-        public System.Numerics.Vector3 LookAt { get; set; }
-        public float FieldOfView { get; set; }
-        public float Roll { get; set; }
+            var offsetHeight = course.Heights.FirstOrDefault(x => x.Id == "Transform");
+            if (offsetHeight is null)
+            {
+                return Vector3.Zero;
+            }
 
+            return new Vector3(0f, (float)offsetHeight.Height, 0f);
+        }
 
-    }
+        /// <summary>
+        /// Ground height is made relative to the site offset, for example ground 15 with Transform
+        /// 12.5 gives 2.5. When there is no ground entry, the offset itself is returned.
+        /// </summary>
+        private float UpdateGroundHeight(Course course)
+        {
+            if (course?.Heights is null)
+            {
+                return 0f;
+            }
 
-    public class Image
-    {
-        public string Uri { get; set; }
-        public int Width { get; set; }
-        public int Height { get; set; }
+            var groundHeight =
+                course.Heights.FirstOrDefault(x => x.Id == "ReferencePointGround");
+            if (groundHeight is null)
+            {
+                return UpdateSiteOffset(course).Y;
+            }
 
-        public string FileName =>
-           (Uri?.StartsWith("http") ?? false) ? System.IO.Path.GetFileName(new System.Uri(Uri).LocalPath) : Uri;
-    }
-
-    public class Tags
-    {
-        public string BayId { get; set; }
-        public string BayName { get; set; }
-        public string TargetId { get; set; }
-        public string TargetName { get; set; }
-        public string HitAreaId { get; set; }
-        public string HitAreaName { get; set; }
-        public string Angle { get; set; }
-        public string ResolutionId { get; set; }
-        public string Type { get; set; }
-    }
-
-    public class Offset
-    {
-        public string Id { get; set; }
-        public string Name { get; set; }
-        public float Height { get; set; }
-    }
-
-    public class HitArea: View
-    {
-        public System.Numerics.Vector3[] Vertices { get; set; }
-    }
-    public class Launch : View
-    {
-        public System.Numerics.Vector3 SiteLocation { get; set; }
-    }
-    public class Landing : View
-    {
-        public System.Numerics.Vector3 SiteLocation { get; set; }
+            return (float)groundHeight.Height - UpdateSiteOffset(course).Y;
+        }
     }
 }
