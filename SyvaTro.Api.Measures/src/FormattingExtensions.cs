@@ -10,7 +10,7 @@ namespace SyvaTro.Api.Measures
         {
             // Rounds to the nearest multiple of increment with halves away from zero; e.g. 2.25
             // with increment 0.5 gives 2.5.
-            return value is null ? (double?)null : Math.Round(value.Value / increment, MidpointRounding.AwayFromZero) * increment;
+            return value is null ? null : Math.Round(value.Value / increment, MidpointRounding.AwayFromZero) * increment;
         }
     }
 }

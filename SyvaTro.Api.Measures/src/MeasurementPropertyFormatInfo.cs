@@ -144,7 +144,7 @@ namespace SyvaTro.Api.Measures
         /// </summary>
         public override IFormattableValue Format<TQuantity3, TUnit3>(Measure<TQuantity3, TUnit3>? value)
         {
-            return Format(value.HasValue ? value.Value.Value : (double?) null, UnitType.Base);
+            return Format(value.HasValue ? value.Value.Value : null, UnitType.Base);
         }
 
         public override double FromSi(double siValue)

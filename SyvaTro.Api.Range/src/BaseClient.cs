@@ -95,7 +95,7 @@ namespace SyvaTro.Api.Range
 
 			// Discovery is sent with no login and no body, so it works before any credentials
 			// exist.
-			return url.AbsoluteUri.PerformAsync<ApiInfo>("GET", (ILogin)null, (object)null, cancellationToken, apiVersion);
+			return url.AbsoluteUri.PerformAsync<ApiInfo>("GET", null, null, cancellationToken, apiVersion);
 		}
 
 		/// <inheritdoc />

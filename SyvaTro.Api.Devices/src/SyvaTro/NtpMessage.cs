@@ -218,7 +218,7 @@ namespace SyvaTro
             {
                 // ((T2 - T1) + (T3 - T4)) / 2. With the same numbers this is (10 - 18) / 2 = -4
                 // ms.
-                return TimeSpan.FromTicks(((ReceiveTimestamp - OriginateTimestamp) + (TransmitTimestamp - DestinationTimestamp)).Ticks / (long)2);
+                return TimeSpan.FromTicks(((ReceiveTimestamp - OriginateTimestamp) + (TransmitTimestamp - DestinationTimestamp)).Ticks / 2);
             }
         }
 
@@ -277,7 +277,7 @@ namespace SyvaTro
                 temp = temp/256;
             }
 
-            temp = (ulong) fraction;
+            temp = fraction;
             for (var i = 7; i >= 4; i--)
             {
                 _sntpData[offset + i] = (byte) (temp%256);

@@ -5,7 +5,7 @@ namespace SyvaTro.Api.Measures.Units
     /// </summary>
     public sealed class KilometersPerHour : Unit<Speed>
     {
-        public KilometersPerHour() : base(factor: (double)1 / 3.6)
+        public KilometersPerHour() : base(factor: 1 / 3.6)
         {
         }
     }

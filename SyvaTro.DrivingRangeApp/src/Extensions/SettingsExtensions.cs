@@ -12,7 +12,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions
         /// </summary>
         public static T GetObject<T>(this ISettings settings, string key, T defaultValue = default, string fileName = null)
         {
-            var value = settings.GetValueOrDefault(key, (string)null, fileName);
+            var value = settings.GetValueOrDefault(key, null, fileName);
             return value == null ? defaultValue : JsonConvert.DeserializeObject<T>(value);
         }
 

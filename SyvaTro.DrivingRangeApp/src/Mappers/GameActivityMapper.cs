@@ -23,7 +23,7 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 			// Data is then read as ActivityMessage. A payload that yields null args adds a null
 			// entry to the list rather than being dropped.
 			return activityEvents.Where(activityEvent => activityEvent.Type == "ActivityMessageReceivedEvent")
-								 .Select(activityEvent => ((JToken)activityEvent.Payload).ToObject<ActivityMessageReceivedEventArgs>()?.Data.ToObject<ActivityMessage>())
+								 .Select(activityEvent => activityEvent.Payload.ToObject<ActivityMessageReceivedEventArgs>()?.Data.ToObject<ActivityMessage>())
 								 .ToList();
 		}
 

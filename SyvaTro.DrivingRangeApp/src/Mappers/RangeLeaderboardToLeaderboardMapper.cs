@@ -28,10 +28,10 @@ namespace SyvaTro.DrivingRangeApp.Mappers
                 NumberOfStrokesPerRound = rangeLeaderboardRecord.numberOfStrokesPerRound ?? 0,
                 Value1 = Convert.ToInt16(rangeLeaderboardRecord.value1),
                 Value2 = Convert.ToInt16(rangeLeaderboardRecord.value2),
-                Value1PerNumberOfRounds = rangeLeaderboardRecord.value1PerNumberOfRounds == null ? (double?)null : Convert.ToDouble(rangeLeaderboardRecord.value1PerNumberOfRounds),
-                Value1PerNumberOfStrokes = rangeLeaderboardRecord.value1PerNumberOfStrokes == null ? (double?)null : Convert.ToDouble(rangeLeaderboardRecord.value1PerNumberOfStrokes),
-                Value2PerNumberOfRounds = rangeLeaderboardRecord.value2PerNumberOfRounds == null ? (double?)null : Convert.ToDouble(rangeLeaderboardRecord.value2PerNumberOfRounds),
-                Value2PerNumberOfStrokes = rangeLeaderboardRecord.value2PerNumberOfStrokes == null ? (double?)null : Convert.ToDouble(rangeLeaderboardRecord.value2PerNumberOfStrokes),
+                Value1PerNumberOfRounds = rangeLeaderboardRecord.value1PerNumberOfRounds == null ? null : Convert.ToDouble(rangeLeaderboardRecord.value1PerNumberOfRounds),
+                Value1PerNumberOfStrokes = rangeLeaderboardRecord.value1PerNumberOfStrokes == null ? null : Convert.ToDouble(rangeLeaderboardRecord.value1PerNumberOfStrokes),
+                Value2PerNumberOfRounds = rangeLeaderboardRecord.value2PerNumberOfRounds == null ? null : Convert.ToDouble(rangeLeaderboardRecord.value2PerNumberOfRounds),
+                Value2PerNumberOfStrokes = rangeLeaderboardRecord.value2PerNumberOfStrokes == null ? null : Convert.ToDouble(rangeLeaderboardRecord.value2PerNumberOfStrokes),
                 Player = MapToActivityDataPlayer(rangeLeaderboardRecord.player)
             };
 

@@ -91,7 +91,7 @@ namespace SyvaTro.DrivingRangeApp.Repository
         private async Task<AppConfiguration> GetAppConfiguration(CancellationToken cancellationToken)
         {
             // The client is created without a login and initialized again on every fetch.
-            ICloudClient cloudApi = _factory((ILogin)null, _settingsService.CloudAPIBaseUrl.AbsoluteUri);
+            ICloudClient cloudApi = _factory(null, _settingsService.CloudAPIBaseUrl.AbsoluteUri);
             await cloudApi.InitializeAsync(cancellationToken, "1.0");
 
             AppConfiguration appConfiguration = null;

@@ -151,7 +151,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 // Every group begins with a header row built from the resource "<Kind>Title" in
                 // upper case. The putter group gets an empty title. A missing resource leaves
                 // Title null.
-                orderedClubItems.Add(new BagClubModel((string)null, true) { Title = putter? string.Empty : Strings.ResourceManager.GetString(item.Kind + "Title")?.ToUpper() });
+                orderedClubItems.Add(new BagClubModel(null, true) { Title = putter? string.Empty : Strings.ResourceManager.GetString(item.Kind + "Title")?.ToUpper() });
                 foreach (var club in item.Clubs)
                 {
                     // Filtering skips the club but keeps the group header, so a group whose clubs
@@ -179,7 +179,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             foreach (var item in bagClubGroups)
             {
                 bool putter = item.Kind == "Putter";
-                orderedClubItems.Add(new BagClubModel((string)null, true) { Title = putter? string.Empty : Strings.ResourceManager.GetString(item.Kind + "Title")?.ToUpper() });
+                orderedClubItems.Add(new BagClubModel(null, true) { Title = putter? string.Empty : Strings.ResourceManager.GetString(item.Kind + "Title")?.ToUpper() });
                 // Retired clubs are already filtered out in GetClubGroupsFromBag, so this check
                 // never removes anything here.
                 foreach (var club in item.BagClubModels.Where(mb => mb.BagClub?.IsRetired == false))

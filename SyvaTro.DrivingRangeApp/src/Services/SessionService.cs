@@ -1081,7 +1081,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             try
             {
                 await DefaultRetryPolicy.ExecuteAsync((ct) =>
-                        SiteService.Value.RangeClient?.ActivityApi.SendActivityMessageAsync(activity, (object)rangeMessage, persistToEventLog: true, correlationId: correlationId, cancellationToken: ct, apiVersion: "1.0"),
+                        SiteService.Value.RangeClient?.ActivityApi.SendActivityMessageAsync(activity, rangeMessage, persistToEventLog: true, correlationId: correlationId, cancellationToken: ct, apiVersion: "1.0"),
                     cancellationToken).ConfigureAwait(false);
             }
             catch (Exception e)

@@ -755,7 +755,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 var targets = await DefaultRetryPolicy.ExecuteAsync(ct => RangeClient.ConfigurationApi.GetTargetsAsync(ct), cancellationToken).ConfigureAwait(false);
 
-                Targets = ((IEnumerable<Target>) targets).ToImmutableList();
+                Targets = targets.ToImmutableList();
                 if (_demoService.Enabled && _demoService.DemoRangeType == DemoRangeType.Dynamic)
                 {
                     Targets = new List<Target>
@@ -890,7 +890,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             // The configuration id is the last path segment of the "configuration" link. A missing
             // link is fatal to initialization.
-            if (((LinkObject) RangeClient.ApiInfo).Links.TryGetValue("configuration", out var link))
+            if (RangeClient.ApiInfo.Links.TryGetValue("configuration", out var link))
             {
                 try
                 {
@@ -1141,7 +1141,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             // policy wraps around it. A server answering with a different site id aborts the
             // download instead of returning a model from the wrong site. An empty site id is
             // accepted.
-            var (stream, siteId) = await Policy.WrapAsync(DefaultRetryPolicy, (AsyncPolicy)Policy.TimeoutAsync(30)).ExecuteAsync(ct => RangeClient.AssetApi.DownloadModelAsync(type, ct), cancellationToken).ConfigureAwait(false);
+            var (stream, siteId) = await Policy.WrapAsync(DefaultRetryPolicy, Policy.TimeoutAsync(30)).ExecuteAsync(ct => RangeClient.AssetApi.DownloadModelAsync(type, ct), cancellationToken).ConfigureAwait(false);
 
             if (!string.IsNullOrEmpty(siteId) && siteId != SiteInfo.Id)
             {

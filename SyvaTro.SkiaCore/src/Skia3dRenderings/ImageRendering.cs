@@ -142,7 +142,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
             {
                 // A null paint draws the base image unmodified. Only the overlay uses the alpha
                 // paint.
-                canvas.DrawBitmap(_image, new SkiaSharp.SKPoint(0f, 0f), (SkiaSharp.SKPaint) null);
+                canvas.DrawBitmap(_image, new SkiaSharp.SKPoint(0f, 0f), null);
                 
                 if (_transitionImage != null && Animate)
                 {                   

@@ -99,7 +99,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
                 return false;
             }
 
-            SKRect bounds = new SKRect((float)x, (float)y, (float)xEnd, (float)yEnd);
+            SKRect bounds = new SKRect((float)x, y, (float)xEnd, yEnd);
 
             var r = new SKSize(10, 10);
             canvas.DrawRoundRect(bounds, r, new SKPaint

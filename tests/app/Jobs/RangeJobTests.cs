@@ -104,7 +104,7 @@ namespace SyvaTro.Tests.App.Jobs
 
             // A tap on the map as the render view gives it: a frame is drawn, then the spot's pixel
             // is touched.
-            var renderer = (SkiaScene3dRenderer)location.RenderViewModel.Renderer;
+            var renderer = location.RenderViewModel.Renderer;
             using var frame = renderer.GetCurrentCanvasAsBitmap(new SKRect(0, 0, 1920, 1080));
             new SkiaRenderer(new SKCanvas(frame), renderer.Camera).GetPixelPosition(new Vector3(0.5f, 0, 3), out var pixel);
             renderer.ChildRenderings.OfType<BayLocationRendering>().Single().OnTouch(Guid.NewGuid(), pixel.X, pixel.Y, TouchActionType.Up);

@@ -218,7 +218,7 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
                 float perpendicularAlphaY;
                 // Curves bow one way or the other depending on which half the start point lies in,
                 // so their shape mirrors across the canvas.
-                var shouldBowLeft = GetShouldBowLeft(start, end, (int)canvas.DeviceClipBounds.Width);
+                var shouldBowLeft = GetShouldBowLeft(start, end, canvas.DeviceClipBounds.Width);
                 if (shouldBowLeft)
                 {
                     perpendicularAlphaX = (float) (middleX + radius * Math.Cos(angleInRadians));

@@ -92,7 +92,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
             group.ShotCount -= 1;
             if (group.ShotCount == 0)
             {
-                ((Collection<AverageLeaf>)this).Remove(group);
+                this.Remove(group);
                 return true;
             }
             // When the reference stroke is removed, the newest remaining stroke of the same club

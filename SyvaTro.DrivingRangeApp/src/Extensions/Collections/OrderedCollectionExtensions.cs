@@ -191,7 +191,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
         /// Passes a null IoC provider to the base collection, so the base does not get one at
         /// construction.
         /// </summary>
-        protected OrderedCollection() : base((IMvxIoCProvider)null)
+        protected OrderedCollection() : base(null)
         {
         }
 
@@ -487,7 +487,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
         public virtual INode<TItem> GetRefItemBySorting(IComparer<INode<TItem>> sortBy)
         {
             // Returns the first child by the given comparer; throws on an empty node.
-            return this.OrderBy(a => (INode<TItem>)a, sortBy).First();
+            return this.OrderBy(a => a, sortBy).First();
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Activity
         {
             // Cached on first read; an empty Color yields null so the property is dropped from the
             // JSON.
-            get => _colorArgb ?? (_colorArgb = Color == Color.Empty ? (int?)null : Color.ToArgb());
+            get => _colorArgb ?? (_colorArgb = Color == Color.Empty ? null : Color.ToArgb());
             set
             {
                 _colorArgb = value;

@@ -88,7 +88,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
                     Height = _view.Image.Height,
                     Width = _view.Image.Width,
                     Uri = _view.Image.Uri,
-                    AspectRatio = (float) _view.Image.Width / (float) _view.Image.Height
+                    AspectRatio = (float) _view.Image.Width / _view.Image.Height
                 },
                 Kind = _view.Type,
                 Tags = new Dictionary<string, string>()

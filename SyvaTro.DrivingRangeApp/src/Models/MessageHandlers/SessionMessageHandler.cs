@@ -335,7 +335,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                                                                 { "Activity Ids", SessionContainer?.Activities != null ? string.Join(", ", SessionContainer.Activities.Select(a => a.Id)) : "N/A" },
                                                                 { "Bay Id", _sessionService.Bay?.Id },
                                                                 { "Bay Name", _sessionService.Bay?.Name },
-                                                                { "Websocket URL", SessionContainer?.Session?.Links != null && ((Api.Range.Abstractions.Models.LinkObject)SessionContainer.Session).Links.ContainsKey("all_notifications") ? ((Api.Range.Abstractions.Models.LinkObject)SessionContainer.Session).Links["all_notifications"].Href  : "N/A" },
+                                                                { "Websocket URL", SessionContainer?.Session?.Links != null && SessionContainer.Session.Links.ContainsKey("all_notifications") ? SessionContainer.Session.Links["all_notifications"].Href  : "N/A" },
                                                                 { "Session StartedAt", SessionContainer?.Session != null ? SessionContainer.Session.StartedAt.ToString() : "N/A" },
                                                                 { "Session HasEnded", SessionContainer?.Session != null ? $"{SessionContainer.Session.HasEnded}" : "N/A" }
                                                             });

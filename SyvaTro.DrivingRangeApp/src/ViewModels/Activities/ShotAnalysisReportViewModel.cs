@@ -248,9 +248,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
                 {
                     SiteLocation = new SiteCoordinate
                     {
-                        X = (double)virtualTargetPosition.X,
-                        Y = (double)virtualTargetPosition.Y,
-                        Z = (double)virtualTargetPosition.Z
+                        X = virtualTargetPosition.X,
+                        Y = virtualTargetPosition.Y,
+                        Z = virtualTargetPosition.Z
                     }
                 };
 

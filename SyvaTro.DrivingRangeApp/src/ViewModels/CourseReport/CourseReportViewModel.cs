@@ -303,7 +303,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
             // Missing gross scores count as zero in the total. Stableford points are only shown
             // for Stableford games. Otherwise the total is null.
             TotalScoreColumnViewModel.Values.Add(new EdgeItemViewModel(holes.Sum(s => s.grossScore).GetValueOrDefault(),
-                isStableford ? (int?)holes.Sum(s => s.stablefordPoint) : null));
+                isStableford ? holes.Sum(s => s.stablefordPoint) : null));
         }
 
         /// <summary>
@@ -593,7 +593,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
                 return SKPoint.Empty;
             }
 
-            return new SKPoint((float)position.imageTransformation.x, (float)position.imageTransformation.y);
+            return new SKPoint(position.imageTransformation.x, position.imageTransformation.y);
         }
 
         private async Task DoCloseCommand()

@@ -179,7 +179,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 {
                     // The dark copy is drawn first at the unshifted place, so it shows as a shadow
                     // below the coloured line.
-                    TrajectoryPaint.Color = SKColors.Black.WithAlpha((byte)(50));
+                    TrajectoryPaint.Color = SKColors.Black.WithAlpha(50);
                     skiaRenderer.Canvas.DrawPath(trajectoryPath, TrajectoryPaint);
                 }
             }

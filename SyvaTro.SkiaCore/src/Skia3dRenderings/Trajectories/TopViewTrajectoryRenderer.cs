@@ -107,14 +107,14 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                         if (path.PointCount == 0)
                         {
                             // Set initial point to the origin
-                            ((Renderer)skiaRendererOnPlane).GetPixelPosition(new Vector3(0, 0, 0), out pos);
+                            skiaRendererOnPlane.GetPixelPosition(new Vector3(0, 0, 0), out pos);
                             path.MoveTo(pos.X, pos.Y);
                         }
                         else
                         {
                             var x = (float)ballPosition.Position.X;
                             var z = (float)ballPosition.Position.Z;
-                            ((Renderer)skiaRendererOnPlane).GetPixelPosition(new Vector3(x, 0, z), out pos);
+                            skiaRendererOnPlane.GetPixelPosition(new Vector3(x, 0, z), out pos);
                             path.LineTo(pos.X, pos.Y);
                         }
                     }
@@ -188,7 +188,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 }
                 var yPos = yStepCount * 10 * UnitFactor;
                 Vector2 ptPosition = default;
-                ((Renderer)skiaRendererOnPlane).GetPixelPosition(new Vector3(0, 0, yPos), out ptPosition);
+                skiaRendererOnPlane.GetPixelPosition(new Vector3(0, 0, yPos), out ptPosition);
                 TickPositionYAxis.Add(new Tick(new SKPoint(ptPosition.X, ptPosition.Y), yStepCount));
             }
 
@@ -211,7 +211,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 }
                 var xPos = value * UnitFactor;
                 Vector2 ptPosition = default;
-                ((Renderer)skiaRendererOnPlane).GetPixelPosition(new Vector3(xPos, 0, 0), out ptPosition);
+                skiaRendererOnPlane.GetPixelPosition(new Vector3(xPos, 0, 0), out ptPosition);
                 TickPositionXAxis.Add(new Tick(new SKPoint(ptPosition.X, ptPosition.Y), xStepCount));
             }
         }

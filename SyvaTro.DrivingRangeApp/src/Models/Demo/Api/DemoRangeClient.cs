@@ -187,7 +187,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
         /// </summary>
         public IWebSocket CreateWebsocket(LinkObject linkObject, string key)
         {
-            var ws = CreateWebsocket((string)null) as DemoWebSocket;
+            var ws = CreateWebsocket(null) as DemoWebSocket;
             if (linkObject is Session session)
             {
                 var sessionItem = TokenItems.FirstOrDefault(i => i.Session == session);

@@ -106,10 +106,10 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.Lobby
         /// </summary>
         private void OnSelectColorCommand()
         {
-            if (((ICommand) _parent.ShowColorSelectionMenuCommand).CanExecute(null))
+            if (_parent.ShowColorSelectionMenuCommand.CanExecute(null))
             {
                 _parent.UpdatingPlayer = this;
-                ((ICommand) _parent.ShowColorSelectionMenuCommand).Execute(null);
+                _parent.ShowColorSelectionMenuCommand.Execute(null);
             }
         }
     }
