@@ -150,17 +150,17 @@ namespace SyvaTro
                 {
                     case Stratum.Unspecified:
                     case Stratum.PrimaryReference:
-                        val += Encoding.ASCII.GetString(_sntpData, 12, 4).Trim('\0');
+                        val += Encoding.ASCII.GetString(_sntpData, OffReferenceId, 4).Trim('\0');
                         break;
                     case Stratum.SecondaryReference:
                         switch (VersionNumber)
                         {
                             case 3:
                                 // Uses IPv4
-                                val += new IPAddress(BitConverter.ToInt32(_sntpData, 12)).ToString();
+                                val += new IPAddress(BitConverter.ToInt32(_sntpData, OffReferenceId)).ToString();
                                 break;
                             case 4:
-                                var t = ComputeDate(GetMilliSeconds(12));
+                                var t = ComputeDate(GetMilliSeconds(OffReferenceId));
                                 val += t.ToString();
                                 break;
                             default:
@@ -176,23 +176,23 @@ namespace SyvaTro
 
         public DateTimeOffset ReferenceTimestamp
         {
-            get { return ComputeDate(GetMilliSeconds(16)); }
+            get { return ComputeDate(GetMilliSeconds(OffReferenceTimestamp)); }
         }
 
         public DateTimeOffset OriginateTimestamp
         {
-            get { return ComputeDate(GetMilliSeconds(24)).ToLocalTime(); }
+            get { return ComputeDate(GetMilliSeconds(OffOriginateTimestamp)).ToLocalTime(); }
         }
 
         public DateTimeOffset ReceiveTimestamp
         {
-            get { return ComputeDate(GetMilliSeconds(32)); }
+            get { return ComputeDate(GetMilliSeconds(OffReceiveTimestamp)); }
         }
 
         public DateTimeOffset TransmitTimestamp
         {
-            get { return ComputeDate(GetMilliSeconds(40)); }
-            private set { SetDate(40, value); }
+            get { return ComputeDate(GetMilliSeconds(OffTransmitTimestamp)); }
+            private set { SetDate(OffTransmitTimestamp, value); }
         }
 
         /// <summary>
