@@ -209,7 +209,6 @@ namespace SyvaTro.Api.Devices.Discovery
                         var from = msg.RemoteEndPoint.Address.ToString();
                         var port = msg.RemoteEndPoint.Port.ToString();
                         var bytes = msg.Buffer;
-                        var data = port;
                         // bail if canceled
                         if (messageCancellationToken.IsCancellationRequested)
                         {
@@ -218,7 +217,7 @@ namespace SyvaTro.Api.Devices.Discovery
 
                         try
                         {
-                            var str = from + ":" + data;
+                            var str = from + ":" + port;
                             string response = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 
                             Log.Trace("{from} - {data}", str, response);
