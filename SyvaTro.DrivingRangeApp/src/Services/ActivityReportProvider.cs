@@ -59,18 +59,18 @@ namespace SyvaTro.DrivingRangeApp.Services
                     // Scoring tolerance depends on how far the adjusted target is from the bay, so
                     // every stroke in this group shares one distance.
                     float shotDistanceToPlayer = Vector3.Distance(positionAdjustedTargetPosition, bayPosition);
-                    IEnumerator<StrokeWrapper> enumerator2 = current.GetEnumerator();
+                    IEnumerator<StrokeWrapper> strokeEnumerator = current.GetEnumerator();
                     try
                     {
-                        while (enumerator2.MoveNext())
+                        while (strokeEnumerator.MoveNext())
                         {
-                            StrokeWrapper current2 = enumerator2.Current;
-                            var ballPosition = GetBallPosition(current2, isNormalized, distanceType);
-                            int item = PracticeReportShotEvaluator.CalculateCombineScore(ballPosition, positionAdjustedTargetPosition, shotDistanceToPlayer);
-                            list.Add(item);
+                            StrokeWrapper stroke = strokeEnumerator.Current;
+                            var ballPosition = GetBallPosition(stroke, isNormalized, distanceType);
+                            int combineScore = PracticeReportShotEvaluator.CalculateCombineScore(ballPosition, positionAdjustedTargetPosition, shotDistanceToPlayer);
+                            list.Add(combineScore);
                         }
                     }
-                    finally { enumerator2?.Dispose(); }
+                    finally { strokeEnumerator?.Dispose(); }
                 }
             }
             finally { enumerator?.Dispose(); }
