@@ -227,7 +227,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
             if (args?.TimeLeft == null)
                 return;
             var message = UserMessages.MembershipExpirationMessage(args.TimeLeft);
-            ShowBanner(message, 30);
+            ShowBanner(message, Constants.Memberships.BannerDuration);
         }
 
         protected void ShowMembershipExpirationTimeThresholdExceededEvent(MembershipExpirationTimeThresholdExceededEventArgs args)
@@ -235,7 +235,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
             if (args?.TimeThreshold?.Time == null)
                 return;
             var message = UserMessages.MembershipExpirationMessage(args.TimeThreshold.Time);
-            ShowBanner(message, 30);
+            ShowBanner(message, Constants.Memberships.BannerDuration);
         }
 
         /// <summary>
