@@ -226,8 +226,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// </summary>
         private Vector3 GetBallPosition(StrokeWrapper stroke, bool isNormalized, PracticeReportDistanceType distanceType)
         {
-            Vector3 result = ((distanceType == PracticeReportDistanceType.Carry) ? ((!isNormalized || !stroke.ProBallCarryBallPosition.HasValue) ? stroke.SiteCarryBallPosition.GetValueOrDefault() : stroke.ProBallCarryBallPosition.Value) : ((!isNormalized || !stroke.ProBallTotalBallPosition.HasValue) ? stroke.SiteTotalBallPosition.GetValueOrDefault() : stroke.ProBallTotalBallPosition.Value));
-            return result;
+            return ((distanceType == PracticeReportDistanceType.Carry) ? ((!isNormalized || !stroke.ProBallCarryBallPosition.HasValue) ? stroke.SiteCarryBallPosition.GetValueOrDefault() : stroke.ProBallCarryBallPosition.Value) : ((!isNormalized || !stroke.ProBallTotalBallPosition.HasValue) ? stroke.SiteTotalBallPosition.GetValueOrDefault() : stroke.ProBallTotalBallPosition.Value));
         }
 
         /// <summary>
