@@ -112,8 +112,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
 
             // Only one static shot is kept at a time, so earlier shots are discarded.
             _trajectoryBallPositions.Clear();
-            var v= TrajectoryGenerator.GetPositionsArrayFromTrajectroy(strokeId, trajectory, out var metaData, GroundHeight, isShowingTotal);
-            _trajectoryBallPositions.TryAdd(strokeId, v);
+            var ballPositions= TrajectoryGenerator.GetPositionsArrayFromTrajectroy(strokeId, trajectory, out var metaData, GroundHeight, isShowingTotal);
+            _trajectoryBallPositions.TryAdd(strokeId, ballPositions);
             // Metadata is overwritten in both cases so a repeated stroke picks up the newest
             // values.
             _trajectoryFinalData.AddOrUpdate(strokeId, metaData, (arg1, arg2) => metaData);
