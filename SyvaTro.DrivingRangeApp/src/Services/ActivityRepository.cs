@@ -43,10 +43,10 @@ public class ActivityRepository : IActivityRepository
         // at offset take, so the list is not nearly empty.
         if (skip == 0 && playerActivityCollectionSegment.items.Count < 5)
         {
-            var playerActivityCollectionSegment2 = await FetchAndSanitizeActivities(cancellationToken, take, take, activityKinds);
-            if (playerActivityCollectionSegment2 != null)
+            var nextPlayerActivityCollectionSegment = await FetchAndSanitizeActivities(cancellationToken, take, take, activityKinds);
+            if (nextPlayerActivityCollectionSegment != null)
             {
-                playerActivityCollectionSegment.items.AddRange(playerActivityCollectionSegment2.items);
+                playerActivityCollectionSegment.items.AddRange(nextPlayerActivityCollectionSegment.items);
             }
         }
 

@@ -933,15 +933,15 @@ namespace SyvaTro.DrivingRangeApp.Services
             else
             {
                 _logger.LogCritical($"DeletePlayer: Player with id {playerId} not found.");
-                var player2 = CurrentGame.Players.Values.ToList().FirstOrDefault(p => p.OldPlayerId == playerId);
-                if (player2 is null)
+                var playerWithOldId = CurrentGame.Players.Values.ToList().FirstOrDefault(p => p.OldPlayerId == playerId);
+                if (playerWithOldId is null)
                 {
                     return;
                 }
                 else
                 {
-                    _logger.LogTrace($"DeletePlayer: Found the player {player2.Name} ({player2.PlayerId}) on old id {player2.OldPlayerId}.");
-                    await DeletePlayer(player2.PlayerId).ConfigureAwait(false);
+                    _logger.LogTrace($"DeletePlayer: Found the player {playerWithOldId.Name} ({playerWithOldId.PlayerId}) on old id {playerWithOldId.OldPlayerId}.");
+                    await DeletePlayer(playerWithOldId.PlayerId).ConfigureAwait(false);
                 }
             }
         }

@@ -123,8 +123,8 @@ namespace SyvaTro.DrivingRangeApp.Models.Player
                 var count = _scores.Count();
                 // The label is capped at 5, e.g. 12 scores show "5" and 3 scores show "3". The
                 // chart still gets every value.
-                var count1 = count < 5 ? count : 5;
-                this.RoundsNumberValue = Strings.RoundsScore_RoundsNumber.TranslateFormat(count1, new[] { "roundsNumber", count1.ToString() }).ToUpper();
+                var roundsShown = count < 5 ? count : 5;
+                this.RoundsNumberValue = Strings.RoundsScore_RoundsNumber.TranslateFormat(roundsShown, new[] { "roundsNumber", roundsShown.ToString() }).ToUpper();
                 this.RoundsNumberTextColor = Colors.SyvaTroOrange;
 
                 // calculate trend

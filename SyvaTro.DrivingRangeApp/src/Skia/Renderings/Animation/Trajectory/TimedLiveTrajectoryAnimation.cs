@@ -127,13 +127,13 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             if (amount > 0)
             {
                 BallPosition ba = positions[pos - 1];
-                var time_ = ba.Time + amount;
+                var interpolatedTime = ba.Time + amount;
                 var lerpResult = System.Numerics.Vector3.Lerp(ToVector3(a), ToVector3(b), (float)amount);
                 var lerpVector3D = new Vector3D<Units.Length, Units.Meters>(lerpResult.X, lerpResult.Y, lerpResult.Z);
 
-                var pos_ = new BallPosition(time_, lerpVector3D);
+                var interpolatedPosition = new BallPosition(interpolatedTime, lerpVector3D);
                 result.Remove(result.Last());
-                result.Add(pos_);
+                result.Add(interpolatedPosition);
                 return result.ToArray();
             }
             result.Remove(result.Last());

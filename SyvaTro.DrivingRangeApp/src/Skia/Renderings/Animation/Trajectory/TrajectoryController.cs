@@ -77,12 +77,12 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             // When a static shot exists, only that shot is drawn and any live paths are hidden.
             if (model?.Count > 0 && _trajectoryBallPositions.Count > 0)
             {
-                var dict2 = new Dictionary<TrajectoryMetaData, BallPosition[]>();
+                var staticShotTrajectories = new Dictionary<TrajectoryMetaData, BallPosition[]>();
                 var ballPositionKey = _trajectoryBallPositions.First().Key;
                 var kvp = model.FirstOrDefault(t => t.Key.TrajectoryId == ballPositionKey);
                 if (!kvp.Equals(default(KeyValuePair<TrajectoryMetaData, BallPosition[]>)) && kvp.Value != null)
-                    dict2.Add(kvp.Key, kvp.Value);
-                TrajectoryDrawing.Draw(r, dict2, SiteOffset, TrajectoryWidth, SkiaSharp.SKColors.White, logger);
+                    staticShotTrajectories.Add(kvp.Key, kvp.Value);
+                TrajectoryDrawing.Draw(r, staticShotTrajectories, SiteOffset, TrajectoryWidth, SkiaSharp.SKColors.White, logger);
             }
             else
                 TrajectoryDrawing.Draw(r, model, SiteOffset, TrajectoryWidth, SkiaSharp.SKColors.White, logger);
