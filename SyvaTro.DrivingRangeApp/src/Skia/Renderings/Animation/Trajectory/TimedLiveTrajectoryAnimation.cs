@@ -126,8 +126,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             // If the fraction is zero or less, the trailing future sample is simply dropped.
             if (amount > 0)
             {
-                BallPosition ba = positions[pos - 1];
-                var interpolatedTime = ba.Time + amount;
+                var interpolatedTime = a.Time + amount;
                 var lerpResult = System.Numerics.Vector3.Lerp(ToVector3(a), ToVector3(b), (float)amount);
                 var lerpVector3D = new Vector3D<Units.Length, Units.Meters>(lerpResult.X, lerpResult.Y, lerpResult.Z);
 
