@@ -236,8 +236,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 				if (replay)
 				{
 					var siteLocation = parameter.Bay.SiteLocation;
-					var thatGoalLineOverlay = OverlayCreator.CreateSkiaBayRendering((float)siteLocation.X, (float)siteLocation.Y, (float)siteLocation.Z, false);
-					gameModel.CourseModel.Rendering.AddSkiaOverlay(thatGoalLineOverlay);
+					var bayOverlay = OverlayCreator.CreateSkiaBayRendering((float)siteLocation.X, (float)siteLocation.Y, (float)siteLocation.Z, false);
+					gameModel.CourseModel.Rendering.AddSkiaOverlay(bayOverlay);
 				}
 			});
 
@@ -276,14 +276,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 					if (replay)
 					{
 						var playerId = stroke.Stroke.Player.Id;
-						var leaderboardRow1 = parameter.Leaderboard.FirstOrDefault(
+						var leaderboardRow = parameter.Leaderboard.FirstOrDefault(
 							lb => lb.Player.Id == playerId);
 
 						// Strokes whose player has no leaderboard row get no marker during replay,
 						// but their score event is still applied.
-						if (leaderboardRow1 != null)
+						if (leaderboardRow != null)
 						{
-							var newStrokeColor = leaderboardRow1.Player.Color;
+							var newStrokeColor = leaderboardRow.Player.Color;
 							var overlay = CreateBalloverlay(newStrokeColor, useTotal, stroke, isDemo);
 							if (overlay != null)
 							{
