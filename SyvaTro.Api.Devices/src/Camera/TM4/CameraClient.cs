@@ -16,7 +16,7 @@ namespace SyvaTro.Api.Devices.Camera.TM4
     /// </summary>
     public class CameraClient : IDisposable
     {
-        private readonly ITracker _t;
+        private readonly ITracker _tracker;
         private readonly string _serviceId;
         private readonly HttpClient _client;
 
@@ -30,7 +30,7 @@ namespace SyvaTro.Api.Devices.Camera.TM4
         }
         public CameraClient(ITracker t, Uri location, string serviceId)
         {
-            _t = t ?? throw new ArgumentNullException(nameof(t));
+            _tracker = t ?? throw new ArgumentNullException(nameof(t));
 
             if (location == null)
             {
@@ -55,7 +55,7 @@ namespace SyvaTro.Api.Devices.Camera.TM4
                 throw new ArgumentNullException(nameof(controlToken));
             }
 
-            var success = await this._t.ValidateSession(controlToken);
+            var success = await this._tracker.ValidateSession(controlToken);
             if (!success)
             {
                 return false;
@@ -237,7 +237,7 @@ namespace SyvaTro.Api.Devices.Camera.TM4
 
         public void Dispose()
         {
-            this._t.WebsocketMessage -= this.OnWebsocketMessage;
+            this._tracker.WebsocketMessage -= this.OnWebsocketMessage;
             // Cancelling stops pending status, setup, capability and info requests before the HTTP
             // client is disposed.
             this._tokenSource.Cancel();
