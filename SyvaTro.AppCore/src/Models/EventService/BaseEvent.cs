@@ -82,8 +82,7 @@ namespace SyvaTro.AppCore.Models.EventService
             bool contains;
             lock (_lockObject)
             {
-                var subscription = _subscriptions.Any(evt => evt.SubscriptionToken.Equals(token));
-                contains = subscription;
+                contains = _subscriptions.Any(evt => evt.SubscriptionToken.Equals(token));
             }
 
             return contains;
