@@ -134,9 +134,9 @@ namespace SyvaTro.AppCore.Services
             else if (scene is Scene sceneWithPath && !string.IsNullOrWhiteSpace(sceneWithPath.ScenePath))
             {
                 var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(10));
-                var scenePath = await _dataResolverService.GetData(sceneWithPath.ScenePath, configuration, cancellationTokenSource.Token)
+                var sceneBundle = await _dataResolverService.GetData(sceneWithPath.ScenePath, configuration, cancellationTokenSource.Token)
                     .ConfigureAwait(false);
-                sceneStream = scenePath.Stream;
+                sceneStream = sceneBundle.Stream;
             }
 
             if (sceneStream == null)
