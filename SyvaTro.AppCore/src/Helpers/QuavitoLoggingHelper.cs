@@ -76,8 +76,8 @@ namespace SyvaTro.AppCore.Helpers
 
         public static string GetLogFolder()
         {
-            var dl = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            var logsPath = Path.Combine(dl, LogFolderRelativePath);
+            var documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            var logsPath = Path.Combine(documentsPath, LogFolderRelativePath);
 
             return logsPath;
         }
