@@ -148,7 +148,7 @@ namespace SyvaTro.AppCore.ViewModels
 
             // Converts the vertical field of view to a horizontal one using the view image's
             // aspect ratio, for example 1920 by 1080.
-            var fov = (float)SkiaHelper.VerticalToHorizontalFieldOfView((double)View.Camera.FieldOfView, view.Image.Width, view.Image.Height);
+            var fov = (float)SkiaHelper.VerticalToHorizontalFieldOfView(View.Camera.FieldOfView, view.Image.Width, view.Image.Height);
             var cameraPosition = View!.Camera.Position;
             // With the side-view lock set, the camera is placed at height zero.
             cameraPosition.Y = SetSideViewCameraLock ? 0 : cameraPosition.Y;
