@@ -141,8 +141,8 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 if (lastPos == null)
                     continue;
 
-                var firstPos = lastPos.Value;
-                var originalUnitPos = new Vector3((float) firstPos.Position.X.Value, (float) firstPos.Position.Y.Value, (float) firstPos.Position.Z.Value);
+                var endPosition = lastPos.Value;
+                var originalUnitPos = new Vector3((float) endPosition.Position.X.Value, (float) endPosition.Position.Y.Value, (float) endPosition.Position.Z.Value);
                 skiaRenderer.GetPixelPosition(originalUnitPos, out var pixelPos);
                 var pixelPosX = pixelPos.X;
                 var pixelPosY = pixelPos.Y;
