@@ -147,11 +147,9 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 var pixelPosX = pixelPos.X;
                 var pixelPosY = pixelPos.Y;
 
-                var p = new {pixelPos};
-
                 // Keeps the latest pixel position per id, for callers that match on-screen points
                 // to trajectories.
-                ItemsPixelPositions.AddOrUpdate(trajectory.Id, pixelPos, (id, old) => p.pixelPos);
+                ItemsPixelPositions.AddOrUpdate(trajectory.Id, pixelPos, (id, old) => pixelPos);
 
                 _fillPaint.Color = TrajectoryColor;
 
