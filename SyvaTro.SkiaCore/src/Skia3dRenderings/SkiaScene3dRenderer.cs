@@ -106,8 +106,8 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
             // The length of the first column of the matrix is the uniform scale. Example: scale 2
             // rotated 30 degrees has scaleX about 1.732 and skewY 1, giving 2. A matrix without
             // skew or scale gives 1, and a zero result makes the adjusted touch point infinite.
-            var Q = Math.Sqrt(scaleX * scaleX + skewY * skewY);
-            return (float) Q;
+            var scale = Math.Sqrt(scaleX * scaleX + skewY * skewY);
+            return (float) scale;
         }
 
         /// <inheritdoc />
