@@ -361,7 +361,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 				return;
 			}
 
-			var ellipsePressedEventArgs = new List<QuavitoDispersionEllipseHelper>();
+			var pressedHelpers = new List<QuavitoDispersionEllipseHelper>();
 
 			foreach (var (_, helper) in DispersionEllipseHelpers)
 			{
@@ -389,7 +389,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 
 				if (ellipsePath.Contains(LastTouch.X, LastTouch.Y))
 				{
-					ellipsePressedEventArgs.Add(helper);
+					pressedHelpers.Add(helper);
 				}
 
 				if (DebugEnabled)
@@ -398,7 +398,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 				}
 			}
 
-			DispersionEllipsesPressed?.Invoke(this, new PressedDispersionEllipsesEventArgs(ellipsePressedEventArgs, LastTouch.X, LastTouch.Y));
+			DispersionEllipsesPressed?.Invoke(this, new PressedDispersionEllipsesEventArgs(pressedHelpers, LastTouch.X, LastTouch.Y));
 
 			LastTouch = SKPoint.Empty;
 		}
