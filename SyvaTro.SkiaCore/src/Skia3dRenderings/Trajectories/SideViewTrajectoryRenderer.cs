@@ -103,9 +103,9 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
             var top = originPos.Y > bottom ? originPos.Y : bottom;
             var right = originPos.X > left ? originPos.X : left;
 
-            var testValue = new SKRect(left, bottom, right, top);
-            testValue.Inflate(RegionOfInterestMargin, RegionOfInterestMargin);
-            return testValue;
+            var rect = new SKRect(left, bottom, right, top);
+            rect.Inflate(RegionOfInterestMargin, RegionOfInterestMargin);
+            return rect;
         }
 
         protected virtual void UpdateTickPositions(SkiaRenderer skiaRendererOnPlane)
