@@ -19,8 +19,7 @@ namespace SyvaTro.SkiaCore.Trajectories
         public static Vector3 TransformPoint(Vector3 point, Vector3 origin, float angle)
         {
             var point2d = Rotate(point.X, point.Z, angle);
-            var tempResult = new Vector3(point2d.X, point.Y, point2d.Y);
-            var result = tempResult + origin;
+            var result = new Vector3(point2d.X, point.Y, point2d.Y) + origin;
             return result;
         }
 

@@ -161,14 +161,13 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 if (trajectoryRendering.Positions.Length == 0)
                     continue;
 
-                var current = trajectoryRendering;
-                var progress = current.CurrentProgress;
+                var progress = trajectoryRendering.CurrentProgress;
                 // With no progress set, the rendering is shown at its last sampled time, i.e. the
                 // whole flight, and that value is stored for later frames.
                 if (progress == null)
                 {
-                    progress = current.Positions.Last().Time.Value;
-                    current.CurrentProgress = progress;
+                    progress = trajectoryRendering.Positions.Last().Time.Value;
+                    trajectoryRendering.CurrentProgress = progress;
                 }
 
                 // Width is pushed every frame so a change to TrajectoryWidth shows up without
