@@ -132,8 +132,8 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
                 var lastPutt = shots.Last();
                 // Each putt adds its ShotsToAdd, so two putts of 1 and 2 give a label for 3.
                 var sumPutts = putts.Sum(s => s.ShotsToAdd);
-                var label2 = puttStringFunc(sumPutts);
-                labels.Add(ShotLabel.ForFinish(pinPosition, lastPutt.ShotNumber, label2,
+                var shotIndicatorString = puttStringFunc(sumPutts);
+                labels.Add(ShotLabel.ForFinish(pinPosition, lastPutt.ShotNumber, shotIndicatorString,
                     lastPutt.ShotResult.Contains("Auto") ? autoPutt : manualPutt));
             }
         }
