@@ -359,11 +359,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
 
             // There is no timeout here. The wait ends only through the callbacks or the
             // cancellation token.
-            bool tmp = await tcs.Task.ConfigureAwait(false);
+            bool connected = await tcs.Task.ConfigureAwait(false);
             
             _logger.LogInformation(miniLog.ToString());
 
-            return tmp;
+            return connected;
         }
 
         /// <summary>
