@@ -15,7 +15,7 @@ namespace SyvaTro.DrivingRangeApp.Host
     /// </summary>
     public static class Program
     {
-        public const string DataDirectory = "SYVATRO_DATA_DIR";
+        public const string DataDirectoryVariable = "SYVATRO_DATA_DIR";
 
         public static Task<int> Main(string[] args)
         {
@@ -27,8 +27,8 @@ namespace SyvaTro.DrivingRangeApp.Host
             string Setting(string name, string variable = null) => args.Where(a => a.StartsWith($"--{name}="))
                 .Select(a => a.Substring(name.Length + 3)).LastOrDefault() ?? Environment.GetEnvironmentVariable(variable ?? name);
 
-            var dataDirectory = Setting("DataDir", DataDirectory);
-            Environment.SetEnvironmentVariable(DataDirectory, dataDirectory);
+            var dataDirectory = Setting("DataDir", DataDirectoryVariable);
+            Environment.SetEnvironmentVariable(DataDirectoryVariable, dataDirectory);
             if (!string.IsNullOrEmpty(dataDirectory))
             {
                 // The app keeps its logs, demo assets and course cache in the home folder's Documents.

@@ -34,7 +34,7 @@ namespace SyvaTro.Tests.App
         private static readonly string AppTests = Folder();
         private readonly ScriptReader _input = new ScriptReader();
         private readonly LockedWriter _output = new LockedWriter();
-        private readonly string _previousDataFolder = Environment.GetEnvironmentVariable(Program.DataDirectory);
+        private readonly string _previousDataFolder = Environment.GetEnvironmentVariable(Program.DataDirectoryVariable);
         private readonly string _previousHome = Environment.GetEnvironmentVariable("HOME");
         private Process _server;
         private Task _host = Task.CompletedTask;
@@ -160,7 +160,7 @@ namespace SyvaTro.Tests.App
             }
 
             _server?.Dispose();
-            Environment.SetEnvironmentVariable(Program.DataDirectory, _previousDataFolder);
+            Environment.SetEnvironmentVariable(Program.DataDirectoryVariable, _previousDataFolder);
             Environment.SetEnvironmentVariable("HOME", _previousHome);
             try
             {
@@ -173,7 +173,7 @@ namespace SyvaTro.Tests.App
 
         private async Task StartAppAsync(Action<SettingsService> settings)
         {
-            Environment.SetEnvironmentVariable(Program.DataDirectory, DataFolder);
+            Environment.SetEnvironmentVariable(Program.DataDirectoryVariable, DataFolder);
             Environment.SetEnvironmentVariable("HOME", DataFolder);
             Directory.CreateDirectory(DataFolder);
             settings?.Invoke(new SettingsService());

@@ -25,7 +25,7 @@ namespace SyvaTro.Tests.App.Services
         {
             await using var app = await AppTestHost.StartAsync(server: false, settings: settings =>
             {
-                File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable(Program.DataDirectory), "version-tracking.json"),
+                File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable(Program.DataDirectoryVariable), "version-tracking.json"),
                     $"{{ \"Versions\": [ \"{Assembly.GetEntryAssembly().GetName().Version}\" ] }}");
                 settings.KioskMode = kiosk;
                 settings.TemporaryAccount = !signedIn;
