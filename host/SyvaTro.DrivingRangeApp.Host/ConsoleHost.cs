@@ -497,7 +497,7 @@ namespace SyvaTro.DrivingRangeApp.Host
         /// </summary>
         private IEnumerable<object> States(object owner) => _states.TryGetValue(owner, out var observed) ? observed.Values.SelectMany(Snapshot) : Enumerable.Empty<object>();
 
-        private static PropertyInfo[] Properties(object viewModel) => viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+        private static PropertyInfo[] Properties(object owner) => owner.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.GetIndexParameters().Length == 0 && p.DeclaringType.Assembly != typeof(MvxViewModel).Assembly && Observed(p.PropertyType) == null).ToArray();
 
         /// <summary>
@@ -509,11 +509,11 @@ namespace SyvaTro.DrivingRangeApp.Host
                 && m.GetBaseDefinition().DeclaringType.Namespace?.StartsWith(nameof(SyvaTro)) == true
                 && !owner.GetType().GetInterfaces().Where(i => i.Namespace?.StartsWith(nameof(SyvaTro)) != true).SelectMany(i => i.GetMethods()).Any(i => i.Name == m.Name));
 
-        private static object Value(PropertyInfo property, object viewModel)
+        private static object Value(PropertyInfo property, object owner)
         {
             try
             {
-                return property.GetValue(viewModel);
+                return property.GetValue(owner);
             }
             catch (TargetInvocationException e)
             {
