@@ -43,7 +43,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games
                 layoutParams.Gravity = GravityFlags.Center;
                 // Margins are raw pixels, not dp, so the visible gap shrinks on denser screens;
                 // the 120 bottom margin keeps the info block clear of content below it.
-                layoutParams.SetMargins(16, 8, 16, (int)120);
+                layoutParams.SetMargins(16, 8, 16, 120);
             }
         }
 
