@@ -137,7 +137,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
 
                     ct.ThrowIfCancellationRequested();
 
-                    Logger.LogTrace($"SubscribeToData - will try to subscribe to data on WS URL: {(((LinkObject)sessionContainer.Session)?.Links?.ContainsKey("all_notifications") == true ? sessionContainer.Session.Links["all_notifications"].Href : "N/A")} (player id: {SessionContainer.PlayerId}, session id {SessionContainer?.Session.SessionId})");
+                    Logger.LogTrace($"SubscribeToData - will try to subscribe to data on WS URL: {(sessionContainer.Session?.Links?.ContainsKey("all_notifications") == true ? sessionContainer.Session.Links["all_notifications"].Href : "N/A")} (player id: {SessionContainer.PlayerId}, session id {SessionContainer?.Session.SessionId})");
                     var subscribeToDataResult = await sessionContainer.SubscribeToData();
 
                     Logger.LogTrace($"SubscribeToData - SubscribeToData, success: {subscribeToDataResult} (player id: {SessionContainer.PlayerId}, session id {SessionContainer?.Session.SessionId})");
