@@ -19,9 +19,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if(value.GetType().GetProperty(_propertyName) != null)
+            if(value != null && value.GetType().GetProperty(_propertyName) != null)
             {
-                return value.GetType().GetProperty(_propertyName).GetValue(value).ToString();
+                return value.GetType().GetProperty(_propertyName).GetValue(value)?.ToString();
             }
 
             return value;
