@@ -15,8 +15,15 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
         {
             try
             {
-                // Rewinds so both decode passes read from the start. A stream that can't seek gets
-                // consumed by the bounds pass.
+                // Rewinds so both decode passes read from the start. A stream that can't seek is
+                // first copied into memory so it can be read twice.
+                if (!imageStream.CanSeek)
+                {
+                    var buffered = new MemoryStream();
+                    await imageStream.CopyToAsync(buffered);
+                    imageStream = buffered;
+                }
+
                 if (imageStream.CanSeek)
                 {
                     imageStream.Seek(0, SeekOrigin.Begin);
