@@ -34,8 +34,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
         {
         }
 
-        public QuavitoSwitchCompat(Context context, IAttributeSet attrs) : this(context, attrs, 0)
+        public QuavitoSwitchCompat(Context context, IAttributeSet attrs) : base(context, attrs)
         {
+            _subscription?.Dispose();
+            _subscription = EnsureSubscription();
         }
 
         public QuavitoSwitchCompat(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
