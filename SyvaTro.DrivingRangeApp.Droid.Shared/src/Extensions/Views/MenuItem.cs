@@ -97,9 +97,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 		public override ViewStates Visibility
 		{
 			get => base.Visibility;
-			// The circle and the caption are given the same visibility, so the caption must be set
-			// here or this setter fails.
-			set => base.Visibility = _cvMenuItem.Visibility = _tvMenuItem.Visibility = value;
+			// The circle and the caption, when present, are given the same visibility.
+			set
+			{
+				base.Visibility = _cvMenuItem.Visibility = value;
+				if (_tvMenuItem != null) _tvMenuItem.Visibility = value;
+			}
 		}
 
 		public TextView CaptionText => _tvMenuItem;
@@ -237,9 +240,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 
 			if (disposing)
 			{
-				// The caption can be null when the second constructor was given no text view, and
-				// disposing it would then fail.
-				_tvMenuItem.Dispose();
+				// The caption can be null when the second constructor was given no text view, so
+				// it is disposed only when present.
+				_tvMenuItem?.Dispose();
 				_cvMenuItem.Dispose();
 				_viewGroup.Dispose();
 			}
