@@ -257,6 +257,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 					if (!string.IsNullOrEmpty(TotalPoints)) {
 						tvPoints.Text = TotalPoints;
 						tvPoints.Typeface = typeface;
+						tvPoints.Visibility = ViewStates.Visible;
 						roundsLayout.Visibility = ViewStates.Gone;
 					}
 					else {
@@ -351,7 +352,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 					    gameType == ActivityTypeId.TypeIdWithRevision("urn:syvatro:dr:hit-it:")) {
 						shotViewNumberView.Visibility = ViewStates.Visible;
 						shotViewNumberViewNumberText.Text = score.ToString();
-						shotViewNumberViewUnitText.Text = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(ScoreUnit);
+						shotViewNumberViewUnitText.Text = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(ScoreUnit ?? string.Empty);
 						shotViewImage.Visibility = ViewStates.Gone;
 					} else if (gameType == ActivityTypeId.TypeIdWithRevision("urn:syvatro:dr:capture-the-flag:")) {
 						// A missed shot shows a different icon when it is marked as an update of a
