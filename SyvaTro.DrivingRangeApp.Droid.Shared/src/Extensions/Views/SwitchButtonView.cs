@@ -98,8 +98,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 
 		private void UpdateBackgroundColor()
 		{
-			// Skips the default -1 and every other negative value.
-			if (BackgroundColor > -1)
+			// Skips the default -1.
+			if (BackgroundColor != -1)
 				_switchButtonContainer.SetCardBackgroundColor(BackgroundColor);
 		}
 
