@@ -39,6 +39,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 	{
 		readonly ILogger<TMPresenter> _logger;
 		FragmentManagerLifetimeListener _fragmentManagerLifetimeListener;
+		FragmentManager _lifetimeListenerFragmentManager;
 		
 		/// <summary>
 		/// The last known Activity. This is used to close the last known activity
@@ -98,6 +99,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 					// keeps the old activity's manager from raising events and stops the handler
 					// from being registered twice.
 					_fragmentManagerLifetimeListener.FragmentManagerChanged -= FragmentManagerLifetimeListener_FragmentManagerChanged;
+					_lifetimeListenerFragmentManager?.UnregisterFragmentLifecycleCallbacks(_fragmentManagerLifetimeListener);
+					_lifetimeListenerFragmentManager = null;
 					_fragmentManagerLifetimeListener.Dispose();
 					_fragmentManagerLifetimeListener = null;
 				}
@@ -107,6 +110,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 					_fragmentManagerLifetimeListener = new FragmentManagerLifetimeListener(CurrentFragmentManager);
 					_fragmentManagerLifetimeListener.FragmentManagerChanged += FragmentManagerLifetimeListener_FragmentManagerChanged;
 					CurrentFragmentManager.RegisterFragmentLifecycleCallbacks(_fragmentManagerLifetimeListener, false);
+					_lifetimeListenerFragmentManager = CurrentFragmentManager;
 				}
 			}
 
@@ -243,11 +247,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 						{
 							// Polls every 100 ms while the content view is missing or its activity
 							// is finishing, such as just after an activity switch. The 10 second
-							// token only stops the task before it starts; once the loop is running
-							// it keeps going until the view appears.
+							// token also ends the wait once it expires.
 							while (CurrentViewGroup == null || CurrentViewGroup.Context is Activity activity && activity.IsFinishing)
 							{
-								await Task.Delay(100);
+								await Task.Delay(100, cts.Token);
 							}
 
 							// The tab switch only happens when the hosting activity implements
@@ -306,9 +309,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 
 				if (popImmediate)
 				{
-					// PopBackStackImmediate with no name pops only the top entry, so an immediate
-					// pop-to-root removes one level, not all of them.
-					fragmentManager.PopBackStackImmediate();
+					// PopBackStackImmediate with no name pops only the top entry, so it is called
+					// once per entry.
+					for (int i = 0; i < count; i++)
+					{
+						fragmentManager.PopBackStackImmediate();
+					}
 				}
 				else
 				{
@@ -778,8 +784,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 			var ft = CurrentFragmentManager.BeginTransaction();
 			OnBeforeFragmentChanging(ft, dialogFragment, attribute, request);
 
-			// The back-stack entry is placed on this transaction, but Show commits its own
-			// transaction, so only the hooks see ft.
+			// The back-stack entry is placed on this transaction, which Show then commits.
 			if(attribute.AddToBackStack)
 			{
 				ft.AddToBackStack(tag);
@@ -789,7 +794,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 
 			// The tag is the fragment's Java name, which CloseFragmentDialog uses later to find
 			// this dialog.
-			dialogFragment.Show(CurrentFragmentManager, tag);
+			dialogFragment.Show(ft, tag);
 
 			OnFragmentChanged(ft, dialogFragment, attribute, request);
 			
@@ -1058,9 +1063,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 				{
 					return possibleFragment;
 				}
-				// The recursion's result is not used, so only fragments one level below the
-				// manager are found by tag. A deeper match is searched for but never returned.
-				FindFragmentInChildren(fragmentName, frag?.ChildFragmentManager);
+				// Deeper levels are searched recursively and a match there is returned.
+				possibleFragment = FindFragmentInChildren(fragmentName, frag?.ChildFragmentManager);
+				if (possibleFragment != null)
+				{
+					return possibleFragment;
+				}
 			}
 
 			return null;
