@@ -99,8 +99,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
         PendingIntent BuildIntentToShowMainActivity()
         {
             var notificationIntent = new Intent(this, typeof(ActivityFlowHostView));
-            // Flags are 0, so no mutability flag is set on the pending intent.
-            return PendingIntent.GetActivity(this, 0, notificationIntent, 0);
+            // The pending intent is marked immutable, as newer Android versions require a mutability flag.
+            return PendingIntent.GetActivity(this, 0, notificationIntent, PendingIntentFlags.Immutable);
         }
     }
 }
