@@ -158,9 +158,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                 // Creating the engine is asynchronous; the text waits in _queuedText until the
                 // init callback fires.
                 _queuedText = text;
-                _textToSpeechOnInitListener = new TextToSpeechOnInitListener();
-                _textToSpeechOnInitListener.OnInitSuccess += TextToSpeechOnInitListener_OnInitSuccess;
-                _textToSpeech = new TextToSpeech(Application.Context, _textToSpeechOnInitListener);
+                if (_textToSpeech == null)
+                {
+                    _textToSpeechOnInitListener = new TextToSpeechOnInitListener();
+                    _textToSpeechOnInitListener.OnInitSuccess += TextToSpeechOnInitListener_OnInitSuccess;
+                    _textToSpeech = new TextToSpeech(Application.Context, _textToSpeechOnInitListener);
+                }
             }
         }
 
