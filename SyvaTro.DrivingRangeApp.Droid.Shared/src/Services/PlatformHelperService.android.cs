@@ -247,14 +247,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                     _wakeLock = powerManager.NewWakeLock(WakeLockFlags.Full, nameof(PlatformHelperService));
                 }
 
-                // A request to enable while the lock is already held falls through to the release
-                // branch; any held lock is released unless the call is an enable on a free lock.
+                // A request to enable while the lock is already held leaves it held; a held lock is
+                // released only when the call is a disable.
                 if (enabled && !_wakeLock.IsHeld)
                 {
                     _wakeLock.Acquire();
                     _logger.LogDebug("Did acquire the wake lock");
                 }
-                else if (_wakeLock.IsHeld)
+                else if (!enabled && _wakeLock.IsHeld)
                 {
                     _wakeLock.Release();
                     _logger.LogDebug("Did release the wake lock");
