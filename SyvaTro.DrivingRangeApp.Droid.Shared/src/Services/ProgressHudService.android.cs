@@ -81,11 +81,18 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                 }
                 catch (Exception)
                 {
-                    Show(currentActivity.Parent);
+                    try
+                    {
+                        Show(currentActivity.Parent);
+                    }
+                    catch (Exception)
+                    {
+                        tcs?.TrySetResult(false);
+                        return;
+                    }
                 }
 
-                // Runs only if showing on the fallback did not throw too; otherwise the awaiting
-                // ShowAsync caller never finishes.
+                // Runs once the HUD has been shown on the activity or on its parent.
                 tcs?.SetResult(true);
             });
         }
@@ -108,7 +115,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                 }
                 catch (Exception)
                 {
-                    AndHUD.Shared.ShowErrorWithStatus(currentActivity.Parent, status, _maskType, TimeSpan.FromSeconds(5), null, null, BeforeShow, AfterShow);
+                    // A failing fallback, such as an activity without a parent, shows no status.
+                    try
+                    {
+                        AndHUD.Shared.ShowErrorWithStatus(currentActivity.Parent, status, _maskType, TimeSpan.FromSeconds(5), null, null, BeforeShow, AfterShow);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             });
         }
@@ -138,7 +152,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                 }
                 catch (Exception)
                 {
-                    AndHUD.Shared.ShowSuccessWithStatus(currentActivity.Parent, status, _maskType, TimeSpan.FromSeconds(5), null, null, BeforeShow, AfterShow);
+                    // A failing fallback, such as an activity without a parent, shows no status.
+                    try
+                    {
+                        AndHUD.Shared.ShowSuccessWithStatus(currentActivity.Parent, status, _maskType, TimeSpan.FromSeconds(5), null, null, BeforeShow, AfterShow);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             });
 
