@@ -61,6 +61,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
 
             activity.RunOnUiThread(() =>
             {
+                if (activity.IsActivityDead())
+                {
+                    _isAlertDisplayed = false;
+                    return;
+                }
+
                 var dialog = new AlertView(activity, title, message, okButton, answer, cancelButton);
                 dialog.SetCancelable(false);
                 ShowAndHookUpEvent(activity, dialog, false);
