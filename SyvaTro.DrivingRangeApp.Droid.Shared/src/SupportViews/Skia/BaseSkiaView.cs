@@ -39,15 +39,19 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 			get => _rendering;
 			set
 			{
-				// Setting null unregisters the current rendering from the renderer and the shared
-				// loop before the field is cleared.
-				if (value == null)
+				// Setting null or a different rendering hides the current rendering and unregisters
+				// it from the renderer and the shared loop before the field is replaced.
+				var wasVisible = IsVisible;
+				if (value != _rendering)
+				{
+					OnPause();
 					RemoveRendering();
+				}
 
 				_rendering = value;
 
-				// _didAdd stays true until RemoveRendering runs, so setting a new non-null
-				// rendering while one is registered does not register it.
+				// _didAdd is cleared by RemoveRendering, so a replacement rendering is registered
+				// here.
 				if (!_didAdd && _rendering != null)
 				{
 					_rendering.InvalidateCache();
@@ -55,6 +59,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 					SkiaRenderLoopController.Instance.AddRendering(_rendering, OnRenderLoop);
 					_didAdd = true;
 				}
+
+				// A replacement set while the view is shown is shown in its place.
+				if (wasVisible)
+					OnResume();
 			}
 		}
 
