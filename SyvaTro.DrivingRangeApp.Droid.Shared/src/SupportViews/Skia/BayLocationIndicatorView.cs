@@ -134,13 +134,15 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 		{
 			if (e.PropertyName == nameof(Model.IsOccupied))
 			{
-				// Only the change to occupied is handled; the circle takes the model colour and
-				// the rings stop. The change back to free is ignored.
+				// On the change to occupied the circle takes the model colour and the rings stop;
+				// on the change back to free the rings start again.
 				if (Model.IsOccupied)
 				{
 					SetSelected(true);
 					_gradientDrawable?.SetColor(Model.Color.ToAndroidColor());
 				}
+				else
+					SetSelected(false);
 			}
 			else if (e.PropertyName == nameof(Model.Title))
 			{
