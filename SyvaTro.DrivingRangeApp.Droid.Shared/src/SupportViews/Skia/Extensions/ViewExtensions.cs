@@ -6,8 +6,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.Extensions
     public static class ViewExtensions
     {
         /// <summary>
-        /// Writes to view.Matrix. SetScale and SetRotate replace the whole matrix, and PostScale
-        /// mirrors after the rotation, so changing the call order changes the result. Normal and
+        /// Sets the view's Rotation, ScaleX and ScaleY. The view mirrors before it rotates, so a
+        /// mirror applied after a rotation uses the negated angle. Normal and
         /// unknown values reset to identity.
         /// </summary>
         public static void UpdateOrientation(this View view, Orientation orientation)
@@ -15,34 +15,38 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.Extensions
             switch (orientation)
             {
                 case Orientation.FlipHorizontal:
-                    view.Matrix.SetScale(-1, 1);
+                    ApplyTransform(view, 0, -1);
                     break;
                 case Orientation.Rotate180:
-                    view.Matrix.SetRotate(180);
+                    ApplyTransform(view, 180, 1);
                     break;
                 case Orientation.FlipVertical:
-                    view.Matrix.SetRotate(180);
-                    view.Matrix.PostScale(-1, 1);
+                    ApplyTransform(view, -180, -1);
                     break;
                 case Orientation.Transpose:
-                    view.Matrix.SetRotate(90);
-                    view.Matrix.PostScale(-1, 1);
+                    ApplyTransform(view, -90, -1);
                     break;
                 case Orientation.Rotate90:
-                    view.Matrix.SetRotate(90);
+                    ApplyTransform(view, 90, 1);
                     break;
                 case Orientation.Transverse:
-                    view.Matrix.SetRotate(-90);
-                    view.Matrix.PostScale(-1, 1);
+                    ApplyTransform(view, 90, -1);
                     break;
                 case Orientation.Rotate270:
-                    view.Matrix.SetRotate(-90);
+                    ApplyTransform(view, -90, 1);
                     break;
                 case Orientation.Normal:
                 default:
-                    view.Matrix.Reset();
+                    ApplyTransform(view, 0, 1);
                     break;
             }
+        }
+
+        private static void ApplyTransform(View view, float rotation, float scaleX)
+        {
+            view.Rotation = rotation;
+            view.ScaleX = scaleX;
+            view.ScaleY = 1;
         }
     }
 }
