@@ -211,7 +211,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
                             break;
 
                         case OverlayViewAnchor.Trailing:
-                            x += width;
+                            x -= width;
                             y -= height / 2f;
                             break;
 
