@@ -39,10 +39,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
             AddView(OverlayView);
 
 
-            // On Lollipop the scroll listener is attached through ViewTreeObserver; other versions
+            // Before API 23 the scroll listener is attached through ViewTreeObserver; other versions
             // use the view's own ScrollChange event. Dispose must make the same choice when it
             // unsubscribes.
-            if (Build.VERSION.SdkInt == BuildVersionCodes.Lollipop)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 _skiaScrollView.ViewTreeObserver.ScrollChanged += ScrollViewChanged;
             }
@@ -123,7 +123,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
             {
                 if (_skiaScrollView != null)
                 {
-                    if (Build.VERSION.SdkInt == BuildVersionCodes.Lollipop)
+                    if (Build.VERSION.SdkInt < BuildVersionCodes.M)
                     {
                         _skiaScrollView.ViewTreeObserver.ScrollChanged -= ScrollViewChanged;
                     }
