@@ -243,6 +243,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
                 if (action == MotionEventActions.Up ||
                     action == MotionEventActions.Cancel)
                 {
+                    if (action == MotionEventActions.Cancel)
+                    {
+                        _multipleFingersDown = false;
+                    }
+
                     // This catches a pinch that ended by lifting all fingers without a separate
                     // PointerUp having cleared the flag first. The flag is reset so OnPinched
                     // fires only once.
