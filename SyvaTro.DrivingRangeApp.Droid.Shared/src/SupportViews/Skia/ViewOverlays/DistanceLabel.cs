@@ -19,9 +19,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
 
         public DistanceLabel(Context context) : base(context)
 		{
-            // This solid colour is replaced two lines later by the GradientDrawable, which has no
-            // colour set.
-            SetBackgroundColor(Colors.DistanceLabelBackgroundColor.ToAndroidColor());
+            // The solid colour is applied to the GradientDrawable that becomes the background.
+            GradientDrawable.SetColor(Colors.DistanceLabelBackgroundColor.ToAndroidColor());
 		    GradientDrawable.SetCornerRadius(2.4f);
             Background = GradientDrawable;
         }
