@@ -28,6 +28,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.ZoomLayout
 		private RectF _childRect = new RectF();
 		private bool _isDisposed;
 		private bool _hasClickableChildren = true;
+		private bool _forceUpdate;
 
 		public event EventHandler OnEngineChangedEvent;
 		/// <summary>
@@ -205,7 +206,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.ZoomLayout
 		/// </summary>
 		public void OnUpdate(ZoomEngine engine, Matrix matrix)
 		{
-			if (_matrix.Equals(matrix)) return;
+			if (!_forceUpdate && _matrix.Equals(matrix)) return;
+			_forceUpdate = false;
 
 			// The engine's matrix is copied so later changes to it do not silently alter the
 			// stored one.
@@ -293,7 +295,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.ZoomLayout
 				if (Width > 0 && Height > 0)
 				{
 					if (_hasClickableChildren)
+					{
+						_forceUpdate = true;
 						OnUpdate(Engine, _matrix);
+					}
 					else
 						Invalidate();
 				}
