@@ -73,6 +73,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
       // The weak subscription is kept in a field; without it the subscription could be collected
       // and the snapshot would stop refreshing.
       _subscription = ViewModel.WeakSubscribe(() => ViewModel.GameModels, OnGameModelsChanged);
+      // Draw game models that were already loaded before this view was created. Their overview
+      // was replayed onto them when they loaded, so it is not run again.
+      RefreshSnapshot(refreshOverview: false);
 
       return view;
     }
@@ -178,7 +181,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
     /// Only the first game model whose course is a map view is drawn; if none matches or GameModels
     /// is null, nothing is reloaded and RefreshOverview is not executed.
     /// </summary>
-    private void RefreshSnapshot()
+    private void RefreshSnapshot(bool refreshOverview = true)
     {
       // Property change notifications may come from any thread, so view updates are posted to the
       // UI thread.
@@ -198,7 +201,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
           _skiaOverlayView.OverlayViewsSource.ItemsSource = courseModel.Rendering.OverlayViews;
 
           // The overview refresh runs only after a map course has been loaded.
-          ViewModel.RefreshOverview.Execute();
+          if (refreshOverview)
+            ViewModel.RefreshOverview.Execute();
         }
       });
     }
