@@ -79,9 +79,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
 
     private bool TouchEventInsideTargetView(View view, MotionEvent ev)
     {
-      // Compares raw screen coordinates with the parent-relative Left/Right/Top/Bottom, so it
-      // matches only where the two coordinate spaces line up.
-      return ev.RawX > view.Left && ev.RawX < view.Right && ev.RawY > view.Top && ev.RawY < view.Bottom;
+      // Compares raw screen coordinates with the view's bounds on screen.
+      var location = new int[2];
+      view.GetLocationOnScreen(location);
+      return ev.RawX > location[0] && ev.RawX < location[0] + view.Width && ev.RawY > location[1] && ev.RawY < location[1] + view.Height;
     }
   }
 }
