@@ -973,13 +973,13 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
         }
 
         /// <summary>
-        /// On tablets _flowViewItems holds no leaderboard item. FirstOrDefault on trajectory views
-        /// has no null check, so a trajectory rendering must be present.
+        /// On tablets _flowViewItems holds no leaderboard item. A cached view is null when no
+        /// matching rendering is present.
         /// </summary>
         protected virtual void OnViewTypeSelected() {
             var cachedTrajectoryView = _flowViewItems
                 .FirstOrDefault(v => GameRenderingTypeExtension.IsTrajectoryViewRendering((GameRenderingType) v.ViewType))
-                .CachedView;
+                ?.CachedView;
 
             var cachedDispersionView = _flowViewItems
                 .FirstOrDefault(v => GameRenderingTypeExtension.IsTopViewRendering((GameRenderingType) v.ViewType))
@@ -988,8 +988,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
             int position = -1;
 
             if (_viewPagerAdapter != null) {
-                // Position stays -1 when no page has the selected view type. The comparison below
-                // then differs from any valid index and reaches SetCurrentItem with -1.
+                // Position stays -1 when no page has the selected view type, and the pager is then
+                // left on its current page.
                 var flowViewItem = _viewPagerAdapter.Items.FirstOrDefault(i => i.ViewType == (int)ViewModel.SelectedViewType);
                 position = _viewPagerAdapter.Items.IndexOf(flowViewItem);
             }
@@ -999,7 +999,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
             // Moves the pager to match the view model's selected view. It passes selectInViewModel
             // false so that PageSelected does not call SelectView again and start a loop through
             // the SelectedViewType binding.
-            if (position != _pageSelectedIndex) {
+            if (position != -1 && position != _pageSelectedIndex) {
                 _viewPager.SetCurrentItem(position, false);
                 PageSelected(position, false);
                 return;
