@@ -284,7 +284,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games
 
         private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (Context == null)
+            if (Context == null || View == null)
             {
                 return;
             }
