@@ -215,9 +215,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Onboarding.BaySelection
                 await Task.Delay(ShowKeyboardDelay);
 
                 // The delay runs for both values, but focus and keyboard are requested only when
-                // enabling and the field still exists after the wait; if RequestFocus fails no
-                // keyboard is shown.
-                if (enable && _etBayFilter != null && _etBayFilter.RequestFocus())
+                // enabling, the fragment is still attached and the field still exists after the
+                // wait; if RequestFocus fails no keyboard is shown.
+                if (enable && Activity != null && _etBayFilter != null && _etBayFilter.RequestFocus())
                 {
                     InputMethodManager imm = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
                     imm.ShowSoftInput(_etBayFilter, ShowFlags.Implicit);
