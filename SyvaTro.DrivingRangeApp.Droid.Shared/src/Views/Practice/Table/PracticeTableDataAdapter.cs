@@ -87,11 +87,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
                         if (item.Values.Count > i)
                         {
                             cell.Text = item.Values[i];
+                            cell.Visibility = ViewStates.Visible;
                         }
                         else
                         {
-                            // A hidden cell is never made visible again here, so a reused holder
-                            // keeps cells hidden that an earlier shorter row turned off.
+                            // Cells beyond the row's values are hidden; the branch above shows
+                            // them again when a reused holder gets a longer row.
                             cell.Visibility = ViewStates.Gone;
                         }
                     }
