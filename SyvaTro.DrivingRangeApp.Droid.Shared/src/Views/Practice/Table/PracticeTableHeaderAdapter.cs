@@ -80,8 +80,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
 
                     tableHeaderViewHolder.DeleteColumn.Visibility = ShowDeleteColumn ? ViewStates.Visible : ViewStates.Gone;
 
-                    // Cells beyond the row's values are hidden, but nothing here makes a hidden
-                    // cell visible again, so a recycled holder keeps earlier hidden cells.
+                    // Cells beyond the row's values are hidden, and cells within them are made
+                    // visible again, so a recycled holder shows every cell that has a value.
                     for (var cellIndex = 0; cellIndex < tableHeaderViewHolder.RowCells.Count; cellIndex++)
                     {
                         var cell = tableHeaderViewHolder.RowCells[cellIndex];
@@ -89,6 +89,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
                         if (cellIndex < rowItem.Values.Count)
                         {
                             cell.Text = rowItem.Values[cellIndex];
+                            cell.Visibility = ViewStates.Visible;
 
                             if (rowItem.TableRowType == TableRowType.ColumnHeaders)
                             {
