@@ -72,9 +72,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            // 99 must match the request code passed in ModifyPicture; a null intent is ignored
-            // entirely, so IsTakingPicture stays true in that case.
-            if (requestCode == 99 && data != null)
+            // 99 must match the request code passed in ModifyPicture; a cancelled result may carry
+            // a null intent, so the intent is only read when present.
+            if (requestCode == 99)
             {
                 if (ViewModel != null)
                 {
@@ -85,7 +85,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views
                 {
                     // A remove choice is reported before any bitmap decoding, so no image is read
                     // when the user removes the photo.
-                    if (data.GetBooleanExtra("remove_picture", false))
+                    if (data != null && data.GetBooleanExtra("remove_picture", false))
                     {
                         _pictureSelectedAction?.Invoke(true);
                     }
