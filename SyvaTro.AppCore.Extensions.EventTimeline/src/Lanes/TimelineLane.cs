@@ -27,7 +27,16 @@ namespace SyvaTro.AppCore.Extensions.EventTimeline.Lanes
         /// <summary>
         /// The view wraps a snapshot, so callers can enumerate it while the lane is changing.
         /// </summary>
-        public IReadOnlyCollection<ITimelineEvent> Events => new ReadOnlyCollection<ITimelineEvent>(_events.ToArray());
+        public IReadOnlyCollection<ITimelineEvent> Events
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return new ReadOnlyCollection<ITimelineEvent>(_events.ToArray());
+                }
+            }
+        }
 
         public event EventHandler<TimelineEventArgs> EventStarted;
         public event EventHandler<TimelineEventArgs> EventUpdated;
@@ -191,12 +200,19 @@ namespace SyvaTro.AppCore.Extensions.EventTimeline.Lanes
                     }
                 }
 
+                var offset = TimeSpan.Zero;
+                var shiftedEvents = new ITimelineEvent[0];
+
                 if (!allowOverlapping)
                 {
                     // get the difference between the end times
-                    var offset = timelineEvent.EndTime - afterTimelineEvent.EndTime;
+                    offset = timelineEvent.EndTime - afterTimelineEvent.EndTime;
 
-                    // The shift happens before AddEvent and is not rolled back when AddEvent
+                    shiftedEvents = _events
+                        .Where(e => !e.DidStart && e.StartTime >= afterTimelineEvent.EndTime)
+                        .ToArray();
+
+                    // The shift happens before AddEvent and is rolled back when AddEvent
                     // throws.
                     OffsetEvents(afterTimelineEvent.EndTime, offset);
                 }
@@ -207,6 +223,11 @@ namespace SyvaTro.AppCore.Extensions.EventTimeline.Lanes
                 }
                 catch (ArgumentException)
                 {
+                    foreach (var shifted in shiftedEvents)
+                    {
+                        shifted.OffsetStartAndEndTime(-offset);
+                    }
+
                     timelineEvent.StartTime = prevStartTime;
                     // Restoring EndTime raises EndTimeUpdated, and the lane is not subscribed to
                     // it at this point.
