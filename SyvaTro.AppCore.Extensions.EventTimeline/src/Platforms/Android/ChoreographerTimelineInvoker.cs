@@ -115,7 +115,8 @@ namespace SyvaTro.AppCore.Extensions.EventTimeline.Platforms.Android
                 try
                 {
                     // loop
-                    _choreographer.PostFrameCallback (_invoker);
+                    if (IsRunning)
+                        _choreographer.PostFrameCallback (_invoker);
                 }
                 catch (Exception)
                 {
