@@ -171,9 +171,12 @@ public class TscSkiaView : global::Android.Widget.FrameLayout
        
         if (disposing)
         {
-            // Assumes SkiaRendering is set; disposing a view without one throws here.
-            QuavitoRenderLoopController.Instance.RemoveRendering(SkiaRendering);
-            SkiaRendering.RequestStartOrStopDrawLoop -= OnRenderingNeedsDisplay;
+            // Only a view with a rendering set has anything to remove from the shared loop.
+            if (SkiaRendering != null)
+            {
+                QuavitoRenderLoopController.Instance.RemoveRendering(SkiaRendering);
+                SkiaRendering.RequestStartOrStopDrawLoop -= OnRenderingNeedsDisplay;
+            }
             if (SkiaCanvas != null)
             {
                 SkiaCanvas.PaintSurface -= OnPaintSurface;
