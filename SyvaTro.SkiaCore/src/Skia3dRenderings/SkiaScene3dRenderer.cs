@@ -135,8 +135,8 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
         {
             get
             {
-                // Reading the camera before any value was assigned throws, so the null check in
-                // Render can never be true.
+                // Reading the camera before any value was assigned throws, so Render checks the
+                // backing field instead.
                 if (_camera == null)
                 {
                     throw new InvalidOperationException("Camera not initialized yet");
@@ -214,7 +214,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
             // children never keep the loop alive.
             NeedsUpdate = ChildRenderings.Any(x => x.NeedsUpdate && x.Hidden == false);
 
-            if (Camera == null)
+            if (_camera == null)
             {
                 canvas.Clear();
                 return;
