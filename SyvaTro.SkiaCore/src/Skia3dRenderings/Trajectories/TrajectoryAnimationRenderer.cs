@@ -42,6 +42,8 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                     this.TimelineLane.RemoveEvent(timelineEvent);
                 }
             }
+
+            base.TrajectoryRenderingsOnCollectionChanged(sender, e);
         }
 
         private void TimelineLaneOnEventUpdated(object sender, TimelineEventArgs e)
