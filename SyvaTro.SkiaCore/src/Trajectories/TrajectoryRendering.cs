@@ -123,7 +123,11 @@ namespace SyvaTro.SkiaCore.Trajectories
             };
 
             // Any earlier segments, such as bounce or roll, are replaced by one "Flight" segment
-            // holding every position. The old segments are dropped here without being disposed.
+            // holding every position. The old segments are disposed before being dropped.
+            foreach (var seg in Segments)
+            {
+                seg.Dispose();
+            }
             Segments = Segments.Clear();
             Segments = Segments.Add(newSegment);
             Positions = newSegment.Positions;
