@@ -38,7 +38,8 @@ namespace SyvaTro.Tests.AppCoreGolf
             Assert.Equal(SKColors.Red, bitmap.GetPixel(107, 300));
             Assert.NotEqual(SKColors.Red, bitmap.GetPixel(107, 200));
             Assert.Equal(SKColors.Red, bitmap.GetPixel(225, 100));
-            Assert.Equal(-(chart.MovableContentWidth - chart.VisibleMovableContentWidth), chart.HorizontalMovementRange.Left);
+            // Two bars are narrower than the view, so the content cannot scroll left.
+            Assert.Equal(0, chart.HorizontalMovementRange.Left);
         }
 
         [Fact]

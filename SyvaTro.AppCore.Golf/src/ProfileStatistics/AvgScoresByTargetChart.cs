@@ -72,8 +72,8 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
 		{
 			// Rejects the whole chart when any value falls outside [MinValue, MaxValue], so
 			// CalculateHeight never yields a negative bar or one taller than the plot area. An
-			// empty Values collection throws from Min() before this check can pass.
-			if (Data.Values.Select(v => v.Value).Min() < MinValue || Data.Values.Select(v => v.Value).Max() > MaxValue)
+			// empty Values collection skips this check and draws an empty chart.
+			if (Data.Values.Any() && (Data.Values.Select(v => v.Value).Min() < MinValue || Data.Values.Select(v => v.Value).Max() > MaxValue))
 			{
 				throw new ArgumentOutOfRangeException("Data.Values", "Values of chart must be between MinValue and MaxValue range");
 			}
@@ -130,8 +130,8 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
 			VisibleMovableContentWidth = (int)(width - graphOffsetLeft / 2);
 			HorizontalMovementRange.Right = 0;
 			// Content can scroll left by at most the overflow beyond the visible width and never
-			// past its start; when the content is narrower than the view, Left becomes positive.
-			HorizontalMovementRange.Left = -(MovableContentWidth - VisibleMovableContentWidth);
+			// past its start; when the content is narrower than the view, Left stays at zero.
+			HorizontalMovementRange.Left = Math.Min(0, -(MovableContentWidth - VisibleMovableContentWidth));
 
 			return (width, height, graphOffsetTop, graphOffsetBottom, graphOffsetLeft);
 		}
