@@ -33,7 +33,7 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
             {
                 // Tiny float jitter from zoom gestures stays below the threshold so it does not
                 // force a full relayout on every frame.
-                _invalidateLayout = Math.Abs(value - _scale) > 0.001f;
+                _invalidateLayout |= Math.Abs(value - _scale) > 0.001f;
                 _scale = value;
             }
         }
@@ -448,7 +448,7 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
         {
             // Only a single panel that this panel overlaps starts a collection. If this panel was
             // already absorbed earlier in the loop, no match may be found, and nothing is created.
-            var findSinglePanel = _singlePanels.FirstOrDefault(x => x.IntersectsWith(panel, _scale));
+            var findSinglePanel = _singlePanels.FirstOrDefault(x => x != panel && x.IntersectsWith(panel, _scale));
             if (findSinglePanel is null)
                 return;
 
