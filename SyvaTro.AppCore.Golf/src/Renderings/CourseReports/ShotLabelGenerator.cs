@@ -225,7 +225,7 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
             // indexes in the list.
             firstMatch = ShotLabel.UpdateSubLabel(firstMatch, subLabel, stackId);
             labels[firstMatchIndex] = firstMatch;
-            labels[labelIndex] = ShotLabel.UpdateStackId(dropLabel, stackId);
+            labels[labelIndex] = ShotLabel.UpdateStackId(labelIndex == firstMatchIndex ? firstMatch : dropLabel, stackId);
         }
     }
 }
