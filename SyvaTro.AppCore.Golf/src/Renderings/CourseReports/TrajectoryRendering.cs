@@ -88,8 +88,11 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
                     firstPutt = false;
                 }
             }
-            // Assumes at least one shot; an empty list would throw in Last().
-            DrawLast(canvas, drawAsPutt);
+            // The closing line to the pin is drawn only when there is at least one shot.
+            if (count > 0)
+            {
+                DrawLast(canvas, drawAsPutt);
+            }
             NeedsUpdate = false;
         }
 
