@@ -49,7 +49,12 @@ namespace SyvaTro.DrivingRangeApp.Converters
         
         private string ConvertDateToShortPattern(string dateTimeString)
         {
-            // DateTime.Parse uses the current culture and throws on null or text it cannot parse.
+            // An unset date shows as an empty field. DateTime.Parse uses the current culture and
+            // throws on text it cannot parse.
+            if (string.IsNullOrEmpty(dateTimeString))
+            {
+                return string.Empty;
+            }
             DateTime dt = DateTime.Parse(dateTimeString);
             string convertedDt = dt.ConvertToString();
             return convertedDt;
