@@ -218,10 +218,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
                 return;
             }
 
-            // The total is truncated to int after scaling by 100, so values that add up to
-            // slightly under 1 (for example 0.999 becomes 99) are rejected, while anything from
-            // 1.00 up to just below 1.01 passes.
-            if ((int)Data.Sum(x => x.Value * 100) != 100)
+            // The total is rounded to the nearest int after scaling by 100, so values whose float
+            // sum lands slightly under or over 1 (for example 0.999 becomes 100) still pass.
+            if ((int)Math.Round(Data.Sum(x => x.Value * 100)) != 100)
             {
                 Logger.LogError("Σ(Value * 100) should be 100.", nameof(Data));
                 return;
