@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using SyvaTro.Api.Range.Gql;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
@@ -70,9 +71,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities {
         }
 
         private string GetReportUnit() {
-            // Indexing targets[0] throws if the targets list is present but empty;
-            // null-conditionals only guard against null.
-            var unit = _combineItem?.testResult?.targets[0]?.unit;
+            // Takes the first target's unit; a missing or empty targets list gives no unit.
+            var unit = _combineItem?.testResult?.targets?.FirstOrDefault()?.unit;
             return unit.IsNullOrEmpty() ? string.Empty : " - " + unit;
         }
 
@@ -81,7 +81,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities {
         /// assumed to share that unit.
         /// </summary>
         private void SetUnitSystem() {
-            var unitSystem = Mappers.UnitSystemInfoServiceMapper.GetUnitSystemFrom(_combineItem?.testResult?.targets[0]?.unit);
+            var unitSystem = Mappers.UnitSystemInfoServiceMapper.GetUnitSystemFrom(_combineItem?.testResult?.targets?.FirstOrDefault()?.unit);
             PropertyInfoService = new Practice.Table.ProTablePropertyInfoService(unitSystem);
             MeasurementValueService = new Services.ProMeasurementValueService(SessionService, unitSystem);
         }
