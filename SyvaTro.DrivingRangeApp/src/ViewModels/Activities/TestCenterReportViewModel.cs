@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using SyvaTro.Api.Range.Gql;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
@@ -58,8 +59,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities {
         }
 
         private string GetReportUnit() {
-            // Throws if targets is non-null but empty, because targets[0] is not null-guarded.
-            var unit = _testItem?.testResult?.targets[0]?.unit;
+            // A null or empty targets list yields no unit suffix.
+            var unit = _testItem?.testResult?.targets?.FirstOrDefault()?.unit;
             return unit.IsNullOrEmpty() ? string.Empty : " - " + unit;
         }
 
@@ -67,7 +68,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities {
         /// Uses the first target's unit for both table properties and measurement formatting.
         /// </summary>
         private void SetUnitSystem() {
-            var unitSystem = Mappers.UnitSystemInfoServiceMapper.GetUnitSystemFrom(_testItem?.testResult?.targets[0]?.unit);
+            var unitSystem = Mappers.UnitSystemInfoServiceMapper.GetUnitSystemFrom(_testItem?.testResult?.targets?.FirstOrDefault()?.unit);
             PropertyInfoService = new Practice.Table.ProTablePropertyInfoService(unitSystem);
             MeasurementValueService = new Services.ProMeasurementValueService(SessionService, unitSystem);
         }
