@@ -131,11 +131,24 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
                 .Where(input => input.Length >= 3)
                 .Do(_ => _friendsSearchState.PostValue(new FriendsSearchState.Loading(true)))
                 .Select(
-                    term => { return _friendsRepository.SearchFriends(term, _cancelSearch); }
+                    term => { return _friendsRepository.SearchFriends(term, _cancelSearch)
+                        .Materialize()
+                        .Where(n => n.Kind != NotificationKind.OnCompleted); }
                 )
                 .Switch()
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Subscribe(FriendsListState, ErrorState)
+                .Subscribe(n =>
+                    {
+                        if (n.Kind == NotificationKind.OnError)
+                        {
+                            ErrorState(n.Exception);
+                        }
+                        else
+                        {
+                            FriendsListState(n.Value);
+                        }
+                    }
+                )
                 .DisposeWith(_compositeDisposable);
         }
 
