@@ -39,8 +39,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.MainScreen.QuickLogin
                                              IPinClientService pinClientService)
             : base(eventService, navigationService)
         {
-            // Handlers are removed only in Close, which runs only on Error; a successful
-            // connection leaves them attached.
+            // Handlers are removed in Close, which runs on Error, or when the view finishes.
             pinClientService.ConnectingChanged += OnConnectingChanged;
             pinClientService.ConnectionChanged += OnConnectionChanged;
             pinClientService.Error += OnError;
@@ -135,6 +134,18 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.MainScreen.QuickLogin
             }
             
             ConnectCommand.Execute();
+        }
+
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+            {
+                _pinClientService.ConnectingChanged -= OnConnectingChanged;
+                _pinClientService.ConnectionChanged -= OnConnectionChanged;
+                _pinClientService.Error -= OnError;
+            }
+
+            base.ViewDestroy(viewFinishing);
         }
 
         public class Parameters
