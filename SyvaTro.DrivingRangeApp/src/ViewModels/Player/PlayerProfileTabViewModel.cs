@@ -385,9 +385,10 @@ public class PlayerProfileTabViewModel : BaseViewModel
 
     public override void ViewDestroy(bool viewFinishing = true)
     {
-        // Ends the HasPlayedVG and friends subscriptions. This instance should not be reused after
-        // its view is destroyed.
-        _compositeDisposable.Dispose();
+        // Ends the HasPlayedVG and friends subscriptions once the view is finishing. A view destroyed
+        // without finishing may be rebound to this instance, so they stay active then.
+        if (viewFinishing)
+            _compositeDisposable.Dispose();
         base.ViewDestroy(viewFinishing);
     }
 
