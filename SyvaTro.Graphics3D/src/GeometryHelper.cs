@@ -82,9 +82,9 @@ namespace SyvaTro.Graphics3D
 		}
 
 		/// <summary>
-		/// Three corners only; closing supplies the fourth edge back to the start.
+		/// Four corners; closing supplies the fourth edge back to the start.
 		/// </summary>
-		public static PolyLine CreateSquare() => new PolyLine(new Vector3(-1f, 0, -1f), new Vector3(1f, 0, -1f), new Vector3(1f, 0, 1f)).Close();
+		public static PolyLine CreateSquare() => new PolyLine(new Vector3(-1f, 0, -1f), new Vector3(1f, 0, -1f), new Vector3(1f, 0, 1f), new Vector3(-1f, 0, 1f)).Close();
 
 		public static PolyLine CreateCircle(int divisions, Matrix4x4 transform, bool isClosed = true)
 		{
