@@ -52,7 +52,7 @@ public class DebugService : IDebugService
     private readonly IBagRepository _bagRepository;
     private readonly INavigationFlowService _navigationFlowService;
 
-    private readonly List<DebugMenuItem> _debugMenuItems;
+    private List<DebugMenuItem> _debugMenuItems;
 
     private readonly bool _isAndroidKiosk;
     private readonly bool _isKioskUseCase;
@@ -197,7 +197,7 @@ public class DebugService : IDebugService
         if (!_debugSettingsService.IsDebugEnabled)
         {
             _logger.LogInformation("ReloadDebugMenuItems: _debugSettingsService.IsDebugEnabled = false;");
-            _debugMenuItems.Clear();
+            _debugMenuItems = new List<DebugMenuItem>();
             _eventService.GetEvent<DebugMenuItemsChangedEvent>().Publish();
             return;
         }
@@ -498,8 +498,7 @@ public class DebugService : IDebugService
         // The new list is built off to the side and swapped in only here, so anything reading
         // DebugMenuItems during the rebuild sees either the old full set or the new full set. It
         // never sees a half-built one.
-        _debugMenuItems.Clear();
-        _debugMenuItems.AddRange(newDebugMenuItems);
+        _debugMenuItems = newDebugMenuItems;
         _eventService.GetEvent<DebugMenuItemsChangedEvent>().Publish();
     }
 
@@ -534,7 +533,7 @@ public class DebugService : IDebugService
     }
 
     /// <summary>
-    /// This exposes the live list, which is cleared and refilled on every rebuild.
+    /// This exposes the current list, which is replaced by a new list on every rebuild.
     /// </summary>
     public IReadOnlyList<DebugMenuItem> DebugMenuItems => _debugMenuItems;
 }
