@@ -294,6 +294,12 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels
                 return;
             }
 
+            if (!DateTime.TryParse(BullseyeChampionshipEndDate, null, System.Globalization.DateTimeStyles.AssumeUniversal, out var parsedEndDate))
+            {
+                _userInteraction.Alert($"'{BullseyeChampionshipEndDate}' is not a valid end date.", null, Strings.Error, "OK");
+                return;
+            }
+
             // Site and golf portal bases are always written, while API and login are compared
             // first so the change event can report which of those two actually moved.
             _settingsService.SiteBaseUrl = siteServerUri;
@@ -328,9 +334,9 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels
             _debugSettingsService.IsFriendsFeatureEnabled = IsFriendsFeatureEnabled;
             _debugSettingsService.DebugBullseyeChampionshipEnabled = BullseyeChampionshipEnabled;
             _debugSettingsService.DebugBullseyeChampionshipAvailable = BullseyeChampionshipAvailable;
-            // This throws if the end date text cannot be parsed; by then most settings are already
-            // stored. Text without a zone is read as UTC.
-            var endDate = DateTime.Parse(BullseyeChampionshipEndDate, null, System.Globalization.DateTimeStyles.AssumeUniversal).ToUniversalTime();
+            // The end date text was parsed during validation above. Text without a zone is read
+            // as UTC.
+            var endDate = parsedEndDate.ToUniversalTime();
             _debugSettingsService.DebugBullseyeChampionshipEndDate = endDate;
 
             // The last chosen bay is cleared because it may not exist on the newly chosen site.
