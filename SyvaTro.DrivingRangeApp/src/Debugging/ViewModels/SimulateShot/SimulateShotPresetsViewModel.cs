@@ -48,7 +48,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels.SimulateShot
 
         private void SaveChanges()
         {
-            // Saves the same list instance that was changed in place.
+            // Saves the current list instance.
             _debugSettingsService.SimulateShotPresets = Presets;
         }
 
@@ -92,7 +92,9 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels.SimulateShot
 
         private void DoDeletePresetCommand(SimulateShotPreset preset)
         {
-            Presets.Remove(preset);
+            var presets = new List<SimulateShotPreset>(Presets);
+            presets.Remove(preset);
+            Presets = presets;
             SaveChanges();
         }
 
