@@ -363,14 +363,14 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
 
             if (elements != null)
             {
-                foreach (var element in elements)
+                foreach (var element in elements.ToList())
                 {
                     element.Parent = this;
+                    BinaryInsert(element);
                 }
 
-                base.AddRange(elements);
                 // Throws when the merged node was empty and this collection has no items. The
-                // reference becomes whatever is first after the merge, with no re-sort.
+                // reference becomes whatever is first after the merge.
                 ReferenceItem = this[0].ReferenceItem;
             }
 
@@ -397,13 +397,14 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
             // Per-item change notices are held back while adding; one Add notice with all nodes is
             // raised at the end. An exception in the loop leaves notices suppressed.
             _suppressNotification = true;
+            var existing = new HashSet<TNode>(this);
             var collection = new List<INode<TItem>>();
             foreach (var item in items)
             {
-                var addedNode = Add(item, beforeAdd);
-                // The list holds the nodes Add returned, which may be existing groups rather than
-                // new entries, and null for null items.
-                collection.Add(addedNode);
+                Add(item, beforeAdd);
+                // The list holds each node new to this collection once, in the order of the items
+                // that brought it; null items and items joining an existing group add none.
+                collection.AddRange(this.Where(n => existing.Add(n)));
             }
 
             _suppressNotification = false;
