@@ -42,9 +42,9 @@ namespace SyvaTro.DrivingRangeApp.Extensions
 
         public static void AddOrUpdateUri(this ISettings settings, string key, Uri value, UriKind uriKind = UriKind.Absolute, string fileName = null)
         {
-            // Relative mode stores only PathAndQuery, so scheme, host and fragment are lost. A
-            // null value throws.
-            settings.AddOrUpdateValue(key, uriKind == UriKind.Absolute ? value.AbsoluteUri : value.PathAndQuery, fileName);
+            // Relative mode stores only PathAndQuery of an absolute value, so scheme, host and
+            // fragment are lost; a relative value is stored as given. A null value throws.
+            settings.AddOrUpdateValue(key, uriKind == UriKind.Absolute ? value.AbsoluteUri : value.IsAbsoluteUri ? value.PathAndQuery : value.OriginalString, fileName);
         }
     }
 }
