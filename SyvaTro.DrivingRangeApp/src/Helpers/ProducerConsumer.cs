@@ -76,7 +76,6 @@ namespace SyvaTro.DrivingRangeApp.Helpers
                 }
                 catch (Exception ex)
                 {
-                    Task.Run(ProcessItems);
                     OnError?.Invoke(item, ex);
                 }
             }
