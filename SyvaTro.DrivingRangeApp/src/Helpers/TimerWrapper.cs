@@ -29,8 +29,18 @@ namespace SyvaTro.DrivingRangeApp.Helpers
 
             if (_asInterval)
             {
-                // A callback that arrives after Stop finds _timer null and throws here.
-                _timer.Change(_dueTime, Timeout.InfiniteTimeSpan);
+                // A callback that arrives after Stop finds no timer to re-arm and ends here.
+                var timer = _timer;
+                if (timer != null)
+                {
+                    try
+                    {
+                        timer.Change(_dueTime, Timeout.InfiniteTimeSpan);
+                    }
+                    catch (System.ObjectDisposedException)
+                    {
+                    }
+                }
             }
         }
 
