@@ -17,9 +17,9 @@ namespace SyvaTro.DrivingRangeApp.Mappers
     {
         public static PlayerActivitiesModel RemoteToPresentation(IEnumerable<PlayerActivity> remoteActivities, bool hasNextPage)
         {
-            // Unsupported kinds map to an empty model whose Id is null, not empty, so that filter
-            // does not remove them.
-            var result = remoteActivities.Select(RemoteToPresentation).Where(a => a.Id != string.Empty).ToList();
+            // Unsupported kinds map to an empty model whose Id is null, so that filter
+            // removes them.
+            var result = remoteActivities.Select(RemoteToPresentation).Where(a => !string.IsNullOrEmpty(a.Id)).ToList();
 
             return new PlayerActivitiesModel
             {
@@ -124,7 +124,7 @@ namespace SyvaTro.DrivingRangeApp.Mappers
                 ActivityKind = rangeFindMyDistanceActivity.kind,
                 Title = rangeFindMyDistanceActivity.siteMetadata?.courseName?.ToUpper(),
                 ActivityTypeDescription = Strings.ActivityList_FindMyDistance,
-                ThumbnailImageUrl = rangeFindMyDistanceActivity.siteMetadata?.splash.image.uri,
+                ThumbnailImageUrl = rangeFindMyDistanceActivity.siteMetadata?.splash?.image.uri,
                 TotalScore = rangeFindMyDistanceActivity.numberOfStrokes?.ToString(),
                 TotalScoreDescription = rangeFindMyDistanceActivity.numberOfStrokes != null ? Strings.ActivityShotsTitle.TranslateFormat(rangeFindMyDistanceActivity.numberOfStrokes.Value) : string.Empty,
                 Day = rangeFindMyDistanceActivity.time.Day.ToString(),
