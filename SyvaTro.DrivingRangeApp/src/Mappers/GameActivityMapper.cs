@@ -139,12 +139,11 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 			var removeFirstRound = true;
 			var removedStrokes = new List<Stroke>();
 			var excess = new List<Stroke>();
-			// Both counts are summed over every leaderboard record, and a missing value counts as
-			// 0. For example, two records with 10 strokes per round and 2 rounds each give 20 × 4
-			// = 80. If either sum is 0, maxStrokes is 0 and every group is over the limit.
-			var strokesPerRound = leaderboard.Sum(leaderboardRecord => leaderboardRecord.numberOfStrokesPerRound.GetValueOrDefault());
-			var rounds = leaderboard.Sum(leaderboardRecord => leaderboardRecord.numberOfRounds.GetValueOrDefault());
-			var maxStrokes = strokesPerRound * rounds;
+			// Each record's strokes per round times its rounds is summed over every leaderboard
+			// record, and a missing value counts as 0. For example, two records with 10 strokes
+			// per round and 2 rounds each give 20 + 20 = 40. If every record's product is 0,
+			// maxStrokes is 0 and every group is over the limit.
+			var maxStrokes = leaderboard.Sum(leaderboardRecord => leaderboardRecord.numberOfStrokesPerRound.GetValueOrDefault() * leaderboardRecord.numberOfRounds.GetValueOrDefault());
 			foreach (var groupedStrokeGroup in sortedGroupedStrokes)
 			{
 				var strokes = groupedStrokeGroup.Count();
