@@ -158,6 +158,11 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
             }
 
             _logger.LogTrace("Saving file for type: " + type + " to path: " + filePath);
+            if (imageStream is null)
+            {
+                throw new InvalidOperationException("No image stream returned for type: " + type);
+            }
+
             // Create truncates any existing file. A cancelled or failed copy leaves a partial file
             // behind, and that file counts as cached on a later call with forceUpdate false.
             await using var fileStream = _fileSystem.File.Create(filePath, 1024,
