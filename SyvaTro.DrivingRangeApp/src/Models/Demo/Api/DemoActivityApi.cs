@@ -120,9 +120,8 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
             // Delays delivery by half a second to give the demo some network-like latency. The
             // cancellation token is not observed here.
             await Task.Delay(500); // Demo delay
-            // Broadcasts to every registered token item. Any item without a WebSocket would throw
-            // a NullReferenceException.
-            _demoRangeClient.TokenItems.ForEach(i => i.WebSocket.SendActivityMessage(msg));
+            // Broadcasts to every registered token item. Any item without a WebSocket is skipped.
+            _demoRangeClient.TokenItems.ForEach(i => i.WebSocket?.SendActivityMessage(msg));
         }
         
         /// <inheritdoc />
