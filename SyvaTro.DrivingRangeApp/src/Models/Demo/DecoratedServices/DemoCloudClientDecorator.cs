@@ -147,9 +147,9 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
         }
 
         /// <summary>
-        /// Never assigned in this class, so it stays null whatever baseUrl was passed in.
+        /// Returns the base address of the wrapped client, built from the baseUrl passed in.
         /// </summary>
-        public Uri BaseUrl { get; }
+        public Uri BaseUrl => _decoratedService.BaseUrl;
 
         public Task<AccountStats> GetAccountStatsAsync(CancellationToken cancellationToken = new(), string apiVersion = "1.0")
         {
