@@ -400,7 +400,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.Templates
         /// </summary>
         public string ActivityInfoBoxFormattedValue(List<PlayerScoreUpdatedEventArgs> scoreEvents, string playerId)
         {
-            var targets = TargetsFromScores(scoreEvents);
+            var targets = TargetsFromScores(scoreEvents) ?? new List<CaptureTheFlagTarget>();
             var distinctTargetsPlayed = targets.GroupBy(ts => ts.TargetId);
             List<CaptureTheFlagTarget> bestScoresForTarget = new List<CaptureTheFlagTarget>();
             foreach (var group in distinctTargetsPlayed)
