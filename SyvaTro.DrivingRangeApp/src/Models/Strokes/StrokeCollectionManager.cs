@@ -325,6 +325,9 @@ namespace SyvaTro.DrivingRangeApp.Models.Strokes
 			if (!Settings.ShowFinalTrajectory)
 				return;
 
+			if (stroke.SiteMeasurement is null)
+				return;
+
 			var trajectories = stroke.SiteMeasurement.BallTrajectory;
 
 			(CourseRendering as TrajectoryRendering)?.ShowTrajectory(stroke.Id, trajectories, Settings.Total);
