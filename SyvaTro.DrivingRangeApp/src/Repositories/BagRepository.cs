@@ -67,7 +67,8 @@ namespace SyvaTro.DrivingRangeApp.Repositories
                 .Subscribe((bag) =>
                 {
                     _onBagRefresh.OnNext(bag);
-                });
+                },
+                (ex) => _logger.LogError(ex, "Refreshing bag failed"));
         }
 
         public MyBagClub GetClubFromLastBag(string id)
