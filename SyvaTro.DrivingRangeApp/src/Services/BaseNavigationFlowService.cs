@@ -375,13 +375,16 @@ namespace SyvaTro.DrivingRangeApp.Services
                     {
                         _logger.LogInformation("ContinueConsumer. Automatic Bay Selection. Running SessionServiceAction.");
                         bool result = await parameters.SessionServiceAction(parameters.DidShowLoading, LastSelectedBay.Bay, parameters.HasSelectedBayOnce).ConfigureAwait(false);
-                        // A false result on a kiosk means the action already handled the error
-                        // (alert, disconnect or pop), so continuing would open a second screen.
-                        if (!result && IsKioskDevice)
+                        // A false result means the action already handled the error (alert,
+                        // disconnect or pop). On a kiosk, or once the site is disconnected,
+                        // continuing would open a second screen; otherwise the action has cleared
+                        // the stored bay and the flow falls back to regular bay selection.
+                        if (!result && (IsKioskDevice || _siteService.Value.SiteInfo == null))
                             return;
 
                         // update parameters to current active bay type
-                        parameters.BayType = LastSelectedBay.Bay.IsDynamic ? "Dynamic" : "Fixed"; 
+                        if (result)
+                            parameters.BayType = LastSelectedBay.Bay.IsDynamic ? "Dynamic" : "Fixed"; 
                     }
                     catch (Exception e)
                     {
@@ -587,6 +590,10 @@ namespace SyvaTro.DrivingRangeApp.Services
                     };
                     _siteService.Value.CourseService.OnHitAreasInitializeDoneEvent += dynamicViewHitAreasInitializedHandler;
                     _progressHudService.Show(Strings.LoadingView_LoadingText);
+                    if (_siteService.Value.CourseService.IsHitAreasInitialized)
+                    {
+                        dynamicViewHitAreasInitializedHandler(this, true);
+                    }
                     // There is no timeout: if the event never fires, this awaits forever with the
                     // HUD shown.
                     await hitAreasInitializeTcs.Task.ConfigureAwait(false);
