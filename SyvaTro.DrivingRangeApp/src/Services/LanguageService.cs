@@ -142,6 +142,10 @@ namespace SyvaTro.DrivingRangeApp.Services
                     _settingsService.TranslateParameter = false;
                 }
 
+                if (DeviceLanguage == null) {
+                    return DefaultCulture;
+                }
+
                 // Tries an exact device match first, then a two-letter prefix. For example,
                 // "de-AT" gives "de", which finds "de-DE". If neither matches, it returns en-US.
                 return SupportedLanguages.FirstOrDefault(x => x.CultureInfo.Name == DeviceLanguage.Name)?.CultureInfo ??
