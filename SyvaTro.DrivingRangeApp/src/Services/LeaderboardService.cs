@@ -739,8 +739,8 @@ namespace SyvaTro.DrivingRangeApp.Services
 
                     GamesLeaderboardsItemViewModel item = null;
                     // Positions can repeat or have gaps when players tie, so this walks down until
-                    // it finds a loaded row whose position equals skip.
-                    while (item == null)
+                    // it finds a loaded row whose position equals skip, or skip drops below zero.
+                    while (item == null && skip >= 0)
                     {
                         item = Leaderboard.LastOrDefault(i => i.PlayerPosition == skip);
                         if (item == null)
