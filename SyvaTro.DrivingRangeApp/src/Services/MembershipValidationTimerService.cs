@@ -85,6 +85,10 @@ namespace SyvaTro.DrivingRangeApp.Services
                         var eventArgs = new MembershipExpirationTimeThresholdExceededEventArgs() { TimeThreshold = threshold };
                         _eventService.GetEvent<MembershipExpirationTimeThresholdExceededEvent>().Publish(eventArgs);
                     }
+                    else
+                    {
+                        break;
+                    }
                 }
             }
         }
@@ -130,10 +134,10 @@ namespace SyvaTro.DrivingRangeApp.Services
                 return false;
             }
 
-            // Also stores the new expiry in _expiresAt. The thresholds are not reset here, so
-            // those already exceeded stay exceeded.
+            // Also stores the new expiry in _expiresAt. The thresholds are reset for the new
+            // expiry before the timer restarts.
             var timeToExpire = GetTimeToExpire(expiresAt);
-            _timer.Start(timeToExpire);
+            StartTimer(timeToExpire);
             return true;
         }
 
