@@ -136,7 +136,12 @@ namespace SyvaTro.DrivingRangeApp.Services
                 _hostId = null;
                 _sessionId = null;
 
-                Error?.Invoke(this, EventArgs.Empty);
+                var failedHubClient = _hubClient;
+                _hubClient = null;
+                if (failedHubClient != null)
+                {
+                    await failedHubClient.DisposeAsync().ConfigureAwait(false);
+                }
 
                 // Cancellation is reported with reason None, so the UI can tell it apart from a
                 // timeout or an error.
@@ -152,6 +157,8 @@ namespace SyvaTro.DrivingRangeApp.Services
                 {
                     LastConnectFailReason = ConnectFailReason.Error;
                 }
+
+                Error?.Invoke(this, EventArgs.Empty);
             }
         }
 
