@@ -47,6 +47,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         private          CancellationTokenSource?                 _restartCancellationTokenSource;
         private          bool?                                    _lastHeartBeatConnected;
         private          Task?                                    _connectingTask;
+        private readonly object                                   _startLock = new object();
 
         public PinServerService(
             ILogger<PinServerService>           logger,
@@ -115,19 +116,24 @@ namespace SyvaTro.DrivingRangeApp.Services
                 // A start still running or already finished blocks a second start. Only a faulted
                 // or canceled attempt may be replaced. Stop clears the task so a restart can
                 // always begin again.
-                if (_connectingTask is not null)
-                    if (_connectingTask.Status != TaskStatus.Faulted &&
-                        _connectingTask.Status != TaskStatus.Canceled)
-                    {
-                        _logger.LogInformation("Pin Start Already Called");
+                Task connectingTask;
+                lock (_startLock)
+                {
+                    if (_connectingTask is not null)
+                        if (_connectingTask.Status != TaskStatus.Faulted &&
+                            _connectingTask.Status != TaskStatus.Canceled)
+                        {
+                            _logger.LogInformation("Pin Start Already Called");
 
-                        return;
-                    }
+                            return;
+                        }
 
-                // The task is kept so that OnHeartBeat can see a failed start and trigger a
-                // restart.
-                _connectingTask = StartInternal(cancellationToken);
-                await _connectingTask.ConfigureAwait(false);
+                    // The task is kept so that OnHeartBeat can see a failed start and trigger a
+                    // restart.
+                    _connectingTask = StartInternal(cancellationToken);
+                    connectingTask  = _connectingTask;
+                }
+                await connectingTask.ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -208,7 +214,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             _pinCode = (await GetPin(_cloudApi.PinApi, cancellationToken).ConfigureAwait(false));
             if (_pinCode is null)
             {
-                Task.Run(() => Restart(cancellationToken), cancellationToken);
+                Task.Run(() => Restart(), cancellationToken);
 
                 return;
             }
