@@ -183,8 +183,8 @@ namespace SyvaTro.DrivingRangeApp.Services
 
         public async Task ConnectAsync(CancellationToken cancellationToken = default)
         {
-            // This is reset in the finally block, so it covers the whole connect including
-            // failures. The flag is not synchronized, so two callers racing can both pass the
+            // This is reset on every failure path and in the finally block, so it covers the whole
+            // connect including failures. The flag is not synchronized, so two callers racing can both pass the
             // check in OnNetworksChanged.
             _connecting = true;
             // The handler is detached from the old client before it is replaced, so a late
@@ -195,13 +195,21 @@ namespace SyvaTro.DrivingRangeApp.Services
                 _cloudApiInitialized = false;
             }
 
-            // The login service must be initialized first because both factories take its Login.
-            await _loginService.InitializeAsync()
-                .ConfigureAwait(false);
+            try
+            {
+                // The login service must be initialized first because both factories take its Login.
+                await _loginService.InitializeAsync()
+                    .ConfigureAwait(false);
 
-            CloudLogin = _cloudLoginFactory(_loginService.Login, _settingsService.CloudLoginBaseUrl.AbsoluteUri);
-            CloudApi = _cloudApiFactory(_loginService.Login, _settingsService.CloudAPIBaseUrl.AbsoluteUri);
-            CloudApi.Initialized += OnCloudApiInitialized;
+                CloudLogin = _cloudLoginFactory(_loginService.Login, _settingsService.CloudLoginBaseUrl.AbsoluteUri);
+                CloudApi = _cloudApiFactory(_loginService.Login, _settingsService.CloudAPIBaseUrl.AbsoluteUri);
+                CloudApi.Initialized += OnCloudApiInitialized;
+            }
+            catch
+            {
+                _connecting = false;
+                throw;
+            }
             try
             {
                 // The two clients initialize in parallel. If either fails, the user is notified,
