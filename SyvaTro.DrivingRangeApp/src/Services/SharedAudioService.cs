@@ -213,7 +213,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             // FirstOrDefault on a dictionary returns a pair with null Key and Value when nothing
             // matches.
             var result = MeasurementParameterToSpeakoutTextMapping.FirstOrDefault(s => s.Value == speakOutText);
-            if (result.Equals(null))
+            if (result.Key == null)
             {
                 throw new ArgumentException($"can't find {speakOutText} in MeasurementParameterToSpeakoutTextMapping");
             }
