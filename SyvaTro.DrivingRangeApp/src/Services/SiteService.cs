@@ -192,12 +192,12 @@ namespace SyvaTro.DrivingRangeApp.Services
             miniLog.AppendLine($"<{nameof(ConnectAsync)}> Connecting to Range...");
             IsConnecting = true;
 
-            // The client is assigned before the try block, so Teardown in the catch always has it
-            // to dispose.
-            RangeClient = GetRangeClient(miniLog, $"<{nameof(ConnectAsync)}>");
-
+            // The client is assigned inside the try block, so a failing factory also reaches
+            // Teardown in the catch.
             try
             {
+                RangeClient = GetRangeClient(miniLog, $"<{nameof(ConnectAsync)}>");
+
                 miniLog.AppendLine($"<{nameof(ConnectAsync)}> Initialize {nameof(RangeClient)}");
 
                 await RangeClient.InitializeAsync(cancellationToken).ConfigureAwait(false);
@@ -1206,23 +1206,15 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             var httpClient = EnsureFastCheckHttpClient();
 
-            HttpResponseMessage response;
-            try
-            {
-                response = await httpClient.GetAsync(_settingsService.SiteBaseUrl, HttpCompletionOption.ResponseHeadersRead, cancellationToken).ConfigureAwait(false);
-            }
-            catch
-            {
-                return false;
-            }
+            var response = await httpClient.GetAsync(_settingsService.SiteBaseUrl, HttpCompletionOption.ResponseHeadersRead, cancellationToken).ConfigureAwait(false);
 
             // The site id header is optional. Without it, only the HTTP status decides
             // reachability.
             if (response.Headers.TryGetValues("TM-DR-SITE-ID", out var siteIdHeaderValues))
             {
                 var siteId = siteIdHeaderValues.FirstOrDefault();
-                // A changed site id throws instead of returning false. This lets the retry policy
-                // and the callers tell "server reachable but different" apart from "unreachable".
+                // A changed site id throws a SiteIdChangedException, distinct from the failures
+                // thrown for an unreachable server.
                 // In FastCheckSiteServerConnection the outer catch still turns it into false.
                 if (!string.IsNullOrEmpty(siteId) && SiteInfo != null && SiteInfo.Id != siteId)
                 {
@@ -1230,7 +1222,8 @@ namespace SyvaTro.DrivingRangeApp.Services
                 }
             }
 
-            return response.IsSuccessStatusCode;
+            response.EnsureSuccessStatusCode();
+            return true;
         }
 
 
