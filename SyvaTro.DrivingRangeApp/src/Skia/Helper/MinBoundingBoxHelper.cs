@@ -58,8 +58,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
 
                 // Splits any leftover or overshoot equally on both sides, so the grid is centred
                 // within the box.
-                var extraX = (Width - 2 * margin - xCount * gridSize) / 2;
-                var extraY = (Height - 2 * margin - yCount * gridSize) / 2;
+                var extraX = (Width - xCount * gridSize) / 2;
+                var extraY = (Height - yCount * gridSize) / 2;
 
 
                 // The loops are inclusive, giving (xCount + 1) by (yCount + 1) samples before
@@ -152,10 +152,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
             bb.Path = PointsToPath(bb.Points);
             bb.Height = swapHeightWidth ? Math.Abs(xMax - xMin) : Math.Abs(yMax - yMin);
             bb.Width = swapHeightWidth ? Math.Abs(yMax - yMin) : Math.Abs(xMax - xMin);
-            // Rotation is fixed at a quarter turn, and Center swaps the X and Y midpoints. Width
-            // and height therefore stay consistent with that swapped frame.
-            bb.Rotation = (float)(Math.PI / 2);
-            bb.Center = new SKPoint((yMin + yMax) / 2f, (xMin + xMax) / 2f);
+            // Rotation is a quarter turn only when width and height are swapped, and Center is the
+            // midpoint of the box. Width and height therefore stay consistent with that frame.
+            bb.Rotation = swapHeightWidth ? (float)(Math.PI / 2) : 0f;
+            bb.Center = new SKPoint((xMin + xMax) / 2f, (yMin + yMax) / 2f);
 
 
 
