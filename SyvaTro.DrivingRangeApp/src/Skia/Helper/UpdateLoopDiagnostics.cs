@@ -173,10 +173,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
                 // gives 2500 ms.
                 var duration = (end - start) / 1000000;
                 
-                // Frame time uses integer division, e.g. 2500 ms over 150 frames gives 16 and then
-                // 62.0 fps. A duration shorter than the frame count gives 0 and the division
-                // throws.
-                output += $"last render duration: {duration}ms @{(float)(1000 / (duration / FramesSinceLastReset)):F1}fps \n";
+                // Frame time uses float division, e.g. 2500 ms over 150 frames gives 16.7 and then
+                // 60.0 fps.
+                output += $"last render duration: {duration}ms @{(float)(1000 / (duration / (float)FramesSinceLastReset)):F1}fps \n";
                 output += $"skipped frames avg: {dropped_avg}";
             }
 
