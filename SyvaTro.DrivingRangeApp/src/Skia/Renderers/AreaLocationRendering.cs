@@ -46,7 +46,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
         };
         private class BayArea
         {
-            public SKPath Path { get; }
+            public SKPath Path { get; set; }
             public bool IsSelected { get; set; }
 
             public BayArea(SKPath path)
@@ -55,8 +55,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
             }
         }
         /// <summary>
-        /// Keyed by launch area id; the path stored is the one from the first draw, so later taps
-        /// are tested against that first projection even if the view moves.
+        /// Keyed by launch area id; the path stored is the one from the latest draw, so taps
+        /// are tested against the current projection even if the view moves.
         /// </summary>
         private readonly IDictionary<string, BayArea> _drawnPaths = new Dictionary<string, BayArea>();
         public AreaLocationRendering(ICourseService courseService, IList<LaunchArea> launchAreas)
@@ -89,6 +89,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
                 if (!_drawnPaths.ContainsKey(launchArea.Id))
                 {
                     _drawnPaths.Add(launchArea.Id, new BayArea(path));
+                }
+                else
+                {
+                    _drawnPaths[launchArea.Id].Path = path;
                 }
                 // Both paints are shared by all areas, so colors are reset for every area right
                 // before its path is drawn.
