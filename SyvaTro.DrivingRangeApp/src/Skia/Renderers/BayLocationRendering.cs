@@ -135,7 +135,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
             // captured context.
             _syncContext.Post(_ =>
             {
-                _currentTime = e.SignalTime - _startTime;
+                _currentTime = e.SignalTime.ToUniversalTime() - _startTime;
                 NeedsUpdate = true;
                 RequestUpdate?.Invoke(this, true);
             }, null);
