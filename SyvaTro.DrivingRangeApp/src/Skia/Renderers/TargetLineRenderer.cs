@@ -115,6 +115,12 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderers
                 return;
             }
 
+            if (_isSkiaRotated)
+            {
+                skiaRenderer.Draw(new PolyLine(new Vector3(_points[0].Y, _points[0].X, _points[0].Z), new Vector3(_points[1].Y, _points[1].X, _points[1].Z)), _paint);
+                return;
+            }
+
             skiaRenderer.Draw(new PolyLine(_points[0], _points[1]), _paint);
         }
 
