@@ -91,6 +91,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
                 {
                     IEnumerable<OverlayViewModel> oldItems = args.OldItems.OfType<OverlayViewModel>();
                     RemoveItems(oldItems);
+                    foreach (var oldItem in oldItems)
+                        RelativePositions?.Remove(oldItem);
                     Invalidate();
                 }
                 else
@@ -122,6 +124,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
                 if (lastSelectedId != null && item.Id == lastSelectedId.ToString())
                 {
                     SetSelected(view, true);
+                    _currentSelectedTarget = item;
                 }
            }
         }
@@ -318,11 +321,15 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
             lock (_lockObject)
             {
                 // Deselect currently selected
-                if (_currentSelectedTarget != null)
+                if (selected && _currentSelectedTarget != null && _currentSelectedTarget != ot)
                 {
                     var lastSelectedTarget = _currentSelectedTarget;
                     _currentSelectedTarget = null;
                     lastSelectedTarget.RaiseSelectedChanged(false);
+                }
+                else if (!selected && _currentSelectedTarget == ot)
+                {
+                    _currentSelectedTarget = null;
                 }
 
                 if (selected)
