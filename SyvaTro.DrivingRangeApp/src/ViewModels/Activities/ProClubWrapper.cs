@@ -23,8 +23,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
         }
 
         /// <summary>
-        /// With tags on both sides the two tag sets must match by value and length; a wrapper
-        /// without tags equals any wrapper with the same name and type.
+        /// With tags on both sides the two tag sets must match by value and length; two wrappers
+        /// without tags are equal when name and type match.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -33,7 +33,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
             var c = obj as ProClubWrapper;
             if (c.Tags != null && Tags != null)
                 return Name == c.Name && Type == c.Type && c.Tags.All(x => Tags.Any(y => y.value == x.value)) && c.Tags.Length == Tags.Length;
-            else if (c.Tags != null & Tags == null)
+            else if (c.Tags != null || Tags != null)
                 return false;
             return Name == c.Name && Type == c.Type;
         }
