@@ -143,8 +143,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
             {
                 OnStrokeFinal(smea.Data as StrokeWrapper);
             }
-            else if (smea.Type == StateManagementEventType.ActivityStarted ||
-                     smea.Type == StateManagementEventType.ActivityEnded ||
+            else if (smea.Type == StateManagementEventType.ActivityStarted)
+            {
+                ActivityEnded = false;
+            }
+            else if (smea.Type == StateManagementEventType.ActivityEnded ||
                      smea.Type == StateManagementEventType.SiteDisconnecting)
             {
                 Reset();
