@@ -112,8 +112,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Championship
                 await _gameService.CreateGame(_gameService.CurrentGame, new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(10.0f)).Token);
                 await _gameService.StartGame();
 
-                // The progress HUD is dismissed only on success. The catch path notifies the user
-                // and pops to the root, but does not call Dismiss.
+                // The progress HUD is dismissed here on success. The catch path also dismisses it
+                // before notifying the user and popping to the root.
                 _progressHudService.Dismiss();
 
                 var parameter = new ActivityOnboardingParameters();
@@ -122,6 +122,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Championship
             }
             catch(Exception ex)
             {
+                _progressHudService.Dismiss();
                 _errorHandlingService.NotifyUser(ex, GetType());
                 await NavigationService.ChangePresentation(new MvxPopToRootPresentationHint());
             }
