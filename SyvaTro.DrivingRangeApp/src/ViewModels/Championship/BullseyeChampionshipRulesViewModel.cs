@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Commands;
@@ -63,10 +64,17 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Championship
                 return;
             }
 
-            // The game is started before navigating, so the next view model sees a running game.
-            await _gameService.StartGame();
-            await NavigationService.Navigate<ActivityOnboardingParameters>(
-                _gameService.CurrentGame.Template.ViewModelType, OnboardingParameters);
+            try
+            {
+                // The game is started before navigating, so the next view model sees a running game.
+                await _gameService.StartGame();
+                await NavigationService.Navigate<ActivityOnboardingParameters>(
+                    _gameService.CurrentGame.Template.ViewModelType, OnboardingParameters);
+            }
+            catch (Exception ex)
+            {
+                await _errorHandlingService.NotifyUserAsync(ex, GetType(), true, nameof(DoContinueCommand));
+            }
         }
 
         /// <summary>
