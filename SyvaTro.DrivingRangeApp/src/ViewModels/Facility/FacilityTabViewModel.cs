@@ -58,12 +58,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Facility
 
         public override Task Initialize()
         {
-            // The connect, demo and network handlers run on background threads, and disconnect
-            // runs on the main thread.
-            LonglifeEventTokens.Add(EventService.GetEvent<Models.Events.Site.SiteConnectedEvent>().Subscribe(OnSiteConnected, AppCore.Models.EventService.ThreadOption.BackgroundThread));
+            // The connect, demo, network and disconnect handlers all run on the main thread,
+            // since they rebuild the bound ContactMethods collection.
+            LonglifeEventTokens.Add(EventService.GetEvent<Models.Events.Site.SiteConnectedEvent>().Subscribe(OnSiteConnected, AppCore.Models.EventService.ThreadOption.MainThread));
             LonglifeEventTokens.Add(EventService.GetEvent<Models.Events.Site.SiteDisconnectedEvent>().Subscribe(OnSiteDisconnected, AppCore.Models.EventService.ThreadOption.MainThread));
-            LonglifeEventTokens.Add(EventService.GetEvent<DemoModeActivationChangeEvent>().Subscribe(OnDemoModeActivationChanged, AppCore.Models.EventService.ThreadOption.BackgroundThread));
-            LonglifeEventTokens.Add(EventService.GetEvent<AvailableNetworksChangedEvent>().Subscribe(OnAvailableNetworksChanged, AppCore.Models.EventService.ThreadOption.BackgroundThread));
+            LonglifeEventTokens.Add(EventService.GetEvent<DemoModeActivationChangeEvent>().Subscribe(OnDemoModeActivationChanged, AppCore.Models.EventService.ThreadOption.MainThread));
+            LonglifeEventTokens.Add(EventService.GetEvent<AvailableNetworksChangedEvent>().Subscribe(OnAvailableNetworksChanged, AppCore.Models.EventService.ThreadOption.MainThread));
             
             return base.Initialize();
         }
