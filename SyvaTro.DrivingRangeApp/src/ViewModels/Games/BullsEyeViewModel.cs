@@ -62,9 +62,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             }
 
             // The site target is matched by Id. If no site target has that Id, this yields null,
-            // and reading its SiteLocation below would throw.
+            // and the entry is left without a zone.
             var targetInfo = SiteService.Targets.FirstOrDefault(target =>
                 target.Id == targetSettings.Id);
+
+            if (targetInfo == null)
+            {
+                return null;
+            }
 
             // MaxTargetRadius takes the first radius the template returns for this target, bay and
             // the scores so far; it is 0 when the list is empty.
