@@ -268,14 +268,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 
                 await _gameService.StartGame();
 
-                // Dismissed only on success; the failure path does not dismiss the progress
-                // display.
+                // Dismissed here on success; the failure path dismisses it in the catch block.
                 _progressHudService.Dismiss();
 
                 await NavigationService.Navigate(_gameService.CurrentGame.Template.ViewModelType, new Models.Bays.ActivityOnboardingParameters());
             }
             catch (Exception e)
             {
+                _progressHudService.Dismiss();
                 _errorHandlingService.NotifyUser(e, GetType(), true, nameof(DoPlayAgainCommand));
                 // Any failure while replaying leaves the results and returns to the root.
                 await NavigationService.ChangePresentation(new MvxPopToRootPresentationHint());
