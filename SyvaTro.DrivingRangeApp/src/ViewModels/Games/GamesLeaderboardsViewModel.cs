@@ -161,6 +161,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games {
 
       if (e.PropertyName == nameof(IsLoading)) {
         IsLoading = _leaderboardService.IsLoading;
+        FetchLeaderboardCommand.RaiseCanExecuteChanged();
+        LoadMoreCommand.RaiseCanExecuteChanged();
         if (IsLoading) {
           // While loading, all filter panels are closed and locked so a new value cannot be picked
           // during a fetch.
