@@ -40,8 +40,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 
         private bool _hasShownDeleteGesture { get; set; }
         /// <summary>
-        /// Upper bound used by CanAddPlayer. Because that check uses &lt;=, adding stays enabled
-        /// while the count equals this value, so the list can reach one more than it.
+        /// Upper bound used by CanAddPlayer. Adding is disabled once the count reaches this value.
         /// </summary>
         private int _maxPlayerCount = 5;
         private int _highestPlayerNumber;
@@ -360,8 +359,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 
         public bool CanAddPlayer()
         {
-            // With a limit of 5, adding is allowed at 5 players, which gives 6 in total.
-            return Players.Count <= _maxPlayerCount;
+            // With a limit of 5, adding is allowed up to 4 players, which gives 5 in total.
+            return Players.Count < _maxPlayerCount;
         }
 
         bool CanDeletePlayer(string playerId)
