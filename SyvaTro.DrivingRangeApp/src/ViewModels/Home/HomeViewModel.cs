@@ -1846,7 +1846,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
                 var courseImageItem = Rows?
                     .First().Groups?
                     .First().GroupItems?
-                    .FirstOrDefault(i => (i.ItemType == ItemType.Title || i.ItemType == ItemType.Huge) && i.BottomTitle == Strings.Range);
+                    .FirstOrDefault(i => (i.ItemType == ItemType.Title || i.ItemType == ItemType.Huge || i.ItemType == ItemType.OnBoarding) && i.BottomTitle == Strings.Range);
                 if (courseImageItem != null)
                 {
                     courseImageItem.BackgroundImagePath = GetRangeImage(deactivatingDemo);
