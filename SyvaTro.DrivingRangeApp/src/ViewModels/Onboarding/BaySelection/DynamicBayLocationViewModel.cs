@@ -386,6 +386,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection
             }
             catch (Exception e)
             {
+                _progressHudService.Dismiss(TimeSpan.Zero);
                 _errorHandlingService.NotifyUser(e, GetType(), true);
             }
             finally
