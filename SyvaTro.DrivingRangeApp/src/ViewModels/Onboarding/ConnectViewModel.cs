@@ -325,7 +325,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
 
                 var isOrCanBeConnected = await EnsureConnection(miniLog, _wifiConnectionCancellationTokenSource.Token);
                 // A false result means no server reachability and no WiFi join. The screen stops
-                // spinning without showing any alert.
+                // spinning; EnsureConnection has handled a missing permission or a cancelled join.
                 if (isOrCanBeConnected == false)
                 {
                     Connecting = false;
@@ -347,8 +347,15 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
                     
                     await OnRangeInitialized().ConfigureAwait(false);
                 }
-                catch (VpnActiveException)
+                catch (VpnActiveException e)
                 {
+                    exception = e;
+
+                    if (_isClosing == false)
+                    {
+                        Connecting = false;
+                    }
+
                     await _userInteraction.AlertAsync(Strings.ConnectionProblems_VPN, Strings.Error);
                     return;
                 }
@@ -395,8 +402,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
             catch (Exception e)
             {
                 // Swallowed, so WiFi or reachability errors end in a false result with the
-                // exception recorded in the mini log.
+                // exception recorded in the mini log. A missing permission or a cancelled join is
+                // also handled here.
                 miniLog.AppendFormat("Exception occured connecting to WiFi:\n{0}", e);
+
+                if (e is WifiLocationPermissionException || (e is WifiConnectException conErr && conErr.CancelledByUser))
+                {
+                    await HandleConnectionExceptions(e, miniLog).ConfigureAwait(false);
+                }
             }
 
             return false;
