@@ -36,6 +36,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
         private string _siteName;
         private string _sponsoredByImage;
         private CancellationTokenSource _cancellationTokenSource;
+        private bool _isClosing;
 
         public override bool ShowDemoButtons => false;
 
@@ -148,6 +149,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
                     .TimeoutAfter((int)timeoutSpan.TotalMilliseconds, _cancellationTokenSource.Token);
                 await OnSiteConnected();
             }
+            catch (Exception e) when (_isClosing)
+            {
+                _logger.LogTrace(e, "SiteService InitializeAsync cancelled because the screen was closed");
+            }
             catch (Exception e)
             {
                 _logger.LogError(e, "SiteService InitializeAsync failed");
@@ -161,6 +166,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
         {
             _logger.LogTrace("Closing WelcomeViewModel");
 
+            _isClosing = true;
             _cancellationTokenSource?.Cancel();
 
             return base.DoCloseCommand();
