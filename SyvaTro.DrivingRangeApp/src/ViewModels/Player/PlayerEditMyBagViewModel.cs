@@ -245,6 +245,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             // The loading state shows the progress text on the button while the bag is saved.
             _stateObservable.PostValue(new ClubSelectionState.ButtonState(ButtonLoadingText, HasNewChanges, true));
             await UpdateBagClubs();
+            _initialSelectedClubItems = SelectedClubs.ToList();
+            _bagClubs = await _bagRepository.GetCurrentBag(false);
             
             // The done text stays for one second before the final button state is posted, so the
             // user can read it.
@@ -255,8 +257,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 
         private async Task UpdateBagClubs()
         {
-            // Clubs that were in the bag at load time but are now deselected; both sides come from
-            // the same model instances, so Contains works here without a comparer.
+            // Clubs that were in the bag at load time or at the last save but are now deselected;
+            // both sides come from the same model instances, so Contains works here without a
+            // comparer.
             var clubsToRetire = _initialSelectedClubItems.Where(ci => !SelectedClubs.Contains(ci))
                 .Select(ci => ci.BagClub).ToArray();
             var clubsToAdd = SelectedClubs.Where(ci => !_initialSelectedClubItems.Contains(ci))
