@@ -1020,6 +1020,29 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
             }
         }
 
+        private void RemoveStrokeDistance(StrokeWrapper strokeWrapper)
+        {
+            var clubBag = _clubModels.FirstOrDefault(cm => cm?.BagClub.Id == strokeWrapper?.Club?.Id)?.BagClub;
+            if (clubBag == null || !_shotsDistancesPerClub.TryGetValue(clubBag.Id, out var distances))
+            {
+                return;
+            }
+
+            Measure<Length, Meters>? measure = ClubExtensions.DetermineDistanceType(clubBag.Type, false, true) == "CarryActual"
+                ? strokeWrapper.ProBallMeasurement?.CarryActual
+                : strokeWrapper.ProBallMeasurement?.Total;
+            if (measure is null)
+            {
+                return;
+            }
+
+            var index = distances.LastIndexOf((double)measure.GetValueOrDefault().Value);
+            if (index >= 0)
+            {
+                distances.RemoveAt(index);
+            }
+        }
+
         void ResetCurrentSelectedShot()
         {
             if (SelectedShotModel != null)
@@ -1054,6 +1077,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
             }
 
             ShotsTaken.RemoveAt(_deletedIndex);
+            RemoveStrokeDistance(shotModel.StrokeWrapper);
 
             // Equal to the new count means the removed shot was the newest, so the current flight
             // is cleared and selection moves to the new last shot.
@@ -1261,6 +1285,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
             {
                 ShotsTaken.Insert(_deletedIndex, DeletedShotModel);
             }
+            UpdateStrokesDistances(DeletedShotModel.StrokeWrapper);
 
             // All strokes of the current club are redrawn, since the removed flight was taken off
             // the trajectory view.
