@@ -98,6 +98,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Table
 					{
 						_averageItem.ReferenceItem = strokeWrapper;
 						_averageItem.Parameters = Parameters;
+						_averageItem.ReloadValues();
 					}
 
 					return _averageItem;
@@ -146,6 +147,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Table
 					{
 						_consistencyItem.ReferenceItem = strokeWrapper;
 						_consistencyItem.Parameters = Parameters;
+						_consistencyItem.ReloadValues();
 					}
 
 					return _consistencyItem;
