@@ -207,13 +207,14 @@ namespace SyvaTro.Api.Measures
                 // An empty middle section reuses the positive one, e.g. "0.0;;zero".
                 case 3:
                     positive = split[0];
-                    if (string.IsNullOrEmpty(split[1]))
+                    var ownNegative = !string.IsNullOrEmpty(split[1]);
+                    if (!ownNegative)
                     {
                         split[1] = split[0];
                     }
                     negative = split[1];
-                    zero = split[2];
-                    return true;
+                    zero = string.IsNullOrEmpty(split[2]) ? split[0] : split[2];
+                    return ownNegative;
                 default: // undefined format
                     throw new ArgumentException("format");
             }
@@ -346,12 +347,14 @@ namespace SyvaTro.Api.Measures
             format ??= "0.##";
             // #,###0.00u;+#,##0.00;o
             var didSplit = Split(format, out var positive, out var negative, out var zero);
+            var hasZeroSection = format.Split(';').Length == 3;
             format = Value > 0 ? positive : Value < 0 ? negative : zero;
 
             var match = Measure.FormatRegex.Match(format);
             if (!match.Success)
             {
-                return null;
+                // A zero section without digit placeholders is printed as written.
+                return Value == 0 && hasZeroSection ? format : null;
             }
 
             var precisionText = match.Groups["precision"].Value;
