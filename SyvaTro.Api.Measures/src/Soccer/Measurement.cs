@@ -38,7 +38,11 @@ namespace SyvaTro.Api.Measures.Soccer
                 if (!String.IsNullOrEmpty(_kind))
                     return _kind;
 
-                return String.IsNullOrEmpty(Type) ? _kind : Type.Split('/', ':')[1];
+                if (String.IsNullOrEmpty(Type))
+                    return _kind;
+
+                var parts = Type.Split('/', ':');
+                return parts.Length > 1 ? parts[1] : _kind;
             }
             set { _kind = value; }
         }
