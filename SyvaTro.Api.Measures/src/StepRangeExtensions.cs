@@ -25,7 +25,7 @@ namespace SyvaTro.Api.Measures
 
             // Flooring drops a final partial step, so max is only included when (max - min) is a
             // whole multiple of step; e.g. min 0, max 1, step 0.3 gives 0, 0.3, 0.6, 0.9.
-            var diff = Math.Floor((max - min) / step);
+            var diff = Math.Floor(Math.Round((max - min) / step, 9));
 
             for (var i = 0; i <= diff; i++)
             {
