@@ -194,8 +194,8 @@ namespace SyvaTro.Api.Measures
                         return textParts[pluralIndex];
                 }
 
-                // Throws when the text has no plain forms, since index 0 does not exist.
-                return textParts[0];
+                // Returns null when the text has no plain forms, so the caller keeps the text.
+                return textParts.Count > 0 ? textParts[0] : null;
             }
         }
 
