@@ -247,7 +247,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
                     // appeared within 15 seconds, awaiting the task throws TaskCanceledException
                     // instead of returning false.
                     Task.Delay(TimeSpan.FromSeconds(15)) //Give the user 15 seconds to connect
-                        .ContinueWith(t=> _wifiConnectTaskCompletionSource?.TrySetCanceled());
+                        .ContinueWith(t => {
+                            _connectivityHelper.AvailableNetworksChanged -= OnAvailableNetworksChanged;
+                            _wifiConnectTaskCompletionSource?.TrySetCanceled();
+                        });
                 }
                 else {
                     //requestNetwork(specifier) does not throw an error when user denies the connection, just waits forever :D
