@@ -47,6 +47,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
         public int SelectedClubIndex { get; set; } = 0;
 
         private LinearLayoutManager _layoutManager;
+        private CarouselSnapHelper _carouselSnapHelper;
         private bool _hasSelectedClub = false;
 
         public bool HasSelectedClub
@@ -62,6 +63,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
                     // current when the scroll runs. _layoutManager must already exist, which
                     // InitializeSelectedClubsList ensures before InitializeBindings.
                     _layoutManager.ScrollToPosition(SelectedClubIndex);
+                    _carouselSnapHelper?.SetSelectedPosition(SelectedClubIndex);
                 }
             }
         }
@@ -218,15 +220,21 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
 
             if (RenderView?.LayoutParameters is ViewGroup.MarginLayoutParams mlp)
             {
-                // The bottom bar is usually not laid out yet at this point, so Height may be 0 and
-                // the margin may fall back to the drawer height alone. The height is in pixels,
-                // while it is added to a dp value and converted again.
-                var bottomBarHeight = _bottomBar?.Height ?? 0;
+                // The bottom bar is usually not laid out yet at this point, so its pixel height is
+                // added after layout to the drawer height converted to pixels.
+                var drawerMargin = (int)Conversions.DpToPx(DrawerMinHeight, Context);
                 // The render view is lifted by the collapsed drawer height, plus the bar when
                 // shown, so shots are not drawn under them. For example, with 120 and no bar,
                 // DpToPx(120) gives 360 px at density 3.
-                var margin = IsBottomBarVisible ? DrawerMinHeight + bottomBarHeight : DrawerMinHeight;
-                mlp.BottomMargin = (int)Conversions.DpToPx(margin, Context);
+                mlp.BottomMargin = drawerMargin;
+                if (IsBottomBarVisible)
+                {
+                    _bottomBar.Post(() =>
+                    {
+                        mlp.BottomMargin = drawerMargin + _bottomBar.Height;
+                        RenderView?.RequestLayout();
+                    });
+                }
             }
 
             var drawer = _drawerHost.FindViewById(Resource.Id.drawer);
@@ -258,7 +266,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
 
             _layoutManager = new LinearLayoutManager(Context, LinearLayoutManager.Horizontal, false);
             _rvDrawerHost.SetLayoutManager(_layoutManager);
-            new CarouselSnapHelper(_rvDrawerHost, OnSelectedClubChanged).AttachToRecyclerView(_rvDrawerHost);
+            _carouselSnapHelper = new CarouselSnapHelper(_rvDrawerHost, OnSelectedClubChanged);
+            _carouselSnapHelper.AttachToRecyclerView(_rvDrawerHost);
         }
 
         private void BottomBar_BallConversionChangedEvent(object sender, PracticeReportBallConversionChangedEventArgs e)
@@ -289,10 +298,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
             private readonly RecyclerView _recyclerView;
             private readonly EventHandler<int> _onSelectedClubChanged;
             /// <summary>
-            /// Starts at 0, so snapping onto the first item never raises a change until another
-            /// position has been reported first.
+            /// Starts at 0 and follows the position the carousel is scrolled to, so snapping onto
+            /// the item already selected does not raise a change.
             /// </summary>
             private int _selectedPosition;
+
+            public void SetSelectedPosition(int position) => _selectedPosition = position;
 
             public CarouselSnapHelper(RecyclerView recyclerView, EventHandler<int> onSelectedClubChanged)
             {
