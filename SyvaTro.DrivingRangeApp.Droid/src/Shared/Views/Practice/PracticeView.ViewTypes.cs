@@ -266,10 +266,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
             }
 
             /// <summary>
-            /// Removes the child by position, which assumes each child's index in the container
-            /// matches its page position.
+            /// Removes the page's own view, since a child's index in the container need not
+            /// match its page position.
             /// </summary>
-            public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => container.RemoveViewAt(position);
+            public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => container.RemoveView((View) @object);
         }
     }
 }
