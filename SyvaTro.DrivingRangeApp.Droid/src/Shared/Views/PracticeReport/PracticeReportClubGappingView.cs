@@ -124,9 +124,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
             ((LayerDrawable)icon).GetDrawable(0).SetTint(UIHelpers.SystemColorToAndroidColor(color));
             ivDownArrow.SetImageDrawable(icon);
 
-            // The marker uses the same scale as the bar, shifted by its own left margin. It is not
-            // guarded against a zero maximum.
-            ivDownArrow.SetX((gapping * maxWidth) / maxAverage + ((ViewGroup.MarginLayoutParams)ivDownArrow.LayoutParameters).LeftMargin);
+            // The marker uses the same scale as the bar, shifted by its own left margin. A zero
+            // maximum places it at the start.
+            ivDownArrow.SetX((maxAverage == 0 ? 0 : (gapping * maxWidth) / maxAverage) + ((ViewGroup.MarginLayoutParams)ivDownArrow.LayoutParameters).LeftMargin);
             ivDownArrow.SetY((float)(int)Conversions.DpToPx(10f, context));
         }
 
@@ -142,7 +142,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
 
             ivDottedLine.Visibility = ViewStates.Visible;
             ivDottedLine.SetColorFilter(UIHelpers.SystemColorToAndroidColor(color));
-            ivDottedLine.SetX((gapping * maxWidth) / maxAverage + ((ViewGroup.MarginLayoutParams)ivDottedLine.LayoutParameters).LeftMargin);
+            ivDottedLine.SetX((maxAverage == 0 ? 0 : (gapping * maxWidth) / maxAverage) + ((ViewGroup.MarginLayoutParams)ivDottedLine.LayoutParameters).LeftMargin);
         }
     }
 }
