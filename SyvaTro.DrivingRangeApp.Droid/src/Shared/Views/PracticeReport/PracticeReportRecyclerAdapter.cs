@@ -23,6 +23,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
         IMvxInteraction expandOrCollapseInteraction;
         MvxAndroidBindingContext itemBindingContext;
         PracticeReportClubGappingHolder gappingHolder;
+        MvxAndroidBindingContext gappingBindingContext;
 
         public PracticeReportRecyclerAdapter(IMvxAndroidBindingContext bindingContext, MvxRecyclerView recyclerView, IMvxInteraction mvxInteraction) : base(bindingContext)
         {
@@ -34,7 +35,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             // A fresh binding context is created for each holder, but the field keeps only the
-            // latest one. RedrawGappings reads that last one.
+            // latest one. RedrawGappings reads the one kept with the gapping holder.
             itemBindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
             if (viewType == Resource.Layout.view_practice_report_overview_header)
             {
@@ -56,6 +57,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
                 var itemView = InflateViewForHolder(parent, viewType, itemBindingContext);
                 // Only the most recently created gapping holder is kept. Redraw requests go to it.
                 gappingHolder = new PracticeReportClubGappingHolder(itemView, itemBindingContext, parent.Context);
+                gappingBindingContext = itemBindingContext;
                 return gappingHolder;
             }       
 
@@ -94,7 +96,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
         /// </summary>
         public void RedrawGappings()
         {
-            if (itemBindingContext.DataContext is GappingModel gapping)
+            if (gappingBindingContext?.DataContext is GappingModel gapping)
             {
                 gappingHolder.IsGappingLayoutLoaded = false;
                 gappingHolder.SetupGappingRows(gapping.ClubsGappings);
