@@ -40,28 +40,29 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
             {
                 using var bindingSet = this.CreateBindingSet<TestCenterCombineOverviewCardHolder, OverviewValuesModel>();
 
-                // Read once when the binding is created, so the left/right layout follows the item
-                // count at that moment; a later count change does not show or hide the right pair.
-                var model = BindingContext.DataContext as OverviewValuesModel;
+                // The left/right layout follows the item count of each data context the holder is given.
+                UpdateRightPairVisibility();
+                BindingContext.DataContextChanged += (s, e) => UpdateRightPairVisibility();
 
                 // OverviewItems must hold at least one entry, since index 0 is always bound.
                 bindingSet.Bind<TextView>(_leftScoreTitle).For(v => v.BindText()).To(vm => vm.OverviewItems[0].Key);
                 bindingSet.Bind<TextView>(_leftScoreValue).For(v => v.BindText()).To(vm => vm.OverviewItems[0].Value);
 
-                // Only a count of exactly 2 binds the right pair; every other count hides it and
+                // Only a count of exactly 2 shows the right pair; every other count hides it and
                 // leaves any entries past index 1 undisplayed.
-                if (model.OverviewItems.Count == 2)
-                {
-                    bindingSet.Bind<TextView>(_rightScoreTitle).For(v => v.BindText()).To(vm => vm.OverviewItems[1].Key);
-                    bindingSet.Bind<TextView>(_rightScoreValue).For(v => v.BindText()).To(vm => vm.OverviewItems[1].Value);
-                }
-                else
-                {
-                    // Gone rather than Invisible, so the hidden pair takes no space in the layout.
-                    _rightScoreTitle.Visibility = ViewStates.Gone;
-                    _rightScoreValue.Visibility = ViewStates.Gone;
-                }
+                bindingSet.Bind<TextView>(_rightScoreTitle).For(v => v.BindText()).To(vm => vm.OverviewItems[1].Key);
+                bindingSet.Bind<TextView>(_rightScoreValue).For(v => v.BindText()).To(vm => vm.OverviewItems[1].Value);
             });
+        }
+
+        private void UpdateRightPairVisibility()
+        {
+            var model = BindingContext.DataContext as OverviewValuesModel;
+
+            // Gone rather than Invisible, so the hidden pair takes no space in the layout.
+            var visibility = model?.OverviewItems.Count == 2 ? ViewStates.Visible : ViewStates.Gone;
+            _rightScoreTitle.Visibility = visibility;
+            _rightScoreValue.Visibility = visibility;
         }
     }
 }
