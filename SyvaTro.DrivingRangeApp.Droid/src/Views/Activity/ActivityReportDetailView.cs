@@ -91,7 +91,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Activity
             // The progress HUD is dismissed only from WebViewClientEx.OnPageFinished, so every
             // load shown here depends on that callback to hide it.
             Mvx.IoCProvider.Resolve<Services.Interfaces.IProgressHudService>().Show(Strings.LoadingView_LoadingText);
-            // The WebView is set up lazily once; ReloadPage reads View, so it must not run before
+            // The WebView is set up lazily once per view; ReloadPage reads View, so it must not run before
             // OnCreateView returns.
             if (_wvReport == null)
             {
@@ -126,6 +126,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Activity
             {
                 ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
             }
+            _wvReport = null;
             base.OnDestroyView();
         }
         class WebViewClientEx : WebViewClient
