@@ -91,11 +91,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.CourseReport
                 // The scroll target overshoots by one column toward the direction of travel so the
                 // selected hole lands fully in view rather than at the edge; e.g. moving from hole
                 // 2 to 5 targets column 6. Moving backwards targets the column before, except when
-                // leaving index 1, where value is used directly so the target never goes below
+                // moving to index 0, where value is used directly so the target never goes below
                 // zero.
                 var smoothScrollToPosition = _layoutManagerPosition < value ? value + 1 :
-                                             _layoutManagerPosition == 1 ? value :
-                                                                           value - 1;
+                                             value == 0 ? value :
+                                                          value - 1;
 
                 _layoutManagerPosition = value;
 
