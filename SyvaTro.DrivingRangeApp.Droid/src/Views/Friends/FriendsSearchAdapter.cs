@@ -67,6 +67,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
         private void OnRowClicked(object sender, EventArgs e)
         {
             var position = _recyclerView.GetChildAdapterPosition((View)sender);
+            if (position == RecyclerView.NoPosition)
+            {
+                return;
+            }
             // A null result skips the callback, so a tap that maps to no Friend reports nothing.
             var friend = GetItem(position).Cast<Friend>();
             if (friend != null)
