@@ -97,9 +97,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
             // changes.
             if (e.PropertyName == nameof(ViewModel.SecondaryWinnerName) || e.PropertyName == nameof(ViewModel.GameName))
             {
-                // Throws if GameName is null when this runs; the secondary winners line is shown
+                // A null GameName hides the line; the secondary winners line is shown
                 // only for the game whose name matches this exact, case-sensitive text.
-                if(ViewModel.GameName.Equals("HIT IT!"))
+                if(string.Equals(ViewModel.GameName, "HIT IT!"))
                 {
                     _tvSecondaryWinners.Visibility = ViewStates.Visible;
                 }
