@@ -81,16 +81,19 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
                     }
                 }
 
-                // The click binding is delayed until a DataContext exists, because the command
-                // parameter is read from the bound item at that moment.
-                this.DelayBind(() =>
+                // The command and its parameter are read from the item bound at the moment of the
+                // click, so recycled holders use their current item.
+                itemView.Click += (s, e) =>
                 {
-                    var set = this.CreateBindingSet<ItemViewHolder, HomeViewModel.BaseItemViewModel>();
-                    set.Bind(itemView)
-                        .For(v => v.BindClick(), vm => vm.ClickCommand)
-                        .CommandParameter((DataContext as HomeViewModel.BaseItemViewModel).CommandParameter);
-                    set.Apply();
-                });
+                    if (DataContext is HomeViewModel.BaseItemViewModel item)
+                    {
+                        var command = item.ClickCommand;
+                        if (command != null && command.CanExecute(item.CommandParameter))
+                        {
+                            command.Execute(item.CommandParameter);
+                        }
+                    }
+                };
             }
 
             private class SubItemViewAdapter : HomeViewAdapter
@@ -144,8 +147,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
 
             // Three taps within 1500 ms on the top bar trigger the support email.
             _tripleTapGestureListener = new MultipleTapGestureListener((v) => { ViewModel.SendSupportEmailCommand.Execute(); }, 3, 1500);
-            // Relies on InitializePhoneUI having set _topBar; otherwise this throws.
-            _topBar.Click += SendSupportEmailClick;
+            // _topBar is only set by InitializePhoneUI, so other configurations skip this.
+            if (_topBar != null)
+            {
+                _topBar.Click += SendSupportEmailClick;
+            }
             return view;
         }
 
