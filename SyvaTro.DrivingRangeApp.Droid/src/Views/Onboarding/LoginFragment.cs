@@ -42,6 +42,9 @@ public class LoginFragment : BaseFragment<LoginViewModel>, IBrowser
         _loginTask = new TaskCompletionSource<BrowserResult>(cancellationToken);
         // Handlers are attached here rather than in OnCreateView, so each login attempt subscribes
         // again and OnDestroyView removes them.
+        _webViewClient.PageLoaded -= WebViewClientPageLoaded;
+        _webViewClient.LoginCompleted -= WebViewClientOnLoginCompleted;
+        _webViewClient.Error -= WebViewClientOnError;
         _webViewClient.PageLoaded += WebViewClientPageLoaded;
         _webViewClient.LoginCompleted += WebViewClientOnLoginCompleted;
         _webViewClient.Error += WebViewClientOnError;
