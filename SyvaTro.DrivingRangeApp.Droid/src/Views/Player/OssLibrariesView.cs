@@ -82,7 +82,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Player
             /// Only a top offset is set, so every row, including the first, gets the gap above it
             /// and none below the last.
             /// </summary>
-            public override void GetItemOffsets(Rect outRect, View view, RecyclerView parent, State state)
+            public override void GetItemOffsets(Rect outRect, View view, RecyclerView parent, RecyclerView.State state)
             {
                 outRect.Top = _space;
             }
