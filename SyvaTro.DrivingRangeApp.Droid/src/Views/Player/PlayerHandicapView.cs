@@ -79,8 +79,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Player
 
             private static bool IsOperatorHost(Android.Net.Uri url)
             {
+                // Only the operator's own domains, syvatro.com and syvatro.dk, get the token, and
+                // only over https.
                 var labels = url?.Host?.ToLowerInvariant().TrimEnd('.').Split('.');
-                return labels != null && labels.Length >= 2 && labels[labels.Length - 2] == "syvatro";
+                return url?.Scheme?.ToLowerInvariant() == "https" && labels != null && labels.Length >= 2 && labels[labels.Length - 2] == "syvatro"
+                    && (labels[labels.Length - 1] == "com" || labels[labels.Length - 1] == "dk");
             }
         }
 
