@@ -130,8 +130,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Player
         public Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
         {
             // Each sign-in attempt replaces the completion source. The returned task finishes only
-            // when WebViewClientOnLoginCompleted sets a result, or when OnDestroyView cancels it.
+            // when WebViewClientOnLoginCompleted sets a result, or when OnDestroyView or a later
+            // attempt cancels it.
+            _loginTask?.TrySetCanceled();
             _loginTask = new TaskCompletionSource<BrowserResult>();
+            _webViewClient.PageLoaded -= WebViewClientPageLoaded;
+            _webViewClient.LoginCompleted -= WebViewClientOnLoginCompleted;
             // Handlers are attached on every call. Each one removes itself once it has fired, and
             // OnDestroyView removes both, so later attempts don't stack duplicate handlers.
             _webViewClient.PageLoaded += WebViewClientPageLoaded;
