@@ -71,16 +71,21 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Practice.FindMyDistance
 
 		public override void OnDestroyView()
 		{
-			// Clear disposes the close-button subscription; disposing the container afterwards
-			// makes it dispose anything added to it later straight away, so InitializeUi cannot
-			// subscribe again on this instance.
+			// Clear disposes the close-button subscription but keeps the container usable, so
+			// InitializeUi can subscribe again on this instance; the container is disposed in OnDestroy.
 			_compositeDisposable.Clear();
-			_compositeDisposable.Dispose();
 
 			_distanceTypeViewWedgesAndIronsSwitch?.Let(v => v.IsSwitchedOnChanged -= OnSwitchChanged);
 			_distanceTypeViewWoodsHybridDriverSwitch?.Let(v => v.IsSwitchedOnChanged -= OnSwitchChanged);
 
 			base.OnDestroyView();
+		}
+
+		public override void OnDestroy()
+		{
+			_compositeDisposable.Dispose();
+
+			base.OnDestroy();
 		}
 
 		private void AdjustTitleTextSize()
