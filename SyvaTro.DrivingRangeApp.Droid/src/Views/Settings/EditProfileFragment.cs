@@ -197,6 +197,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Settings
             _profileAvatarView.ImageBackgroundColor = QuavitoColors.Grey.ToAndroidColor();
             _profileAvatarView.Click += OnProfileImageClick;
 
+            _inputFieldViews.Clear();
+
             // Fields are added to _inputFieldViews in the order that InitializeBindings uses as
             // model indices.
             _emailInputFieldView = view.FindViewById<QuavitoTextInputFieldView>(Resource.Id.tifvEmail);
