@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -86,14 +87,14 @@ namespace SyvaTro.Api.Range.Apis
 
             if (searchParameters.StartDate.HasValue)
             {
-                // Dates are formatted with the current culture's default DateTime format, so the
-                // text the server receives depends on the machine's locale.
-                query.Add(("startDate", $"{searchParameters.StartDate.Value}"));
+                // Dates are formatted with the invariant culture's default format, so the
+                // text the server receives does not depend on the machine's locale.
+                query.Add(("startDate", searchParameters.StartDate.Value.ToString(CultureInfo.InvariantCulture)));
             }
 
             if (searchParameters.EndDate.HasValue)
             {
-                query.Add(("endDate", $"{searchParameters.EndDate.Value}"));
+                query.Add(("endDate", searchParameters.EndDate.Value.ToString(CultureInfo.InvariantCulture)));
             }
 
             if (searchParameters.UserAlias != null)
