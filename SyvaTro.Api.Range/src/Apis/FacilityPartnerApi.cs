@@ -44,8 +44,8 @@ public class FacilityPartnerApi : IFacilityPartnerApi
 			builder.Append("&key=" + System.Web.HttpUtility.UrlEncode(id));
 		}
 		// Substring(1) drops the leading "&"; with no consent ids the builder is empty and
-		// Substring(1) throws.
-		var query = "?" + builder.ToString().Substring(1);
+		// the query is left empty.
+		var query = builder.Length > 0 ? "?" + builder.ToString().Substring(1) : string.Empty;
 		// Setting Query replaces any query already present in the link's Href.
 		uriBuilder.Query = query;
 		// A new Link is built so the shared ApiInfo entry keeps its original Href.
