@@ -218,8 +218,10 @@ namespace SyvaTro.Api.Range
                 return new AccountPartner[0];
             }
 
+            var allPartners = await partners.GetAllItemsAsync().ConfigureAwait(false);
+
             var ret = new List<AccountPartner>();
-            foreach (var partner in partners.Items)
+            foreach (var partner in allPartners)
             {
                 // A consent belongs to this partner when its key appears among the partner's
                 // consents; the list is copied so later edits to one facility's list do not change
