@@ -63,7 +63,10 @@ namespace SyvaTro.Api.Range.Extensions
             // is already present ends up duplicated, e.g. "?a=1" plus ("a","2") gives "?a=1&a=2".
             foreach (var existingParameter in collectionFromQuery.AllKeys)
             {
-                sb.Append("&" + existingParameter + "=" + System.Web.HttpUtility.UrlEncode(collectionFromQuery[existingParameter]));
+                foreach (var existingValue in collectionFromQuery.GetValues(existingParameter))
+                {
+                    sb.Append("&" + existingParameter + "=" + System.Web.HttpUtility.UrlEncode(existingValue));
+                }
             }
             
             foreach (var newParameter in parameters)
