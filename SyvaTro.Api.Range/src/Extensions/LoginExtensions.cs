@@ -30,7 +30,7 @@ namespace SyvaTro.Api.Range.Extensions
         }
 
         /// <summary>
-        /// Returns every claim value from the token, not only scope claims; an unparsable token
+        /// Returns the scope claim values from the token; an unparsable token
         /// gives an empty sequence instead of an exception.
         /// </summary>
         public static IEnumerable<string> GetScopes(string token)
@@ -38,7 +38,10 @@ namespace SyvaTro.Api.Range.Extensions
             try
             {
                 var payload = new JwtSecurityToken(token);
-                return payload?.Claims?.Select(c => c.Value)?.ToList();
+                return payload?.Claims?
+                    .Where(c => c.Type == "scope" || c.Type == "scp")
+                    .SelectMany(c => c.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                    .ToList();
 
             }
             catch (Exception) { }
