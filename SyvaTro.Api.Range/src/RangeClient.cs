@@ -117,8 +117,8 @@ namespace SyvaTro.Api.Range
             if (_webSocket != null)
             {
                 // The Closed handler is removed before the deliberate close so WsOnClosed does not
-                // run for it. A caller-initiated disconnect therefore raises no Disconnected event
-                // and leaves IsConnected unchanged. Teardown happens once, below.
+                // run for it. A caller-initiated disconnect therefore raises no Disconnected event;
+                // IsConnected is cleared below. Teardown happens once, below.
                 _webSocket.Closed -= WsOnClosed;
             }
 
@@ -128,6 +128,7 @@ namespace SyvaTro.Api.Range
             }
 
             TeardownWebsocket();
+            IsConnected = false;
         }
 
         /// <summary>
