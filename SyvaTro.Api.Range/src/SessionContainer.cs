@@ -191,7 +191,7 @@ namespace SyvaTro.Api.Range
         {
             CheckIfDisposed();
             // Unsubscribing needs only the connection id, not a live socket. Once DisconnectAsync
-            // has run, an id from the old connection is still sent.
+            // has run, the id from the old connection is cleared and nothing is sent.
             if (string.IsNullOrWhiteSpace(WebsocketConnectionId))
             {
                 _logger.LogCritical("Can not unsubscribe from DynamicBayLaunchMeasurements because there is no WebsocketConnectionId");
@@ -489,6 +489,7 @@ namespace SyvaTro.Api.Range
             _webSocket.Error -= WsOnError;
             _webSocket.Dispose();
             _webSocket = null;
+            WebsocketConnectionId = null;
         }
 
         ~SessionContainer()
