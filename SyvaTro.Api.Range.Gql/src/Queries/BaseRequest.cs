@@ -23,8 +23,8 @@ namespace SyvaTro.Api.Range.Gql.Queries{
 /// </summary>
 public abstract class BaseRequest : GraphQLHttpRequest, ILoginRequest {
 /// <summary>
-/// A static cache shared by all requests with no locking, so calls from several threads can race on
-/// it.
+/// A static cache shared by all requests, accessed under a lock so calls from several threads do not
+/// race on it.
 /// </summary>
 private static Dictionary<string, string> _queries =  new Dictionary<string, string>();
 private readonly Func<ILogin> _loginFunc;
@@ -60,6 +60,7 @@ return login.GetToken(cancellationToken);
 return Task.CompletedTask;
 }
 protected static string ReadQuery(string fileName){
+lock(_queries){
 if(_queries.ContainsKey(fileName)){
 return _queries[fileName];
 }
@@ -71,6 +72,7 @@ using(var reader = new StreamReader(stream)){
 var result = reader.ReadToEnd();
 _queries.Add(fileName, result);
 return result;
+}
 }
 }
 }}
