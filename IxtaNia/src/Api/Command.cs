@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
@@ -170,10 +171,10 @@ namespace IxtaNia.Api
                     }
                     else
                     {
-                        // On other platforms the value is wrapped in quotes but inner quotes are
-                        // left as they are.
+                        // On other platforms the value is wrapped in quotes, inner quotes are
+                        // backslash-escaped and backslashes before a quote are doubled.
                         if (value != null && (value.Contains(" ") || value.Contains("\"")))
-                            value = '"' + value + '"';
+                            value = '"' + Regex.Replace(Regex.Replace(value, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + '"';
                     }
                     return string.Join(" ", 
                         new string[] { arg.Key, value }.Where(x=>x != null));
