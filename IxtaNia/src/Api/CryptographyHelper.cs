@@ -7,12 +7,12 @@ using System.Text;
 namespace IxtaNia.Api
 {
     /// <summary>
-    /// Encrypts text with AES. The key comes from the fixed string below, and a fresh IV is made on
-    /// every call.
+    /// Encrypts text with AES. The key comes from the IXTANIA_SEC_KEY environment variable, else
+    /// the built-in key below, and a fresh IV is made on every call.
     /// </summary>
     public static class CryptographyHelper
     {
-        private static string SecKey = "CHANGE_ME_SECRET_KEY";
+        private static string SecKey = Environment.GetEnvironmentVariable("IXTANIA_SEC_KEY") ?? "CHANGE_ME_SECRET_KEY";
 
         public struct EncryptionResult
         {
