@@ -117,9 +117,9 @@ namespace SyvaTro.Api.Range.Authentication
 
         public override async Task<string> GetToken(CancellationToken cancellationToken)
         {
-            // Only the presence of Token is checked, not TokenExpiration, so an expired token is
-            // still returned.
-            if (!string.IsNullOrWhiteSpace(Token))
+            // The stored token is returned only while it is present and TokenExpiration has not
+            // passed; otherwise a new login is made.
+            if (!string.IsNullOrWhiteSpace(Token) && TokenExpiration > DateTimeOffset.UtcNow)
             {
                 return Token;
             }
