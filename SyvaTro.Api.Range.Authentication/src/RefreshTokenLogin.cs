@@ -99,9 +99,9 @@ namespace SyvaTro.Api.Range.Authentication
                 string responseText = await response.Content.ReadAsStringAsync().ConfigureAwait(continueOnCapturedContext: false);
                 var jResponse = JsonConvert.DeserializeObject<JObject>(responseText);
                 Token = jResponse["access_token"].Value<string>();
-                // If the response omits refresh_token, RefreshToken becomes null and the next
-                // refresh sends no usable token.
-                RefreshToken = jResponse["refresh_token"]?.Value<string>();
+                // If the response omits refresh_token, the current RefreshToken is kept for the
+                // next refresh.
+                RefreshToken = jResponse["refresh_token"]?.Value<string>() ?? RefreshToken;
                 // As in the other logins, expiry is moved 30 seconds early.
                 TokenExpiration = DateTimeOffset.UtcNow.AddSeconds(jResponse["expires_in"].Value<int>() - 30);
                 RaiseLoginChanged();
