@@ -51,7 +51,7 @@ namespace SyvaTro.Api.Range.Authentication
                 { "username", username },
                 { "password", password },
                 { "client_id", clientId },
-                { "scope", string.Join(" ", scopes) }
+                { "scope", string.Join(" ", scopes ?? new string[0]) }
             };
 
             var content = new FormUrlEncodedContent(payload);
@@ -104,9 +104,8 @@ namespace SyvaTro.Api.Range.Authentication
 
         public override async Task<string> GetToken(CancellationToken cancellationToken)
         {
-            // TokenExpiration is not consulted, so once a token is cached it is returned even
-            // after it expires.
-            if (!string.IsNullOrWhiteSpace(Token))
+            // A cached token is returned only while it has not yet expired.
+            if (!string.IsNullOrWhiteSpace(Token) && TokenExpiration > DateTimeOffset.UtcNow)
             {
                 return Token;
             }
