@@ -143,7 +143,13 @@ namespace SyvaTro.AppCore.Helpers
         Func<Task<T>> CreateTaskCompletionSourceTaskGenerator<T>(Func<Task<T>> taskGenerator, TaskCompletionSource<T> taskCompletionSource)
         {
             return () => {
-                var t = taskGenerator();
+                Task<T> t;
+                try {
+                    t = taskGenerator();
+                } catch (Exception e) {
+                    taskCompletionSource.SetException(e);
+                    throw;
+                }
                 // Forwards the outcome to the completion source in the background, while the queue
                 // still receives the original task to wait on.
                 Task.Run(async () => {
