@@ -139,7 +139,7 @@ namespace SyvaTro.AppCore.Models.BackgroundTasks
         public Uri Uri { get; set; }
 
         [JsonProperty]
-        public DateTime CreatedAt { get; }
+        public DateTime CreatedAt { get; internal set; }
 
         [JsonProperty]
         public DateTime UpdatedAt { get; internal set; }
