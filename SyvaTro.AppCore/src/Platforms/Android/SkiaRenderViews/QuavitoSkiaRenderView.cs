@@ -130,9 +130,9 @@ namespace SyvaTro.AppCore.Platforms.Android.SkiaRenderViews
                 }
 
                 _renderer = value;
+                _scene = null;
                 if (_renderer == null)
                 {
-                    _scene = null;
                     return;
                 }
 
@@ -684,6 +684,8 @@ namespace SyvaTro.AppCore.Platforms.Android.SkiaRenderViews
                 if (Renderer != null)
                 {
                     Renderer.RequestStartOrStopDrawLoop -= OnRenderingNeedsDisplay;
+                    Renderer.RequestLayout -= OnRenderingNeedsLayout;
+                    QuavitoRenderLoopController.Instance.RemoveRendering(Renderer);
                 }
 
                 if (_canvasView != null)
