@@ -45,6 +45,9 @@ namespace SyvaTro.AppCore.Services
             }
 
             var isDataUrl = path.IsDataUrl();
+            // Without the "data:" prefix, such a path is raw markup ("<svg ..."), not base64.
+            if (isDataUrl)
+                return FromDataUrl(path, false, token);
             // Only the file, resource and app schemes are handled; any other absolute URI, e.g.
             // http, throws.
             if (Uri.TryCreate(path, UriKind.Absolute, out var uri))
