@@ -121,8 +121,8 @@ namespace SyvaTro.AppCore.UiComponents
         #region Implemented Interface Methods
         public void Run()
         {
-            // The delayed run is never removed from the queue, so this flag stops a stale timer
-            // from toggling a banner that was already hidden by hand.
+            // The delayed run is removed from the queue when the banner is hidden, and this flag
+            // also stops a stale timer from toggling a banner that was already hidden by hand.
             if (_isStopped == false)
             {
                 Animate(_bannerParent);
@@ -192,6 +192,7 @@ namespace SyvaTro.AppCore.UiComponents
             }
             else
             {
+                this.RemoveCallbacks(this);
                 Visibility = ViewStates.Gone;
                 _isStopped = true;
             }
