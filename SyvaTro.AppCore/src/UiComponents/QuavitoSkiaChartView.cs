@@ -171,9 +171,10 @@ namespace SyvaTro.AppCore.UiComponents
                 SkiaView.PaintSurface -= OnPaintSurface;
             }
 
-            // The view disposes the chart it holds, even though the chart came from the view model
-            // through binding.
-            SkiaChart?.Dispose();
+            // The view detaches from the chart it holds; the chart came from the view model
+            // through binding and stays owned by it.
+            if (_skiaChart != null)
+                _skiaChart.RequestUpdate -= SkiaChartOnRequestUpdate;
             _isDisposed = true;
 
             base.Dispose(disposing);
