@@ -73,12 +73,11 @@ namespace SyvaTro.AppCore.UiComponents
 
         public string? Text
         {
-            get => _text;
+            get => _textInputLayout?.EditText?.Text ?? _text;
             set
             {
                 _text = value;
-                // This writes through to the EditText. Typing does not update _text, so the Text
-                // getter returns only the last value set here.
+                // This writes through to the EditText.
                 _textInputLayout!.EditText!.Text = _text;
             }
         }
@@ -296,9 +295,14 @@ namespace SyvaTro.AppCore.UiComponents
 
         private void OnEnterClickEvent(object? sender, View.KeyEventArgs e)
         {
-            // KeyPress fires for both key down and key up, so Enter can run the command twice per
-            // press.
+            // KeyPress fires for both key down and key up; the command runs on key down only.
             if (e.KeyCode != Keycode.Enter)
+            {
+                e.Handled = false;
+                return;
+            }
+
+            if (e.Event?.Action != KeyEventActions.Down)
             {
                 return;
             }
