@@ -82,9 +82,8 @@ namespace SyvaTro.AppCore.ViewModels
                     // Takes the matched card out of the list, so whatever is left afterwards is
                     // cards that have no existing counterpart.
                     updatedSessionCardsList.Remove(replacementCard);
-                    // Looks up the replacement itself rather than the existing card, so a match
-                    // found here depends on how the card type defines equality.
-                    var indexInDataStore = DataStore.IndexOf(replacementCard);
+                    // Looks up the existing card, so the replacement takes over its position.
+                    var indexInDataStore = DataStore.IndexOf(existingCard);
                     if (indexInDataStore < 0)
                     {
                         newCardsForAddition.Add(replacementCard);
@@ -107,10 +106,10 @@ namespace SyvaTro.AppCore.ViewModels
                     // Works on a copy so DataStore sees one ReplaceWith call instead of a change
                     // notification per step.
                     var copyOfFlatData = DataStore.ToList();
-                    RemoveCards(copyOfFlatData, updatedCardsForRemoval); // remove old cards
-                    // Indices were taken from DataStore before removals, so after removing cards
-                    // they may point at different positions in the copy.
+                    // Replacements run before removals so the stored indices still match the
+                    // copy's positions.
                     ReplaceManyAtIndex(copyOfFlatData, updatedCardsForReplacement);
+                    RemoveCards(copyOfFlatData, updatedCardsForRemoval); // remove old cards
                     // Union drops duplicates between the two lists before appending; the final
                     // order comes from OrderFlatData.
                     copyOfFlatData.AddRange(newCardsForAddition.Union(updatedSessionCardsList)); // and add in new cards
