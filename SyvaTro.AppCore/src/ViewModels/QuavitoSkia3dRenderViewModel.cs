@@ -214,8 +214,8 @@ namespace SyvaTro.AppCore.ViewModels
                 throw new InvalidOperationException(@"SceneReaderService is null");
             }
 
-            var scene = await SceneReaderService.GetScene(scenePath).ConfigureAwait(false);
-            var view = await LoadScene(scene).ConfigureAwait(false);
+            var scene = await SceneReaderService.GetScene(scenePath);
+            var view = await LoadScene(scene);
             return (scene, view);
         }
 
