@@ -22,10 +22,10 @@ namespace SyvaTro.Api.Range.Abstractions.Models.Assets
         {
             get
             {
-                // FirstOrDefault on key/value pairs returns a struct, so the null check only
-                // catches a null Links.
+                // FirstOrDefault on key/value pairs returns a struct, so a missing "download"
+                // entry shows up as a pair whose link value is null.
                 var downloadLink = Links?.FirstOrDefault( l => l.Key == "download" );
-                if ( downloadLink != null && Uri.TryCreate( downloadLink.Value.Value.Href, UriKind.Absolute, out var url ) )
+                if ( downloadLink?.Value != null && Uri.TryCreate( downloadLink.Value.Value.Href, UriKind.Absolute, out var url ) )
                 {
                     return url;
                 }
