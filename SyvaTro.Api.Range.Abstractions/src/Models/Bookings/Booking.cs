@@ -68,16 +68,18 @@ namespace SyvaTro.Api.Range.Abstractions.Models.Bookings
                 throw new JsonSerializationException("UserAlias is null on Booking");
             }
 
-            return new Booking
-            {
-                Id = id,
-                ExternalBookingId = externalBookingId,
-                CorrelationId = correlationId,
-                StartDate = startDate,
-                EndDate = endDate,
-                BayId = bayId,
-                UserAlias = userAlias
-            };
+            var booking = new Booking();
+            serializer.Populate(jObj.CreateReader(), booking);
+
+            booking.Id = id;
+            booking.ExternalBookingId = externalBookingId;
+            booking.CorrelationId = correlationId;
+            booking.StartDate = startDate;
+            booking.EndDate = endDate;
+            booking.BayId = bayId;
+            booking.UserAlias = userAlias;
+
+            return booking;
         }
 
         public override bool CanWrite => false;
