@@ -110,6 +110,7 @@ namespace SyvaTro.Api.Devices.Net.WebSockets
 						// receives.
 						var stringResult = new StringBuilder();
 						var binaryResult = new MemoryStream();
+						var decoder = Encoding.UTF8.GetDecoder();
 
 						WebSocketReceiveResult result;
 						do
@@ -125,10 +126,11 @@ namespace SyvaTro.Api.Devices.Net.WebSockets
 									CallOnClose(new CloseEventArgs((int)result.CloseStatus.GetValueOrDefault(), result.CloseStatusDescription));
 									return;
 								case WebSocketMessageType.Text:
-									// Decoding each chunk separately can split a multi-byte UTF-8
-									// character across chunk boundaries.
-									var value = Encoding.UTF8.GetString(buffer, 0, result.Count);
-									stringResult.Append(value);
+									// The decoder keeps state between chunks, so a multi-byte UTF-8
+									// character may span chunk boundaries.
+									var value = new char[Encoding.UTF8.GetMaxCharCount(result.Count)];
+									var charCount = decoder.GetChars(buffer, 0, result.Count, value, 0, result.EndOfMessage);
+									stringResult.Append(value, 0, charCount);
 									break;
 								case WebSocketMessageType.Binary:
 									await binaryResult.WriteAsync(buffer, 0, result.Count, _cancellationToken);
