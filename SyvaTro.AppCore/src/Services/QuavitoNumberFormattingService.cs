@@ -26,7 +26,7 @@ namespace SyvaTro.AppCore.Services
         {
             var formattableData = FormattableValueFromMeasurement(measurement, formatInfo);
             if (formattableData.IsFormattable)
-                return formattableData.FormattableValue.ToString(null, CultureInfo.CurrentCulture) ?? "-";
+                return formattableData.FormattableValue?.ToString(null, CultureInfo.CurrentCulture) ?? "-";
 
             // A null measurement is never formattable, so it always ends up here.
             if (!_customNumberService.IsCustomNumber(formatInfo))
