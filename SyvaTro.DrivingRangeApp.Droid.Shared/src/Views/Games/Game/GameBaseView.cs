@@ -1539,9 +1539,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
             }
 
             public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) {
-                // Removes by position in the container, which assumes container child order
-                // matches page order.
-                container.RemoveViewAt(position);
+                // Removes the page's own view, since a child's index in the container need not
+                // match its page position.
+                container.RemoveView((View)@object);
             }
         }
     }
