@@ -101,6 +101,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
             // The friend is looked up from the view's current adapter position at tap time rather
             // than captured at bind time, so a recycled view always reports the row it now shows.
             var itemPosition = _recyclerView.GetChildAdapterPosition((View)sender);
+            if (itemPosition == RecyclerView.NoPosition)
+            {
+                return;
+            }
             var item = (Friend)_sectionsFriendsList[itemPosition];
             _onRowClicked.Invoke(item);
         }
