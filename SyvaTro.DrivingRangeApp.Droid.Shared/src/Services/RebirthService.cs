@@ -15,8 +15,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
             var intent = new Intent(context, typeof(SplashScreen));
             const int pendingIntentId = 13372106;
             // CancelCurrent replaces any earlier pending intent with the same id, so only one
-            // relaunch is queued.
-            var pendingIntent = PendingIntent.GetActivity(context, pendingIntentId, intent, PendingIntentFlags.CancelCurrent);
+            // relaunch is queued. It is marked immutable, as newer Android versions require a
+            // mutability flag.
+            var pendingIntent = PendingIntent.GetActivity(context, pendingIntentId, intent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable);
             var mgr = (AlarmManager)context.GetSystemService(Context.AlarmService);
             mgr.Set(AlarmType.Rtc, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 100, pendingIntent);
             Runtime.GetRuntime().Exit(0);
