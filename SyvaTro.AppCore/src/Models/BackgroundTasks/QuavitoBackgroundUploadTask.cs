@@ -10,7 +10,8 @@ namespace SyvaTro.AppCore.Models.BackgroundTasks
         /// <summary>
         /// Gets the resource full path of which the <see cref="QuavitoBackgroundUploadTask"/> should be performed.
         /// </summary>
-        public string FullPath { get; }
+        [JsonProperty]
+        public string FullPath { get; internal set; }
 
         public int? StatusCode { get; set; }
 
