@@ -48,6 +48,18 @@ namespace SyvaTro.Tests.SkiaCore
         }
 
         [Fact]
+        public void ASceneWithoutACameraClearsTheCanvas()
+        {
+            using var bitmap = new SKBitmap(40, 30);
+            using var canvas = new SKCanvas(bitmap);
+            canvas.Clear(SKColors.Black);
+
+            new SkiaScene3dRenderer().Render(canvas, 0, SKPoint.Empty, 1);
+
+            Assert.Equal(SKColor.Empty, bitmap.GetPixel(5, 5));
+        }
+
+        [Fact]
         public void ATouchOnATurnedAndZoomedCanvasMapsBackToTheScenePixel()
         {
             var scene = new TouchProbeScene { Camera = BehindTheTee(), CanvasSize = new SKSize(400, 300) };
