@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -66,10 +67,10 @@ namespace SyvaTro.Api.Range.Apis
             if (pageSize.HasValue) query.Add(("pageSize", $"{pageSize.Value}"));
             if (page.HasValue) query.Add(("page", $"{page.Value}"));
             if (isActive.HasValue) query.Add(("isActive", $"{isActive.Value}"));
-            // Dates are formatted with the current culture's default DateTime format, so the
-            // string sent depends on the machine's culture settings.
-            if (startDate.HasValue) query.Add(("startDate", $"{startDate.Value}"));
-            if (endDate.HasValue) query.Add(("endDate", $"{endDate.Value}"));
+            // Dates are formatted with the invariant culture's default format, so the string
+            // sent does not depend on the machine's culture settings.
+            if (startDate.HasValue) query.Add(("startDate", startDate.Value.ToString(CultureInfo.InvariantCulture)));
+            if (endDate.HasValue) query.Add(("endDate", endDate.Value.ToString(CultureInfo.InvariantCulture)));
 
             // Each id becomes its own repeated parameter, e.g. ids a and b give ids=a&ids=b; null
             // and empty arrays add nothing.
