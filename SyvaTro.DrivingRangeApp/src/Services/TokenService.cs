@@ -17,7 +17,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 		}
 
 		/// <summary>
-		/// Returns the values of every claim in the token, not only scope claims.
+		/// Returns the values of the token's scope claims.
 		/// </summary>
 		public IEnumerable<string> GetScopes(string token)
 		{
@@ -26,7 +26,8 @@ namespace SyvaTro.DrivingRangeApp.Services
 				// The constructor parses without validating the signature, so the claims are read
 				// as given.
 				var jwt = new JwtSecurityToken(token);
-				return jwt?.Claims?.Select(c => c.Value);
+				return jwt?.Claims?.Where(c => c.Type == "scope" || c.Type == "scp")
+					.SelectMany(c => c.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 			}
 			catch (Exception e)
 			{
