@@ -69,10 +69,17 @@ namespace SyvaTro.Api.Measures.AmericanFootball
 
         /// <summary>
         /// Takes the second segment after splitting on both '/' and ':', so "a/b:3" gives "b"; a
-        /// Type with no separator throws IndexOutOfRangeException.
+        /// Type with no separator gives null.
         /// </summary>
         [JsonIgnore]
-        public string Kind => Type.Split('/', ':')[1];
+        public string Kind
+        {
+            get
+            {
+                var parts = Type.Split('/', ':');
+                return parts.Length > 1 ? parts[1] : null;
+            }
+        }
 
         /// <summary>
         /// The text before the first '/', or the whole string when there is no '/'.
