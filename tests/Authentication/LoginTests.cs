@@ -45,6 +45,8 @@ namespace SyvaTro.Tests.Authentication
             Assert.Equal("fresh", await login.GetToken(CancellationToken.None));
             Assert.Equal("grant_type=refresh_token&refresh_token=refresh-1&client_id=app", server.Requests[0].Body);
             Assert.True(login.IsRefreshable);
+            // The answer issued no new refresh token, so the next refresh sends the same one.
+            Assert.Equal("refresh-1", login.RefreshToken);
         }
 
         [Fact]
