@@ -81,9 +81,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
 
         public override void ViewDestroy(bool viewFinishing = true)
         {
-            // Disposing ends both the search pipeline and the refresh subscription; after this,
-            // new terms produce no state updates.
-            _compositeDisposable.Dispose();
+            // Disposing ends both the search pipeline and the refresh subscription once the view
+            // is finishing. A view destroyed without finishing may be rebound to this instance,
+            // so they stay active then.
+            if (viewFinishing)
+            {
+                _compositeDisposable.Dispose();
+            }
 
             base.ViewDestroy(viewFinishing);
         }
