@@ -44,8 +44,8 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
             };
 
             // Every demo token's socket receives the joined event, so host and guests all see the
-            // new player.
-            _demoRangeClient.TokenItems.ForEach(i => i.WebSocket.SendActivityMessage(message));
+            // new player. Any item without a WebSocket is skipped.
+            _demoRangeClient.TokenItems.ForEach(i => i.WebSocket?.SendActivityMessage(message));
         }
 
         public async Task SendInvitationAsync(Activity activity, string playerId, CancellationToken cancellationToken = new CancellationToken(), string apiVersion = "1.0")
