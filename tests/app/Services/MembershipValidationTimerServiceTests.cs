@@ -52,6 +52,11 @@ namespace SyvaTro.Tests.App.Services
             timer.Raise(TimeSpan.FromMinutes(9.5));
             await AppTestHost.WaitUntil(() => timer.Started > TimeSpan.FromDays(1000));
             Assert.Empty(warnings);
+
+            // Near the renewed expiry, its thresholds warn again.
+            timer.Raise(TimeSpan.FromMinutes(9.5));
+            await AppTestHost.WaitUntil(() => warnings.Count == 2);
+            Assert.Equal(new[] { TimeSpan.FromMinutes(15), TimeSpan.FromMinutes(10) }, warnings);
         }
 
         private sealed class ManualTimer : ICountdownTimer
