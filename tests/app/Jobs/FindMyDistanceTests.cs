@@ -5,6 +5,7 @@ using SyvaTro.Api.Range.Abstractions.Models.Simulator;
 using SyvaTro.DrivingRangeApp.Debugging.Services;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
 using SyvaTro.DrivingRangeApp.Repositories.Interfaces;
+using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Home;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection;
 using SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance;
@@ -17,8 +18,8 @@ namespace SyvaTro.Tests.App.Jobs
     {
         /// <summary>
         /// The signed-in golfer (granted a range membership) picks the first club of the bag,
-        /// warms up, hits the six shots a club needs on the range's simulator, and Done opens the
-        /// report and updates the bag's average.
+        /// warms up, hits the six shots a club needs on the range's simulator (and one more that
+        /// is deleted), and Done opens the report and updates the bag's average.
         /// </summary>
         [Fact]
         public async Task SixShotsWithAClubOpenTheFindMyDistanceReport()
@@ -43,6 +44,12 @@ namespace SyvaTro.Tests.App.Jobs
             await app.Send("IAmReadyCommand");
 
             var fmd = await app.WaitFor<FindMyDistanceViewModel>();
+            // A short shot that the golfer deletes counts in none of the club's distances.
+            await app.Resolve<ISimulateShotService>().SimulateShotOnSiteServer(new SimulateShotRequest { Carry = 20, SpeedFactor = 50, SkipLiveMeasurements = true });
+            await AppTestHost.WaitUntil(() => fmd.ShotsTaken.Count == 1);
+            await app.Send("ShotDeletedCommand 0");
+            await app.Answer("1");
+            await app.Send("ConfirmDeletedShotCommand");
             for (var shot = 1; shot <= 6; shot++)
             {
                 Assert.NotEqual(FindMyDistanceViewModel.FindMyDistanceActionButtonState.Done, fmd.ActionButtonState);
@@ -55,9 +62,11 @@ namespace SyvaTro.Tests.App.Jobs
             var report = await app.WaitFor<FindMyDistancePracticeResultViewModel>();
             Assert.Equal(club.BagClub.Id, report.UsedClubs.Single().Id);
             Assert.Equal(6, report.PracticeTableViewCollection.Single().Count);
-            // The bag now holds the club's average, from shots of 140 m carry and more total.
+            // The bag now holds the club's average, from shots of 140 m carry and more total; the
+            // deleted shot is not among the stored distances.
             var bag = await app.Resolve<IBagRepository>().GetCurrentBag();
             Assert.InRange(bag.Single(c => c.BagClub?.Id == club.BagClub.Id).AverageDistanceInMeters, 140, 200);
+            Assert.Equal(6, (await app.Resolve<IActivityRepositoryService>().GetLatestStrokesDistancesPerClub())[club.BagClub.Id].Count);
         }
     }
 }
