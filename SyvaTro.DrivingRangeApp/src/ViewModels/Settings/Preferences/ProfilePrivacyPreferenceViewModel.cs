@@ -80,7 +80,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
 
         public override void ViewDestroy(bool viewFinishing = true)
         {
-            _compositeDisposable.Dispose();
+            // A view destroyed without finishing may be rebound to this instance, whose later
+            // saves are added to the same subscriptions, so they end only when it finishes.
+            if (viewFinishing)
+                _compositeDisposable.Dispose();
             base.ViewDestroy(viewFinishing);
         }
 
