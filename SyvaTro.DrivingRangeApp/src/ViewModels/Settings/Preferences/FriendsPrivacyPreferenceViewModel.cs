@@ -65,8 +65,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
         public override void ViewDestroy(bool viewFinishing = true)
         {
             // Disposing cancels any save still in flight, so its callbacks cannot touch the toggle
-            // or the busy indicator after the view is gone.
-            _compositeDisposable.Dispose();
+            // or the busy indicator after the view is gone. A view destroyed without finishing may
+            // be rebound to this instance, whose later saves are added here, so it waits for that.
+            if (viewFinishing)
+                _compositeDisposable.Dispose();
             base.ViewDestroy(viewFinishing);
         }
 
