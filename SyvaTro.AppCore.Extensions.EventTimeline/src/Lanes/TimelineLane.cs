@@ -208,13 +208,9 @@ namespace SyvaTro.AppCore.Extensions.EventTimeline.Lanes
                     // get the difference between the end times
                     offset = timelineEvent.EndTime - afterTimelineEvent.EndTime;
 
-                    shiftedEvents = _events
-                        .Where(e => !e.DidStart && e.StartTime >= afterTimelineEvent.EndTime)
-                        .ToArray();
-
                     // The shift happens before AddEvent and is rolled back when AddEvent
                     // throws.
-                    OffsetEvents(afterTimelineEvent.EndTime, offset);
+                    shiftedEvents = OffsetEvents(afterTimelineEvent.EndTime, offset);
                 }
 
                 try
@@ -273,7 +269,7 @@ namespace SyvaTro.AppCore.Extensions.EventTimeline.Lanes
         /// Only events that have not started are moved, so a running event keeps its times. The
         /// lock is re-entrant, so calls from inside AddEventAfter work.
         /// </summary>
-        private void OffsetEvents(DateTime withStartTimeAfterOrEqual, TimeSpan offset)
+        private ITimelineEvent[] OffsetEvents(DateTime withStartTimeAfterOrEqual, TimeSpan offset)
         {
             lock (_lock)
             {
@@ -286,6 +282,8 @@ namespace SyvaTro.AppCore.Extensions.EventTimeline.Lanes
                 {
                     e.OffsetStartAndEndTime(offset);
                 }
+
+                return events;
             }
         }
 

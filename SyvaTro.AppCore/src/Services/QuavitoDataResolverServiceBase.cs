@@ -45,7 +45,8 @@ namespace SyvaTro.AppCore.Services
             }
 
             var isDataUrl = path.IsDataUrl();
-            // Without the "data:" prefix, such a path is raw markup ("<svg ..."), not base64.
+            // A "data:" URL carries its own encoding; a path that IsDataUrl accepts without that
+            // prefix is raw markup ("<svg ..."), not base64.
             if (isDataUrl)
                 return FromDataUrl(path, false, token);
             // Only the file, resource and app schemes are handled; any other absolute URI, e.g.

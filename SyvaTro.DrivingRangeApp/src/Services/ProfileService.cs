@@ -184,8 +184,8 @@ namespace SyvaTro.DrivingRangeApp.Services
         public async Task ConnectAsync(CancellationToken cancellationToken = default)
         {
             // This is reset on every failure path and in the finally block, so it covers the whole
-            // connect including failures. The flag is not synchronized, so two callers racing can both pass the
-            // check in OnNetworksChanged.
+            // connect including failures. The flag is not synchronized, so two callers racing can
+            // both pass the check in OnNetworksChanged.
             _connecting = true;
             // The handler is detached from the old client before it is replaced, so a late
             // Initialized event from a discarded client cannot mark the new one as ready.

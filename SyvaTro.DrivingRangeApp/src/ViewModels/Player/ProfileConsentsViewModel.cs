@@ -67,98 +67,102 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             await base.Initialize();
 
             await _progressHudService.ShowAsync();
-            // The progress HUD is dismissed at the end of this method, also when an exception
-            // is thrown from here on.
+            // The progress HUD is dismissed once the consents are added, also when that throws.
             try
             {
-                IEnumerable<AccountPartner> accountConsents = await _profileService.GetAccountPartners();
-                _consents = accountConsents.ToList();
-
-                SettingsProfile profile = _profileService.Profile;
-
-                ProfileConsents.Add(new ProfileConsentModel.Header
-                {
-                    Text = Strings.Syvatro.ToUpper()
-                });
-
-                // The terms row is always shown as accepted and not editable, because using the app
-                // implies acceptance.
-                ProfileConsentModel.Item tcSyvaTro = new ProfileConsentModel.Item(_navigationService, _progressHudService,
-                    _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
-                {
-                    Text = Strings.SyvatroAcceptTermsAndConditions,
-                    IsEditable = false,
-                    Accepted = true,
-                    Link = "https://terms.example/terms",
-                    Type = ProfileConsentSourceType.Syvatro
-                };
-
-                ProfileConsentModel.Item opMarketing = new ProfileConsentModel.Item(_navigationService,
-                    _progressHudService, _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
-                {
-                    Text = Strings.SyvatroAcceptMarketing,
-                    Accepted = profile.AcceptedMarketingConsent,
-                    Type = ProfileConsentSourceType.Syvatro
-                };
-
-                ProfileConsents.Add(tcSyvaTro);
-                ProfileConsents.Add(opMarketing);
-
-                foreach (AccountPartner consent in accountConsents)
-                {
-                    ProfileConsents.Add(new ProfileConsentModel.Header
-                    {
-                        Text = consent.Partner.Name.ToUpper()
-                    });
-
-                    // Every consent the partner defines is listed, even if the account has never
-                    // answered it; the saved answer, matched by Key, is applied only when one exists.
-                    ProfileConsents.AddRange(consent.Partner.Consents.Select(item =>
-                    {
-                        AccountConsent accountSavedConsent = consent.Consents.FirstOrDefault(c => c.Key == item.Key);
-
-                        ProfileConsentSourceType type = ProfileConsentSourceType.Partner;
-                        string sourceName = consent.Partner.Name;
-                        string facilityId = string.Empty;
-                        // Coach data sharing consents are shown under the coach's name from the saved
-                        // consent's ExtraInfo and carry the partner Id as facility Id; without a saved
-                        // consent the source name is null.
-                        if (item.Kind == "CoachDataSharing")
-                        {
-                            sourceName = accountSavedConsent?.ExtraInfo;
-                            type = ProfileConsentSourceType.Coach;
-                            facilityId = consent.Partner.Id;
-                        }
-
-                        PartnerViewModel.ConsentViewModel consentViewModel =
-                            new PartnerViewModel.ConsentViewModel(item, sourceName, _platformHelperService);
-
-                        if (accountSavedConsent != null)
-                        {
-                            consentViewModel.Accepted = accountSavedConsent.Accepted;
-                        }
-
-                        AccountConsent accountConsent = consentViewModel.GetConsentModel();
-                        // Partner items get the whole collection, unlike the SyvaTro items, so they
-                        // can reach their sibling entries.
-                        return new ProfileConsentModel.Item(_navigationService, _progressHudService, _profileService,
-                            _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
-                        {
-                            Key = accountConsent.Key,
-                            Version = accountConsent.AcceptedVersion,
-                            Text = consentViewModel.Description,
-                            Accepted = accountConsent.Accepted,
-                            Link = consentViewModel.InfoUrl,
-                            Updated = accountConsent.Updated,
-                            Type = type,
-                            FacilityId = facilityId
-                        };
-                    }));
-                }
+                await AddConsents();
             }
             finally
             {
                 _progressHudService.Dismiss();
+            }
+        }
+
+        private async Task AddConsents()
+        {
+            IEnumerable<AccountPartner> accountConsents = await _profileService.GetAccountPartners();
+            _consents = accountConsents.ToList();
+
+            SettingsProfile profile = _profileService.Profile;
+
+            ProfileConsents.Add(new ProfileConsentModel.Header
+            {
+                Text = Strings.Syvatro.ToUpper()
+            });
+
+            // The terms row is always shown as accepted and not editable, because using the app
+            // implies acceptance.
+            ProfileConsentModel.Item tcSyvaTro = new ProfileConsentModel.Item(_navigationService, _progressHudService,
+                _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
+            {
+                Text = Strings.SyvatroAcceptTermsAndConditions,
+                IsEditable = false,
+                Accepted = true,
+                Link = "https://terms.example/terms",
+                Type = ProfileConsentSourceType.Syvatro
+            };
+
+            ProfileConsentModel.Item opMarketing = new ProfileConsentModel.Item(_navigationService,
+                _progressHudService, _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
+            {
+                Text = Strings.SyvatroAcceptMarketing,
+                Accepted = profile.AcceptedMarketingConsent,
+                Type = ProfileConsentSourceType.Syvatro
+            };
+
+            ProfileConsents.Add(tcSyvaTro);
+            ProfileConsents.Add(opMarketing);
+
+            foreach (AccountPartner consent in accountConsents)
+            {
+                ProfileConsents.Add(new ProfileConsentModel.Header
+                {
+                    Text = consent.Partner.Name.ToUpper()
+                });
+
+                // Every consent the partner defines is listed, even if the account has never
+                // answered it; the saved answer, matched by Key, is applied only when one exists.
+                ProfileConsents.AddRange(consent.Partner.Consents.Select(item =>
+                {
+                    AccountConsent accountSavedConsent = consent.Consents.FirstOrDefault(c => c.Key == item.Key);
+
+                    ProfileConsentSourceType type = ProfileConsentSourceType.Partner;
+                    string sourceName = consent.Partner.Name;
+                    string facilityId = string.Empty;
+                    // Coach data sharing consents are shown under the coach's name from the saved
+                    // consent's ExtraInfo and carry the partner Id as facility Id; without a saved
+                    // consent the source name is null.
+                    if (item.Kind == "CoachDataSharing")
+                    {
+                        sourceName = accountSavedConsent?.ExtraInfo;
+                        type = ProfileConsentSourceType.Coach;
+                        facilityId = consent.Partner.Id;
+                    }
+
+                    PartnerViewModel.ConsentViewModel consentViewModel =
+                        new PartnerViewModel.ConsentViewModel(item, sourceName, _platformHelperService);
+
+                    if (accountSavedConsent != null)
+                    {
+                        consentViewModel.Accepted = accountSavedConsent.Accepted;
+                    }
+
+                    AccountConsent accountConsent = consentViewModel.GetConsentModel();
+                    // Partner items get the whole collection, unlike the SyvaTro items, so they
+                    // can reach their sibling entries.
+                    return new ProfileConsentModel.Item(_navigationService, _progressHudService, _profileService,
+                        _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
+                    {
+                        Key = accountConsent.Key,
+                        Version = accountConsent.AcceptedVersion,
+                        Text = consentViewModel.Description,
+                        Accepted = accountConsent.Accepted,
+                        Link = consentViewModel.InfoUrl,
+                        Updated = accountConsent.Updated,
+                        Type = type,
+                        FacilityId = facilityId
+                    };
+                }));
             }
         }
 
