@@ -1847,7 +1847,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 model.InitializeView(_sessionService.Bay);
             }
 
-            var model1 = new AutomaticBaySelectionModel()
+            var lastSelectedBay = new AutomaticBaySelectionModel()
             {
                 Bay = _sessionService.Bay,
             };
@@ -1856,14 +1856,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             // Elsewhere it expires after 180 minutes.
             if (_isKioskAndroidUseCase.Run())
             {
-                model1.CanExpire = false;
-                _logger.LogInformation("UpdateBay - New Bay: {Bay}", model1);
-                _settingsService.KioskLastSelectedBay = NavigationFlowService.LastSelectedBay = model1;
+                lastSelectedBay.CanExpire = false;
+                _logger.LogInformation("UpdateBay - New Bay: {Bay}", lastSelectedBay);
+                _settingsService.KioskLastSelectedBay = NavigationFlowService.LastSelectedBay = lastSelectedBay;
             }
             else
             {
-                model1.ExpireDate = DateTimeOffset.Now.AddMinutes(180);
-                NavigationFlowService.LastSelectedBay = model1;
+                lastSelectedBay.ExpireDate = DateTimeOffset.Now.AddMinutes(180);
+                NavigationFlowService.LastSelectedBay = lastSelectedBay;
             }
         }
         
