@@ -56,11 +56,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
             // image aspect ratio.
             var ratio = (float)SkiaHelper.VerticalToHorizontalFieldOfView(verticalFieldOfView, view.Image.Width, view.Image.Height);
             var up = UpDirection;
-            var me = view.Camera.LookAt;
-            var reference = view.Camera.Position;
+            var lookAt = view.Camera.LookAt;
+            var position = view.Camera.Position;
             // The camera looks from Position toward LookAt.
-            var direction = me - reference;
-            var camera = new PerspectiveCamera(reference, direction, up, ratio);
+            var direction = lookAt - position;
+            var camera = new PerspectiveCamera(position, direction, up, ratio);
             CameraOperations.Roll(camera, view.Camera.Roll);
             Renderer.Camera = camera;
             // The canvas matches the image pixel size, so the projection lines up with the
