@@ -278,8 +278,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             }
 
             _highestPlayerNumber++;
-            var no = _highestPlayerNumber;
-            var name = $"{Strings.Player} {no}".ToUpper();
+            var name = $"{Strings.Player} {_highestPlayerNumber}".ToUpper();
 
             //If used colors contains all colors, clear it
             if (_usedColors.Count == _playerColors.Count)
