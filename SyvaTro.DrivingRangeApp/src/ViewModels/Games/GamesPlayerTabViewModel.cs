@@ -371,14 +371,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 return false;
             }
 
-            var p = Players.FirstOrDefault(p => p.PlayerId == playerId);
-            if (p == null)
+            var player = Players.FirstOrDefault(p => p.PlayerId == playerId);
+            if (player == null)
             {
                 return false;
             }
 
             var first = Players.ElementAt(0);
-            if (p == first)
+            if (player == first)
             {
                 return false;
             }
