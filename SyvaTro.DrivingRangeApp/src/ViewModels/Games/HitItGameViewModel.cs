@@ -149,12 +149,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
         {
             // ScoreItems can be null when ScoreUpdatedEventArgs is null, and it is passed to
             // ScoreLevel as it is.
-            var score = args.ScoreUpdatedEventArgs?.ScoreItems;
-            var modifier = CurrentGame.Template.ScoreLevel(CurrentGame.LatestScore, score);
+            var scoreItems = args.ScoreUpdatedEventArgs?.ScoreItems;
+            var scoreLevel = CurrentGame.Template.ScoreLevel(CurrentGame.LatestScore, scoreItems);
             
             // A score level of zero or less produces no score card; only positive levels fall
             // through to the base implementation.
-            return modifier <= 0 ? null : base.CreateScoreCardTimelineEvent(args, leaderBoardItems);
+            return scoreLevel <= 0 ? null : base.CreateScoreCardTimelineEvent(args, leaderBoardItems);
         }
 
         public string GreatGameText => Strings.CTF_Great;
