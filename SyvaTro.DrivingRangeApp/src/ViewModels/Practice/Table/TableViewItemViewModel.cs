@@ -59,9 +59,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Table
 					return ReferenceItem.Club.ShortName;
 				case "Target":
 					// Resolved from the IoC container on each call.
-					var session = Mvx.IoCProvider.Resolve<ISessionService>();
+					var sessionService = Mvx.IoCProvider.Resolve<ISessionService>();
 					if (ReferenceItem.Target == null) { return "-"; }
-					return session.GetTitleForTarget(ReferenceItem.Target.Id);
+					return sessionService.GetTitleForTarget(ReferenceItem.Target.Id);
 				default:
 					return base.ValueForFormatted(service, formatInfoString);
 			}
