@@ -1036,7 +1036,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
                 return;
             }
 
-            var index = distances.LastIndexOf((double)measure.GetValueOrDefault().Value);
+            var index = distances.LastIndexOf(measure.GetValueOrDefault().Value);
             if (index >= 0)
             {
                 distances.RemoveAt(index);
