@@ -979,7 +979,6 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
 
             var clubId = clubBag.Id;
 
-            Measure<Length, Meters>? measure;
             Measure<Length, Meters>? strokeDistance;
 
 
@@ -993,10 +992,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
             {
                 strokeDistance = strokeWrapper.ProBallMeasurement?.Total;
             }
-            measure = strokeDistance;
             // Only the numeric value in meters is kept; a stroke with no measurement for the
             // chosen type adds nothing.
-            var distance = measure is null ? null : (double?)measure.GetValueOrDefault().Value;
+            var distance = strokeDistance is null ? null : (double?)strokeDistance.GetValueOrDefault().Value;
             if (distance == null)
             {
                 return;
