@@ -51,7 +51,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
                 BackgroundImageRendering.LoadImageFromFilePath(imagePath);
             }
 
-            var verticalFieldOfView = (float)view.Camera.FieldOfView;
+            var verticalFieldOfView = view.Camera.FieldOfView;
             // The camera needs a horizontal field of view, derived from the vertical one and the
             // image aspect ratio.
             var ratio = (float)SkiaHelper.VerticalToHorizontalFieldOfView(verticalFieldOfView, view.Image.Width, view.Image.Height);
