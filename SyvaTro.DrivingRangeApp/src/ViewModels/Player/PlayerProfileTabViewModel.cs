@@ -529,7 +529,7 @@ public class PlayerProfileTabViewModel : BaseViewModel
         RaisePropertyChanged("DisplayHandicap");
         RaisePropertyChanged("DisplayHandicapChange");
         RaisePropertyChanged("HandicapChange");
-        (ShowHandicapCommand as IMvxCommand)?.RaiseCanExecuteChanged();
+        ShowHandicapCommand?.RaiseCanExecuteChanged();
     }
 
     private void OnAccountStatsUpdated()
