@@ -74,14 +74,11 @@ public class OfflineActivityRepository : IActivityRepository
     /// </summary>
     private async Task<T?> LoadJson<T>(string zip)
     {
-        Stream fileStream = _helperService.GetResourceFileStream(zip);
-        await using Stream fileStream2 = fileStream;
-        ZipArchive archive = new ZipArchive(fileStream2, ZipArchiveMode.Read);
-        using ZipArchive archive2 = archive;
-        ZipArchiveEntry first = archive2.Entries.First();
-        Stream entryStream = first.Open();
-        await using Stream entryStream2 = entryStream;
-        string value = await new StreamReader(entryStream2).ReadToEndAsync();
+        await using Stream fileStream = _helperService.GetResourceFileStream(zip);
+        using ZipArchive archive = new ZipArchive(fileStream, ZipArchiveMode.Read);
+        ZipArchiveEntry first = archive.Entries.First();
+        await using Stream entryStream = first.Open();
+        string value = await new StreamReader(entryStream).ReadToEndAsync();
         return JsonConvert.DeserializeObject<T>(value);
     }
 }
