@@ -300,19 +300,19 @@ namespace SyvaTro.DrivingRangeApp.Services
             // The error callback only sees failures of the combined task. An unauthorized response
             // or an AuthErrorException logs the user out and shows the login-expired alert instead
             // of the generic error notification.
-            InitializeTask = MvxNotifyTask.Create(Task.WhenAll(updateTasks), task =>
+            InitializeTask = MvxNotifyTask.Create(Task.WhenAll(updateTasks), exception =>
             {
-                if (task is AuthErrorException || task is ApiRequestException apiException &&
+                if (exception is AuthErrorException || exception is ApiRequestException apiException &&
                     apiException.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     _loginService.Logout(true);
-                    _logger.LogCritical(task, "Error in InitializeAsync");
+                    _logger.LogCritical(exception, "Error in InitializeAsync");
                     _userInteraction.Alert(Strings.LoginExpired, null, Strings.Error);
                     return;
                 }
 
-                _logger.LogCritical(task, "Error in InitializeAsync");
-                _errorHandlingService.NotifyUser(task, GetType(), false, nameof(InitializeAsync));
+                _logger.LogCritical(exception, "Error in InitializeAsync");
+                _errorHandlingService.NotifyUser(exception, GetType(), false, nameof(InitializeAsync));
             });
 
             return InitializeTask.Task;
