@@ -677,9 +677,9 @@ namespace SyvaTro.DrivingRangeApp.Services
             // ends.
             if (CurrentActivity?.Id != null)
             {
-                var dictionary = SettingsService.GameGuestSessionTokens;
-                dictionary?.Remove(CurrentActivity.Id);
-                SettingsService.GameGuestSessionTokens = dictionary;
+                var gameGuestSessionTokens = SettingsService.GameGuestSessionTokens;
+                gameGuestSessionTokens?.Remove(CurrentActivity.Id);
+                SettingsService.GameGuestSessionTokens = gameGuestSessionTokens;
             }
 
             SettingsService.Normalized = false;
@@ -1018,10 +1018,10 @@ namespace SyvaTro.DrivingRangeApp.Services
                 CurrentSession.Activities?.Count(a => !a.EndedAt.HasValue).ToString());
 
             // Clean up guest sessions
-            var dictionary = SettingsService.GameGuestSessionTokens;
+            var gameGuestSessionTokens = SettingsService.GameGuestSessionTokens;
 
             // Any activities that the server does not consider active, remove those tokens.
-            var tokensToRemove = dictionary?.Keys
+            var tokensToRemove = gameGuestSessionTokens?.Keys
                 .Where(k => CurrentSession.Activities.All(a => a.Id != k))
                 .ToList();
 
@@ -1029,11 +1029,11 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 foreach (var tokenToRemove in tokensToRemove)
                 {
-                    dictionary.Remove(tokenToRemove);
+                    gameGuestSessionTokens.Remove(tokenToRemove);
                 }
             }
 
-            SettingsService.GameGuestSessionTokens = dictionary;
+            SettingsService.GameGuestSessionTokens = gameGuestSessionTokens;
 
             cancellationToken.ThrowIfCancellationRequested();
             
