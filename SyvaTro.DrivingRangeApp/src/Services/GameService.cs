@@ -1052,12 +1052,12 @@ namespace SyvaTro.DrivingRangeApp.Services
                 return;
             }
 
-            UpdateLeaderboard(game, player, (game1, gamePlayer) =>
+            UpdateLeaderboard(game, player, (leaderboardGame, gamePlayer) =>
             {
                 if (args.Score.HasValue)
                     game.LatestScore = args.Score.Value;
 
-                SendPlayerScoreUpdated(game1, gamePlayer, args);
+                SendPlayerScoreUpdated(leaderboardGame, gamePlayer, args);
             });
         }
         /// <summary>
@@ -1216,20 +1216,20 @@ namespace SyvaTro.DrivingRangeApp.Services
             }
 
 
-            UpdateLeaderboard(game, null, (game1, gamePlayer) =>
+            UpdateLeaderboard(game, null, (leaderboardGame, gamePlayer) =>
             {
-                if (!game1.Players.TryGetValue(obj.Player.Id, out var player ))
+                if (!leaderboardGame.Players.TryGetValue(obj.Player.Id, out var player ))
                 {
                     var newName = obj.Player.Nickname;
                     // On a temporary account, the first player in an empty game gets the default
                     // player-one name instead of the nickname.
-                    if (!game1.Players.Any() && _settingsService.TemporaryAccount)
+                    if (!leaderboardGame.Players.Any() && _settingsService.TemporaryAccount)
                         newName = Strings.GamesPlayerOneText;
                     player = new GamePlayer { Name = newName.ToUpper(), PlayerId = obj.Player.Id };
-                    AddPlayer(game1, player);
+                    AddPlayer(leaderboardGame, player);
                 }
 
-                var oldColorMessage = _colorMessages.FirstOrDefault(cm => cm.Item1.GameId == game1.GameId && cm.Item2.PlayerId == player.PlayerId);
+                var oldColorMessage = _colorMessages.FirstOrDefault(cm => cm.Item1.GameId == leaderboardGame.GameId && cm.Item2.PlayerId == player.PlayerId);
                 if (oldColorMessage != null)
                 {
                     _colorMessages.Remove(oldColorMessage);
@@ -1255,7 +1255,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             if (!game.Players.TryGetValue(obj.Player.Id, out GamePlayer player))
                 return;
 
-            UpdateLeaderboard(game, player, (game1, player1) =>
+            UpdateLeaderboard(game, player, (_, _) =>
             {
                 game.Players.TryRemove(obj.Player.Id, out _);
             });
