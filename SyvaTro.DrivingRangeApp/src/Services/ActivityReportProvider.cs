@@ -35,10 +35,10 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// </summary>
         public double GetAverageCombineScore(IEnumerable<StrokeWrapper> strokes, PracticeReportDistanceType distanceType, bool isNormalized, Vector3 bayPosition)
         {
-            var enumerable = from s in strokes
-                             group s by s.Target;
-            var list = new List<int>();
-            IEnumerator<IGrouping<Target, StrokeWrapper>> enumerator = enumerable.GetEnumerator();
+            var strokesByTarget = from s in strokes
+                                  group s by s.Target;
+            var combineScores = new List<int>();
+            IEnumerator<IGrouping<Target, StrokeWrapper>> enumerator = strokesByTarget.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
@@ -67,7 +67,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                             StrokeWrapper stroke = strokeEnumerator.Current;
                             var ballPosition = GetBallPosition(stroke, isNormalized, distanceType);
                             int combineScore = PracticeReportShotEvaluator.CalculateCombineScore(ballPosition, positionAdjustedTargetPosition, shotDistanceToPlayer);
-                            list.Add(combineScore);
+                            combineScores.Add(combineScore);
                         }
                     }
                     finally { strokeEnumerator?.Dispose(); }
@@ -76,12 +76,12 @@ namespace SyvaTro.DrivingRangeApp.Services
             finally { enumerator?.Dispose(); }
 
             // Average throws on an empty sequence, so an empty list has to return here first.
-            if (!list.Any())
+            if (!combineScores.Any())
             {
                 return 0.0;
             }
 
-            return list.Average();
+            return combineScores.Average();
         }
 
         /// <summary>
@@ -92,8 +92,8 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             // Filtering out null targets here lets the grouping below read Key.SiteLocation
             // without a null check; the array length becomes the denominator for the shares.
-            var array = strokes.Where(s => s.Club != null && s.Club.Id == club.Id && s.Target != null).ToArray();
-            IEnumerator<IGrouping<Target, StrokeWrapper>> enumerator = (from s in array
+            var clubStrokes = strokes.Where(s => s.Club != null && s.Club.Id == club.Id && s.Target != null).ToArray();
+            IEnumerator<IGrouping<Target, StrokeWrapper>> enumerator = (from s in clubStrokes
                                                                         group s by s.Target).GetEnumerator();
             int centerStrokes = 0;
             int leftStrokes = 0;
@@ -150,7 +150,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             }
             finally { enumerator?.Dispose(); }
 
-            return ConstructData(centerStrokes, leftStrokes, rightStrokes, longStrokes, shortStrokes, array.Length);
+            return ConstructData(centerStrokes, leftStrokes, rightStrokes, longStrokes, shortStrokes, clubStrokes.Length);
         }
 
         /// <summary>
