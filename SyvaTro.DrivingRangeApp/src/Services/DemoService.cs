@@ -214,18 +214,18 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// </summary>
         private string GetFacilityName()
         {
-            var demoFixedRange = "";
+            var facilityName = "";
 
             if (DemoRangeType == DemoRangeType.Dynamic)
             {
-                demoFixedRange = Strings.DemoDynamicSiteFacilityName;
+                facilityName = Strings.DemoDynamicSiteFacilityName;
             }
             else if (DemoRangeType == DemoRangeType.Fixed)
             {
-                demoFixedRange = Strings.DemoFixedSiteFacilityName;
+                facilityName = Strings.DemoFixedSiteFacilityName;
             }
 
-            return demoFixedRange;
+            return facilityName;
         }
 
         public void StartDemoMode()
