@@ -94,9 +94,9 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 
             // Only the host's socket receives the ended event. If the host has no socket, the
             // event is dropped without an error.
-            var tokenItem = await _demoRangeClient.FindHost();
+            var host = await _demoRangeClient.FindHost();
             
-            tokenItem.TokenItem.WebSocket?.SendActivityMessage(msg);
+            host.TokenItem.WebSocket?.SendActivityMessage(msg);
         }
 
         /// <inheritdoc />
