@@ -142,7 +142,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             _logger.LogInformation($"OnStrokeFinal {stroke.Id}");
 
-            _listOfStrokes.AddOrUpdate(stroke.Id, stroke, (arg1, arg2) => arg2);
+            _listOfStrokes.AddOrUpdate(stroke.Id, stroke, (_, existingStroke) => existingStroke);
 
             var startTime = DateTime.Now;
             // A final with no matching live start never had a local animation, so both completions
