@@ -72,8 +72,8 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 // Distinct keeps first-seen order, so colors follow the order clubs were first hit
                 // in the stroke list. An empty or null list leaves the previous clubs unchanged.
-                var d = _strokeService.ListOfStrokes.Select(x => x.Club).Distinct();
-                _usedClubs = d.ToList();
+                var usedClubs = _strokeService.ListOfStrokes.Select(x => x.Club).Distinct();
+                _usedClubs = usedClubs.ToList();
             }
         }
 
