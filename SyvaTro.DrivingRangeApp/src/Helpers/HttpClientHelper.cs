@@ -157,12 +157,14 @@ namespace SyvaTro.DrivingRangeApp.Helpers
                 {
                     // Disposes the response stream once deserialization finishes; the reader in
                     // DeserializeFromStream also closes it.
-                    await using var stream2 = stream;
-                    return new EtaggedResult<T>
+                    await using (stream)
                     {
-                        Etag = etagHeader,
-                        Data = DeserializeFromStream<T>(stream)
-                    };
+                        return new EtaggedResult<T>
+                        {
+                            Etag = etagHeader,
+                            Data = DeserializeFromStream<T>(stream)
+                        };
+                    }
                 }
             }
 
