@@ -54,12 +54,12 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             Dictionary<TrajectoryMetaData, BallPosition[]> model = new Dictionary<TrajectoryMetaData, BallPosition[]>();
             // Live animations go in first. A static entry with the same metadata key is skipped
             // below so the live path wins.
-            foreach (var animation_ in _liveTrajectoryAnimations)
+            foreach (var animation in _liveTrajectoryAnimations)
             {
-                _trajectoryFinalData.TryGetValue(animation_.Key, out var metaData);
+                _trajectoryFinalData.TryGetValue(animation.Key, out var metaData);
                 if (metaData == null)
-                    metaData = new TrajectoryMetaData(animation_.Key, GroundHeight);
-                model.Add(metaData, animation_.Value.CurrentValue);
+                    metaData = new TrajectoryMetaData(animation.Key, GroundHeight);
+                model.Add(metaData, animation.Value.CurrentValue);
             }
 
             foreach (var dict in _trajectoryBallPositions)
@@ -136,7 +136,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
         public void AddLiveTrajectory(LiveTrajectory liveTrajectory, DateTime startTime, Action InvokeDelayed)
         {
             // A repeated Id does not start a second animation; it only requests a redraw.
-            if (!_liveTrajectoryAnimations.Any(animation_ => animation_.Key == liveTrajectory.Id))
+            if (!_liveTrajectoryAnimations.Any(animation => animation.Key == liveTrajectory.Id))
             {
                 if (!liveTrajectory.PositionList.Any())
                     return;
@@ -156,9 +156,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                 Task.Factory.StartNew(async () =>
                 {
                     await Task.Delay(delay);
-                    _liveTrajectoryAnimations.TryGetValue(liveTrajectory.Id, out var animation_);
+                    _liveTrajectoryAnimations.TryGetValue(liveTrajectory.Id, out var runningAnimation);
                     _trajectoryBallPositions.Clear();
-                    _animationController.Add(animation_);
+                    _animationController.Add(runningAnimation);
                     InvokeDelayed?.Invoke();
                 });
             }
