@@ -62,15 +62,15 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                 model.Add(metaData, animation.Value.CurrentValue);
             }
 
-            foreach (var dict in _trajectoryBallPositions)
+            foreach (var staticTrajectory in _trajectoryBallPositions)
             {
-                _trajectoryFinalData.TryGetValue(dict.Key, out var metaData);
+                _trajectoryFinalData.TryGetValue(staticTrajectory.Key, out var metaData);
                 if (metaData == null)
-                    metaData = new TrajectoryMetaData(dict.Key, GroundHeight);
+                    metaData = new TrajectoryMetaData(staticTrajectory.Key, GroundHeight);
 
                 if (!model.ContainsKey(metaData))
                 {
-                    model.Add(metaData, dict.Value);
+                    model.Add(metaData, staticTrajectory.Value);
                 }
             }
 
