@@ -48,9 +48,6 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             // this tick.
             _animationController.Next();
 
-            _ = _liveTrajectoryAnimations.Count;
-            _ = _trajectoryBallPositions.Count;
-
             Dictionary<TrajectoryMetaData, BallPosition[]> model = new Dictionary<TrajectoryMetaData, BallPosition[]>();
             // Live animations go in first. A static entry with the same metadata key is skipped
             // below so the live path wins.
