@@ -366,19 +366,19 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                         }
 
                         // Calculate top trajectory path
-                        path3dTr.TryGetValue(indice, out var three);
-                        if (three == null)
+                        path3dTr.TryGetValue(indice, out var top);
+                        if (top == null)
                         {
-                            three = new List<Vector3>();
+                            top = new List<Vector3>();
                         }
 
                         // Set the point of the Path 3d
                         var positionTop = new Vector3((float)p.Position.X.Value, (float)p.Position.Y.Value, (float)p.Position.Z.Value);
                         positionTop += siteOffset;
-                        three.Add(positionTop);
+                        top.Add(positionTop);
                         if (!path3dTr.ContainsKey(indice))
                         {
-                            path3dTr.Add(indice, three);
+                            path3dTr.Add(indice, top);
                         }
 
                         // Calculate bottom trajectory shadow path
