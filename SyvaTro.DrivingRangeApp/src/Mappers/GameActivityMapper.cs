@@ -146,14 +146,14 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 			var maxStrokes = leaderboard.Sum(leaderboardRecord => leaderboardRecord.numberOfStrokesPerRound.GetValueOrDefault() * leaderboardRecord.numberOfRounds.GetValueOrDefault());
 			foreach (var groupedStrokeGroup in sortedGroupedStrokes)
 			{
-				var strokes = groupedStrokeGroup.Count();
-				if (strokes > maxStrokes)
+				var strokeCount = groupedStrokeGroup.Count();
+				if (strokeCount > maxStrokes)
 				{
 					// For the first group only, the earliest strokes are dropped. With 85 strokes
 					// and a limit of 80, the first 5 are removed.
 					if (removeFirstRound)
 					{
-						var excessStrokes = strokes - maxStrokes;
+						var excessStrokes = strokeCount - maxStrokes;
 						foreach (var earlySession in groupedStrokeGroup.Take(excessStrokes))
 						{
 							strokesWithPlayer.Remove(earlySession);
