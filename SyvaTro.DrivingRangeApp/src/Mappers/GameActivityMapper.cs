@@ -154,20 +154,20 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 					if (removeFirstRound)
 					{
 						var excessStrokes = strokeCount - maxStrokes;
-						foreach (var earlySession in groupedStrokeGroup.Take(excessStrokes))
+						foreach (var stroke in groupedStrokeGroup.Take(excessStrokes))
 						{
-							strokesWithPlayer.Remove(earlySession);
-							removedStrokes.Add(earlySession);
+							strokesWithPlayer.Remove(stroke);
+							removedStrokes.Add(stroke);
 						}
 					}
 					else
 					{
 						// For every later group, the strokes after the first maxStrokes are
 						// dropped, so the earliest ones are kept.
-						foreach (var earlySession in groupedStrokeGroup.Skip(maxStrokes))
+						foreach (var stroke in groupedStrokeGroup.Skip(maxStrokes))
 						{
-							strokesWithPlayer.Remove(earlySession);
-							excess.Add(earlySession);
+							strokesWithPlayer.Remove(stroke);
+							excess.Add(stroke);
 						}
 					}
 				}
