@@ -142,8 +142,8 @@ namespace SyvaTro.DrivingRangeApp.Mappers
             // most 4 are taken; any gaps fall back to the default avatar. Each friendship needs at
             // least one entry in People.
             return friendships
-                .OrderByDescending(people => people.People[0].Person.Picture !=null )
-                .ThenBy(people => people.People[0].Person.Picture)
+                .OrderByDescending(friendship => friendship.People[0].Person.Picture !=null )
+                .ThenBy(friendship => friendship.People[0].Person.Picture)
                 .Take(4).Select(friendship =>
                     friendship.People[0].Person.Picture ?? "ic_friends_avatar");
         }
