@@ -182,8 +182,8 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 			// only. Enum.Parse throws when the result is not a ClubType.
 			if (stroke.Club.Any(char.IsDigit))
 			{
-				var clubName = new string(stroke.Club.Where(char.IsDigit).ToArray());
-				clubType = Enum.Parse<ClubType>($"{club.GetKind()}{clubName}");
+				var clubNumber = new string(stroke.Club.Where(char.IsDigit).ToArray());
+				clubType = Enum.Parse<ClubType>($"{club.GetKind()}{clubNumber}");
 			}
 			else
 			{
