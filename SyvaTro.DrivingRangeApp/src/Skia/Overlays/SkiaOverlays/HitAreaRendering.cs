@@ -87,8 +87,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays
             if (_path != null)
             {
                 _path.GetBounds(out SKRect bounds);
-                var averageY = _averageY;
-                Vector3 center = new Vector3(bounds.MidX, averageY, bounds.MidY);
+                Vector3 center = new Vector3(bounds.MidX, _averageY, bounds.MidY);
 
                 return center;
             }
