@@ -312,20 +312,20 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
 
             // A probe node is built for every add; it becomes the group only when no matching
             // group exists.
-            var children = new TNode() { ReferenceItem = item };
-            children.Parent = this;
+            var newNode = new TNode() { ReferenceItem = item };
+            newNode.Parent = this;
 
             // If we are adding the last item of the collection (not to be confused with count index 0 - lol)
-            if (children.IsLastNode) // Leaf
+            if (newNode.IsLastNode) // Leaf
             {
                 // Call the method before we add the item to the collection
-                beforeAdd?.Invoke(children);
+                beforeAdd?.Invoke(newNode);
 
                 // insert based on comparison
-                BinaryInsert(children);
+                BinaryInsert(newNode);
 
                 // Return the new leaf
-                return children;
+                return newNode;
             }
 
             // Linear scan of groups; the first one that matches wins.
@@ -335,20 +335,20 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
             // Otherwise we have to create it:
             if (child == null)
             {
-                BinaryInsert(children);
-                child = children;
+                BinaryInsert(newNode);
+                child = newNode;
             }
             // Else if the child already exists then check if the node we where about to insert has a greater sort value.
             // If it has then we need to update its reference to this object and move it
-            else if (SortBy.Compare(child, children) == 1)
+            else if (SortBy.Compare(child, newNode) == 1)
             {
-                // This children sorting value is greater then its own so we need to update the reference and move it
+                // This new node's sorting value is greater then its own so we need to update the reference and move it
                 // First calculate the indexes in the list for both the object being added and the child
-                var newIndex = this.BinarySearch(children, SortBy);
+                var newIndex = this.BinarySearch(newNode, SortBy);
                 var oldIndex = this.BinarySearch(child, SortBy);
 
                 // Set new child reference to the child being added and recalculate its possition
-                child.ReferenceItem = children.ReferenceItem;
+                child.ReferenceItem = newNode.ReferenceItem;
                 MoveWithBinarySearchIndex(oldIndex, newIndex);
             }
 
@@ -421,10 +421,10 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
                 return false;
             }
 
-            var children = new TNode() { ReferenceItem = item };
+            var probeNode = new TNode() { ReferenceItem = item };
 
             // If we are adding the last item of the collection (not to be confused with count index 0 - lol)
-            if (children.IsLastNode) // Leaf
+            if (probeNode.IsLastNode) // Leaf
             {
                 var index = GetItemIndex(item);
 
