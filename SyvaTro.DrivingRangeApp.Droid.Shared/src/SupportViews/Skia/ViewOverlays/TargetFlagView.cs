@@ -26,20 +26,20 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             // resized here.
             LayoutParameters = new RelativeLayout.LayoutParams(IntConvert(96.0f), IntConvert(50.0f));
             View view = ((LayoutInflater)context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.TargetFlagView, (ViewGroup)(View)this, false);
-            TextView textView1 = view.FindViewById<TextView>(Resource.Id.tvTargetNumber);
-            textView1.Text = overlayTarget.Title;
-            textView1.Typeface = TypefaceHelper.TitleFont(context.Assets);
-            TextView textView2 = view.FindViewById<TextView>(Resource.Id.tvTitle);
-            textView2.Text = overlayTarget.Subtitle;
-            textView2.Typeface = TypefaceHelper.TitleFont(context.Assets);
+            TextView targetNumberView = view.FindViewById<TextView>(Resource.Id.tvTargetNumber);
+            targetNumberView.Text = overlayTarget.Title;
+            targetNumberView.Typeface = TypefaceHelper.TitleFont(context.Assets);
+            TextView subtitleView = view.FindViewById<TextView>(Resource.Id.tvTitle);
+            subtitleView.Text = overlayTarget.Subtitle;
+            subtitleView.Typeface = TypefaceHelper.TitleFont(context.Assets);
             // The subtitle takes no space when it is null or empty.
-            textView2.Visibility = !string.IsNullOrEmpty(overlayTarget.Subtitle) ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
+            subtitleView.Visibility = !string.IsNullOrEmpty(overlayTarget.Subtitle) ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
 
             // An empty colour keeps the colours from the layout.
             if (!overlayTarget.Color.IsEmpty)
             {
-                textView1.SetTextColor(UIHelpers.SystemColorToAndroidColor(overlayTarget.Color));
-                textView2.SetTextColor(UIHelpers.SystemColorToAndroidColor(overlayTarget.Color));
+                targetNumberView.SetTextColor(UIHelpers.SystemColorToAndroidColor(overlayTarget.Color));
+                subtitleView.SetTextColor(UIHelpers.SystemColorToAndroidColor(overlayTarget.Color));
             }
 
             AddView(view);
