@@ -583,13 +583,13 @@ namespace SyvaTro.AppCore.Platforms.Android.SkiaRenderViews
             // Converts from view pixels to canvas pixels, because the GL canvas size can differ
             // from the view size. For example, a 1080-wide canvas in a 540-wide view maps x = 100
             // to x = 200.
-            SKPoint point2 = new SKPoint(_canvasView.CanvasSize.Width * point.X / _canvasView.Width, _canvasView.CanvasSize.Height * point.Y / _canvasView.Height);
+            SKPoint canvasPoint = new SKPoint(_canvasView.CanvasSize.Width * point.X / _canvasView.Width, _canvasView.CanvasSize.Height * point.Y / _canvasView.Height);
 
             var actionType = args.Type;
             // The recognizer and the renderer both get the same canvas-space point. Renderer must
             // implement ITouchable, because a direct cast throws when it does not.
-            _touchGestureRecognizer?.ProcessTouchEvent(args.Id, actionType, point2);
-            ((ITouchable)Renderer)?.OnTouch(TouchIdToGuid(args.Id), point2.X, point2.Y, MapTouchActionType(args.Type));
+            _touchGestureRecognizer?.ProcessTouchEvent(args.Id, actionType, canvasPoint);
+            ((ITouchable)Renderer)?.OnTouch(TouchIdToGuid(args.Id), canvasPoint.X, canvasPoint.Y, MapTouchActionType(args.Type));
         }
 
         private TouchActionType MapTouchActionType(TouchTracking.TouchActionType type)
