@@ -58,8 +58,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
         /// </summary>
         public virtual MvxBasePresentationAttribute PresentationAttribute(MvxViewModelRequest request)
         {
-            var rvro = request.ExtractActivityOnboardingParameters();
-            if (rvro == null)
+            var onboardingParameters = request.ExtractActivityOnboardingParameters();
+            if (onboardingParameters == null)
             {
                 if (Mvx.IoCProvider.TryResolve(out ILogger<BaseActivityFlowFragment<TViewModel>> logger))
                 {
@@ -71,11 +71,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
             }
 
             // When opening the onboarding process modally - because it's the start of the app - we don't need to show it modally close the lifecycle of this fragment.
-            if (rvro.ShowModally)
+            if (onboardingParameters.ShowModally)
             {
                 // Clearing the flag on the parameters object means later readers of the same
                 // request see a non-modal presentation.
-                rvro.ShowModally = false;
+                onboardingParameters.ShowModally = false;
             }
 
             // Fragments are placed in the host's container and added to the back stack, so the
