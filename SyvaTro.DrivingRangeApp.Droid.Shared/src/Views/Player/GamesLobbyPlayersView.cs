@@ -235,22 +235,22 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Player
             /// </summary>
             private void OnFocusChange(object sender, View.FocusChangeEventArgs e)
             {
-                var tux = sender as EditText;
-                if (tux != null)
+                var editText = sender as EditText;
+                if (editText != null)
                 {
-                    int tag = (int)tux.Tag;
-                    if (string.IsNullOrWhiteSpace(tux.Text))
+                    int tag = (int)editText.Tag;
+                    if (string.IsNullOrWhiteSpace(editText.Text))
                     {
-                        tux.Text = (tag == 0 && !string.IsNullOrWhiteSpace(ViewModel?.ProfileService?.Profile?.Nickname))
+                        editText.Text = (tag == 0 && !string.IsNullOrWhiteSpace(ViewModel?.ProfileService?.Profile?.Nickname))
                             ? ViewModel.ProfileService.Profile.Nickname
                             : string.Format("{0} {1}", Strings.Player, tag + 1).ToUpper();
                     }
 
-                    tux.Text = tux.Text.SafeTrim();
+                    editText.Text = editText.Text.SafeTrim();
 
                     if (e.HasFocus)
                     {
-                        CurrentFocusedItem = tux;
+                        CurrentFocusedItem = editText;
                     }
                     else
                     {
@@ -265,19 +265,19 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Player
             /// </summary>
             private void OnEditorAction(object sender, TextView.EditorActionEventArgs e)
             {
-                var tux = sender as EditText;
-                if (tux == null)
+                var editText = sender as EditText;
+                if (editText == null)
                 {
                     e.Handled = false;
                     return;
                 }
 
                 bool actionDone = (e.ActionId == Android.Views.InputMethods.ImeAction.Done);
-                bool actionNextLast = (e.ActionId == Android.Views.InputMethods.ImeAction.Next) && ((int)tux.Tag == ItemsSource.Count() - 1);
+                bool actionNextLast = (e.ActionId == Android.Views.InputMethods.ImeAction.Next) && ((int)editText.Tag == ItemsSource.Count() - 1);
                 if (actionDone || actionNextLast)
                 {
-                    tux.ClearFocus();
-                    tux.Context.HideKeyboard(tux);
+                    editText.ClearFocus();
+                    editText.Context.HideKeyboard(editText);
 
                     e.Handled = true;
                 }
