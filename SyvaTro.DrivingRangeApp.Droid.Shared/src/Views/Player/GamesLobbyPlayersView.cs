@@ -100,8 +100,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Player
 
             // Swiping a row left deletes its player. SwipeToDeleteCallback disables the swipe for
             // rows that DeletePlayer cannot execute.
-            var test = new SwipeToDeleteCallback(adapter);
-            var itemTouchHelper = new ItemTouchHelper(test);
+            var swipeToDeleteCallback = new SwipeToDeleteCallback(adapter);
+            var itemTouchHelper = new ItemTouchHelper(swipeToDeleteCallback);
             itemTouchHelper.AttachToRecyclerView(playersRecyclerView);
 
             // Scrolls to the last row when a player is added, so the new name field is visible.
