@@ -49,15 +49,15 @@ public class QuavitoRenderLoopController
             // during the pass take effect next frame.
             if (_renderings == null) return;
 
-            foreach (var (iRenderLoopChild,func) in _renderings)
+            foreach (var (rendering,onRenderLoopCallbacks) in _renderings)
             {
-                if (iRenderLoopChild.NeedsUpdate && iRenderLoopChild.IsVisible)
+                if (rendering.NeedsUpdate && rendering.IsVisible)
                 {
                     
-                    foreach (var func1 in func)
+                    foreach (var onRenderLoop in onRenderLoopCallbacks)
                     {
                         
-                        func1.Invoke();
+                        onRenderLoop.Invoke();
                         
                     }
                 }
