@@ -106,23 +106,23 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game
         {
             // Count - 2 is the entry under the current one, e.g. with 3 entries it is index 1;
             // this assumes at least two entries on the back stack.
-            var cnt = FragmentManager.BackStackEntryCount - 2;
-            var tag = FragmentManager.GetBackStackEntryAt(cnt).Name;
+            var previousEntryIndex = FragmentManager.BackStackEntryCount - 2;
+            var tag = FragmentManager.GetBackStackEntryAt(previousEntryIndex).Name;
 
-            var f = FragmentManager.FindFragmentByTag(tag);
-            if (f is GamesLobbyView gamesLobbyView)
+            var previousFragment = FragmentManager.FindFragmentByTag(tag);
+            if (previousFragment is GamesLobbyView gamesLobbyView)
             {
 				// When going back to the lobby, we have to reset the IsStarted flag of the players view from true to false
 				// which will let us create smaller target rects
 
-	            var currentFragment = gamesLobbyView.GameLobbyViewPager?.Adapter as MvxCachingFragmentStatePagerAdapter;
+	            var lobbyPagerAdapter = gamesLobbyView.GameLobbyViewPager?.Adapter as MvxCachingFragmentStatePagerAdapter;
 	            // The players page is taken to be the first page of the lobby pager, so an empty
 	            // or missing adapter skips the reset.
-	            if (currentFragment != null && currentFragment.FragmentsInfo != null && currentFragment.FragmentsInfo.Count > 0)
+	            if (lobbyPagerAdapter != null && lobbyPagerAdapter.FragmentsInfo != null && lobbyPagerAdapter.FragmentsInfo.Count > 0)
 	            {
-		            if (f.ChildFragmentManager.FindFragmentByTag(currentFragment.FragmentsInfo[0].Tag) is GamesLobbyPlayersView gamesLobbyStep1View)
+		            if (previousFragment.ChildFragmentManager.FindFragmentByTag(lobbyPagerAdapter.FragmentsInfo[0].Tag) is GamesLobbyPlayersView gamesLobbyPlayersView)
 		            {
-			            gamesLobbyStep1View.IsStarted = false;
+			            gamesLobbyPlayersView.IsStarted = false;
 		            }
 				}
             }
