@@ -950,10 +950,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
             if (selectInViewModel) {
                 // Items[position] is the pager's own list, so dot index and page index must stay
                 // in step.
-                var vi = _viewPagerAdapter.Items[position];
+                var flowViewItem = _viewPagerAdapter.Items[position];
 
-                if (vi != null) {
-                    var viewType = vi.ViewType;
+                if (flowViewItem != null) {
+                    var viewType = flowViewItem.ViewType;
                     ViewModel?.SelectView((GameRenderingType)viewType);
                 }
             }
