@@ -38,8 +38,6 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
         {
             var isTablet = Resources.GetBoolean(Resource.Boolean.isTablet);
 
-            var _ = view.Context.Resources.DisplayMetrics.Density;
-
             _viewPager = new EdgeToEdgeViewPager(Context) { Id = View.GenerateViewId() };
             // A limit of 2 keeps all three pages alive while the middle one is current, so swiping
             // either way never rebuilds a page.
