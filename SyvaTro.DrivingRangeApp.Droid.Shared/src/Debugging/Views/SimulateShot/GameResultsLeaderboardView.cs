@@ -231,7 +231,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Debugging.Views.SimulateShot
             if (permissionCheck != Android.Content.PM.Permission.Granted)
             {
                 // Request code 90 must match the check in OnRequestPermissionsResult.
-                RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, 90);
+                RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, Common.PermissionsRequestCode);
             }
             else
             {
@@ -253,7 +253,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Debugging.Views.SimulateShot
         {
             // A denied or cancelled request (empty results) does nothing, so the user must tap
             // again.
-            if (requestCode == 90)
+            if (requestCode == Common.PermissionsRequestCode)
             {
                 if (grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted)
                 {

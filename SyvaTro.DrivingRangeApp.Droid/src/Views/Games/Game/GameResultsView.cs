@@ -212,7 +212,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
                 {
                     // The request code 90 must match the case in OnRequestPermissionsResult, or
                     // the screenshot is never taken after the grant.
-                    RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, 90);
+                    RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, Common.PermissionsRequestCode);
                 }
                 else
                 {
@@ -236,7 +236,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
         {
             switch (requestCode)
             {
-                case 90:
+                case Common.PermissionsRequestCode:
                     // An empty result array means the request was interrupted, so it is treated as
                     // a denial, and nothing is shared.
                     if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
