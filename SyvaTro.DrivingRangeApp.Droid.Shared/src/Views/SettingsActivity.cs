@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using SyvaTro.DrivingRangeApp.Droid.Shared.Classes.UI;
 using SyvaTro.DrivingRangeApp.Droid.Shared.Extensions;
+using SyvaTro.DrivingRangeApp.Droid.Shared.Helpers;
 using SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
@@ -74,7 +75,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views
             base.OnActivityResult(requestCode, resultCode, data);
             // 99 must match the request code passed in ModifyPicture; a cancelled result may carry
             // a null intent, so the intent is only read when present.
-            if (requestCode == 99)
+            if (requestCode == Common.ModifyPictureRequestCode)
             {
                 if (ViewModel != null)
                 {
@@ -119,7 +120,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views
             {
                 ViewModel.IsTakingPicture = true;
             }
-            StartActivityForResult(ImagePicker.GetPickImageIntent(this, hasPicture, ""), 99);
+            StartActivityForResult(ImagePicker.GetPickImageIntent(this, hasPicture, ""), Common.ModifyPictureRequestCode);
         }
 
         #endregion
