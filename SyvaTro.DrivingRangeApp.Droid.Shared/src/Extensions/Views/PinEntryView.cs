@@ -257,12 +257,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 			}
 
 			// Reaching i = 5 with no empty box means every box is filled, so the PIN is submitted.
-			for (var i = 0; i < 6; i++)
+			for (var i = 0; i < _pinLength; i++)
 			{
 				if (_editTextList[i].Text?.Length < 1)
 					break;
 
-				if (i + 1 == 6) EnteredLastDigit();
+				if (i + 1 == _pinLength) EnteredLastDigit();
 			}
 			UpdateEditTextState();
 		}
