@@ -113,13 +113,13 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 
 			// All four edges are pinned to the background image, so the canvas covers exactly the
 			// image's bounds.
-			constraintSet.Connect(SkiaCanvas.Id, (int)ConstraintSet.Top, BackgroundImage.Id,
-				(int)ConstraintSet.Top, 0);
-			constraintSet.Connect(SkiaCanvas.Id, (int)ConstraintSet.Left, BackgroundImage.Id,
-				(int)ConstraintSet.Left, 0);
-			constraintSet.Connect(SkiaCanvas.Id, (int)ConstraintSet.Right, BackgroundImage.Id, (int)ConstraintSet.Right, 0);
-			constraintSet.Connect(SkiaCanvas.Id, (int)ConstraintSet.Bottom, BackgroundImage.Id,
-				(int)ConstraintSet.Bottom, 0);
+			constraintSet.Connect(SkiaCanvas.Id, ConstraintSet.Top, BackgroundImage.Id,
+				ConstraintSet.Top, 0);
+			constraintSet.Connect(SkiaCanvas.Id, ConstraintSet.Left, BackgroundImage.Id,
+				ConstraintSet.Left, 0);
+			constraintSet.Connect(SkiaCanvas.Id, ConstraintSet.Right, BackgroundImage.Id, ConstraintSet.Right, 0);
+			constraintSet.Connect(SkiaCanvas.Id, ConstraintSet.Bottom, BackgroundImage.Id,
+				ConstraintSet.Bottom, 0);
 			constraintSet.ApplyTo(this);
 
 			// Non-opaque, so the background image shows through wherever the surface draws

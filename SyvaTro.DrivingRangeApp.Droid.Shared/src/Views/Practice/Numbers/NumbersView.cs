@@ -134,10 +134,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
                 layout.AddView(_backgroundImageView, new FrameLayout.LayoutParams(FrameLayout.LayoutParams.MatchParent, FrameLayout.LayoutParams.MatchParent));
 
                 rootLayout.AddView(layout);
-                set.Connect(layout.Id, (int)ConstraintSet.Top, (int)ConstraintSet.ParentId, (int)ConstraintSet.Top, 0);
-                set.Connect(layout.Id, (int)ConstraintSet.Left, (int)ConstraintSet.ParentId, (int)ConstraintSet.Left, 0);
-                set.Connect(layout.Id, (int)ConstraintSet.Right, (int)ConstraintSet.ParentId, (int)ConstraintSet.Right, 0);
-                set.Connect(layout.Id, (int)ConstraintSet.Bottom, (int)ConstraintSet.ParentId, (int)ConstraintSet.Bottom, 0);
+                set.Connect(layout.Id, ConstraintSet.Top, ConstraintSet.ParentId, ConstraintSet.Top, 0);
+                set.Connect(layout.Id, ConstraintSet.Left, ConstraintSet.ParentId, ConstraintSet.Left, 0);
+                set.Connect(layout.Id, ConstraintSet.Right, ConstraintSet.ParentId, ConstraintSet.Right, 0);
+                set.Connect(layout.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, 0);
 
                 _blurView = new BlurView(Context) { Id = GenerateViewId() };
                 // The blur samples the frame holding the background image, and it is added to that
@@ -158,10 +158,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
                 AddView(_numbersRecycler);
                 // Margins here are raw pixel values, not dp, so the gaps differ with screen
                 // density.
-                set.Connect(_numbersRecycler.Id, (int)ConstraintSet.Top, (int)ConstraintSet.ParentId, (int)ConstraintSet.Top, 18);
-                set.Connect(_numbersRecycler.Id, (int)ConstraintSet.Start, (int)ConstraintSet.ParentId, (int)ConstraintSet.Start, 0);
-                set.Connect(_numbersRecycler.Id, (int)ConstraintSet.End, (int)ConstraintSet.ParentId, (int)ConstraintSet.End, 0);
-                set.Connect(_numbersRecycler.Id, (int)ConstraintSet.Bottom, (int)ConstraintSet.ParentId, (int)ConstraintSet.Bottom, 25);
+                set.Connect(_numbersRecycler.Id, ConstraintSet.Top, ConstraintSet.ParentId, ConstraintSet.Top, 18);
+                set.Connect(_numbersRecycler.Id, ConstraintSet.Start, ConstraintSet.ParentId, ConstraintSet.Start, 0);
+                set.Connect(_numbersRecycler.Id, ConstraintSet.End, ConstraintSet.ParentId, ConstraintSet.End, 0);
+                set.Connect(_numbersRecycler.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, 25);
 
                 set.ApplyTo(rootLayout);
 
@@ -242,9 +242,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
             {
                 set.Clone(this);
                 set.ConstrainWidth(_numbersRecycler.Id, ViewGroup.LayoutParams.MatchParent);
-                set.Connect(_numbersRecycler.Id, (int)ConstraintSet.Bottom, (int)ConstraintSet.ParentId, (int)ConstraintSet.Bottom, 0);
-                set.Connect(_numbersRecycler.Id, (int)ConstraintSet.Top, (int)ConstraintSet.ParentId, (int)ConstraintSet.Top, 0);
-                set.ConstrainHeight(_numbersRecycler.Id, (int)ConstraintSet.WrapContent);
+                set.Connect(_numbersRecycler.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, 0);
+                set.Connect(_numbersRecycler.Id, ConstraintSet.Top, ConstraintSet.ParentId, ConstraintSet.Top, 0);
+                set.ConstrainHeight(_numbersRecycler.Id, ConstraintSet.WrapContent);
                 set.SetVerticalBias(_numbersRecycler.Id, 0.5f);
                 set.ApplyTo(this);
             }

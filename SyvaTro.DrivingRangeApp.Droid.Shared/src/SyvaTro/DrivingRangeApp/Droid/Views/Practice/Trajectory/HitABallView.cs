@@ -87,13 +87,13 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Practice.Trajectory
             // Zero is the parent id, so the column is centred in this layout.
             constraintSet.CenterVertically(linearLayout.Id, 0);
 
-            constraintSet.Connect(BayName.Id, (int)ConstraintSet.Top, hitABallTextView.Id, (int)ConstraintSet.Bottom, 55);
+            constraintSet.Connect(BayName.Id, ConstraintSet.Top, hitABallTextView.Id, ConstraintSet.Bottom, 55);
             // With all four edges tied to the parent and a wrap-content height, the column sits in
             // the middle of the parent.
-            constraintSet.Connect(linearLayout.Id, (int)ConstraintSet.Left, 0, (int)ConstraintSet.Left);
-            constraintSet.Connect(linearLayout.Id, (int)ConstraintSet.Right, 0, (int)ConstraintSet.Right);
-            constraintSet.Connect(linearLayout.Id, (int)ConstraintSet.Top, 0, (int)ConstraintSet.Top);
-            constraintSet.Connect(linearLayout.Id, (int)ConstraintSet.Bottom, 0, (int)ConstraintSet.Bottom);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Left, 0, ConstraintSet.Left);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Right, 0, ConstraintSet.Right);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Top, 0, ConstraintSet.Top);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Bottom, 0, ConstraintSet.Bottom);
             // Must come after AddView, because ApplyTo only constrains views that are already
             // children.
             constraintSet.ApplyTo(this);
