@@ -410,9 +410,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 			ivBall.Visibility = ViewStates.Visible;
 			ivBall.Background = Context.GetDrawable(ResourceHelper.GetDrawableValue("ic_counter_ball"));
 			
-			var tvScore = (TextView)view.FindViewById<TextView>(Resource.Id.shotViewNumberViewNumberText);
+			var tvScore = view.FindViewById<TextView>(Resource.Id.shotViewNumberViewNumberText);
 			tvScore.SetTestIdentifier("Game_SmallScoreCardNumberId");
-			var tvUnit = (TextView)view.FindViewById<TextView>(Resource.Id.shotViewNumberViewUnitText);
+			var tvUnit = view.FindViewById<TextView>(Resource.Id.shotViewNumberViewUnitText);
 			tvUnit.SetTestIdentifier("Game_SmallScoreCardUnitId");
 
 			tvScore.Typeface = TypefaceHelper.TitleFont(Context.Assets);
