@@ -202,8 +202,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game
             float targetSize = Math.Abs(((ConstraintLayout.LayoutParams)ScorecardContent.FindViewById<Guideline>(Resource.Id.zoneInfoGuideTrailing).LayoutParameters).GuidePercent - startGuidePercent) * scorecardContentWidth;
             
             //Diameter based on same size width and height
-            int diameterCurr = (int)(targetSize - 2 * (zoneInfoContainerInfoMargins + indicatorMargins));
-            int diameter = diameterCurr;
+            int diameter = (int)(targetSize - 2 * (zoneInfoContainerInfoMargins + indicatorMargins));
 
             // For example, with MaxTargetRadius 10, RelativeBallPositionY 5 and a diameter of 200,
             // yPercent is 0.5, normalizedX is 50 and xPos is 100 + 50 = 150.
