@@ -221,9 +221,9 @@ namespace SyvaTro.AppCore.UiComponents
             }
 
             // attachToRoot is true, so the inflated layout becomes a child of this FrameLayout.
-            var layoutInflater = inflater?.Inflate(Resource.Layout.view_quavito_text_input_field, this, true);
+            var view = inflater?.Inflate(Resource.Layout.view_quavito_text_input_field, this, true);
 
-            _textInputLayout = layoutInflater?.FindViewById<TextInputLayout>(Resource.Id.textInputLayout);
+            _textInputLayout = view?.FindViewById<TextInputLayout>(Resource.Id.textInputLayout);
 
             if (_textInputLayout == null)
             {
