@@ -109,7 +109,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Onboarding
                 var stepThreeTextView = it.FindViewById<TextView>(Resource.Id.step_three_textview);
                 var textContainer = it.FindViewById<LinearLayout>(Resource.Id.score_and_info_container);
 
-                var cancelButton = it.FindViewById<TextView>(Resource.Id.textViewCancel);
+                var guideTitleTextView = it.FindViewById<TextView>(Resource.Id.textViewCancel);
                 var stepForward = it.FindViewById<TextView>(Resource.Id.connection_step4_text);
 
                 _tryButton = it.FindViewById<Button>(Resource.Id.btn_connect);
@@ -120,7 +120,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Onboarding
                 _cancelButton?.SetText(Strings.Cancel, TextView.BufferType.Normal);
                 // This local view (textViewCancel) receives the guide title; the cancel action is
                 // the separate _cancelButton (onboarding_cancel_btn).
-                cancelButton?.SetText(Strings.UnableToConnectGuideTitle, TextView.BufferType.Normal);
+                guideTitleTextView?.SetText(Strings.UnableToConnectGuideTitle, TextView.BufferType.Normal);
                 stepForward?.SetText(Strings.UnableToConnectPassword, TextView.BufferType.Normal);
 
                 // The "settings" placeholder is filled with bold, underlined HTML, and FromHtml
