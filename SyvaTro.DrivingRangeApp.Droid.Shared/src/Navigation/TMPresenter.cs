@@ -198,14 +198,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 
 						// Fragments lists them in the order they were added, so the last
 						// DialogFragment is the topmost dialog.
-						var lastOrDefault = CurrentFragmentManager?.Fragments.Where(f => f is DialogFragment).Cast<DialogFragment>()
+						var topDialogFragment = CurrentFragmentManager?.Fragments.Where(f => f is DialogFragment).Cast<DialogFragment>()
 							.LastOrDefault();
-						if (lastOrDefault != null &&
-							!lastOrDefault.Activity.IsActivityDead())
+						if (topDialogFragment != null &&
+							!topDialogFragment.Activity.IsActivityDead())
 						{
 							try
 							{
-								lastOrDefault.DismissAllowingStateLoss();
+								topDialogFragment.DismissAllowingStateLoss();
 							}
 							catch (IllegalArgumentException){}
 						}
