@@ -696,17 +696,17 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
             _llMenuItemSelectView = ClGameFlowContainer.FindViewById<LinearLayout>(Resource.Id.llMenuItemSelectView);
             _llMenuItemInfo = ClGameFlowContainer.FindViewById<LinearLayout>(Resource.Id.llMenuItemGameInfo);
 
-            var melaCircleChangeView = _llMenuItemSelectView.FindViewById<AppCore.UiComponents.QuavitoCircleView>(Resource.Id.cvMenuItemSelectView);
+            var changeViewCircleView = _llMenuItemSelectView.FindViewById<AppCore.UiComponents.QuavitoCircleView>(Resource.Id.cvMenuItemSelectView);
             var mtvChangeView = _llMenuItemSelectView.FindViewById<TextView>(Resource.Id.tvMenuItemSelectView);
-            MiSelectViewType = new MenuItem(Activity, MenuType.Selection, melaCircleChangeView, CLGameFlow, mtvChangeView, ViewModel.ViewText, Resource.Drawable.ic_change_view, _defaultGrayColor);
+            MiSelectViewType = new MenuItem(Activity, MenuType.Selection, changeViewCircleView, CLGameFlow, mtvChangeView, ViewModel.ViewText, Resource.Drawable.ic_change_view, _defaultGrayColor);
 
-            var melaCircleHome = _llMenuItemHome.FindViewById<AppCore.UiComponents.QuavitoCircleView>(Resource.Id.cvMenuItemHome);
+            var homeCircleView = _llMenuItemHome.FindViewById<AppCore.UiComponents.QuavitoCircleView>(Resource.Id.cvMenuItemHome);
             var mtvHome = _llMenuItemHome.FindViewById<TextView>(Resource.Id.tvMenuItemHome);
-            MiHome = new MenuItem(Activity, MenuType.Home, melaCircleHome, CLGameFlow, mtvHome, ViewModel.HomeText, Resource.Drawable.ic_home, Color.White);
+            MiHome = new MenuItem(Activity, MenuType.Home, homeCircleView, CLGameFlow, mtvHome, ViewModel.HomeText, Resource.Drawable.ic_home, Color.White);
 
-            var melaCircleInfo = _llMenuItemInfo.FindViewById<AppCore.UiComponents.QuavitoCircleView>(Resource.Id.cvMenuItemGameRules);
+            var infoCircleView = _llMenuItemInfo.FindViewById<AppCore.UiComponents.QuavitoCircleView>(Resource.Id.cvMenuItemGameRules);
             var mtvInfo = _llMenuItemInfo.FindViewById<TextView>(Resource.Id.tvMenuItemRulesTitle);
-            MiGameInfo = new MenuItem(Activity, MenuType.GameInfo, melaCircleInfo, CLGameFlow, mtvInfo, ViewModel.GameRulesButtonText, Resource.Drawable.ic_game_rules, _defaultGrayColor);
+            MiGameInfo = new MenuItem(Activity, MenuType.GameInfo, infoCircleView, CLGameFlow, mtvInfo, ViewModel.GameRulesButtonText, Resource.Drawable.ic_game_rules, _defaultGrayColor);
 
             _llMenuItemSelectView.Click += MenuViewSelectionClick;
             _llMenuItemInfo.Click += MenuGameInfoClick;
