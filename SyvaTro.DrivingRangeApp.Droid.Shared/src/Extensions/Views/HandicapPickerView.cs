@@ -142,14 +142,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
             var handicapModel = _viewModel.HandicapModels[currentSelectedModelIndex];
             var handicapSubModel = handicapModel.SubModels[currentSelectedSubModelIndex];
 
-            double _handicapModelVal = handicapModel.Value;
-            double _handicapSubModelVal = handicapSubModel.Value;
+            double handicapModelValue = handicapModel.Value;
+            double handicapSubModelValue = handicapSubModel.Value;
             int subModelLength = 1;
 
             // The fraction is scaled to below 1 by the sub-model value's number of digits. For 4
             // the divisor is 10, giving 0.4; for 25 it is 100, giving 0.25. A value of 0 leaves
             // the divisor at 1 and adds 0.
-            while (_handicapSubModelVal / subModelLength >= 1)
+            while (handicapSubModelValue / subModelLength >= 1)
             {
                 subModelLength *= 10;
             }
@@ -157,8 +157,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
             // For negative models the fraction is subtracted, so a model value of -2 with
             // sub-model 4 yields -2.4.
             double selectedHandicapValue = handicapModel.IsNegative
-                ? _handicapModelVal - ((_handicapSubModelVal / subModelLength))
-                : _handicapModelVal + ((_handicapSubModelVal / subModelLength));
+                ? handicapModelValue - ((handicapSubModelValue / subModelLength))
+                : handicapModelValue + ((handicapSubModelValue / subModelLength));
 
             _editProfileDialogInteraction.OkCancelCallback.Invoke(selectedHandicapValue.ToHandicapText());
             Dismiss();
