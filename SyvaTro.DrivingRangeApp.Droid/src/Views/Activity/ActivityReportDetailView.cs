@@ -106,8 +106,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Activity
                 _wvReport.Settings.BuiltInZoomControls = true;
                 _wvReport.Settings.DisplayZoomControls = false;
                
-                var _wvReportClient = new WebViewClientEx();
-                _wvReport.SetWebViewClient(_wvReportClient);
+                var webViewClient = new WebViewClientEx();
+                _wvReport.SetWebViewClient(webViewClient);
             }
             _wvReport.LoadUrl(url);
         }
