@@ -29,11 +29,11 @@ namespace SyvaTro.Api.Measures
 
             for (var i = 0; i <= diff; i++)
             {
-                var num = min + (i * step);
+                var stepValue = min + (i * step);
 
                 // Values whose formatted result has no number are skipped, so the result can hold
                 // fewer than diff + 1 entries.
-                var formattableValue = prop.Format(num, UnitType.Formatted);
+                var formattableValue = prop.Format(stepValue, UnitType.Formatted);
                 if (formattableValue?.Value.HasValue == true)
                     stepRanges.Add(formattableValue);
             }
