@@ -156,9 +156,9 @@ namespace SyvaTro.Api.Measures
             // A replacing description that has no step range inherits the one already registered
             // under that name, so an override that only changes format or units keeps the input
             // range.
-            if (TryGetValue(f.PropertyName, out var f2) && (f2.StepRange != null) && (f.StepRange == null))
+            if (TryGetValue(f.PropertyName, out var existing) && (existing.StepRange != null) && (f.StepRange == null))
             {
-                f.StepRange = f2.StepRange;
+                f.StepRange = existing.StepRange;
             }
 
             this[f.PropertyName] = f;
