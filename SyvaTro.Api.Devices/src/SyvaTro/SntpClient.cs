@@ -43,28 +43,28 @@ namespace SyvaTro
         {
             var tcs = new TaskCompletionSource<NtpMessage>();
 
-            var time = new SntpClient(host);
+            var client = new SntpClient(host);
 
             cancellationToken.Register(() =>
             {
                 // Cancellation and the first message race on the TrySet. Only the winner
                 // unsubscribes and disposes, so cleanup runs once.
                 if (!tcs.TrySetCanceled()) return;
-                using (time)
-                    time.DataReceived -= OnMessage;
+                using (client)
+                    client.DataReceived -= OnMessage;
             });
 
             void OnMessage(NtpMessage message)
             {
                 if (!tcs.TrySetResult(message)) return;
-                using (time)
-                    time.DataReceived -= OnMessage;
+                using (client)
+                    client.DataReceived -= OnMessage;
             }
 
-            time.DataReceived += OnMessage;
+            client.DataReceived += OnMessage;
             // Start may raise DataReceived synchronously with cached data, so the handler must be
             // attached before it.
-            time.Start();
+            client.Start();
 
             var data = await tcs.Task;
             return data;
