@@ -35,9 +35,9 @@ namespace SyvaTro.Api.Devices.Camera
             
             // The enum is cast by value, so both DistanceType enums must keep the same member
             // order.
-            if (_m.Get3DPosition(relativeImagePosition, distance, (ImageProcessing.DistanceType)distanceType, out Point3d rcsPosition2))
+            if (_m.Get3DPosition(relativeImagePosition, distance, (ImageProcessing.DistanceType)distanceType, out Point3d rcsPoint))
             {
-                rcsPosition = MetadataConversions.ToVector3D(rcsPosition2);
+                rcsPosition = MetadataConversions.ToVector3D(rcsPoint);
                 return true;
             }
             // On failure the output is the default vector, not a partial result.
