@@ -13,8 +13,8 @@ namespace SyvaTro.Golf.Events
         {
             // Uses the runtime type, so a subclass is looked up by its own attribute; a null data
             // throws NullReferenceException here.
-            var model = data.GetType();
-            EventAttribute eventAttribute = model.GetCustomAttribute<EventAttribute>();
+            var modelType = data.GetType();
+            EventAttribute eventAttribute = modelType.GetCustomAttribute<EventAttribute>();
             if (eventAttribute == null)
             {
                 throw new ArgumentException("Type not supported");
