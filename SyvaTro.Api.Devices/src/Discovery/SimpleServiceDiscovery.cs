@@ -152,9 +152,9 @@ namespace SyvaTro.Api.Devices.Discovery
                         var bytes = Encoding.UTF8.GetBytes(MSearchMessage);
                         await udp.SendAsync(bytes, bytes.Length, multicastAddress, multicastPort);
                     }
-                    catch (Exception e2)
+                    catch (Exception exception)
                     {
-                        Log.Warn(e2, $"Failed to multicast on interface {((IPEndPoint) udp.Client.LocalEndPoint).Address}.");
+                        Log.Warn(exception, $"Failed to multicast on interface {((IPEndPoint) udp.Client.LocalEndPoint).Address}.");
                     }
                 }
 
@@ -297,10 +297,10 @@ namespace SyvaTro.Api.Devices.Discovery
                 // socket.
                 udpClient.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new[] { Convert.ToByte(false) }, null);
             }
-            catch (Exception istex)
+            catch (Exception exception)
             {
                 // Failure is only logged; discovery goes on without this option.
-                Log.Warn(istex, "ProtectAgainstICMPUnreachable failed");
+                Log.Warn(exception, "ProtectAgainstICMPUnreachable failed");
             }
         }
     }
