@@ -298,9 +298,9 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports {
             var indicatorLeft = backgroundPosition.X + paddingLeft + distanceLabelSeperatorMargin;
             _shotIndicatorCircle.Location = new SKPoint(indicatorLeft, backgroundPosition.Y);
 
-            // 18 is the circle's diameter in device units, so half of it reaches the circle's
-            // right edge before the margin.
-            var separatorLocation = _shotIndicatorCircle.Location.X + 18f * _deviceScale * 0.5f + indicatorDistanceMargin;
+            // The circle's width is its diameter in device units, so half of it reaches the
+            // circle's right edge before the margin.
+            var separatorLocation = _shotIndicatorCircle.Location.X + ShotInfoCircle.Width * _deviceScale * 0.5f + indicatorDistanceMargin;
             var infoPos = _infoLabel.Measure();
             _infoLabel.Location = new SKPoint(separatorLocation, backgroundPosition.Y + infoPos.MidY);
 
@@ -334,7 +334,7 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports {
             var width = _unitLabel.Location.X + infoPos.Width + distanceLabelMargin - backgroundPosition.X;
 
             var centerX = Position.X + width * 0.5f - _subInfo.Measure().Width * 0.5f;
-            _subInfo.Location = new SKPoint(centerX, backgroundPosition.Y + 22f * _deviceScale * 0.5f);
+            _subInfo.Location = new SKPoint(centerX, backgroundPosition.Y + Height * _deviceScale * 0.5f);
             _background.Width = width;
 
             // For left alignment, the background is moved fully to the left of Position plus a
