@@ -79,7 +79,7 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
 
             // Half of the fixed 22 dp height, placed above and below Position.Y. For example, with
             // DeviceScale 2 the frame runs from Y-22 to Y+22.
-            var margin = 22 * _deviceScale * 0.5f;
+            var margin = ShotInfoPanel.Height * _deviceScale * 0.5f;
             return new SKRect(topLeft.X, topLeft.Y - margin, topRight.X, topRight.Y + margin);
         }
     }
