@@ -50,7 +50,7 @@ namespace SyvaTro.AppCore.Golf.CourseReports
         {
             // Step of 22 device-scaled pixels, divided by Scale so it stays the same on screen; at
             // DeviceScale 2 and Scale 0.5 that is 88.
-            var distance = 22f*DeviceScale;
+            var distance = ShotInfoPanel.StackedOffset*DeviceScale;
 
             distance /= Scale;
 
