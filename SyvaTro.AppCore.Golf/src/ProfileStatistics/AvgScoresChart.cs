@@ -229,21 +229,21 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
             // grows with par (2, 3, 4) to match the offset par values.
             if (ValuePar3 != 0f)
             {
-                barHeight = height / 2 * Par.WithOffset(ValuePar3);
+                barHeight = height / Par.Three * Par.WithOffset(ValuePar3);
                 DrawAtPosition(0);
                 DrawValue(ValuePar3, 0);
             }
 
             if (ValuePar4 != 0f)
             {
-                barHeight = height / 3 * Par.WithOffset(ValuePar4);
+                barHeight = height / Par.Four * Par.WithOffset(ValuePar4);
                 DrawAtPosition(1);
                 DrawValue(ValuePar4, 1);
             }
 
             if (ValuePar5 != 0f)
             {
-                barHeight = height / 4 * Par.WithOffset(ValuePar5);
+                barHeight = height / Par.Five * Par.WithOffset(ValuePar5);
                 DrawAtPosition(2);
                 DrawValue(ValuePar5, 2);
             }
