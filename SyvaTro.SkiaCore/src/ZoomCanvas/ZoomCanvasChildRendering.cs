@@ -92,8 +92,8 @@ public class ZoomCanvasChildRendering : IChildRendering
         for (int i = 0; i * _gridSizeForScale < width; i++)
         {
             var offsetByX = i * _gridSizeForScale;
-            var rect1 = new SKRect(rect.Left + offsetByX, rect.Top, rect.Right + offsetByX, rect.Bottom);
-            canvas.DrawRect(rect1, gray);
+            var rectX = new SKRect(rect.Left + offsetByX, rect.Top, rect.Right + offsetByX, rect.Bottom);
+            canvas.DrawRect(rectX, gray);
 
             var greenRectX = new SKRect(greenRect.Left + offsetByX, greenRect.Top, greenRect.Right + offsetByX,
                 greenRect.Bottom);
@@ -112,9 +112,9 @@ public class ZoomCanvasChildRendering : IChildRendering
             canvas.DrawRect(rect2Y, gray);
 
 
-            var greenRectX = new SKRect(greenRect2.Left, greenRect2.Top + offsetByY, greenRect2.Right,
+            var greenRect2Y = new SKRect(greenRect2.Left, greenRect2.Top + offsetByY, greenRect2.Right,
                 greenRect2.Bottom + offsetByY);
-            canvas.DrawRect(greenRectX, orange);
+            canvas.DrawRect(greenRect2Y, orange);
 
             paint.MeasureText((((offsetIndY + i) * _gridSizeUnit)).ToString(),ref textBounds);
             canvas.DrawText((((offsetIndY + i) * _gridSizeUnit)).ToString(), greenRect2.Right + 15, greenRect2.Top + offsetByY, paint);
