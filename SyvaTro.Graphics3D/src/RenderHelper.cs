@@ -26,7 +26,7 @@ namespace SyvaTro.Graphics3D
 			var m = transform ?? Matrix4x4.Identity;
 
 			using (var paintCenter = new SKPaint { Color = centerLineColor ?? SKColor.Parse("#444444"), IsAntialias = true, IsStroke = true, StrokeWidth = thickness })
-			using (var paint2 = new SKPaint { Color = gridColor ?? SKColor.Parse("#888888"), IsAntialias = true, IsStroke = true, StrokeWidth = thickness })
+			using (var paintGrid = new SKPaint { Color = gridColor ?? SKColor.Parse("#888888"), IsAntialias = true, IsStroke = true, StrokeWidth = thickness })
 			{
 				var line = 0f;
 				var pos = -center;
@@ -35,7 +35,7 @@ namespace SyvaTro.Graphics3D
 				// included.
 				for(; line <= divisions; ++line)
 				{
-					var paint = Math.Abs(line - centerLine) < float.Epsilon ? paintCenter : paint2;
+					var paint = Math.Abs(line - centerLine) < float.Epsilon ? paintCenter : paintGrid;
 
 					// Segments are subdivided so that clipping and distortion act on short pieces
 					// rather than whole lines.
