@@ -42,8 +42,7 @@ namespace SyvaTro.Api.Range.Authentication
         {
             if (!string.IsNullOrWhiteSpace(Token))
             {
-                // Unlike the other logins, expiry is honoured, so a token past TokenExpiration
-                // triggers a fresh login.
+                // Expiry is honoured, so a token past TokenExpiration triggers a fresh login.
                 if (DateTimeOffset.UtcNow < TokenExpiration)
                 {
                     return Token;
