@@ -18,8 +18,8 @@ namespace SyvaTro.AppCore.Services
     {
         protected abstract Microsoft.Extensions.Logging.ILogger Logger { get; set; }
 
-        private static readonly Regex Regex1 = new Regex(@"data:(?<mime>[\w/]+);(?<encoding>\w+),(?<data>.*)");
-        private static readonly Regex Regex2 = new Regex(@"data:(?<mime>.+?),(?<data>.+)");
+        private static readonly Regex DataUrlWithEncodingRegex = new Regex(@"data:(?<mime>[\w/]+);(?<encoding>\w+),(?<data>.*)");
+        private static readonly Regex DataUrlFallbackRegex = new Regex(@"data:(?<mime>.+?),(?<data>.+)");
 
         /// <summary>
         /// Gets image data. Expects a URL
@@ -92,7 +92,7 @@ namespace SyvaTro.AppCore.Services
             // "data:image/png;base64,iVBOR..." matches here with mime "image/png" and encoding
             // "base64"; "data:image/svg+xml,<svg..." fails because \w does not match '+', so the
             // fallback pattern takes it.
-            var match = Regex1.Match(identifier);
+            var match = DataUrlWithEncodingRegex.Match(identifier);
             bool isValid = default(bool);
             if (match.Success)
             {
@@ -103,7 +103,7 @@ namespace SyvaTro.AppCore.Services
             }
             else
             {
-                match = Regex2.Match(identifier);
+                match = DataUrlFallbackRegex.Match(identifier);
                 if (match.Success)
                 {
                     mime = match.Groups["mime"].Value;
