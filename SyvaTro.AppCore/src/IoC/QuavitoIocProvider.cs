@@ -63,36 +63,36 @@ namespace SyvaTro.AppCore.IoC
         /// </summary>
         protected virtual Delegate MakeDelegate<TType, TDelegateType>()
         {
-            Type type_ = typeof(TType);
-            Type delegateType_ = typeof(TDelegateType);
+            Type type = typeof(TType);
+            Type delegateType = typeof(TDelegateType);
 
             // Invoke's parameters and return type give the lambda its shape.
-            var delegateInfo_ = delegateType_.GetTypeInfo().GetDeclaredMethod("Invoke");
-            var delegateParams_ = delegateInfo_.GetParameters()
+            var delegateInfo = delegateType.GetTypeInfo().GetDeclaredMethod("Invoke");
+            var delegateParams = delegateInfo.GetParameters()
                 .Select(pi => Expression.Parameter(pi.ParameterType, pi.Name))
                 .ToList();
 
-            Expression body_ = null;
+            Expression body = null;
 
-            if (body_ == default)
+            if (body == default)
             {
                 Expression[] constructFromCallbackParams = new Expression[]
                 {
-                    Expression.Constant(type_),
-                    Expression.Constant(delegateType_),
-                    Expression.Constant(delegateParams_),
-                    Expression.NewArrayInit(typeof(object), delegateParams_.Select(p => Expression.TypeAs(p, typeof(object))))
+                    Expression.Constant(type),
+                    Expression.Constant(delegateType),
+                    Expression.Constant(delegateParams),
+                    Expression.NewArrayInit(typeof(object), delegateParams.Select(p => Expression.TypeAs(p, typeof(object))))
                 };
 
-                var callbackMethodInfo_ = GetType().GetMethod(nameof(ConstructFromDelegateCallback), BindingFlags.Instance | BindingFlags.NonPublic);
-                var constructFromCallbackCall_ = Expression.Call(Expression.Constant(this), callbackMethodInfo_, constructFromCallbackParams);
+                var callbackMethodInfo = GetType().GetMethod(nameof(ConstructFromDelegateCallback), BindingFlags.Instance | BindingFlags.NonPublic);
+                var constructFromCallbackCall = Expression.Call(Expression.Constant(this), callbackMethodInfo, constructFromCallbackParams);
                 // The callback returns object, so it is cast to the delegate's return type. A
                 // result of the wrong type throws InvalidCastException when the delegate is
                 // called.
-                body_ = Expression.Convert(constructFromCallbackCall_, delegateInfo_.ReturnType);
+                body = Expression.Convert(constructFromCallbackCall, delegateInfo.ReturnType);
             }
 
-            return Expression.Lambda(delegateType_, body_, delegateParams_).Compile();
+            return Expression.Lambda(delegateType, body, delegateParams).Compile();
         }
 
         /// <summary>
