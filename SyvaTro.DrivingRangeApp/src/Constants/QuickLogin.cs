@@ -18,9 +18,9 @@ namespace SyvaTro.DrivingRangeApp.Constants
         /// Gives the first six-digit pin found after "pin/", e.g. "x/pin/123456" gives "123456";
         /// gives an empty string when none is found.
         /// </summary>
-        public static string GetPin(string whatever)
+        public static string GetPin(string payload)
         {
-            MatchCollection matches = _pinUrlRegex.Matches(whatever);
+            MatchCollection matches = _pinUrlRegex.Matches(payload);
             if (matches.Count == 0)
                 return string.Empty;
 
