@@ -49,23 +49,23 @@ namespace SyvaTro.DrivingRangeApp.Constants
             switch (typeId)
             {
                 case Practice:
-                    return Practice + 1;
+                    return Practice + ActivityTypeIdRevision.Practice;
                 case FindMyDistance:
-                    return FindMyDistance + 1;
+                    return FindMyDistance + ActivityTypeIdRevision.FindMyDistance;
                 case BullsEye:
-                    return BullsEye + 1;
+                    return BullsEye + ActivityTypeIdRevision.BullsEye;
                 case HitIt:
-                    return HitIt + 1;
+                    return HitIt + ActivityTypeIdRevision.HitIt;
                 case CaptureTheFlag:
-                    return CaptureTheFlag + 1;
+                    return CaptureTheFlag + ActivityTypeIdRevision.CaptureTheFlag;
                 case VirtualGolfPlay:
-                    return VirtualGolfPlay + 1;
+                    return VirtualGolfPlay + ActivityTypeIdRevision.VirtualGolfPlay;
                 case VirtualGolfCasual:
-                    return VirtualGolfCasual + 1;
+                    return VirtualGolfCasual + ActivityTypeIdRevision.VirtualGolfCasual;
                 case VirtualGolfPractice:
-                    return VirtualGolfPractice + 1;
+                    return VirtualGolfPractice + ActivityTypeIdRevision.VirtualGolfPractice;
                 case VirtualGolfClosestToPin:
-                    return VirtualGolfClosestToPin + 1;
+                    return VirtualGolfClosestToPin + ActivityTypeIdRevision.VirtualGolfClosestToPin;
                 case ShotAnalysis:
                     return ShotAnalysis;
                 default:
@@ -82,23 +82,23 @@ namespace SyvaTro.DrivingRangeApp.Constants
             switch (activityType)
             {
                 case ActivityType.Practice:
-                    return Practice + 1;
+                    return Practice + ActivityTypeIdRevision.Practice;
                 case ActivityType.FindMyDistance:
-                    return FindMyDistance + 1;
+                    return FindMyDistance + ActivityTypeIdRevision.FindMyDistance;
                 case ActivityType.BullsEye:
-                    return BullsEye + 1;
+                    return BullsEye + ActivityTypeIdRevision.BullsEye;
                 case ActivityType.HitIt:
-                    return HitIt + 1;
+                    return HitIt + ActivityTypeIdRevision.HitIt;
                 case ActivityType.CaptureTheFlag:
-                    return CaptureTheFlag + 1;
+                    return CaptureTheFlag + ActivityTypeIdRevision.CaptureTheFlag;
                 case ActivityType.VirtualGolfPlayCourses:
-                    return VirtualGolfPlay + 1;
+                    return VirtualGolfPlay + ActivityTypeIdRevision.VirtualGolfPlay;
                 case ActivityType.VirtualGolfPractice:
-                    return VirtualGolfPractice + 1;
+                    return VirtualGolfPractice + ActivityTypeIdRevision.VirtualGolfPractice;
                 case ActivityType.VirtualGolfClosestToPin:
-                    return VirtualGolfClosestToPin + 1;
+                    return VirtualGolfClosestToPin + ActivityTypeIdRevision.VirtualGolfClosestToPin;
                 case ActivityType.VirtualGolfCasual:
-                    return VirtualGolfCasual + 1;
+                    return VirtualGolfCasual + ActivityTypeIdRevision.VirtualGolfCasual;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(activityType));
             }
@@ -112,15 +112,15 @@ namespace SyvaTro.DrivingRangeApp.Constants
             switch (activityKind)
             {
                 case Api.Range.Gql.ActivityKind.RANGE_PRACTICE:
-                    return Practice + 1;
+                    return Practice + ActivityTypeIdRevision.Practice;
                 case Api.Range.Gql.ActivityKind.RANGE_FIND_MY_DISTANCE:
-                    return FindMyDistance + 1;
+                    return FindMyDistance + ActivityTypeIdRevision.FindMyDistance;
                 case Api.Range.Gql.ActivityKind.RANGE_BULLS_EYE:
-                    return BullsEye + 1;
+                    return BullsEye + ActivityTypeIdRevision.BullsEye;
                 case Api.Range.Gql.ActivityKind.RANGE_HIT_IT:
-                    return HitIt + 1;
+                    return HitIt + ActivityTypeIdRevision.HitIt;
                 case Api.Range.Gql.ActivityKind.RANGE_CAPTURE_THE_FLAG:
-                    return CaptureTheFlag + 1;
+                    return CaptureTheFlag + ActivityTypeIdRevision.CaptureTheFlag;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(activityKind), activityKind, null);
             }
