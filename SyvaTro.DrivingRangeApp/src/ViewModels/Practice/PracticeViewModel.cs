@@ -2044,13 +2044,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
         /// </summary>
         private StrokeWrapper GetLatestStroke()
         {
-            var allCLubsSection = _strokesAll;
-            if (allCLubsSection == null)
+            if (_strokesAll == null)
             {
                return null;
             }
 
-            return allCLubsSection.FirstOrDefault()?.ReferenceItem;
+            return _strokesAll.FirstOrDefault()?.ReferenceItem;
         }
 
         private void OnAveragesReloaded()
