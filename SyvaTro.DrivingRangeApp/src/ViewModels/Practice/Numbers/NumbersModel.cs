@@ -168,9 +168,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Numbers
         /// </summary>
         public void UpdateParameter(StrokeWrapper stroke, IMeasurementValueService measurementValueService)
         {
-            Tiles?.ForEach(ts =>
+            Tiles?.ForEach(tile =>
             {
-                ts.ResetValues();
+                tile.ResetValues();
 
                 var hasMeasurement = (stroke?.Measurement != null);
                 var hasProBallMeasurement = (stroke?.ProBallMeasurement != null);
@@ -180,9 +180,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Numbers
                     var measuredValue = measurementValueService.ValueFromMeasurement(
                         stroke.Measurement,
                         stroke,
-                        ts.FormatInfo,
+                        tile.FormatInfo,
                         CultureInfo.CurrentCulture);
-                    ts.MeasuredValue = measuredValue;
+                    tile.MeasuredValue = measuredValue;
                 }
 
                 if (hasProBallMeasurement)
@@ -190,24 +190,24 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Numbers
                     var normalizedValue = measurementValueService.ValueFromMeasurement(
                         stroke.ProBallMeasurement,
                         stroke,
-                        ts.FormatInfo,
+                        tile.FormatInfo,
                         CultureInfo.CurrentCulture);
-                    ts.NormalizedValue = normalizedValue;
+                    tile.NormalizedValue = normalizedValue;
                 }
 
                 // Shows the value of the current mode only if that measurement exists; otherwise
                 // "-", even when the other mode has a value.
                 if (!IsNormalized & hasMeasurement)
                 {
-                    ts.ShownValue = ts.MeasuredValue;
+                    tile.ShownValue = tile.MeasuredValue;
                 }
                 else if (IsNormalized & hasProBallMeasurement)
                 {
-                    ts.ShownValue = ts.NormalizedValue;
+                    tile.ShownValue = tile.NormalizedValue;
                 }
                 else
                 {
-                    ts.ShownValue = "-";
+                    tile.ShownValue = "-";
                 }
             });
             RaisePropertyChanged(() => Tiles);
@@ -234,9 +234,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Numbers
 
         private void UpdateTileNormalization()
         {
-            Tiles?.ForEach(ts =>
+            Tiles?.ForEach(tile =>
             {
-                ts.Normalized = IsNormalized;
+                tile.Normalized = IsNormalized;
             });
         }
 
