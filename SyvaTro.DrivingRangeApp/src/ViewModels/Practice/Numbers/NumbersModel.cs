@@ -271,18 +271,18 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Numbers
         }
 
         /// <summary>
-        /// Only rows 0 and 1 are accepted: the chosen row is selected and all other tiles reset,
-        /// then the other row of the pair is disabled.
+        /// Only columns 0 and 1 are accepted: the chosen column is selected and all other tiles
+        /// reset, then the other column of the pair is disabled.
         /// </summary>
-        public void UpdateSelectableParametersState(int row)
+        public void UpdateSelectableParametersState(int columnIndex)
         {
-            if (row < 0 || row > 1)
+            if (columnIndex < 0 || columnIndex > 1)
             {
                 return;
             }
 
-            SetState(row, ParameterTileState.Selected, true);
-            SetState(1 - row, ParameterTileState.Disabled);
+            SetState(columnIndex, ParameterTileState.Selected, true);
+            SetState(1 - columnIndex, ParameterTileState.Disabled);
         }
 
         /// <summary>
