@@ -971,20 +971,20 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
 
             // Only strokes whose club id is among the selected clubs are recorded; others are
             // dropped.
-            var clubBag = _clubModels.FirstOrDefault(cm => cm?.BagClub.Id == strokeWrapper.Club?.Id)?.BagClub;
-            if (clubBag == null)
+            var bagClub = _clubModels.FirstOrDefault(cm => cm?.BagClub.Id == strokeWrapper.Club?.Id)?.BagClub;
+            if (bagClub == null)
             {
                 return;
             }
 
-            var clubId = clubBag.Id;
+            var clubId = bagClub.Id;
 
             Measure<Length, Meters>? strokeDistance;
 
 
             // The carry-or-total choice here uses fixed flags, not the user's settings, so the
             // stored distance can differ from the type shown on screen.
-            if (ClubExtensions.DetermineDistanceType(clubBag.Type, false, true) == "CarryActual")
+            if (ClubExtensions.DetermineDistanceType(bagClub.Type, false, true) == "CarryActual")
             {
                 strokeDistance = strokeWrapper.ProBallMeasurement?.CarryActual;
             }
@@ -1020,13 +1020,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
 
         private void RemoveStrokeDistance(StrokeWrapper strokeWrapper)
         {
-            var clubBag = _clubModels.FirstOrDefault(cm => cm?.BagClub.Id == strokeWrapper?.Club?.Id)?.BagClub;
-            if (clubBag == null || !_shotsDistancesPerClub.TryGetValue(clubBag.Id, out var distances))
+            var bagClub = _clubModels.FirstOrDefault(cm => cm?.BagClub.Id == strokeWrapper?.Club?.Id)?.BagClub;
+            if (bagClub == null || !_shotsDistancesPerClub.TryGetValue(bagClub.Id, out var distances))
             {
                 return;
             }
 
-            Measure<Length, Meters>? measure = ClubExtensions.DetermineDistanceType(clubBag.Type, false, true) == "CarryActual"
+            Measure<Length, Meters>? measure = ClubExtensions.DetermineDistanceType(bagClub.Type, false, true) == "CarryActual"
                 ? strokeWrapper.ProBallMeasurement?.CarryActual
                 : strokeWrapper.ProBallMeasurement?.Total;
             if (measure is null)
