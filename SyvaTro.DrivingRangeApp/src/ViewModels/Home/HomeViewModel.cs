@@ -177,12 +177,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
             RestartQuickLoginCommand = _commandDebouncer.CreateAsyncCommand(DoRestartQuickLoginCommand, () => IsConnected, true);
             SignOutCommand = new MvxCommand(() =>
             {
-                // The confirmation runs on a background task so the command returns at once. A
-                // result of 0 is the Confirm button.
+                // The confirmation runs on a background task so the command returns at once.
                 Task.Run(async () =>
                 {
                     if (await _userInteraction.ConfirmAsync(string.Empty, Strings.EndSessionPromptMessage,
-                        Strings.Confirm, Strings.Cancel) == 0)
+                        Strings.Confirm, Strings.Cancel) == UserInteractionResultType.Confirm)
                     {
                         await EndThisActivity(true);
                     }
