@@ -533,17 +533,17 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
                 // Uses the last template as the closest-to-pin tile on tablets, while the
                 // phone/kiosk list uses the first template. Both rely on the order of
                 // GameTemplates.
-                var onCourseGeneralTemplate = _gameService.GameTemplates.Last();
+                var closestToPinTemplate = _gameService.GameTemplates.Last();
 
                 gameItems.Add(new HomeCard.ItemViewModel
                 {
                     ItemType = ItemType.Game,
                     Size = ItemSize.Landscape,
-                    BackgroundImagePath = onCourseGeneralTemplate.GameImageResourceName + "_tablet",
+                    BackgroundImagePath = closestToPinTemplate.GameImageResourceName + "_tablet",
                     ClickCommand = StartCTPCommand,
-                    CommandParameter = onCourseGeneralTemplate,
+                    CommandParameter = closestToPinTemplate,
                     TestIdentifier = "HomeView_Game_" +
-                                     ActivityTypeId.TypeFromTemplate(onCourseGeneralTemplate),
+                                     ActivityTypeId.TypeFromTemplate(closestToPinTemplate),
                 });
             }
 
@@ -1626,10 +1626,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
 
             // FirstOrDefault can yield null when no CTP template exists; that null is passed on to
             // StartActivity.
-            var onCourseGeneralTemplate = _gameService.GameTemplates.FirstOrDefault(t =>
+            var closestToPinTemplate = _gameService.GameTemplates.FirstOrDefault(t =>
                 t.GameType == ActivityTypeId.TypeIdWithRevision("urn:syvatro:vg:ctp:"));
 
-            return _navigationFlowService.StartActivity(onCourseGeneralTemplate);
+            return _navigationFlowService.StartActivity(closestToPinTemplate);
         }
 
         private Task DoStartOnCoursePracticeCommand()
