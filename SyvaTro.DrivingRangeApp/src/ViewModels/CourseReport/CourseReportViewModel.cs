@@ -432,9 +432,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
         /// palette colour not yet handed out. First() throws once the palette runs out, so the
         /// palette size caps the number of players.
         /// </summary>
-        private Color GetColorForPlayer(int indexPathRow)
+        private Color GetColorForPlayer(int playerIndex)
         {
-            if (indexPathRow == 0)
+            if (playerIndex == 0)
             {
                 _usedColors.Add(_firstPlayerColor);
                 return _firstPlayerColor;
