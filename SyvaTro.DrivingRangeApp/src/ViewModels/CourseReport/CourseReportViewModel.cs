@@ -440,7 +440,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
                 return _firstPlayerColor;
             }
 
-            var newColor = _playerColors.Where(p => _usedColors.All(p2 => p2 != p)).First();
+            var newColor = _playerColors.Where(color => _usedColors.All(usedColor => usedColor != color)).First();
             _usedColors.Add(newColor);
             return newColor;
         }
