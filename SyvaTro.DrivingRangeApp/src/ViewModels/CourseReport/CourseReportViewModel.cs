@@ -122,7 +122,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
             var activity = parameter.Activity;
 
             // Row index into the scorecard and colour list. The main player is always row 0.
-            var otherPlayersIndex = 0;
+            var playerIndex = 0;
 
             CourseName = activity.scorecard.course.displayName.ToUpperInvariant();
             _coursePar = activity.scorecard.holes.Sum(h => h.par.GetValueOrDefault());
@@ -210,7 +210,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
             // player is both first and last.
             if (isMulitplayer)
             {
-                AddPlayer(otherPlayersIndex, activity.scorecard.player.name, false);
+                AddPlayer(playerIndex, activity.scorecard.player.name, false);
             }
             else
             {
@@ -219,31 +219,31 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.CourseReport
 
             AddHeaders(activity.scorecard.holes, ScoreCardViewModel);
 
-            AddPlayerScores(otherPlayersIndex, activity.scorecard.holes, ScoreCardViewModel, !isMulitplayer);
+            AddPlayerScores(playerIndex, activity.scorecard.holes, ScoreCardViewModel, !isMulitplayer);
 
             AddPlayerTotalScore(activity.scorecard.holes, isStableford);
 
             //Add each other player if multiplayer
             if (isMulitplayer)
             {
-                otherPlayersIndex++;
+                playerIndex++;
 
                 foreach (var otherPlayer in activity.scorecard.otherPlayersScorecards)
                 {
-                    // otherPlayersIndex starts at 1 for the first other player. It therefore
+                    // playerIndex starts at 1 for the first other player. It therefore
                     // equals the count only on the final entry, and that entry draws the closing
                     // border.
-                    var isLastPlayer = otherPlayersIndex == activity.scorecard.otherPlayersScorecards.Count;
+                    var isLastPlayer = playerIndex == activity.scorecard.otherPlayersScorecards.Count;
 
-                    AddPlayer(otherPlayersIndex, otherPlayer.player.name, isLastPlayer);
-                    AddPlayerScores(otherPlayersIndex, otherPlayer.holes, ScoreCardViewModel, isLastPlayer);
+                    AddPlayer(playerIndex, otherPlayer.player.name, isLastPlayer);
+                    AddPlayerScores(playerIndex, otherPlayer.holes, ScoreCardViewModel, isLastPlayer);
                     AddPlayerTotalScore(otherPlayer.holes, isStableford);
 
-                    otherPlayersIndex++;
+                    playerIndex++;
                 }
             }
 
-            _logger.LogInformation("Player count {PlayerCount}", otherPlayersIndex + 1);
+            _logger.LogInformation("Player count {PlayerCount}", playerIndex + 1);
 
             ScorecardColumnsCount = ScoreCardViewModel.Headers.Count;
             // Set before UpdateScoreCard so the header, scores and hole texts all start on the
