@@ -749,9 +749,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             {
                 stringBuilder.AppendLine($"\nOnPlayerScoreUpdated incoming at {DateTime.Now}");
                 stringBuilder.AppendLine($"\tUpdating GameModels");
-                foreach (var w in GameModels)
+                foreach (var model in GameModels)
                 {
-                    w.PlayerScoreUpdated(args);
+                    model.PlayerScoreUpdated(args);
                 }
 
                 if (!replay)
