@@ -1082,11 +1082,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 var localStartTime = stroke.SiteMeasurement.Time;
                 // A stroke counts only if it is later than the bay start time, the game has
                 // started and it is not finished.
-                var start = CurrentGame.BayStartTime.CompareTo(localStartTime);
+                var bayStartComparison = CurrentGame.BayStartTime.CompareTo(localStartTime);
  
                 stringBuilder.AppendLine($"\tStroke StartTime: {localStartTime}");
                 //Validate that the game is going on! 
-                if (CurrentGame.IsStarted && CurrentGame.GameFinished == false && start < 0)
+                if (CurrentGame.IsStarted && CurrentGame.GameFinished == false && bayStartComparison < 0)
                 {
                     stringBuilder.AppendLine("\tUpdating GameModel measurements");
                     //Update the models that is rendering the game
@@ -1123,11 +1123,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 }
 
                 var localStartTime = stroke.SiteMeasurement.Time;
-                var start = CurrentGame.BayStartTime.CompareTo(localStartTime);
+                var bayStartComparison = CurrentGame.BayStartTime.CompareTo(localStartTime);
 
                 stringBuilder.AppendLine($"\tStroke StartTime: {localStartTime}");
                 //Validate that the game is going on! 
-                if (CurrentGame.IsStarted && CurrentGame.GameFinished == false && start < 0)
+                if (CurrentGame.IsStarted && CurrentGame.GameFinished == false && bayStartComparison < 0)
                 {
                     stringBuilder.AppendLine("\tAdding TrajectoryTimelineEvent to MainLane");
                     // The trajectory event has the stroke's id. Score updates look it up by that
@@ -1698,8 +1698,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             var localStartTimeToDate = TMDateTime.AdjustedTime(localStartTime.ToUniversalTime());
 
             // We have chosen to NEVER include shots prior to this date
-            var start = CurrentGame.BayStartTime.CompareTo(localStartTimeToDate);
-            if (CurrentGame.IsStarted && CurrentGame.GameFinished == false && start < 0)
+            var bayStartComparison = CurrentGame.BayStartTime.CompareTo(localStartTimeToDate);
+            if (CurrentGame.IsStarted && CurrentGame.GameFinished == false && bayStartComparison < 0)
             {
                 foreach (var m in GameModels)
                 {
