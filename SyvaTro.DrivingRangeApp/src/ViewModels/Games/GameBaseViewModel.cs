@@ -1488,19 +1488,19 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                     Title = "Restart Game",
                     Action = async v =>
                     {
-                        var game = Mvx.IoCProvider.Resolve<IGameService>();
-                        if (game.CurrentGame == null)
+                        var gameService = Mvx.IoCProvider.Resolve<IGameService>();
+                        if (gameService.CurrentGame == null)
                         {
                             return;
                         }
 
                         // Restarting recreates the same game with a 10 s cancellation limit, then
                         // opens a new screen for its template.
-                        await game.CreateGame(game.CurrentGame, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token);
-                        await game.StartGame();
+                        await gameService.CreateGame(gameService.CurrentGame, new CancellationTokenSource(TimeSpan.FromSeconds(10)).Token);
+                        await gameService.StartGame();
 
                         RemoveViewFromNavigatonStackAfterHide = true;
-                        await NavigationService.Navigate(game.CurrentGame.Template.ViewModelType, new ActivityOnboardingParameters());
+                        await NavigationService.Navigate(gameService.CurrentGame.Template.ViewModelType, new ActivityOnboardingParameters());
                     }                        
                     
                 });
@@ -1510,17 +1510,17 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                     Title = "Results",
                     Action = v =>
                     {
-                        var game = Mvx.IoCProvider.Resolve<IGameService>();
-                        if (game.CurrentGame == null)
+                        var gameService = Mvx.IoCProvider.Resolve<IGameService>();
+                        if (gameService.CurrentGame == null)
                         {
                             return;
                         }
 
-                        game.CurrentGame.GameFinished = true;
+                        gameService.CurrentGame.GameFinished = true;
                         RemoveViewFromNavigatonStackAfterHide = true;
                         EventService.GetEvent<GameOverEvent>().Publish(new GameOverEventArgs
                         {
-                            Game = game.CurrentGame,
+                            Game = gameService.CurrentGame,
                             DefaultDelay = TimeSpan.FromMilliseconds(0),
                         });
                     },
