@@ -925,13 +925,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             log.AppendLine($"\t\t\tSetting Target info. NearestTarget {scEvent.NearestTarget}, NearestTargetPoints: {scEvent.NearestTargetPoints}, NearestTargetPoint: {scEvent.NearestTargetPoint}");
         }
 
-        private List<GameLeaderBoardItem> CreateLeaderBoard(Game game, IEnumerable<GamePlayer> newLeaderboard)
+        private List<GameLeaderBoardItem> CreateLeaderBoard(Game game, IEnumerable<GamePlayer> players)
         {
-            var leaderboardItems = newLeaderboard.Select(player =>
+            var leaderboardItems = players.Select(player =>
             {
                 var scoreItems = GetFormattedScoreItems(player.ScoreItems);
                 
-                var leaderboard = new GameLeaderBoardItem
+                var leaderboardItem = new GameLeaderBoardItem
                 {
                     PlayerId = player.PlayerId,
                     Color = player.Color,
@@ -952,7 +952,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                     ScoreItems = scoreItems,
                 };
 
-                return leaderboard;
+                return leaderboardItem;
             }).ToList();
 
             // Competition ranking with ties marked by T, highest PrimaryScore first. Scores 30,
