@@ -363,10 +363,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 
             AttachUIEvents();
             
-            foreach(var template in _gameService.CurrentGame.Template.GameRenderings)
+            foreach(var rendering in _gameService.CurrentGame.Template.GameRenderings)
             {
                 var model = GameModelHelper
-                    .GetCourseModelForType(template.Type,
+                    .GetCourseModelForType(rendering.Type,
                     _courseService,
                     _trajectoryService,
                     MeasurementValueService,
@@ -379,7 +379,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 }
 
                 // These are written on every pass of the loop. The values don't depend on the
-                // template, so only the last write counts.
+                // rendering, so only the last write counts.
                 TotalRounds = CurrentGame.NumberOfRounds;
                 CurrentRound = CurrentGame.CurrentRound;
             }
