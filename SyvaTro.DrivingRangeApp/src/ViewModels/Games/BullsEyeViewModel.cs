@@ -54,19 +54,19 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 
             // The game template resolves which target this score belongs to, along with the ball
             // coordinates.
-            var targetSettings = CurrentGame.Template.GetTargetInfo(args);
+            var targetInfo = CurrentGame.Template.GetTargetInfo(args);
 
-            if (targetSettings == null)
+            if (targetInfo == null)
             {
                 return null;
             }
 
             // The site target is matched by Id. If no site target has that Id, this yields null,
             // and the entry is left without a zone.
-            var targetInfo = SiteService.Targets.FirstOrDefault(target =>
-                target.Id == targetSettings.Id);
+            var siteTarget = SiteService.Targets.FirstOrDefault(target =>
+                target.Id == targetInfo.Id);
 
-            if (targetInfo == null)
+            if (siteTarget == null)
             {
                 return null;
             }
@@ -75,9 +75,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             // the scores so far; it is 0 when the list is empty.
             return new BallTargetZone()
             {
-                RelativeBallPositionX = (float)(targetSettings.BallX - targetInfo.SiteLocation.X),
-                RelativeBallPositionY = (float)(targetSettings.BallZ - targetInfo.SiteLocation.Z),
-                MaxTargetRadius = CurrentGame.Template.GetTargetRadii(targetInfo, _sessionService.Bay,
+                RelativeBallPositionX = (float)(targetInfo.BallX - siteTarget.SiteLocation.X),
+                RelativeBallPositionY = (float)(targetInfo.BallZ - siteTarget.SiteLocation.Z),
+                MaxTargetRadius = CurrentGame.Template.GetTargetRadii(siteTarget, _sessionService.Bay,
                         _gameService.PlayerScoreUpdatedEvents)
                     .FirstOrDefault()
             };
