@@ -86,16 +86,16 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 return;
             }
             
-            var distanceMetersAsInt = MeasurementValueService.FormatToDistanceInt(args.Distance);
+            var convertedDistance = MeasurementValueService.FormatToDistanceInt(args.Distance);
             
             // Zero or negative distances are skipped, so a trajectory event never has its distance
             // lowered to zero by an empty reading.
-            if (distanceMetersAsInt <= 0)
+            if (convertedDistance <= 0)
             {
                 return;
             }
             
-            UpdateTrajectoryTimelineEvent(args.Id, distanceMetersAsInt);
+            UpdateTrajectoryTimelineEvent(args.Id, convertedDistance);
         }
         
         protected override void OnPlayerScoreUpdated(PlayerScoreUpdatedEventArgs args, bool replay)
@@ -106,8 +106,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             
             // Rounds half away from zero before formatting, e.g. 149.5 gives 150 and 149.4 gives
             // 149.
-            var formatted = (int)Math.Round(args.ScoreUpdatedEventArgs.Distance, MidpointRounding.AwayFromZero);
-            var distanceCounterUpdateTimelineEvent = new DistanceCounterUpdateTimelineEvent(CurrentGame.Template.GetFormattedScore(CurrentGame, formatted));
+            var roundedDistance = (int)Math.Round(args.ScoreUpdatedEventArgs.Distance, MidpointRounding.AwayFromZero);
+            var distanceCounterUpdateTimelineEvent = new DistanceCounterUpdateTimelineEvent(CurrentGame.Template.GetFormattedScore(CurrentGame, roundedDistance));
 
             try
             {
