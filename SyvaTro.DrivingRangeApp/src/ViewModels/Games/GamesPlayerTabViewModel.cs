@@ -288,7 +288,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 
             // This is the first palette colour not yet used, in palette order. If nothing is free,
             // FirstOrDefault gives default(Color).
-            var nextColor = _playerColors.ToList().Where(p => !_usedColors.Any(p2 => p2 == p)).FirstOrDefault();
+            var nextColor = _playerColors.ToList().Where(color => !_usedColors.Any(usedColor => usedColor == color)).FirstOrDefault();
 
             // The colour is reserved before the service call. The player itself arrives later
             // through PlayerListUpdatedEvent, not through this method.
