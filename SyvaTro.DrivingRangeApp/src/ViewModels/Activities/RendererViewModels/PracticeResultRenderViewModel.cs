@@ -174,10 +174,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
             var ballTrajectories = new Dictionary<Guid, BallTrajectory[]>();
             foreach (var item in orderedStrokes)
             {
-                var itemStrokeProperties = GetMeasurementForStroke(item, groupId, isNormalized);
-                if (itemStrokeProperties is null)
+                var measurement = GetMeasurementForStroke(item, groupId, isNormalized);
+                if (measurement is null)
                     continue;
-                ballTrajectories.Add(item.Id, itemStrokeProperties.BallTrajectory);
+                ballTrajectories.Add(item.Id, measurement.BallTrajectory);
             }
             return ballTrajectories;
         }
@@ -188,20 +188,20 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
         /// </summary>
         protected IMeasurement GetMeasurementForStroke(StrokeWrapper stroke, Guid groupId, bool isNormalized)
         {
-            IMeasurement itemStrokeProperties;
+            IMeasurement measurement;
 
             if (isNormalized)
             {
-                itemStrokeProperties = groupId == Guid.Empty
+                measurement = groupId == Guid.Empty
                     ? stroke.SiteMeasurement
                     : stroke.ProBallMeasurement;
             }
             else
             {
-                itemStrokeProperties = stroke.SiteMeasurement;
+                measurement = stroke.SiteMeasurement;
             }
 
-            return itemStrokeProperties;
+            return measurement;
         }
 
         public void ClearAll()
