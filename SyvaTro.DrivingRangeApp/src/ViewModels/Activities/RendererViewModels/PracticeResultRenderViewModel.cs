@@ -98,14 +98,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
 
             if (helpers.Length == 1)
             {
-                var lastSelectedId = helpers.First().GroupId;
-                if (SelectedGroup == lastSelectedId)
+                var pressedGroupId = helpers.First().GroupId;
+                if (SelectedGroup == pressedGroupId)
                 {
                     SetSelectedGroup(Guid.Empty);
                 }
                 else
                 {
-                    SetSelectedGroup(lastSelectedId);
+                    SetSelectedGroup(pressedGroupId);
                 }
 
                 return;
