@@ -379,9 +379,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
 				return returnTitle;
 			}
 
-			var shortTitle4K = returnTitle;
+			var originalTitle = returnTitle;
 			returnTitle = $"{shortTitle4KMatch.Groups[1]}{shortTitle4KMatch.Groups[2]}";
-			_logger.LogTrace($"Target {shortTitle4K} shortened to {returnTitle}");
+			_logger.LogTrace($"Target {originalTitle} shortened to {returnTitle}");
 
 			return returnTitle;
 		}
