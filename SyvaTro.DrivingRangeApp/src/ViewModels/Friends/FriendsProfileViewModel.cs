@@ -222,8 +222,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
             GetPositiveButtonText(friend.FriendStatus),
             GetNegativeButtonText(friend.FriendStatus), Strings.Friends_TermsConsent);
     
-        private string GetDescription(FriendsStatus friendFriendStatus, string name) =>
-            friendFriendStatus switch
+        private string GetDescription(FriendsStatus friendStatus, string name) =>
+            friendStatus switch
             {
                 FriendsStatus.Friend => Strings.Friends_Profile_Description.TranslateFormat("name", name),
                 FriendsStatus.Pending => Strings.Friends_RequestSent,
@@ -233,8 +233,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
         /// <summary>
         /// Only Rejected shows Accept. Every other status, including Friend and Pending, shows Add.
         /// </summary>
-        private string GetPositiveButtonText(FriendsStatus friendFriendStatus) =>
-            friendFriendStatus == FriendsStatus.Rejected 
+        private string GetPositiveButtonText(FriendsStatus friendStatus) =>
+            friendStatus == FriendsStatus.Rejected 
                 ? Strings.Friends_Accept 
                 : Strings.Friends_Add;
         
@@ -242,8 +242,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Friends
         /// A null label means no negative action for Friend and any other status that is neither
         /// Pending nor Rejected.
         /// </summary>
-        private string GetNegativeButtonText(FriendsStatus friendFriendStatus) =>
-            friendFriendStatus switch
+        private string GetNegativeButtonText(FriendsStatus friendStatus) =>
+            friendStatus switch
             {
                 FriendsStatus.Pending => Strings.Friends_Cancel,
                 FriendsStatus.Rejected => Strings.Friends_Decline,
