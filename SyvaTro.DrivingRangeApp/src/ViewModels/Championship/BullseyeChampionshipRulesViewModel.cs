@@ -34,7 +34,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Championship
             IMvxNavigationService navigationService,
             INavigationFlowService navigationFlowService,
             IsKioskUseCase isKioskUseCase,
-            IsTabletIosUseCase isTabletIosUse
+            IsTabletIosUseCase isTabletIosUseCase
             ) : base(eventService, navigationService, navigationFlowService)
         {
             _gameService = gameService;
@@ -42,7 +42,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Championship
 
             // Kiosk and iOS tablet builds both get the kiosk wording; every other device gets the
             // standard description.
-            RulesDescriptionText = isTabletIosUse.Run() || isKioskUseCase.Run()
+            RulesDescriptionText = isTabletIosUseCase.Run() || isKioskUseCase.Run()
                 ? Strings.BullseyeChampionship_RulesViewModel_Description_Kiosk
                 : Strings.BullseyeChampionship_RulesViewModel_Description;
 
