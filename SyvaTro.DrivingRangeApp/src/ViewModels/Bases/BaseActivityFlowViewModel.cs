@@ -163,7 +163,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
 
             // Tells the pop whether a sign-in button started this close, for the three screens
             // that track it.
-            var isFromSignin = this is PracticeViewModel signin && signin.IsSignInClicked
+            var isFromSignin = this is PracticeViewModel practiceViewModel && practiceViewModel.IsSignInClicked
                                 || this is TempUserWarningViewModel tempUserWarningViewModel && tempUserWarningViewModel.IsSignInClicked
                                 || this is FindMyDistanceViewModel findMyDistanceViewModel && findMyDistanceViewModel.IsSignInClicked;
 
