@@ -54,13 +54,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
             var verticalFieldOfView = view.Camera.FieldOfView;
             // The camera needs a horizontal field of view, derived from the vertical one and the
             // image aspect ratio.
-            var ratio = (float)SkiaHelper.VerticalToHorizontalFieldOfView(verticalFieldOfView, view.Image.Width, view.Image.Height);
+            var horizontalFieldOfView = (float)SkiaHelper.VerticalToHorizontalFieldOfView(verticalFieldOfView, view.Image.Width, view.Image.Height);
             var up = UpDirection;
             var lookAt = view.Camera.LookAt;
             var position = view.Camera.Position;
             // The camera looks from Position toward LookAt.
             var direction = lookAt - position;
-            var camera = new PerspectiveCamera(position, direction, up, ratio);
+            var camera = new PerspectiveCamera(position, direction, up, horizontalFieldOfView);
             CameraOperations.Roll(camera, view.Camera.Roll);
             Renderer.Camera = camera;
             // The canvas matches the image pixel size, so the projection lines up with the
