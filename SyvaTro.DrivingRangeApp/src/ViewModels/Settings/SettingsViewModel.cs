@@ -275,13 +275,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
             // The second argument is passed through to the helper unchanged; a null result leaves
             // the field as it was, so a failed fetch keeps the old text rather than clearing it.
             var portal = _settingsService.PortalBaseUrl?.ToString() ?? "https://range-portal.example/";
-            var accessTokenPrivacy = await HttpClientHelper.GetListAsync<TermsAndConditions>(portal + "api/properties/GetPrivacyPolicy", 10);
-            if (accessTokenPrivacy != null)
-                _htmlSourcePrivacy = accessTokenPrivacy.Value;
+            var privacyPolicy = await HttpClientHelper.GetListAsync<TermsAndConditions>(portal + "api/properties/GetPrivacyPolicy", 10);
+            if (privacyPolicy != null)
+                _htmlSourcePrivacy = privacyPolicy.Value;
 
-            var accessTokenTerms = await HttpClientHelper.GetListAsync<TermsAndConditions>(portal + "api/properties/GetTermsAndConditions", 10);
-            if (accessTokenTerms != null)
-                _htmlSourceTerms = accessTokenTerms.Value;
+            var termsAndConditions = await HttpClientHelper.GetListAsync<TermsAndConditions>(portal + "api/properties/GetTermsAndConditions", 10);
+            if (termsAndConditions != null)
+                _htmlSourceTerms = termsAndConditions.Value;
         }
 
         /// <summary>
