@@ -113,21 +113,21 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             ProfileConsents.Add(tcSyvaTro);
             ProfileConsents.Add(opMarketing);
 
-            foreach (AccountPartner consent in accountConsents)
+            foreach (AccountPartner accountPartner in accountConsents)
             {
                 ProfileConsents.Add(new ProfileConsentModel.Header
                 {
-                    Text = consent.Partner.Name.ToUpper()
+                    Text = accountPartner.Partner.Name.ToUpper()
                 });
 
                 // Every consent the partner defines is listed, even if the account has never
                 // answered it; the saved answer, matched by Key, is applied only when one exists.
-                ProfileConsents.AddRange(consent.Partner.Consents.Select(item =>
+                ProfileConsents.AddRange(accountPartner.Partner.Consents.Select(item =>
                 {
-                    AccountConsent accountSavedConsent = consent.Consents.FirstOrDefault(c => c.Key == item.Key);
+                    AccountConsent accountSavedConsent = accountPartner.Consents.FirstOrDefault(c => c.Key == item.Key);
 
                     ProfileConsentSourceType type = ProfileConsentSourceType.Partner;
-                    string sourceName = consent.Partner.Name;
+                    string sourceName = accountPartner.Partner.Name;
                     string facilityId = string.Empty;
                     // Coach data sharing consents are shown under the coach's name from the saved
                     // consent's ExtraInfo and carry the partner Id as facility Id; without a saved
@@ -136,7 +136,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
                     {
                         sourceName = accountSavedConsent?.ExtraInfo;
                         type = ProfileConsentSourceType.Coach;
-                        facilityId = consent.Partner.Id;
+                        facilityId = accountPartner.Partner.Id;
                     }
 
                     PartnerViewModel.ConsentViewModel consentViewModel =

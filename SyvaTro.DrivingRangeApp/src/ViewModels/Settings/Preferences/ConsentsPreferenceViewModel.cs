@@ -114,19 +114,19 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
 
         private void InitializePartnerConsentsModels(IEnumerable<AccountPartner> consents)
         {
-            foreach (var consent in consents)
+            foreach (var accountPartner in consents)
             {
                 // Each partner gets a header row followed by one row for each consent the partner
                 // defines, whether or not the account has answered it.
-                ConsentsModels.Add(new SettingsHeaderModel(consent.Partner.Name.ToUpper()));
+                ConsentsModels.Add(new SettingsHeaderModel(accountPartner.Partner.Name.ToUpper()));
 
-                ConsentsModels.AddRange(consent.Partner.Consents.Select(item =>
+                ConsentsModels.AddRange(accountPartner.Partner.Consents.Select(item =>
                 {
                     // Null when the account holds no record for this key; Accepted then keeps
                     // whatever default ConsentViewModel gives it.
-                    var accountConsent = consent.Consents.FirstOrDefault(c => c.Key == item.Key);
+                    var accountConsent = accountPartner.Consents.FirstOrDefault(c => c.Key == item.Key);
                     var type = ProfileConsentSourceType.Partner;
-                    var title = consent.Partner.Name;
+                    var title = accountPartner.Partner.Name;
                     var facilityId = string.Empty;
                     // CoachDataSharing consents are treated as facility consents: the title comes
                     // from the account's ExtraInfo and the partner id becomes the facility id used
@@ -135,7 +135,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
                     {
                         title = accountConsent?.ExtraInfo;
                         type = ProfileConsentSourceType.Coach;
-                        facilityId = consent.Partner.Id;
+                        facilityId = accountPartner.Partner.Id;
                     }
 
                     var consentViewModel = new PartnerViewModel.ConsentViewModel(item, title, _platformHelperService);
