@@ -32,16 +32,16 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection
             {
                 // The prefix makes this string never empty, so the empty check below never
                 // returns; e.g. name " Bay 3 " gives "BaySelection_BayItemId_Bay3".
-                var identifierFormatter = "BaySelection_BayItemId_" + Name.SafeTrim();
+                var identifier = "BaySelection_BayItemId_" + Name.SafeTrim();
 
-                if (string.IsNullOrEmpty(identifierFormatter))
+                if (string.IsNullOrEmpty(identifier))
                     return string.Empty;
 
                 // Spaces inside the name are removed so the identifier is one token.
-                if (identifierFormatter.Contains(" "))
-                    identifierFormatter = identifierFormatter.Replace(" ", string.Empty);
+                if (identifier.Contains(" "))
+                    identifier = identifier.Replace(" ", string.Empty);
 
-                return identifierFormatter;
+                return identifier;
             }
         }
     }
