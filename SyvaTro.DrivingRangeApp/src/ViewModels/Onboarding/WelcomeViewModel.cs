@@ -83,15 +83,15 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
             // The logo is shown only when a sponsor URL exists and the site reports having a logo.
             if (!string.IsNullOrEmpty(_siteService.SiteInfo?.SponsorImageUrl) && _siteService.HasSponsorLogo)
             {
-                var splitUrl = new UriBuilder(_siteService.SiteInfo.SponsorImageUrl);
-                var query = System.Web.HttpUtility.ParseQueryString(splitUrl.Query);
+                var urlBuilder = new UriBuilder(_siteService.SiteInfo.SponsorImageUrl);
+                var query = System.Web.HttpUtility.ParseQueryString(urlBuilder.Query);
                 // Adds the site id as the "v" query value, replacing any existing one, e.g.
                 // "logo.png?a=1" becomes "logo.png?a=1&v=<site id>", so each site gets a distinct
                 // image URL.
                 query["v"] = _siteService.SiteInfo.Id;
-                splitUrl.Query = query.ToString();
+                urlBuilder.Query = query.ToString();
 
-                SponsoredByImage = splitUrl.ToString();
+                SponsoredByImage = urlBuilder.ToString();
             }
 
             WelcomeToText = Strings.WelcomeViewWelcomeToText;
