@@ -201,14 +201,14 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.GameModels
             // position, labelled with the formatted score.
             if (args.ScoreUpdatedEventArgs.Score.HasValue)
             {
-                var nickname = FormatDistanceHelper.FormatAsTargetDistance(MeasurementValueService, args.ScoreUpdatedEventArgs.Score.Value);
+                var formattedDistance = FormatDistanceHelper.FormatAsTargetDistance(MeasurementValueService, args.ScoreUpdatedEventArgs.Score.Value);
                 
                 StrokeCollectionManager.Clear();
                 
                 // Add new marker
                 CourseModel.Rendering.OverlayViews.Add(new OverlayViewModel()
                 {
-                    Subtitle = nickname,
+                    Subtitle = formattedDistance,
                     Id = args.Player.PlayerId,
                     Distance = (float)details.Distance,
                     Color = args.Player.Color,
