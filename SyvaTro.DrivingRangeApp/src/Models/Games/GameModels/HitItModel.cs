@@ -115,9 +115,9 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.GameModels
             
             if (trajectoryId == Guid.Empty)
             {
-                foreach (var cancellationToken in _currentLiveTrajectories.Values)
+                foreach (var tokenSource in _currentLiveTrajectories.Values)
                 {
-                    cancellationToken.Cancel();
+                    tokenSource.Cancel();
                 }
 
                 _currentLiveTrajectories.Clear();
