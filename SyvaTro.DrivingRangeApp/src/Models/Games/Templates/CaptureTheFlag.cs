@@ -146,14 +146,14 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.Templates
             if (result.DistanceToPin < targetInfo.Radius)
             {
                 // Hot!
-                bool mowing = Math.Round(Math.Sqrt(Math.Pow((result.Target.SiteLocation.X - pos.X), 2) + Math.Pow((result.Target.SiteLocation.Z - pos.Z), 2)), 4) <= Math.Round(result.DistanceToPin, 4);
+                bool updateBallPosition = Math.Round(Math.Sqrt(Math.Pow((result.Target.SiteLocation.X - pos.X), 2) + Math.Pow((result.Target.SiteLocation.Z - pos.Z), 2)), 4) <= Math.Round(result.DistanceToPin, 4);
                 // PlayerShotNumber is read before the Add below, so it is the index the new
                 // ScoreItem gets. A later loss is written back to that index.
                 var ctfTarget = new CaptureTheFlagTarget
                 {
                     TargetId = result.Target.Id,
                     Radius = result.DistanceToPin,
-                    UpdateBallPosition = mowing,
+                    UpdateBallPosition = updateBallPosition,
                     PlayerShotNumber = activePlayer.ScoreItems.Count(),
                     NearestPlayerId = activePlayer.PlayerId,
                     BallX = pos.X,
