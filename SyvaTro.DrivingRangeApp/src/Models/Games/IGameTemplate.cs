@@ -76,7 +76,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Games
         /// Radii of the scoring rings drawn for a target; the earlier score events are passed in
         /// alongside the target and bay.
         /// </summary>
-        float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> ctfTargets) => Array.Empty<float>();
+        float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> scoreEvents) => Array.Empty<float>();
         /// <summary>
         /// Ranking is left to each game, because each game scores differently.
         /// </summary>

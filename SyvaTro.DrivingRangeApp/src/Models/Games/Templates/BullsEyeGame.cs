@@ -293,7 +293,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.Templates
         /// Radii are converted back from combine scores one above each zone threshold, so they line
         /// up with GetTargetZone.
         /// </summary>
-        public float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> ctfTargets)
+        public float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> scoreEvents)
         {
             var radii = new List<float>();
 

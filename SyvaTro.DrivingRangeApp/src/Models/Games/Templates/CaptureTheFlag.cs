@@ -318,7 +318,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.Templates
             return playerScores.LastOrDefault().Value;
         }
 
-        public float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> ctfTargets)
+        public float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> scoreEvents)
         {
             return new float[] { 0 };
         }

@@ -203,7 +203,7 @@ public class HitItGame : IGameTemplate
         return 1;
     }
 
-    public float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> ctfTargets)
+    public float[] GetTargetRadii(Target target, Bay bay, List<PlayerScoreUpdatedEventArgs> scoreEvents)
     {
         // Hit It has no targets, so these are zero-filled placeholders of length three.
         return new float[3];
