@@ -147,7 +147,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
         /// </summary>
         private void Handle(Models.Events.Activity.PlayerJoinedEventArgs evt, bool isReplay)
         {
-            var activity = GetActivity((evt).Activity.Id);
+            var activity = GetActivity(evt.Activity.Id);
 
             if (activity == null)
             {
@@ -179,7 +179,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
         /// </summary>
         private void Handle(PlayerLeftActivityEventArgs evt)
         {
-            var activity = GetActivity((evt).Activity.Id);
+            var activity = GetActivity(evt.Activity.Id);
 
             if (activity == null)
             {
@@ -204,7 +204,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
         /// </summary>
         private void Handle(BayActivityStartedEventArgs evt)
         {
-            var activity = GetActivity((evt).Activity.Id);
+            var activity = GetActivity(evt.Activity.Id);
 
             if (activity?.Bays.Any(b => b.Id == evt.Bay.Id) == true)
             {
@@ -261,7 +261,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
 
         private void Handle(PlayerClubChangedEventArgs evt)
         {
-            var activity = GetActivity((evt).Activity.Id);
+            var activity = GetActivity(evt.Activity.Id);
             if (activity == null)
             {
                 return;
