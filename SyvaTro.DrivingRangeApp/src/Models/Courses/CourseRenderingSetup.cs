@@ -19,13 +19,13 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
         public CourseRenderingSetup(View view, CourseMetaData metaData, ViewType viewType)
         {
             _view = view;
-            FieldOfViewVertical = (float)view.Camera.FieldOfView;
+            FieldOfViewVertical = view.Camera.FieldOfView;
             Position = view.Camera.Position;
             LookAt = view.Camera.LookAt;
             SiteOffset = metaData.SiteOffset;
             GroundHeight = metaData.GroundHeight;
             ViewType = viewType;
-            Roll = (float) view.Camera.Roll;
+            Roll = view.Camera.Roll;
         }
         
         public ViewType ViewType { get; set; }
@@ -76,10 +76,10 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
             {
                 Camera = new SceneModels.Camera
                 {
-                    FieldOfView = (float) _view.Camera.FieldOfView,
+                    FieldOfView = _view.Camera.FieldOfView,
                     LookAt = _view.Camera.LookAt,
                     Position = _view.Camera.Position,
-                    Roll = (float) _view.Camera.Roll,
+                    Roll = _view.Camera.Roll,
                     UpDirection = UpDirection
                 },
                 Name = _view.Name,
