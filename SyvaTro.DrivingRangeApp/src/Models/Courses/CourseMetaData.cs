@@ -35,7 +35,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
                 return Vector3.Zero;
             }
 
-            return new Vector3(0f, (float)offsetHeight.Height, 0f);
+            return new Vector3(0f, offsetHeight.Height, 0f);
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
                 return UpdateSiteOffset(course).Y;
             }
 
-            return (float)groundHeight.Height - UpdateSiteOffset(course).Y;
+            return groundHeight.Height - UpdateSiteOffset(course).Y;
         }
     }
 }
