@@ -35,8 +35,8 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
             // Only launches whose tag type contains "dynamic", ignoring case, are considered; the
             // closest by straight-line distance wins, and an empty string is returned when there
             // are none.
-            var results = course.Launch.Where(x => x.Tags != null && x.Tags.Type != null && x.Tags.Type.ToLowerInvariant().Contains("dynamic")).Select(y => new Map { SiteCoordinate = y.SiteLocation, Id = y.Tags.BayId }).ToList().OrderBy(x => x.GetDistanceTo(s)).ToList().FirstOrDefault();
-            return results?.Id ?? "";
+            var nearestLaunch = course.Launch.Where(x => x.Tags != null && x.Tags.Type != null && x.Tags.Type.ToLowerInvariant().Contains("dynamic")).Select(y => new Map { SiteCoordinate = y.SiteLocation, Id = y.Tags.BayId }).ToList().OrderBy(x => x.GetDistanceTo(s)).ToList().FirstOrDefault();
+            return nearestLaunch?.Id ?? "";
         }
 
         #endregion
