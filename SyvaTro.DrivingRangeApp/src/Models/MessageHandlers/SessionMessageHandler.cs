@@ -399,9 +399,9 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
 
             // "OK" (Ok) means disconnect and the try-again button (Cancel) means retry. Any other
             // result only closes the dialog and leaves the guard flag set.
-            _userInteraction.Confirm(Strings.CommunicationErrorTMRange, (disconnect) =>
+            _userInteraction.Confirm(Strings.CommunicationErrorTMRange, (dialogResult) =>
             {
-                if (disconnect == UserInteractionResultType.Ok)
+                if (dialogResult == UserInteractionResultType.Ok)
                 {
                     Logger.LogTrace($"AskUserToReconnect - the user wants to disconnect (player id: {SessionContainer.PlayerId}, session id {SessionContainer?.Session.SessionId})");
                     Task.Run(async () =>
@@ -421,7 +421,7 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                         _isAskUserToReconnectRunning = false;
                     });
                 }
-                else if (disconnect == UserInteractionResultType.Cancel)
+                else if (dialogResult == UserInteractionResultType.Cancel)
                 {
                     Logger.LogTrace($"AskUserToReconnect - the user wants to try again (player id: {SessionContainer.PlayerId}, session id {SessionContainer?.Session.SessionId})");
 
