@@ -149,11 +149,11 @@ namespace SyvaTro.DrivingRangeApp.Models.Player
                             if (reqStatus)
                             {
                                 var itemsToDisable = new System.Collections.Generic.List<Item>();
-                                foreach (var i in coachConsents)
+                                foreach (var facilityConsents in coachConsents)
                                 {
-                                    if (i.Count() > 1 && i.Any(c => c.Key == Key))
+                                    if (facilityConsents.Count() > 1 && facilityConsents.Any(c => c.Key == Key))
                                     {
-                                        var enabled = i.Where(c => c.Accepted && c.Key != Key);
+                                        var enabled = facilityConsents.Where(c => c.Accepted && c.Key != Key);
                                         itemsToDisable.AddRange(enabled);
                                     }
                                 }
