@@ -335,7 +335,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.Templates
             // improvement, and updateOfPreviousScore tells them apart.
             switch (score)
             {
-                case 1:
+                case DefaultScore:
                     return Strings.GamesCapturedFlagText;
                 default:
                     if (!updateOfPreviousScore)
