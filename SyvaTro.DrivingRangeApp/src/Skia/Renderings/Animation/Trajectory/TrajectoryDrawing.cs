@@ -435,7 +435,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
 
         private static bool UpdateInnerAndOuterPoints(SkiaRenderer r, float trajectoryWidth, ILogger logger)
         {
-            Vector2 innerCenterOuter, innerRight;
+            Vector2 innerPoint, outerPoint;
             try
             {
                 _trajectoryPaths2D.Clear();
@@ -449,10 +449,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                         foreach (var p3 in segment.Value)
                         {
                             // Inner and outer points of the trajectory
-                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z + trajectoryWidth), out innerCenterOuter, true);
-                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z - trajectoryWidth), out innerRight, true);
-                            pathInsideTr.Add(innerCenterOuter);
-                            pathOutsideTr.Add(innerRight);
+                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z + trajectoryWidth), out innerPoint, true);
+                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z - trajectoryWidth), out outerPoint, true);
+                            pathInsideTr.Add(innerPoint);
+                            pathOutsideTr.Add(outerPoint);
                         }
                         path.Add(segment.Key, pathInsideTr, pathOutsideTr);
                     }
@@ -469,7 +469,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
 
         private static bool UpdateShadowInnerAndOuterPoints(SkiaRenderer r, float trajectoryWidth, ILogger logger)
         {
-            Vector2 innerCenterOuter, innerRight;
+            Vector2 innerPoint, outerPoint;
             try
             {
                 _trajectoryShadowPaths2D.Clear();
@@ -483,10 +483,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                         foreach (var p3 in segment.Value)
                         {
                             // Inner and outer points of the trajectory
-                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z + trajectoryWidth), out innerCenterOuter, true);
-                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z - trajectoryWidth), out innerRight, true);
-                            pathInsideTr.Add(innerCenterOuter);
-                            pathOutsideTr.Add(innerRight);
+                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z + trajectoryWidth), out innerPoint, true);
+                            r.GetPixelPosition(new Vector3(p3.X, p3.Y, p3.Z - trajectoryWidth), out outerPoint, true);
+                            pathInsideTr.Add(innerPoint);
+                            pathOutsideTr.Add(outerPoint);
                         }
                         path.Add(segment.Key, pathInsideTr, pathOutsideTr);
                     }
