@@ -34,8 +34,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                 foreach (var ballTrajectory in trajectory)
                 {
                     // Create a list from the list of ballpositions that is yielded in a loop
-                    var trajectories = ballTrajectory.GetBallTrajectory((Measure<Time, Seconds>)0.1).ToList();
-                    list.AddRange(trajectories);
+                    var ballPositions = ballTrajectory.GetBallTrajectory((Measure<Time, Seconds>)0.1).ToList();
+                    list.AddRange(ballPositions);
 
                     // End of flight index
                     var lastPosition = list.Last();
@@ -65,8 +65,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                 var ballTrajectory = trajectory.First();
 
                 // Create a list from the list of ballpositions that is yielded in a loop
-                var trajectories = ballTrajectory.GetBallTrajectory((Measure<Time, Seconds>)0.1).ToList();
-                list.AddRange(trajectories);
+                var ballPositions = ballTrajectory.GetBallTrajectory((Measure<Time, Seconds>)0.1).ToList();
+                list.AddRange(ballPositions);
 
                 // End of flight index
                 var positionEndOfFlight = list.Last();
