@@ -113,7 +113,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             _trajectoryBallPositions.TryAdd(strokeId, ballPositions);
             // Metadata is overwritten in both cases so a repeated stroke picks up the newest
             // values.
-            _trajectoryFinalData.AddOrUpdate(strokeId, metaData, (arg1, arg2) => metaData);
+            _trajectoryFinalData.AddOrUpdate(strokeId, metaData, (_, _) => metaData);
             _needsAnimation = true;
         }
 
@@ -146,7 +146,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                 var animation = new TimedLiveTrajectoryAnimation(liveTrajectory.Id, enumerable, startTime+delay, OnLiveTrajectoryCompleted, EnableDebug);
                 bool addSuccess = _liveTrajectoryAnimations.TryAdd(liveTrajectory.Id, animation);
                 var finalData = new TrajectoryMetaData(liveTrajectory.Id, GroundHeight);
-                _trajectoryFinalData.AddOrUpdate(liveTrajectory.Id, finalData, (arg1, arg2) => finalData);
+                _trajectoryFinalData.AddOrUpdate(liveTrajectory.Id, finalData, (_, _) => finalData);
                 // After the delay the static shot is cleared and the animation starts ticking. If
                 // it completed or was reset in the meantime, the lookup returns null and Add
                 // ignores it.
@@ -189,7 +189,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             if (animation != null)
             {
                 animation.OnFinalMeasurement(TrajectoryGenerator.GetPositionsArrayFromTrajectroy(trajectoryId, trajectory, out var finalData, GroundHeight, isShowingTotal));
-                _trajectoryFinalData.AddOrUpdate(trajectoryId, finalData, (arg1, arg2) => finalData);
+                _trajectoryFinalData.AddOrUpdate(trajectoryId, finalData, (_, _) => finalData);
             }
             else
             {
