@@ -523,9 +523,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
 
         private SKRect GetRectangleForText(string text, SKPaint paint)
         {
-            var width = new SKRect();
-            paint.MeasureText(text, ref width);
-            return width;
+            var bounds = new SKRect();
+            paint.MeasureText(text, ref bounds);
+            return bounds;
         }
     }
 
