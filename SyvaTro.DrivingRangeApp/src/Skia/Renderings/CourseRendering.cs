@@ -511,17 +511,16 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings
             Vector2 point = new Vector2();
 
             //Bounding box around target
-            var location = new Vector3(targetLocation.X, targetLocation.Y, targetLocation.Z);
-            var leftVector = location;
+            var leftVector = targetLocation;
             leftVector.Z -= target.OriginalFrame.Width / 2;
-            var rightVector = location;
+            var rightVector = targetLocation;
             rightVector.Z += target.OriginalFrame.Width / 2;
-            var upperVector = location;
+            var upperVector = targetLocation;
             upperVector.X -= target.OriginalFrame.Height / 2;
-            var lowerVector = location;
+            var lowerVector = targetLocation;
             lowerVector.X += target.OriginalFrame.Height / 2;
 
-            _renderer.GetPixelPosition(location + SiteOffset, out point);
+            _renderer.GetPixelPosition(targetLocation + SiteOffset, out point);
 
             Vector2 left = new Vector2();
             _renderer.GetPixelPosition(leftVector + SiteOffset, out left);
