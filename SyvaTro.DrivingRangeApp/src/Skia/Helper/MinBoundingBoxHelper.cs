@@ -306,11 +306,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
 
         public static SKPoint RotatePoint(SKPoint p, SKPoint o, float angleInRadians)
         {
-            var s = angleInRadians; // Angle of rotation in radians
-
             // Resulting points after rotation
-            var rotatedW = Math.Cos(s) * (p.X - o.X) - Math.Sin(s) * (p.Y - o.Y) + o.X;
-            var rotatedZ = Math.Sin(s) * (p.X - o.X) + Math.Cos(s) * (p.Y - o.Y) + o.Y;
+            var rotatedW = Math.Cos(angleInRadians) * (p.X - o.X) - Math.Sin(angleInRadians) * (p.Y - o.Y) + o.X;
+            var rotatedZ = Math.Sin(angleInRadians) * (p.X - o.X) + Math.Cos(angleInRadians) * (p.Y - o.Y) + o.Y;
 
             var point = new SKPoint((float)rotatedW, (float)rotatedZ);
 
