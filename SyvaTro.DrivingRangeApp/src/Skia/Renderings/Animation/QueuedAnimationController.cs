@@ -39,10 +39,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation
         }
 
         /// <summary>
-        /// Fps multiplied by ms. At 60 fps and 0.5 this gives 30 steps, so the argument is in
-        /// seconds despite its name.
+        /// Fps multiplied by seconds. At 60 fps, 0.5 seconds gives 30 steps.
         /// </summary>
-        public int ToSteps(float ms) => (int) Math.Round(Fps * ms);
+        public int ToSteps(float seconds) => (int) Math.Round(Fps * seconds);
 
         public void Add(IBaseAnimation animation)
         {
