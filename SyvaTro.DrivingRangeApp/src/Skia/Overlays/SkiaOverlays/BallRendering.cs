@@ -32,7 +32,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays
 
             // Draws in plane-local units: BallWidth 1 plus a 0.25 border ring gives an outer
             // radius of 1.25.
-            using var checkerPlane = renderer.DrawOnPlane(
+            using var plane = renderer.DrawOnPlane(
                 position,
                 new Vector3(1, 0, 0),
                 new Vector3(0, 0, 1)
@@ -67,14 +67,14 @@ namespace SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays
             var ball = new SKPath();
             ball.AddCircle(0, 0, BallWidth, SKPathDirection.CounterClockwise);
 
-            using (var red = new SKPaint
+            using (var ballPaint = new SKPaint
             {
                 Color = _ballColor,
                 Style = SKPaintStyle.Fill,
                 IsAntialias = true
             })
             {
-                renderer.Canvas.DrawPath(ball, red);
+                renderer.Canvas.DrawPath(ball, ballPaint);
             }
         }
     }
