@@ -514,22 +514,22 @@ public class DebugService : IDebugService
 
         // The bay item is found by its "bay" tag and its title is changed in place. The same
         // naming rule as the menu build applies: a numeric name gets a "Bay " prefix.
-        var last = DebugMenuItems.FirstOrDefault(i => i.Tag == "bay");
-        if (last == null) return;
+        var bayItem = DebugMenuItems.FirstOrDefault(i => i.Tag == "bay");
+        if (bayItem == null) return;
 
         // A null bay, meaning no bay is selected, resets the label.
         if (bay == null)
         {
-            last.Title = "No Bay";
+            bayItem.Title = "No Bay";
             return;
         }
 
         if (int.TryParse(bay.Name, out int bayNumber))
         {
-            last.Title = "Bay " + bayNumber;
+            bayItem.Title = "Bay " + bayNumber;
             return;
         }
-        last.Title = bay.Name;
+        bayItem.Title = bay.Name;
     }
 
     /// <summary>
