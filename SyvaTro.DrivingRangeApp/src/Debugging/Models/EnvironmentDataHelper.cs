@@ -863,7 +863,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
         {
             // This list's order sets the group order and row order, because grouping keeps
             // first-appearance order.
-            var sites = new List<Environment>
+            var apiServers = new List<Environment>
             {
                 new Environment
                 {
@@ -914,7 +914,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
 
             // Items are grouped by stage in first-appearance order, and each group's items keep
             // their source order.
-            var query = from listItem in sites
+            var query = from listItem in apiServers
                         group listItem by listItem.StageType
                         into groupItem
                         select new EnvironmentGroup
@@ -938,7 +938,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
         /// </summary>
         public static List<EnvironmentGroup> GetLoginEnvironmentGroup()
         {
-            var sites = new List<Environment>
+            var loginServers = new List<Environment>
             {
                 new Environment
                 {
@@ -988,7 +988,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
             };
 
             // Grouping keeps first-appearance order for both the groups and the items within them.
-            var query = from listItem in sites
+            var query = from listItem in loginServers
                         group listItem by listItem.StageType
                         into groupItem
                         select new EnvironmentGroup
@@ -1012,7 +1012,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
         {
             // LocalSite is listed first here, but the sort below still puts Development ahead of
             // it.
-            var sites = new List<Environment>
+            var renderServers = new List<Environment>
             {
                 new Environment
                 {
@@ -1062,7 +1062,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
             };
 
             // Groups appear in first-appearance order: LocalSite, Development, Production.
-            var query = from listItem in sites
+            var query = from listItem in renderServers
                         group listItem by listItem.StageType
                         into groupItem
                         select new EnvironmentGroup
@@ -1087,7 +1087,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
         {
             // The staging Link here ends with a slash and the others do not, so code that joins
             // paths onto these Links sees both forms.
-            var sites = new List<Environment>
+            var golfPortals = new List<Environment>
             {
                 new Environment
                 {
@@ -1128,7 +1128,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
             };
 
             // Groups appear in first-appearance order: Development, Staging, Production.
-            var query = from listItem in sites
+            var query = from listItem in golfPortals
                         group listItem by listItem.StageType
                         into groupItem
                         select new EnvironmentGroup
