@@ -52,9 +52,9 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels.SimulateShot
         public IMvxCommand SelectedBayChangedCommand => new MvxCommand<BayItem>(item =>
         {
             // Clears the previous highlight first so at most one row stays selected.
-            var selectedPeriod = Bays.FirstOrDefault(p => p.Selected);
-            if (selectedPeriod != null)
-                selectedPeriod.Selected = false;
+            var selectedBayItem = Bays.FirstOrDefault(p => p.Selected);
+            if (selectedBayItem != null)
+                selectedBayItem.Selected = false;
 
             item.Selected = true;
 

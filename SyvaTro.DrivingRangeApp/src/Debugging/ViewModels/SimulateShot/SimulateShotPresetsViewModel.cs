@@ -69,9 +69,9 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels.SimulateShot
         private void DoSelectedPresetChangedCommand(SimulateShotPreset preset)
         {
             // Only one preset stays selected; the choice is saved at once.
-            var selectedPeriod = Presets.FirstOrDefault(p => p.Selected);
-            if (selectedPeriod != null)
-                selectedPeriod.Selected = false;
+            var selectedPreset = Presets.FirstOrDefault(p => p.Selected);
+            if (selectedPreset != null)
+                selectedPreset.Selected = false;
 
             preset.Selected = true;
 
