@@ -27,8 +27,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
             // With no MvvmCross settings registered, notices default to the UI thread.
             var setting = MvxSingleton<IMvxSingletonCache>.Instance?.Settings;
 
-            var shouldAlwaysRaiseInpcOnUserInterfaceThread = setting?.AlwaysRaiseInpcOnUserInterfaceThread ?? true;
-            _shouldAlwaysRaiseInpcOnUserInterfaceThread = shouldAlwaysRaiseInpcOnUserInterfaceThread;
+            _shouldAlwaysRaiseInpcOnUserInterfaceThread = setting?.AlwaysRaiseInpcOnUserInterfaceThread ?? true;
         }
 
         protected IMvxMainThreadAsyncDispatcher Dispatcher
