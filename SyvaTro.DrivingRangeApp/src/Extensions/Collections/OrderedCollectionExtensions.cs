@@ -145,25 +145,25 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
         /// </summary>
         /// <value>The grouping.</value>
         public override System.Func<INode<StrokeWrapper>, StrokeWrapper, bool> Grouping { get; protected set; } =
-            (arg1, arg2) =>
+            (node, stroke) =>
             {
                 // Empty string stands for a missing club on either side, so two club-less strokes
                 // group together.
-                var arg1ClubId = string.Empty;
-                var arg2ClubId = string.Empty;
+                var nodeClubId = string.Empty;
+                var strokeClubId = string.Empty;
 
                 // Check Club Id
-                if (arg1.ReferenceItem.Club != null)
+                if (node.ReferenceItem.Club != null)
                 {
-                    arg1ClubId = arg1.ReferenceItem.Club.Id;
+                    nodeClubId = node.ReferenceItem.Club.Id;
                 }
 
-                if (arg2.Club != null)
+                if (stroke.Club != null)
                 {
-                    arg2ClubId = arg2.Club.Id;
+                    strokeClubId = stroke.Club.Id;
                 }
 
-                return arg1ClubId == arg2ClubId;
+                return nodeClubId == strokeClubId;
             };
 
         /// <summary>
@@ -632,7 +632,7 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
         /// <summary>
         /// Defines a method used to determine if two measurements are identical in a unique way.
         /// </summary>
-        public Func<INode<TItem>, TItem, bool> UniqueFind { get; } = (arg1, arg2) => arg1.ReferenceItem.Id == arg2.Id;
+        public Func<INode<TItem>, TItem, bool> UniqueFind { get; } = (node, item) => node.ReferenceItem.Id == item.Id;
 
         #endregion Delegates
     }
