@@ -115,10 +115,10 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
             var count = 0;
             var stringBuilder = new StringBuilder();
             stringBuilder.Append($"[AverageCollection] List Of Strokes:\n");
-            foreach (var ballWrapper in _listOfStrokes)
+            foreach (var stroke in _listOfStrokes)
             {
                 count++;
-                stringBuilder.AppendFormat("[{0}] {1}:\n", count, ballWrapper.Id);
+                stringBuilder.AppendFormat("[{0}] {1}:\n", count, stroke.Id);
             }
             return stringBuilder.ToString();
         }
