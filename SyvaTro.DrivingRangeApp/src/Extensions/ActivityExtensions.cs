@@ -21,13 +21,13 @@ namespace SyvaTro.DrivingRangeApp.Extensions
         {
             List<ActivityDataLeaderBoard> newLeaderboards = new List<ActivityDataLeaderBoard>();
 
-            List<ActivityPlayer> currentPlayer = activity.Players;
+            List<ActivityPlayer> currentPlayers = activity.Players;
 
             foreach (ActivityDataLeaderBoard leaderboard in leaderboards)
             {
                 // The first current player with a matching OldPlayerId wins, so duplicate old ids
                 // resolve to the earliest player in the list.
-                ActivityPlayer apCurrentPlayer = currentPlayer.FirstOrDefault(ap => ap.OldPlayerId == leaderboard.Player.Id);
+                ActivityPlayer apCurrentPlayer = currentPlayers.FirstOrDefault(ap => ap.OldPlayerId == leaderboard.Player.Id);
 
                 if (apCurrentPlayer != null)
                 {
