@@ -69,10 +69,10 @@ namespace SyvaTro.DrivingRangeApp.Helpers
         /// </summary>
         public static float GetAngleBetweenStrokeAndTarget(Vector3 ballPosition, Vector3 targetPosition, Vector3 bayPosition)
         {
-            Vector3 temporaryTargetPosition = Vector3.Subtract(ballPosition, targetPosition); // shifted target position
+            Vector3 temporaryBallPosition = Vector3.Subtract(ballPosition, targetPosition); // shifted ball position
             Vector3 temporaryBayPosition = Vector3.Subtract(bayPosition, targetPosition); // shifted bay position
 
-            var (axis, angleInRadians) = temporaryTargetPosition.AngleBetween(temporaryBayPosition);
+            var (axis, angleInRadians) = temporaryBallPosition.AngleBetween(temporaryBayPosition);
             float angleInDegrees = angleInRadians.RadiansToDegrees();
 
             // A NaN axis occurs when a vector is zero or both are parallel, so the side cannot be
