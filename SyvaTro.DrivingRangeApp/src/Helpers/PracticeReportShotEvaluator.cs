@@ -104,12 +104,12 @@ namespace SyvaTro.DrivingRangeApp.Helpers
             ballPositions.Average(pos => pos.Y),
             ballPositions.Average(pos => pos.Z));
 
-            var averageBallPositionTotalZ = averageBallPosition.Length();
-            var targetPositionTotalZ = targetPosition.Length();
+            var averageBallPositionLength = averageBallPosition.Length();
+            var targetPositionLength = targetPosition.Length();
 
             // For example, an average of length 90 and a target of length 100 give ratio 0.9, so X
             // and Z shrink by 10 percent while Y is kept.
-            var ratio = averageBallPositionTotalZ / targetPositionTotalZ;
+            var ratio = averageBallPositionLength / targetPositionLength;
             return new Vector3(targetPosition.X * ratio, targetPosition.Y, targetPosition.Z * ratio);
         }
     }
