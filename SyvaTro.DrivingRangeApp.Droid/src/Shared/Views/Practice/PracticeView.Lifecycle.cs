@@ -156,8 +156,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
       // nothing.
       if (Context != null && ActivityForegroundService.IsRunning)
       {
-        var startIntent = new Intent(Context, typeof(ActivityForegroundService));
-        Context.StopService(startIntent);
+        var serviceIntent = new Intent(Context, typeof(ActivityForegroundService));
+        Context.StopService(serviceIntent);
       }
     }
 
