@@ -67,17 +67,17 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
         public override void OnViewCreated(View view, Android.OS.Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
-            // Each emission replaces the adapter with a new one. A state without a friend value is
+            // Each emission replaces the adapter with a new one. A state without players is
             // ignored, so the previous title and list stay on screen.
             ViewModel.FriendsStateObservable().Observe(state =>
             {
-                state.Deconstruct(out var toolbarText, out var friend);
+                state.Deconstruct(out var toolbarText, out var players);
 
-                if (friend is { })
+                if (players is { })
                 {
                     _toolbarTitle?.SetText(toolbarText);
                     _playersRecyclerView?.SetAdapter(
-                        new FriendsAdapter(friend, friend => ViewModel.NavigateToCommand.Execute(friend)));
+                        new FriendsAdapter(players, friend => ViewModel.NavigateToCommand.Execute(friend)));
                 }
             });
         }
@@ -92,13 +92,13 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
 
         private void HandleState(PlayersState state)
         {
-            state.Deconstruct(out var toolbarText, out var friend);
+            state.Deconstruct(out var toolbarText, out var players);
 
-            if (friend is { })
+            if (players is { })
             {
                 _toolbarTitle?.SetText(toolbarText);
                 _playersRecyclerView?.SetAdapter(
-                    new FriendsAdapter(friend, friend =>
+                    new FriendsAdapter(players, friend =>
                     {
                         HandleClick(friend);
                     }));
