@@ -74,16 +74,16 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
                     break;
                 case ItemViewHolder viewHolder:
                 {
-                    var it = _sectionsFriendsList[position] as Friend;
+                    var friend = _sectionsFriendsList[position] as Friend;
                     // Sectioned lists show the best-session note; flat player lists hide the note
                     // and the visibility dot.
                     if (_isSectioned)
                     {
-                        viewHolder.Bind(it);
+                        viewHolder.Bind(friend);
                     }
                     else
                     {
-                        viewHolder.BindPlayer(it);
+                        viewHolder.BindPlayer(friend);
                     }
 
                     // Removing the handler before adding it keeps one subscription per recycled
