@@ -228,10 +228,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
                 _avatarPoint[1] = avatarPoint[1] - it.TranslationY - (expandAvatarSize - newAvatarSize);
             });
 
-            var space = new int[2];
-            _space?.GetLocationOnScreen(space);
-            _spacePoint[0] = space[0];
-            _spacePoint[1] = space[1];
+            var spacePoint = new int[2];
+            _space?.GetLocationOnScreen(spacePoint);
+            _spacePoint[0] = spacePoint[0];
+            _spacePoint[1] = spacePoint[1];
 
             var toolbarPoint = new int[2];
             _toolbarTextView?.GetLocationOnScreen(toolbarPoint);
