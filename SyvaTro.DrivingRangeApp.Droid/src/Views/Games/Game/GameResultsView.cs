@@ -149,11 +149,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
 
         private void InitializeUi(View view)
         {
-            var tokenBold = TypefaceHelper.TitleFont(Activity.Assets);
-            var tokenLight = TypefaceHelper.Regular(Activity.Assets);
+            var titleFont = TypefaceHelper.TitleFont(Activity.Assets);
+            var regularFont = TypefaceHelper.Regular(Activity.Assets);
 
             _btnPlayAgain = view.FindViewById<BigButton>(Resource.Id.btnPlayAgain);
-            _btnPlayAgain.Typeface = tokenBold;
+            _btnPlayAgain.Typeface = titleFont;
             _btnPlayAgain.Text = Strings.GamesPlayAgainButtonText;
             _btnPlayAgain.CornerRadiusDp = 5;
             _btnPlayAgain.SetTestIdentifier("GameResult_PlayAgainButtonID");
@@ -161,7 +161,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
             _btnShareResult = view.FindViewById<BigButton>(Resource.Id.btnShareResult);
             if (_btnShareResult != null)
             {
-                _btnShareResult.Typeface = tokenBold;
+                _btnShareResult.Typeface = titleFont;
                 // Phones get a different label on the same button.
                 _btnShareResult.Text = IsPhone ? Strings.FinalResults : Strings.GamesPlayShareResultsButtonText;
                 _btnShareResult.CornerRadiusDp = 5;
@@ -171,7 +171,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
             }
 
             _btnQuitGame = view.FindViewById<BigButton>(Resource.Id.btnQuitGame);
-            _btnQuitGame.Typeface = tokenBold;
+            _btnQuitGame.Typeface = titleFont;
             _btnQuitGame.Text = Strings.GamesEndGameButtonText;
             _btnQuitGame.CornerRadiusDp = 5;
             _btnQuitGame.BackgroundColor = Colors.ButtonRed.ToAndroidColor();
@@ -180,23 +180,23 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
             _tvFinalResultTitle = view.FindViewById<TextView>(Resource.Id.tvFinalResultTitle);
             if (_tvFinalResultTitle != null)
             {
-                _tvFinalResultTitle.Typeface = tokenBold;
+                _tvFinalResultTitle.Typeface = titleFont;
                 _tvFinalResultTitle.Text = Strings.GamesFinalResultText;
             }
             _tvGameName = view.FindViewById<TextView>(Resource.Id.tvGameName);
             if(_tvGameName != null)
             {
-                _tvGameName.Typeface = tokenBold;
+                _tvGameName.Typeface = titleFont;
                 _tvGameName.Text = Strings.GamesFinalResultText;
             }
             
             _tvFinalResultsWinners = view.FindViewById<TextView>(Resource.Id.tvFinalResultsWinners);
-            _tvFinalResultsWinners.Typeface = tokenBold;
+            _tvFinalResultsWinners.Typeface = titleFont;
             _tvSecondaryWinners = view.FindViewById<TextView>(Resource.Id.tvSecondaryWinners);
-            _tvSecondaryWinners.Typeface = tokenBold;
+            _tvSecondaryWinners.Typeface = titleFont;
 
             _tvFinalResultsTrophyType = view.FindViewById<TextView>(Resource.Id.tvFinalResultsTrophyType);
-            _tvFinalResultsTrophyType.Typeface = tokenBold;
+            _tvFinalResultsTrophyType.Typeface = titleFont;
             _leaderboardContainer = view.FindViewById<LinearLayout>(Resource.Id.leaderboardContainer);
         }
 
