@@ -92,19 +92,19 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen.QuickLogin
             // Attaching to this view makes the inflated root this layout, so children are looked
             // up under it.
             var view = LayoutInflater.From(context)?.Inflate(Resource.Layout.include_quick_login_card, this, true);
-            var layoutContainer = view?.FindViewById<ImageView>(Resource.Id.imageView);
+            var imageView = view?.FindViewById<ImageView>(Resource.Id.imageView);
             _quickLoginTextView = view?.FindViewById<TextView>(Resource.Id.textView);
 
             // Fails fast if the layout lacks either child, instead of failing later on first text
             // access.
-            if (layoutContainer == null || _quickLoginTextView == null)
+            if (imageView == null || _quickLoginTextView == null)
                 throw new Java.IO.InvalidObjectException("child views are null, cannot use them.");
 
             // 8 dp converted to pixels for the density, e.g. 24 px at 3x density.
             var outlineProvider = new RoundedCornersOutlineProvider(Conversions.DpToPx(cornerRadius: 8, Context));
-            layoutContainer.OutlineProvider = outlineProvider;
+            imageView.OutlineProvider = outlineProvider;
             // Clipping to the outline is what actually rounds the image corners.
-            layoutContainer.ClipToOutline = true;
+            imageView.ClipToOutline = true;
         }
 
         private void OnCardClicked(object sender, EventArgs e)
