@@ -110,7 +110,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Onboarding
                 var textContainer = it.FindViewById<LinearLayout>(Resource.Id.score_and_info_container);
 
                 var guideTitleTextView = it.FindViewById<TextView>(Resource.Id.textViewCancel);
-                var stepForward = it.FindViewById<TextView>(Resource.Id.connection_step4_text);
+                var stepFourTextView = it.FindViewById<TextView>(Resource.Id.connection_step4_text);
 
                 _tryButton = it.FindViewById<Button>(Resource.Id.btn_connect);
                 _cancelButton = it.FindViewById<TextView>(Resource.Id.onboarding_cancel_btn);
@@ -121,7 +121,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Onboarding
                 // This local view (textViewCancel) receives the guide title; the cancel action is
                 // the separate _cancelButton (onboarding_cancel_btn).
                 guideTitleTextView?.SetText(Strings.UnableToConnectGuideTitle, TextView.BufferType.Normal);
-                stepForward?.SetText(Strings.UnableToConnectPassword, TextView.BufferType.Normal);
+                stepFourTextView?.SetText(Strings.UnableToConnectPassword, TextView.BufferType.Normal);
 
                 // The "settings" placeholder is filled with bold, underlined HTML, and FromHtml
                 // turns it into styled text; compact mode keeps block elements from adding extra
