@@ -71,8 +71,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Settings.Adapters
                     selectableViewHolder.Bind(_models[position] as SettingsSelectableItemModel);
                     break;
 
-                case SummaryViewHolder countryViewHolder:
-                    countryViewHolder.Bind(_models[position] as SettingsSummaryModel);
+                case SummaryViewHolder summaryViewHolder:
+                    summaryViewHolder.Bind(_models[position] as SettingsSummaryModel);
                     break;
             }
         }
