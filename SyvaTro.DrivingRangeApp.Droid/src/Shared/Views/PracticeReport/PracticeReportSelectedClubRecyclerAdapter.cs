@@ -33,22 +33,22 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
             {
                 // Each holder gets its own binding context built from the parent's context and the
                 // shared inflater, so its bindings are separate from the list's.
-                var lifecycleContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
-                return new ShotAnalysisSelectedClubHolder(InflateViewForHolder(parent, viewType, lifecycleContext),
-                    lifecycleContext, _recyclerView, _onChildTransitionChanged);
+                var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
+                return new ShotAnalysisSelectedClubHolder(InflateViewForHolder(parent, viewType, bindingContext),
+                    bindingContext, _recyclerView, _onChildTransitionChanged);
             }
 
             if (viewType == Resource.Layout.testcenter_combine_report_selected_target_view)
             {
-                var lifecycleContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
-                return new TestCenterCombineSelectedTargetHolder(InflateViewForHolder(parent, viewType, lifecycleContext),
-                  lifecycleContext, _recyclerView, _onChildTransitionChanged);
+                var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
+                return new TestCenterCombineSelectedTargetHolder(InflateViewForHolder(parent, viewType, bindingContext),
+                  bindingContext, _recyclerView, _onChildTransitionChanged);
             }
 
             {
-                var lifecycleContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
-                return new PracticeReportSelectedClubHolder(InflateViewForHolder(parent, viewType, lifecycleContext),
-                    lifecycleContext, _recyclerView, _onChildTransitionChanged);
+                var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
+                return new PracticeReportSelectedClubHolder(InflateViewForHolder(parent, viewType, bindingContext),
+                    bindingContext, _recyclerView, _onChildTransitionChanged);
             }
         }
 
