@@ -528,7 +528,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
             }
 
             // The SSID and BSSID are kept as reported, including any quotes around the SSID.
-            var w = new WifiInfo {
+            var wifiInfo = new WifiInfo {
                 Ssid = wifiManager.ConnectionInfo.SSID,
                 Bssid = wifiManager.ConnectionInfo.BSSID,
                 Rssi = wifiManager.ConnectionInfo.Rssi,
@@ -536,11 +536,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
 
             // A blank BSSID means no network is associated, so the result is null rather than
             // partial details.
-            if (string.IsNullOrWhiteSpace(w.Bssid)) {
+            if (string.IsNullOrWhiteSpace(wifiInfo.Bssid)) {
                 return null;
             }
 
-            return w;
+            return wifiInfo;
         }
     }
 }
