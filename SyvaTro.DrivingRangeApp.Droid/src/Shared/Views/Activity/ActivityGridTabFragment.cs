@@ -300,10 +300,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
         {
             var popup = new ListPopupWindow(Context);
             popup.ItemClick += PopupWindowOnItemClick;
-            // -1 and -2 are the Android layout constants for match-parent width and wrap-content
-            // height.
-            popup.Width = -1;
-            popup.Height = -2;
+            popup.Width = ViewGroup.LayoutParams.MatchParent;
+            popup.Height = ViewGroup.LayoutParams.WrapContent;
             // Modal makes the popup take touches until dismissed, so taps outside close it rather
             // than reaching the grid.
             popup.Modal = true;
