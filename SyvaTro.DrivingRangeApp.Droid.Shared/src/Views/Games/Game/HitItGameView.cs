@@ -168,16 +168,16 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game
             onViewStub.LayoutResource = Resource.Layout.ScorecardContent_HitIt;
             ScorecardContent = onViewStub.Inflate();
 
-            Typeface mediumFont = TypefaceHelper.TitleFont(Context.Assets);
+            Typeface titleFont = TypefaceHelper.TitleFont(Context.Assets);
 
             _tvPoints = ScorecardContent.FindViewById<TextView>(Resource.Id.tvPoints);
-            _tvPoints.Typeface = mediumFont;
+            _tvPoints.Typeface = titleFont;
 
             _tvDistanceInfo = ScorecardContent.FindViewById<TextView>(Resource.Id.tvDistanceInfo);
-            _tvDistanceInfo.Typeface = mediumFont;
+            _tvDistanceInfo.Typeface = titleFont;
 
             _tvDistanceInfoUnit = ScorecardContent.FindViewById<TextView>(Resource.Id.tvDistanceInfoUnit);
-            _tvDistanceInfoUnit.Typeface = mediumFont;
+            _tvDistanceInfoUnit.Typeface = titleFont;
         }
 
         
