@@ -220,12 +220,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games
             {
                 // 50dp, cached after first use; on a 3x display this is 150px. Zero doubles as
                 // "not yet computed".
-                int textSizeInSp = 50;
-                float textSizeInPx = TypedValue.ApplyDimension(
+                int paddingInDp = 50;
+                float paddingInPx = TypedValue.ApplyDimension(
                     ComplexUnitType.Dip,
-                    textSizeInSp,
+                    paddingInDp,
                     Context.Resources.DisplayMetrics);
-                _padding = (int)textSizeInPx;
+                _padding = (int)paddingInPx;
             }
 
             return _padding;
