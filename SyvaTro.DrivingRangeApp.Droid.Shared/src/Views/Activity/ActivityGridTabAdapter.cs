@@ -42,9 +42,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
                     holder = new ActivityCardViewHolder(itemView, bindingContext);
                     break;
                 case ProgressView:
-                    var progressBtnPanelView =
+                    var progressBarView =
                         InflateViewForHolder(parent, Resource.Layout.view_progressbar, bindingContext);
-                    holder = new ProgressViewHolder(progressBtnPanelView, bindingContext);
+                    holder = new ProgressViewHolder(progressBarView, bindingContext);
                     break;
                 default:
                     throw new ArgumentException("Not Supported view type");
