@@ -67,11 +67,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity.Menu
         // Dispose all children of GridLayout container
         for (var i = _glColorPalette.ChildCount; i >= 0; i--)
         {
-          var pointer = _glColorPalette.GetChildAt(i);
-          if (pointer != null)
+          var colorItemView = _glColorPalette.GetChildAt(i);
+          if (colorItemView != null)
           {
-            pointer.Click -= VColorPaletteItem_Click;
-            pointer.Dispose();
+            colorItemView.Click -= VColorPaletteItem_Click;
+            colorItemView.Dispose();
           }
         }
       }
