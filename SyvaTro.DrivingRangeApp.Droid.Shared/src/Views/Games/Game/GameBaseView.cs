@@ -833,8 +833,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
             if (ViewModel.IsDebugEnabled == false)
                 return;
 
-            if (Activity is ActivityFlowHostView a)
-                UIHelpers.ShowDebugBar(true, a.DebugMenuContainer);
+            if (Activity is ActivityFlowHostView activity)
+                UIHelpers.ShowDebugBar(true, activity.DebugMenuContainer);
         }
 
         #endregion
