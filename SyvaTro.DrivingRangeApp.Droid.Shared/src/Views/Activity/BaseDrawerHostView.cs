@@ -152,7 +152,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity
       // NOTE: view.Display?.Cutout returns not null if the loaded
       // view is different from the current orientation,
       // e.g. view is landscape and current display orientation is portrait
-      if ((int)Build.VERSION.SdkInt > 28)
+      if (Build.VERSION.SdkInt > BuildVersionCodes.P)
         return view.Display?.Cutout;
 
       if (Build.VERSION.SdkInt == BuildVersionCodes.P)

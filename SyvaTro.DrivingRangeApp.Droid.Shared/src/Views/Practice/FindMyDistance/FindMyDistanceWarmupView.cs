@@ -169,7 +169,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.FindMyDistance
 
                 // API 26 (Android 8.0) is where StartForegroundService first exists, so older
                 // devices fall back to a plain StartService.
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     Context.StartForegroundService(serviceIntent);
                 }
