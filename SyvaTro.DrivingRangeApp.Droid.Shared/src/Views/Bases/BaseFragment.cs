@@ -425,13 +425,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
             get => base.UserVisibleHint;
             set
             {
-                var isVisible = value;
                 PrintInstanceInfo();
 
                 // The base value is set before OnUserVisibleHintChange, so overrides read the new
                 // value.
-                base.UserVisibleHint = isVisible;
-                OnUserVisibleHintChange(isVisible);
+                base.UserVisibleHint = value;
+                OnUserVisibleHintChange(value);
             }
         }
 
