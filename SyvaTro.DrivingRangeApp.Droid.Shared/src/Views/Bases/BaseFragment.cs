@@ -184,7 +184,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
 
             if (rootView is FrameLayout frame)
             {
-                DemoButtonsLinearLayout.LayoutParameters = new FrameLayout.LayoutParams(-2, -2, GravityFlags.Bottom)
+                DemoButtonsLinearLayout.LayoutParameters = new FrameLayout.LayoutParams(FrameLayout.LayoutParams.WrapContent, FrameLayout.LayoutParams.WrapContent, GravityFlags.Bottom)
                 {
                     LeftMargin = debugLeftMargin,
                     BottomMargin = debugBottomMargin
@@ -248,7 +248,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
             }
             else if (rootView is RelativeLayout relativeLayout)
             {
-                var relLayoutParams = new RelativeLayout.LayoutParams(-2, -2)
+                var relLayoutParams = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.WrapContent, RelativeLayout.LayoutParams.WrapContent)
                 {
                     LeftMargin = debugLeftMargin,
                     BottomMargin = debugBottomMargin
