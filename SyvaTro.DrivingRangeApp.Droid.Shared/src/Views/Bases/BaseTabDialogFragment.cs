@@ -98,10 +98,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
             base.OnAttachFragment(childFragment);
             _hasChildren = true;
             // A child attaching is assumed visible, since the parent is showing when it attaches.
-            if (childFragment is INeedParentViewStates parentView)
+            if (childFragment is INeedParentViewStates child)
             {
-                parentView.OnAttach();
-                parentView.ParentVisibility = true;
+                child.OnAttach();
+                child.ParentVisibility = true;
             }
         }
 
@@ -113,9 +113,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
             {
                 foreach (var fragment in this.ChildFragmentManager.Fragments)
                 {
-                    if (fragment is INeedParentViewStates parentView)
+                    if (fragment is INeedParentViewStates child)
                     {
-                        parentView.OnParentPause();
+                        child.OnParentPause();
                     }
                 }
             }
@@ -129,9 +129,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
             {
                 foreach (var fragment in this.ChildFragmentManager.Fragments)
                 {
-                    if (fragment is INeedParentViewStates parentView)
+                    if (fragment is INeedParentViewStates child)
                     {
-                        parentView.OnParentResume();
+                        child.OnParentResume();
                     }
                 }
             }
@@ -149,9 +149,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
                 {
                     foreach (var fragment in this.ChildFragmentManager.Fragments)
                     {
-                        if (fragment is INeedParentViewStates parentView)
+                        if (fragment is INeedParentViewStates child)
                         {
-                            parentView.ParentVisibility = value;
+                            child.ParentVisibility = value;
                         }
                     }
                 }
