@@ -57,8 +57,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
             RunOnUiThread(() =>
             {
                 // On tablets the banner takes 40% of the screen width (for example 1600px gives
-                // 640px). A width of -1 means match_parent.
-                var bannerWidth = _isTablet ? ((float?)Resources?.DisplayMetrics?.WidthPixels * 0.4f) ?? 0f : -1;
+                // 640px). Phones use match_parent.
+                var bannerWidth = _isTablet ? ((float?)Resources?.DisplayMetrics?.WidthPixels * 0.4f) ?? 0f : ViewGroup.LayoutParams.MatchParent;
                 var banner = new QuavitoBannerView(this);
                 var bannerParams = new FrameLayout.LayoutParams((int)bannerWidth, ViewGroup.LayoutParams.WrapContent)
                 {
