@@ -73,8 +73,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            // 99 must match the request code passed in ModifyPicture; a cancelled result may carry
-            // a null intent, so the intent is only read when present.
+            // The request code is the one passed in ModifyPicture; a cancelled result may carry a
+            // null intent, so the intent is only read when present.
             if (requestCode == Common.ModifyPictureRequestCode)
             {
                 if (ViewModel != null)
