@@ -81,8 +81,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views
                 {
                     ViewModel.IsTakingPicture = false;
                 }
-                // -1 is Activity.RESULT_OK on Android; 0 below is RESULT_CANCELED.
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     // A remove choice is reported before any bitmap decoding, so no image is read
                     // when the user removes the photo.
@@ -99,7 +98,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views
                         _pictureSelectedAction?.Invoke(imageBytes);
                     }
                 }
-                else if (resultCode == 0)
+                else if (resultCode == Result.Canceled)
                 {
                     _pictureSelectedAction?.Invoke(false);
                 }
