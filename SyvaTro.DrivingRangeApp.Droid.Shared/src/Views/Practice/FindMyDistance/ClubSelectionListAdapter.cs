@@ -26,9 +26,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.FindMyDistance
                 // Each club cell gets its own binding context with a null data context, which the
                 // base adapter fills in when the cell is bound.
                 var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder, null);
-                var view = new ClubSelectionListViewHolder(InflateViewForHolder(parent, viewType, bindingContext), bindingContext, _clubSelectionType);
-                view.SetOnCheckBoxCheckedEvent((obj, args) => { OnCheckboxClicked(view); });
-                return view;
+                var viewHolder = new ClubSelectionListViewHolder(InflateViewForHolder(parent, viewType, bindingContext), bindingContext, _clubSelectionType);
+                viewHolder.SetOnCheckBoxCheckedEvent((obj, args) => { OnCheckboxClicked(viewHolder); });
+                return viewHolder;
             }
 
             // Any other view type, such as a header, uses the default MvvmCross holder.
