@@ -113,8 +113,6 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
 
         private void SetupView(Context context)
         {
-            var rootLayout = this;
-
             LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent);
 
             // Assumes the view is inflated inside an MvxActivity; any other context makes this
@@ -125,7 +123,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
             {
                 // Cloning keeps any constraints that already exist on this layout before new ones
                 // are added.
-                set.Clone(rootLayout);
+                set.Clone(this);
 
                 var layout = new FrameLayout(Context) { Id = GenerateViewId() };
 
@@ -133,7 +131,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
                 _backgroundImageView.SetScaleType(ImageView.ScaleType.CenterCrop);
                 layout.AddView(_backgroundImageView, new FrameLayout.LayoutParams(FrameLayout.LayoutParams.MatchParent, FrameLayout.LayoutParams.MatchParent));
 
-                rootLayout.AddView(layout);
+                AddView(layout);
                 set.Connect(layout.Id, ConstraintSet.Top, ConstraintSet.ParentId, ConstraintSet.Top, 0);
                 set.Connect(layout.Id, ConstraintSet.Left, ConstraintSet.ParentId, ConstraintSet.Left, 0);
                 set.Connect(layout.Id, ConstraintSet.Right, ConstraintSet.ParentId, ConstraintSet.Right, 0);
@@ -163,7 +161,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
                 set.Connect(_numbersRecycler.Id, ConstraintSet.End, ConstraintSet.ParentId, ConstraintSet.End, 0);
                 set.Connect(_numbersRecycler.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, 25);
 
-                set.ApplyTo(rootLayout);
+                set.ApplyTo(this);
 
                 // Title sizes depend on the actual tile width, which is only known after layout,
                 // so they are recomputed on every layout change.
