@@ -55,14 +55,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Numbers
         /// </summary>
         private int GetHorizontalSpace()
         {
-            var gridSize = PaddingStart + PaddingEnd;
-            return Width - gridSize;
+            var horizontalPadding = PaddingStart + PaddingEnd;
+            return Width - horizontalPadding;
         }
 
         private int GetVerticalSpace()
         {
-            var gridSize = PaddingTop + PaddingBottom;
-            return Height - gridSize;
+            var verticalPadding = PaddingTop + PaddingBottom;
+            return Height - verticalPadding;
         }
     }
 }
