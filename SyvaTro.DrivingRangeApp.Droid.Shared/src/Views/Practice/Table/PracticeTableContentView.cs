@@ -61,10 +61,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
 
                     // Both Values and ValueStrings receive the same text; the adapter reads only
                     // Values.
-                    foreach (var shot in _contentItems[i].ValueStrings)
+                    foreach (var valueString in _contentItems[i].ValueStrings)
                     {
-                        item.Values.Add(shot.Value);
-                        item.ValueStrings.Add(shot.Value);
+                        item.Values.Add(valueString.Value);
+                        item.ValueStrings.Add(valueString.Value);
                     }
 
                     items.Add(item);
