@@ -326,11 +326,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 				return;
 			}
 			
-			var arrayList = Split(playerScores);
-			var lastRound = arrayList.Last();
+			var rounds = Split(playerScores);
+			var lastRound = rounds.Last();
 			// With 4 scores there are 2 chunks, so round 3 has no scores yet and every slot is
 			// shown blank.
-			if (currentRoundNumber > arrayList.Count) {
+			if (currentRoundNumber > rounds.Count) {
 				// Round not started yet, so reset all views
 				ResetShotViews();
 				return;
