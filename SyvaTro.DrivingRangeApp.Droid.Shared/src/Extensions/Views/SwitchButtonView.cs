@@ -141,10 +141,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 					SwitchButtonSideOne.Typeface = ResourcesCompat.GetFont(Context, Resource.Font.lato_bold);
 					SwitchButtonSideTwo.Typeface = ResourcesCompat.GetFont(Context, Resource.Font.lato);
 
-					// ConstraintSet side codes: 6 is start, 7 is end, and 0 is the parent. The
-					// card spans from the parent start to the divider.
-					startConstraintSet.Connect(_switchButtonBackground.Id, 6, 0, 6);
-					startConstraintSet.Connect(_switchButtonBackground.Id, 7, _switchButtonDivider.Id, 6);
+					// The card spans from the parent start to the divider.
+					startConstraintSet.Connect(_switchButtonBackground.Id, ConstraintSet.Start, ConstraintSet.ParentId, ConstraintSet.Start);
+					startConstraintSet.Connect(_switchButtonBackground.Id, ConstraintSet.End, _switchButtonDivider.Id, ConstraintSet.Start);
 					startConstraintSet.ApplyTo(_switchButtonLayout);
 
 					clickedTextView.PerformHapticFeedback(FeedbackConstants.VirtualKey);
@@ -158,8 +157,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 					SwitchButtonSideTwo.Typeface = ResourcesCompat.GetFont(Context, Resource.Font.lato_bold);
 
 					// Mirror of the left case: the card spans from the divider to the parent end.
-					endConstraintSet.Connect(_switchButtonBackground.Id, 7, 0, 7);
-					endConstraintSet.Connect(_switchButtonBackground.Id, 6, _switchButtonDivider.Id, 7);
+					endConstraintSet.Connect(_switchButtonBackground.Id, ConstraintSet.End, ConstraintSet.ParentId, ConstraintSet.End);
+					endConstraintSet.Connect(_switchButtonBackground.Id, ConstraintSet.Start, _switchButtonDivider.Id, ConstraintSet.End);
 					endConstraintSet.ApplyTo(_switchButtonLayout);
 
 					clickedTextView.PerformHapticFeedback(FeedbackConstants.VirtualKey);
