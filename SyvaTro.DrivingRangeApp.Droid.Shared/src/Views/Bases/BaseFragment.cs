@@ -233,10 +233,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
                         constr.ConstrainWidth(DemoButtonsLinearLayout.Id, ConstraintSet.WrapContent);
                         constr.ConstrainHeight(DemoButtonsLinearLayout.Id, ConstraintSet.WrapContent);
 
-                        // Target id 0 is the parent id, so the buttons are pinned to the parent's
-                        // left and bottom edges.
-                        constr.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Left, 0, ConstraintSet.Left, debugLeftMargin);
-                        constr.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Bottom, 0, ConstraintSet.Bottom, debugBottomMargin);
+                        // The buttons are pinned to the parent's left and bottom edges.
+                        constr.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Left, ConstraintSet.ParentId, ConstraintSet.Left, debugLeftMargin);
+                        constr.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, debugBottomMargin);
 
                         constr.ApplyTo(constraintLayout);
                     }

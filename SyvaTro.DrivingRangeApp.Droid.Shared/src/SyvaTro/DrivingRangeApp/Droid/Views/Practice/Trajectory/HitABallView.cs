@@ -85,15 +85,15 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Practice.Trajectory
             constraintSet.CenterHorizontally(BayName.Id, linearLayout.Id);
 
             // Zero is the parent id, so the column is centred in this layout.
-            constraintSet.CenterVertically(linearLayout.Id, 0);
+            constraintSet.CenterVertically(linearLayout.Id, ConstraintSet.ParentId);
 
             constraintSet.Connect(BayName.Id, ConstraintSet.Top, hitABallTextView.Id, ConstraintSet.Bottom, 55);
             // With all four edges tied to the parent and a wrap-content height, the column sits in
             // the middle of the parent.
-            constraintSet.Connect(linearLayout.Id, ConstraintSet.Left, 0, ConstraintSet.Left);
-            constraintSet.Connect(linearLayout.Id, ConstraintSet.Right, 0, ConstraintSet.Right);
-            constraintSet.Connect(linearLayout.Id, ConstraintSet.Top, 0, ConstraintSet.Top);
-            constraintSet.Connect(linearLayout.Id, ConstraintSet.Bottom, 0, ConstraintSet.Bottom);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Left, ConstraintSet.ParentId, ConstraintSet.Left);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Right, ConstraintSet.ParentId, ConstraintSet.Right);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Top, ConstraintSet.ParentId, ConstraintSet.Top);
+            constraintSet.Connect(linearLayout.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom);
             // Must come after AddView, because ApplyTo only constrains views that are already
             // children.
             constraintSet.ApplyTo(this);
