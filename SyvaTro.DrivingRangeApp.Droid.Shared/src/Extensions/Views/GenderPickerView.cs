@@ -45,7 +45,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 
             _title.Text = _viewModel.GenderHint;
 
-            List<string> strArr = _viewModel.GenderModels.Select(item => item.Text).ToList();
+            List<string> genderTexts = _viewModel.GenderModels.Select(item => item.Text).ToList();
             _genderPicker.DescendantFocusability = DescendantFocusability.BlockDescendants;
             // Displayed values are cleared before the range changes because NumberPicker rejects a
             // displayed-values array shorter than the range. The new array is set only after
@@ -54,8 +54,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
             _genderPicker.MinValue = 0;
             // An empty GenderModels list gives MaxValue -1, so the list must hold at least one
             // entry.
-            _genderPicker.MaxValue = strArr.Count - 1;
-            _genderPicker.SetDisplayedValues(strArr.ToArray());
+            _genderPicker.MaxValue = genderTexts.Count - 1;
+            _genderPicker.SetDisplayedValues(genderTexts.ToArray());
             _genderPicker.WrapSelectorWheel = false;
 
             // Codes are compared against the lowercased picker value, so codes are expected to be
