@@ -70,8 +70,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
             // A handicap of zero, or a value that cannot be converted, preselects 36.0. The value
             // is formatted with one decimal in invariant culture so the split on "." always gives
             // two parts; for example, 12.4 becomes "12" and "4".
-            double _handicapValue = _pickerValue?.ConvertTextToHandicap() ?? 0;
-            string[] strArr = (_handicapValue != 0 ? _handicapValue : 36).ToString("0.0", CultureInfo.InvariantCulture).Split(".", StringSplitOptions.None);
+            double handicapValue = _pickerValue?.ConvertTextToHandicap() ?? 0;
+            string[] strArr = (handicapValue != 0 ? handicapValue : 36).ToString("0.0", CultureInfo.InvariantCulture).Split(".", StringSplitOptions.None);
 
             PlayerHandicapModel handicapModel = null;
             PlayerHandicapSubModel handicapSubModel = null;
