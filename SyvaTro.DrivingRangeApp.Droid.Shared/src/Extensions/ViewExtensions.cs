@@ -13,7 +13,7 @@ using SyvaTro.DrivingRangeApp.Droid.Shared.Helpers;
 using SyvaTro.DrivingRangeApp.Droid.Shared.Shared.Classes;
 using SyvaTro.DrivingRangeApp.Models.Shared;
 using MenuItem = SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views.MenuItem;
-using MyProject = SyvaTro.DrivingRangeApp.Resources.Strings;
+using Strings = SyvaTro.DrivingRangeApp.Resources.Strings;
 using TextExtensions = Android.Graphics.Text;
 using View = Android.Views.View;
 
@@ -79,7 +79,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
             }
             if (useDummyCloseMenuItem)
             {
-                var dummyMenuItem = new MenuItem(view.Context, Models.SelectableViews.MenuType.CloseIcon, string.Empty, Resource.Drawable.ic_close) { Text = MyProject.MenuCloseText };
+                var dummyMenuItem = new MenuItem(view.Context, Models.SelectableViews.MenuType.CloseIcon, string.Empty, Resource.Drawable.ic_close) { Text = Strings.MenuCloseText };
                 mItems.Add(dummyMenuItem);
             }
             // The item with the longest caption sets the size that all captions share, so labels
