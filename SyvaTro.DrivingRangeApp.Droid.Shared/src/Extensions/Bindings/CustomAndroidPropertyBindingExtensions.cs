@@ -31,7 +31,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Bindings
             return "VideoUri";
         }
 
-        public static string BindImagePath(this ImageView videoView)
+        public static string BindImagePath(this ImageView imageView)
         {
             return "ImagePath";
         }
