@@ -189,11 +189,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.ZoomLayout
                 _initialSpan = _prevSpan = _currSpan = span;
             }
 
-            var minSpan = _minSpan;
-
             // Restarting after a configuration change skips the slop check because a gesture was
             // just in progress.
-            if (!_inProgress && span >= minSpan && (wasInProgress || Math.Abs(span - _initialSpan) > _spanSlop))
+            if (!_inProgress && span >= _minSpan && (wasInProgress || Math.Abs(span - _initialSpan) > _spanSlop))
             {
                 _prevSpan = _currSpan = span;
                 // The listener may refuse the gesture by returning false, leaving it not in
