@@ -72,13 +72,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             // Negative sizes are folded to positive so the bounding box math stays valid.
             var absWidth = (int)Math.Abs(width);
             var absHeight = (int)Math.Abs(height);
-            // Despite the names, these two values are the rotated box width and height in pixels,
-            // not degrees.
-            var primShapeRotationDeg = (int)(Math.Abs(absWidth * Math.Cos(_shapeRotation)) + Math.Abs(absHeight * Math.Sin(_shapeRotation)));
-            var secShapeRotationDeg = (int)(Math.Abs(absWidth * Math.Sin(_shapeRotation)) + Math.Abs(absHeight * Math.Cos(_shapeRotation)));
-            primShapeRotationDeg = (int)((double)primShapeRotationDeg * (1 + _fittingFactor));
-            secShapeRotationDeg = (int)((double)secShapeRotationDeg * (1 + _fittingFactor));
-            _wrapperLayout.LayoutParameters = new RelativeLayout.LayoutParams(primShapeRotationDeg, secShapeRotationDeg);
+            // The rotated box's width and height in pixels.
+            var rotatedWidth = (int)(Math.Abs(absWidth * Math.Cos(_shapeRotation)) + Math.Abs(absHeight * Math.Sin(_shapeRotation)));
+            var rotatedHeight = (int)(Math.Abs(absWidth * Math.Sin(_shapeRotation)) + Math.Abs(absHeight * Math.Cos(_shapeRotation)));
+            rotatedWidth = (int)((double)rotatedWidth * (1 + _fittingFactor));
+            rotatedHeight = (int)((double)rotatedHeight * (1 + _fittingFactor));
+            _wrapperLayout.LayoutParameters = new RelativeLayout.LayoutParams(rotatedWidth, rotatedHeight);
             // The inner view keeps the unrotated size; the rotation is applied on its canvas.
             _hitArea.LayoutParameters = new LinearLayout.LayoutParams(absWidth, absHeight);
             _hitArea.ShapeRotationDeg = (float)MathHelper.RadiansToDegrees(_shapeRotation);
@@ -87,9 +86,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             _hitArea.Invalidate();
             // The outer view must match the padded box as well, or the parent would size it by the
             // earlier wrap-content parameters.
-            LayoutParameters = new FrameLayout.LayoutParams(primShapeRotationDeg, secShapeRotationDeg);
+            LayoutParameters = new FrameLayout.LayoutParams(rotatedWidth, rotatedHeight);
 
-            return new Rect(0, 0, primShapeRotationDeg, secShapeRotationDeg);
+            return new Rect(0, 0, rotatedWidth, rotatedHeight);
         }
 
 
