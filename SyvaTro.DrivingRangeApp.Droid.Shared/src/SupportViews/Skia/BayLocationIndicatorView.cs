@@ -52,7 +52,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 				ViewGroup.LayoutParams.WrapContent);
 			SetGravity(GravityFlags.CenterVertical);
 
-			var relativeLayout = new FrameLayout(context)
+			var indicatorLayout = new FrameLayout(context)
 			{
 				LayoutParameters = new FrameLayout.LayoutParams(IntConvert(70), IntConvert(70))
 					{Gravity = GravityFlags.Center}
@@ -62,11 +62,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 			// the 70-unit frame.
 			_rings = CreateRings(context, 70, 10).ToList();
 			foreach (var ring in _rings)
-				relativeLayout.AddView(ring);
+				indicatorLayout.AddView(ring);
 
 			var circleSize = IntConvert(30);
 
-			AddView(relativeLayout);
+			AddView(indicatorLayout);
 
 			_gradientDrawable = new GradientDrawable();
 			// A corner radius of half the side turns the square into a circle, e.g. 15 for a side
@@ -82,7 +82,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 				Background = _gradientDrawable
 			};
 			ViewCompat.SetElevation(_circleView, IntConvert(6));
-			relativeLayout.AddView(_circleView);
+			indicatorLayout.AddView(_circleView);
 
 			_counter = new TextView(context)
 			{
@@ -98,7 +98,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 			// The counter is raised to the same height as the circle's elevation so it is drawn
 			// above the circle rather than beneath its shadow.
 			ViewCompat.SetTranslationZ(_counter, IntConvert(6));
-			relativeLayout.AddView(_counter);
+			indicatorLayout.AddView(_counter);
 
 			if (!Model.IsOccupied)
 				StartRingAnimations();
