@@ -95,9 +95,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 
         private void UpdateViewDimensionsForSource()
         {
-            var w = _scrollViewContentWidth;
-            var h = _scrollViewContentHeight;
-            OverlayViewsSource.UpdateScrollView(w, h, _offsetLeft, _offsetTop);
+            OverlayViewsSource.UpdateScrollView(_scrollViewContentWidth, _scrollViewContentHeight, _offsetLeft, _offsetTop);
 
         }
 
