@@ -45,11 +45,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             // centre, so the array order sets which circle is largest.
             int ballSize = 50;
 
-            foreach (var r in new View[] { _ring1, _ring2, _ring3, _ring4, center })
+            foreach (var ring in new View[] { _ring1, _ring2, _ring3, _ring4, center })
             {
                 int circleSize = (int)Conversions.DpToPx(ballSize, View: this);
-                var ring = GetRingBackground(circleSize);
-                r.Background = ring;
+                var ringBackground = GetRingBackground(circleSize);
+                ring.Background = ringBackground;
                 ballSize -= 10;
             }
 
