@@ -114,7 +114,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
                 Duration = 800
             };
 
-            var scaleX = new Android.Views.Animations.ScaleAnimation(
+            var scaleOut = new Android.Views.Animations.ScaleAnimation(
                 1f, 0.95f,
                 1f, 0.95f,
                 Android.Views.Animations.Dimension.RelativeToSelf, 0.5f,
@@ -129,7 +129,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             var set = new Android.Views.Animations.AnimationSet(false);
             set.AddAnimation(fadeOut);
 
-            set.AddAnimation(scaleX);
+            set.AddAnimation(scaleOut);
 
             return set;
         }
