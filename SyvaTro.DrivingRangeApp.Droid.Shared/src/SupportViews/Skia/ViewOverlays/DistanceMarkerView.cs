@@ -42,8 +42,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
 
 			SetGravity(GravityFlags.Center);
 
-			var relativeLayout = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-			textView.LayoutParameters = relativeLayout;
+			var layoutParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+			textView.LayoutParameters = layoutParams;
 
 			textView.SetTextColor(ColorExtensions.ToAndroidColor(Colors.DistanceTargetTextColor));
 			AddView(textView);
