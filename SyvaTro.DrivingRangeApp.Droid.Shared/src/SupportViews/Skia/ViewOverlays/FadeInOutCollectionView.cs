@@ -40,9 +40,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
         /// Only the value zero (Visible) shows the list; every other state, Gone included, becomes
         /// Invisible.
         /// </summary>
-        private void SetHidden(Android.Views.ViewStates hidden)
+        private void SetHidden(Android.Views.ViewStates visibility)
         {
-            base.Visibility = hidden == 0 ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Invisible;
+            base.Visibility = visibility == 0 ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Invisible;
         }
     }
 }
