@@ -37,12 +37,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
         }
 
         /// <summary>
-        /// Only the value zero (Visible) shows the list; every other state, Gone included, becomes
-        /// Invisible.
+        /// Only Visible shows the list; every other state, Gone included, becomes Invisible.
         /// </summary>
         private void SetHidden(Android.Views.ViewStates visibility)
         {
-            base.Visibility = visibility == 0 ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Invisible;
+            base.Visibility = visibility == Android.Views.ViewStates.Visible ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Invisible;
         }
     }
 }
