@@ -17,7 +17,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.TMSkiaTextureVi
             base.OnPaintSurface(e);
 
             var info = CanvasSize;
-            Rendering?.Draw(e.Surface.Canvas, 50);
+            Rendering?.Draw(e.Surface.Canvas, SkiaRenderLoopController.FRAMES_PER_SECOND);
         }
     }
 }
