@@ -495,19 +495,19 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
 
                 // True after an earlier denial without "don't ask again"; the rationale dialog
                 // then runs the request itself.
-                var perm = ActivityCompat.ShouldShowRequestPermissionRationale(_currentTopActivity.Activity, Manifest.Permission.Camera);
+                var shouldShowRationale = ActivityCompat.ShouldShowRequestPermissionRationale(_currentTopActivity.Activity, Manifest.Permission.Camera);
 
-                if (perm)
+                if (shouldShowRationale)
                 {
                     if (_denyHasBeenShown && trackDenies)
                         return false;
 
                     // Returns whether the request that follows the rationale was granted.
-                    var rationalShown = await ShowCameraPermissionRationalDialog();
+                    var grantedAfterRationale = await ShowCameraPermissionRationalDialog();
 
                     _denyHasBeenShown = true;
 
-                    return rationalShown;
+                    return grantedAfterRationale;
                 }
 
                 // Request permission
