@@ -11,12 +11,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Classes.UI
         /// </summary>
         public static string ExportBitmapAsJPG(Bitmap bitmap, string name = "")
         {
-            var sdCardPath = Path.GetTempPath();
+            var tempPath = Path.GetTempPath();
 
             var part = name;
             if (string.IsNullOrEmpty(part)) part = System.Guid.NewGuid().ToString("N");
 
-            var filePath = Path.Combine(sdCardPath, $"{part}.jpg");
+            var filePath = Path.Combine(tempPath, $"{part}.jpg");
             using (var stream = new FileStream(filePath, FileMode.Create))
             {
                 bitmap.Compress(Bitmap.CompressFormat.Jpeg, 80, stream);
