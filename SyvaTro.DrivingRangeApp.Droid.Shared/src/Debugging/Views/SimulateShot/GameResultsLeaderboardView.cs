@@ -230,7 +230,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Debugging.Views.SimulateShot
             var permissionCheck = ContextCompat.CheckSelfPermission(Activity, Android.Manifest.Permission.WriteExternalStorage);
             if (permissionCheck != Android.Content.PM.Permission.Granted)
             {
-                // Request code 90 must match the check in OnRequestPermissionsResult.
+                // The same request code is checked in OnRequestPermissionsResult.
                 RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, Common.PermissionsRequestCode);
             }
             else
