@@ -15,7 +15,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
     [Register("syvatro.drivingrangeapp.views.BigButton")]
     public partial class BigButton : AppCompatButton
     {
-        private int _cornerRadiusDp = 5;
+        private int _cornerRadiusDp = Helpers.Common.ButtonRadiusDp;
         private Android.Graphics.Color _enabledColor = Colors.BigButtonBackground.ToAndroidColor();
         private Android.Graphics.Color _disabledColor = Colors.SecondaryButtonBackgroundColor.ToAndroidColor();
         private Android.Graphics.Color _backgroundColor = UIHelpers.SystemColorToAndroidColor(Colors.SyvaTroOrange);

@@ -186,7 +186,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Debugging.Views.SimulateShot
             _btnShareResult = view.FindViewById<BigButton>(Resource.Id.btnShareResult);
             if (_btnShareResult != null)
             {
-                _btnShareResult.CornerRadiusDp = 5;
+                _btnShareResult.CornerRadiusDp = Common.ButtonRadiusDp;
                 _btnShareResult.Typeface = titleTypeface;
                 _btnShareResult.Text = Strings.GamesPlayShareResultsButtonText;
 
