@@ -24,8 +24,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Bindings
    var self = Target as TextView;
    if (self != null && value is int)
    {
-    var colorResource = (int)value;
-    self.SetTextAppearance(colorResource);
+    var textAppearanceResource = (int)value;
+    self.SetTextAppearance(textAppearanceResource);
    }
   }
  }
