@@ -84,7 +84,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Practice.Trajectory
             constraintSet.CenterHorizontally(hitABallTextView.Id, linearLayout.Id);
             constraintSet.CenterHorizontally(BayName.Id, linearLayout.Id);
 
-            // Zero is the parent id, so the column is centred in this layout.
+            // The column is centred vertically in this layout.
             constraintSet.CenterVertically(linearLayout.Id, ConstraintSet.ParentId);
 
             constraintSet.Connect(BayName.Id, ConstraintSet.Top, hitABallTextView.Id, ConstraintSet.Bottom, 55);
