@@ -23,11 +23,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Debugging.Views.ApiSettings
 			base.OnCreateView(inflater, container, savedInstanceState);
 			var view = this.BindingInflate(Resource.Layout.Debugging_Environment, container, false);
 
-			var env = view.FindViewById<MvxRecyclerView>(Resource.Id.environments);
+			var environmentsView = view.FindViewById<MvxRecyclerView>(Resource.Id.environments);
 			// The adapter shares the fragment's binding context so item templates bind against the
 			// same view model.
 			var adapter = new EnvironmentsAdapter((IMvxAndroidBindingContext)BindingContext);
-			env.Adapter = adapter;
+			environmentsView.Adapter = adapter;
 
 			return view;
 		}
