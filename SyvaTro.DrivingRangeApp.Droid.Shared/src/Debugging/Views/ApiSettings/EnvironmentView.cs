@@ -75,12 +75,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Debugging.Views.ApiSettings
 					}
 					// Each group is followed by its own environments, e.g. groups A(2) and B(1)
 					// give A, a1, a2, B, b1.
-					foreach (var i in list)
+					foreach (var group in list)
 					{
-						newList.Add(i);
-						foreach (var j in i.Environments)
+						newList.Add(group);
+						foreach (var environment in group.Environments)
 						{
-							newList.Add(j);
+							newList.Add(environment);
 						}
 					}
 					base.ItemsSource = newList;
