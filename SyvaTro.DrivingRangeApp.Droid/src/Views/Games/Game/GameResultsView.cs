@@ -210,7 +210,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
                 // for the permission result when it is not yet granted.
                 if (ContextCompat.CheckSelfPermission(Activity, Android.Manifest.Permission.WriteExternalStorage) != Android.Content.PM.Permission.Granted)
                 {
-                    // The request code 90 must match the case in OnRequestPermissionsResult, or
+                    // The request code must match the case in OnRequestPermissionsResult, or
                     // the screenshot is never taken after the grant.
                     RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, Common.PermissionsRequestCode);
                 }
