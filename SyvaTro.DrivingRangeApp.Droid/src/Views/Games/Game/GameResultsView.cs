@@ -155,7 +155,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
             _btnPlayAgain = view.FindViewById<BigButton>(Resource.Id.btnPlayAgain);
             _btnPlayAgain.Typeface = titleFont;
             _btnPlayAgain.Text = Strings.GamesPlayAgainButtonText;
-            _btnPlayAgain.CornerRadiusDp = 5;
+            _btnPlayAgain.CornerRadiusDp = Common.ButtonRadiusDp;
             _btnPlayAgain.SetTestIdentifier("GameResult_PlayAgainButtonID");
             
             _btnShareResult = view.FindViewById<BigButton>(Resource.Id.btnShareResult);
@@ -164,7 +164,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
                 _btnShareResult.Typeface = titleFont;
                 // Phones get a different label on the same button.
                 _btnShareResult.Text = IsPhone ? Strings.FinalResults : Strings.GamesPlayShareResultsButtonText;
-                _btnShareResult.CornerRadiusDp = 5;
+                _btnShareResult.CornerRadiusDp = Common.ButtonRadiusDp;
                 _btnShareResult.BackgroundColor = Colors.ButtonDarkGrey.ToAndroidColor();
                 _btnShareResult.SetTestIdentifier("GameResult_ShareResultsButtonID");
                 _btnShareResult.Click += ShareResult_Click;
@@ -173,7 +173,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Games.Game
             _btnQuitGame = view.FindViewById<BigButton>(Resource.Id.btnQuitGame);
             _btnQuitGame.Typeface = titleFont;
             _btnQuitGame.Text = Strings.GamesEndGameButtonText;
-            _btnQuitGame.CornerRadiusDp = 5;
+            _btnQuitGame.CornerRadiusDp = Common.ButtonRadiusDp;
             _btnQuitGame.BackgroundColor = Colors.ButtonRed.ToAndroidColor();
             _btnQuitGame.SetTestIdentifier("GameResult_QuitGameButtonID");
 
