@@ -402,17 +402,17 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// Sets the shown value and makes the given option the only selected one. A null option
         /// leaves everything unchanged.
         /// </summary>
-        private static void SelectFromValue(FilterValueViewModel gameValue, GamesLeaderboardFilterViewModel viewModel)
+        private static void SelectFromValue(FilterValueViewModel option, GamesLeaderboardFilterViewModel viewModel)
         {
-            if (gameValue != null)
+            if (option != null)
             {
-                viewModel.Value = gameValue.Value;
-                foreach (var g in viewModel.PossibleValues)
+                viewModel.Value = option.Value;
+                foreach (var v in viewModel.PossibleValues)
                 {
-                    g.Selected = false;
+                    v.Selected = false;
                 }
 
-                gameValue.Selected = true;
+                option.Selected = true;
             }
         }
 
