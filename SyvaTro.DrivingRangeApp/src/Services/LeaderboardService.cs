@@ -786,7 +786,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 // appends.
                 if (!loadMore)
                 {
-                    object data = new Dictionary<string, string>(3)
+                    var data = new Dictionary<string, string>(3)
                     {
                         { "Location", facilityOrSite.QueryValue },
                         { "Kind",     activityType },
@@ -796,7 +796,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                     Leaderboard.Clear();
                     CurrentPlayer = null;
 
-                    _analyticsService.TrackEvent("Load Leaderboard", (Dictionary<string, string>)data);
+                    _analyticsService.TrackEvent("Load Leaderboard", data);
                 }
 
                 // Rows are appended only for players not already shown, so overlapping pages don't
