@@ -573,7 +573,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 stroke.Measurement.Id = stroke.Id;
                 stroke.Measurement.Time = now;
-                stroke.MeasurementRaw["Id"] = (JToken)stroke.Id;
+                stroke.MeasurementRaw["Id"] = stroke.Id;
                 stroke.MeasurementRaw["Time"] = nowString;
             }
 
@@ -581,7 +581,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 stroke.SiteMeasurement.Id = stroke.Id;
                 stroke.SiteMeasurement.Time = now;
-                stroke.SiteMeasurementRaw["Id"] = (JToken)stroke.Id;
+                stroke.SiteMeasurementRaw["Id"] = stroke.Id;
                 stroke.SiteMeasurementRaw["Time"] = nowString;
             }
 
@@ -589,7 +589,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 stroke.ProBallMeasurement.Id = stroke.Id;
                 stroke.ProBallMeasurement.Time = now;
-                stroke.ProBallMeasurementRaw["Id"] = (JToken)stroke.Id;
+                stroke.ProBallMeasurementRaw["Id"] = stroke.Id;
                 stroke.ProBallMeasurementRaw["Time"] = nowString;
             }
             else
