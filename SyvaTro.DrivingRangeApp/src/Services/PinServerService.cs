@@ -344,8 +344,8 @@ namespace SyvaTro.DrivingRangeApp.Services
                 {
                     // Only the refresh token is copied out of the message before the work moves to
                     // a background task.
-                    var data = message.Data.RefreshToken;
-                    Task.Run(() => LoginUser(data));
+                    var refreshToken = message.Data.RefreshToken;
+                    Task.Run(() => LoginUser(refreshToken));
                 });
         }
 
