@@ -242,8 +242,8 @@ namespace SyvaTro.DrivingRangeApp.Services
             if (count > 0)
             {
                 var fairwayNum = MathF.Round((float)fairway / count, 2, MidpointRounding.AwayFromZero);
-                var rightNum = MathF.Round((float)left / count, 2, MidpointRounding.AwayFromZero);
-                return new FairwaysStatsModel(fairwayNum, rightNum, false);
+                var leftNum = MathF.Round((float)left / count, 2, MidpointRounding.AwayFromZero);
+                return new FairwaysStatsModel(fairwayNum, leftNum, false);
             }
 
             return FairwaysStatsModel.Empty;
