@@ -144,7 +144,6 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             _listOfStrokes.AddOrUpdate(stroke.Id, stroke, (_, existingStroke) => existingStroke);
 
-            var startTime = DateTime.Now;
             // A final with no matching live start never had a local animation, so both completions
             // are signalled at once.
             if (!_localTrajectoryStartTimes.TryGetValue(stroke.Id, out var localStartTime))
