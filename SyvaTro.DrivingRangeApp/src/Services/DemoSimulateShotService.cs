@@ -120,12 +120,12 @@ namespace SyvaTro.DrivingRangeApp.Services
                 var flightTimeSeconds = totalTime / speedFactor;
                 // One frame per 10 ms of scaled flight time: 3.2 s at speedFactor 1 gives 320
                 // frames, with at least 1.
-                var numStrokes = (int)Math.Floor(flightTimeSeconds / 0.01);
-                if (numStrokes == 0)
-                    numStrokes = 1;
+                var numFrames = (int)Math.Floor(flightTimeSeconds / 0.01);
+                if (numFrames == 0)
+                    numFrames = 1;
                 // The cast truncates flightTimeSeconds before multiplying, so 3.2 s gives 3000 /
                 // 320 = 9 ms, and anything under 1 s gives 0, which becomes 1000 ms.
-                var delayTimeMs = ((int)flightTimeSeconds * 1000) / numStrokes;
+                var delayTimeMs = ((int)flightTimeSeconds * 1000) / numFrames;
                 if (delayTimeMs == 0)
                     delayTimeMs = 1000;
 
