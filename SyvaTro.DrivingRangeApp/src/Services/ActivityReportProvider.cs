@@ -184,20 +184,20 @@ namespace SyvaTro.DrivingRangeApp.Services
             }
 
             var formatInfoDictionary = Formatting.Current[carryUnit];
-            IFormattableValue Average, Consistency;
+            IFormattableValue average, consistency;
 
             if (isNormalized)
             {
-                Average = formatInfoDictionary[groupedAveragesById.NormalizedAverageMeasurement];
-                Consistency = formatInfoDictionary[groupedAveragesById.NormalizedConsistencyMeasurement];
+                average = formatInfoDictionary[groupedAveragesById.NormalizedAverageMeasurement];
+                consistency = formatInfoDictionary[groupedAveragesById.NormalizedConsistencyMeasurement];
             }
             else
             {
-                Average = formatInfoDictionary[groupedAveragesById.AverageMeasurement];
-                Consistency = formatInfoDictionary[groupedAveragesById.ConsistencyMeasurement];
+                average = formatInfoDictionary[groupedAveragesById.AverageMeasurement];
+                consistency = formatInfoDictionary[groupedAveragesById.ConsistencyMeasurement];
             }
 
-            return (Average, Consistency);
+            return (average, consistency);
         }
 
         /// <summary>
