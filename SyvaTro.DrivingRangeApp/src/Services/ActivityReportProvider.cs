@@ -163,8 +163,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 .Select(stroke => GetBallPosition(stroke, isNormalized, distanceType))
                 .ToArray();
 
-            (float, float, float) tuple = (vector3s.Average(pos => pos.X), vector3s.Average(pos => pos.Y), vector3s.Average(pos => pos.Z));
-            return new Vector3(tuple.Item1, tuple.Item2, tuple.Item3);
+            return new Vector3(vector3s.Average(pos => pos.X), vector3s.Average(pos => pos.Y), vector3s.Average(pos => pos.Z));
         }
 
         /// <summary>
