@@ -43,11 +43,11 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 while (enumerator.MoveNext())
                 {
-                    IGrouping<Target, StrokeWrapper> current = enumerator.Current;
-                    Target key = current.Key;
+                    IGrouping<Target, StrokeWrapper> targetStrokes = enumerator.Current;
+                    Target target = targetStrokes.Key;
                     // Strokes grouped under a null target are skipped entirely and add nothing to
                     // the score list.
-                    if (key == null)
+                    if (target == null)
                     {
                         continue;
                     }
@@ -55,11 +55,11 @@ namespace SyvaTro.DrivingRangeApp.Services
                     // Each target is moved by its group's average ball position, and both the
                     // scoring and the distance to the bay use this adjusted point instead of the
                     // raw site location.
-                    var positionAdjustedTargetPosition = PracticeReportShotEvaluator.GetAverageBallPositionAdjustedTargetPosition(current, key.SiteLocation.ToVector3(), (StrokeWrapper stroke) => GetBallPosition(stroke, isNormalized, distanceType));
+                    var positionAdjustedTargetPosition = PracticeReportShotEvaluator.GetAverageBallPositionAdjustedTargetPosition(targetStrokes, target.SiteLocation.ToVector3(), (StrokeWrapper stroke) => GetBallPosition(stroke, isNormalized, distanceType));
                     // Scoring tolerance depends on how far the adjusted target is from the bay, so
                     // every stroke in this group shares one distance.
                     float shotDistanceToPlayer = Vector3.Distance(positionAdjustedTargetPosition, bayPosition);
-                    IEnumerator<StrokeWrapper> strokeEnumerator = current.GetEnumerator();
+                    IEnumerator<StrokeWrapper> strokeEnumerator = targetStrokes.GetEnumerator();
                     try
                     {
                         while (strokeEnumerator.MoveNext())
@@ -104,17 +104,17 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 while (enumerator.MoveNext())
                 {
-                    IGrouping<Target, StrokeWrapper> current = enumerator.Current;
-                    var vector = current.Key.SiteLocation.ToVector3();
+                    IGrouping<Target, StrokeWrapper> targetStrokes = enumerator.Current;
+                    var vector = targetStrokes.Key.SiteLocation.ToVector3();
                     // With the flag off, the raw target location is used and strokes are judged
                     // against where the target actually stands.
                     if (useAverageBallDistanceAsTarget)
                     {
-                        vector = PracticeReportShotEvaluator.GetAverageBallPositionAdjustedTargetPosition(current, vector, (StrokeWrapper stroke) => GetBallPosition(stroke, isNormalized, distanceType));
+                        vector = PracticeReportShotEvaluator.GetAverageBallPositionAdjustedTargetPosition(targetStrokes, vector, (StrokeWrapper stroke) => GetBallPosition(stroke, isNormalized, distanceType));
                     }
 
                     float shotDistanceToPlayer = Vector3.Distance(vector, bayPosition);
-                    foreach (StrokeWrapper item in current)
+                    foreach (StrokeWrapper item in targetStrokes)
                     {
                         Vector3 ballPosition = GetBallPosition(item, isNormalized, distanceType);
                         // The center test runs first, so a stroke counted as center is never also
