@@ -120,9 +120,9 @@ namespace SyvaTro.Graphics3D
 			return ClipSpaceToScreenSpace(WorldSpaceToClipSpace(v));
 		}
 
-		protected Vector2[][] ProjectLines(IEnumerable<PolyLine> points)
+		protected Vector2[][] ProjectLines(IEnumerable<PolyLine> lines)
 		{
-			var clipped = Clip.ClipPath(points);
+			var clipped = Clip.ClipPath(lines);
 
 			if (!clipped.Any())
 				return new Vector2[0][];
@@ -130,9 +130,9 @@ namespace SyvaTro.Graphics3D
 			return clipped.Select(l => l.Select(Transform).ToArray()).ToArray();
 		}
 
-		protected Vector2[] ProjectPolygon(PolyLine points)
+		protected Vector2[] ProjectPolygon(PolyLine polygon)
 		{
-			var clipped = Clip.ClipPolygon(points);
+			var clipped = Clip.ClipPolygon(polygon);
 
 			if (!clipped.Any())
 				return new Vector2[0];
