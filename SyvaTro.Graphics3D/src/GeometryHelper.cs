@@ -91,9 +91,9 @@ namespace SyvaTro.Graphics3D
 			// Produces divisions + 1 points, so the last point repeats the first angle at 2π.
 			var circle = new PolyLine(Enumerable.Range(0, divisions + 1)
 				.Select(j => new { j, r = j / (double)divisions * (2 * Math.PI) })
-				.Select(a => new { a, sinr = (float)Math.Sin(a.r) })
-				.Select(a => new { a, cos = (float)Math.Cos(a.a.r) })
-				.Select(a => Vector3.Transform(new Vector3(a.a.sinr, 0, a.cos), transform)));
+				.Select(angle => new { angle, sinr = (float)Math.Sin(angle.r) })
+				.Select(sine => new { sine, cos = (float)Math.Cos(sine.angle.r) })
+				.Select(sineAndCosine => Vector3.Transform(new Vector3(sineAndCosine.sine.sinr, 0, sineAndCosine.cos), transform)));
 
 			if (!isClosed)
 				return circle;
