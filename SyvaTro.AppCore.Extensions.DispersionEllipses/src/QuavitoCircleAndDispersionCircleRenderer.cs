@@ -269,17 +269,17 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 			}
 
 			var trajectories = GetTrajectoriesForGroupId(groupId);
-			foreach (var trajectorySkiaMesh in trajectories)
+			foreach (var trajectory in trajectories)
 			{
 				// With carry shown, the landing spot is the end of the first segment; otherwise it
 				// is the end of the whole path.
 				var lastPosition = ShowCarry
-					? trajectorySkiaMesh.Segments.FirstOrDefault()?.Positions.LastOrDefault()
-					: trajectorySkiaMesh.Positions.LastOrDefault();
+					? trajectory.Segments.FirstOrDefault()?.Positions.LastOrDefault()
+					: trajectory.Positions.LastOrDefault();
 
 				if (lastPosition.HasValue)
 				{
-					helper.Add(new Vector3((float)lastPosition.Value.Position.X, (float)lastPosition.Value.Position.Y, (float)lastPosition.Value.Position.Z), trajectorySkiaMesh.Id, false);
+					helper.Add(new Vector3((float)lastPosition.Value.Position.X, (float)lastPosition.Value.Position.Y, (float)lastPosition.Value.Position.Z), trajectory.Id, false);
 				}
 			}
 		}
@@ -291,15 +291,15 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 				helper.Reset(true);
 
 				var trajectories = GetTrajectoriesForGroupId(groupId);
-				foreach (var trajectorySkiaMesh in trajectories)
+				foreach (var trajectory in trajectories)
 				{
 					var lastPosition = ShowCarry
-						? trajectorySkiaMesh.Segments.FirstOrDefault()?.Positions.LastOrDefault()
-						: trajectorySkiaMesh.Positions.LastOrDefault();
+						? trajectory.Segments.FirstOrDefault()?.Positions.LastOrDefault()
+						: trajectory.Positions.LastOrDefault();
 
 					if (lastPosition.HasValue)
 					{
-						helper.Add(new Vector3((float)lastPosition.Value.Position.X, (float)lastPosition.Value.Position.Y, (float)lastPosition.Value.Position.Z), trajectorySkiaMesh.Id, false);
+						helper.Add(new Vector3((float)lastPosition.Value.Position.X, (float)lastPosition.Value.Position.Y, (float)lastPosition.Value.Position.Z), trajectory.Id, false);
 					}
 				}
 			}
