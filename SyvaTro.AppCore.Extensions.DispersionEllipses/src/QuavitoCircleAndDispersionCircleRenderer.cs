@@ -490,7 +490,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 
 		protected virtual void DrawEllipse(Graphics3D.Skia.SkiaRenderer renderer, QuavitoDispersionEllipse ellipse, Guid ellipseGroupId)
 		{
-			var ballPosition = ellipse.CenterVector;
+			var center = ellipse.CenterVector;
 
 			// With UseScale the stroke and shadow offset are divided by Scale so they keep a
 			// constant screen size as the view zooms.
@@ -507,7 +507,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 
 			// Drawing happens on the ground plane spanned by X and Z through the ellipse center,
 			// so the path and the rotation below are in plane coordinates around that center.
-			using var disposable = renderer.DrawOnPlane(ballPosition, Vector3.UnitX, Vector3.UnitZ);
+			using var plane = renderer.DrawOnPlane(center, Vector3.UnitX, Vector3.UnitZ);
 			using var ellipsePath = UseStroke ? ellipse.GetEllipsePath(0f) : ellipse.GetEllipsePath(strokeWidth);
 			GroupColors.TryGetValue(ellipseGroupId, out var groupColor);
 			var reduceAlphaForGroupId = IsReducedAlphaForGroupId(ellipseGroupId);
