@@ -420,10 +420,10 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 		/// The touch area is computed in screen space from projected points, independent of the 3D
 		/// ellipse, and stored on the helper for debug drawing.
 		/// </summary>
-		private static (SKMatrix matrix, SKPath path) CreateTouchablePath(IList<Vector2> pixelPos, QuavitoDispersionEllipseHelper ellipseHelper, float size)
+		private static (SKMatrix matrix, SKPath path) CreateTouchablePath(IList<Vector2> pixelBallPositions, QuavitoDispersionEllipseHelper ellipseHelper, float size)
 		{
-			var pixelPosX = pixelPos.Select(x => x.X).ToArray();
-			var pixelPosY = pixelPos.Select(x => x.Y).ToArray();
+			var pixelPosX = pixelBallPositions.Select(x => x.X).ToArray();
+			var pixelPosY = pixelBallPositions.Select(x => x.Y).ToArray();
 
 			var ellipse = QuavitoDispersionEllipseCalculation.CalculateDispersionEllipse(pixelPosX, pixelPosY, 10);
 			ellipseHelper.PixelDispersionEllipse = ellipse;
@@ -441,7 +441,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 		/// Returns pixels per meter from the first and last landing points, e.g. 2 m apart drawn 60
 		/// px apart gives 30.
 		/// </summary>
-		private static float CalculateScale(ImmutableDictionary<Guid, Vector3> balls, IList<Vector2> pixelPos)
+		private static float CalculateScale(ImmutableDictionary<Guid, Vector3> balls, IList<Vector2> pixelBallPositions)
 		{
 			if (balls.Count < 2)
 			{
@@ -449,7 +449,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 			}
 
 			var meterLength = balls.First().Value.DistanceTo(balls.Last().Value);
-			var pixelLength = pixelPos.First().DistanceTo(pixelPos.Last());
+			var pixelLength = pixelBallPositions.First().DistanceTo(pixelBallPositions.Last());
 
 			var scale = pixelLength / meterLength;
 
@@ -459,7 +459,7 @@ namespace SyvaTro.AppCore.Extensions.DispersionEllipses
 			{
 				var index = new Random().Next(1, balls.Count);
 				meterLength = balls.First().Value.DistanceTo(balls.ElementAt(index).Value);
-				pixelLength = pixelPos.First().DistanceTo(pixelPos.ElementAt(index));
+				pixelLength = pixelBallPositions.First().DistanceTo(pixelBallPositions.ElementAt(index));
 				scale = pixelLength / meterLength;
 			}
 
