@@ -42,9 +42,9 @@ namespace SyvaTro.AppCore.Services
         /// </summary>
         public IQuavitoMeasurementPropertyFormatInfo GetPropertyInfo(string formatInfo, string shortUnit)
         {
-            var measurement = _customNumbers[formatInfo].PropertyFormatInfo;
-            measurement.ShortUnit = shortUnit;
-            return measurement;
+            var propertyFormatInfo = _customNumbers[formatInfo].PropertyFormatInfo;
+            propertyFormatInfo.ShortUnit = shortUnit;
+            return propertyFormatInfo;
         }
 
         public string GetCustomValueFromMeasurement(T measurement, string formatInfo)
