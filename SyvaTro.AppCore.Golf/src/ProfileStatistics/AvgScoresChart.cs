@@ -94,9 +94,7 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
         /// </summary>
         private int GetParForBiggestDeviation()
         {
-            var pars = new[] {_valuePar3, _valuePar4, _valuePar5};
             var biggestDeviationIndex = Array.IndexOf(_deviations, _deviations.Max());
-            var par = pars[biggestDeviationIndex];
             return biggestDeviationIndex + 3;
         }
 
