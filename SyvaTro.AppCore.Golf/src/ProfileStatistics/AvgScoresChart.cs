@@ -157,9 +157,9 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
             var deviations = new[] {_valuePar3 - 3f, _valuePar4 - 4f, _valuePar5 - 5f};
             // If any hole type is over par, the full height is used. Otherwise the height is
             // halved, matching the par line's position.
-            var draw4Bar = deviations.Any(d => d > 0f);
+            var isAnyOverPar = deviations.Any(d => d > 0f);
             var height = ParHeightForCurrentValues(canvas, _parMax * _valuePar3 / 3, _parMax * _valuePar4 / 4, _parMax * _valuePar5 / 5);
-            if (!draw4Bar)
+            if (!isAnyOverPar)
             {
                 height /= 2;
             }
