@@ -19,9 +19,9 @@ namespace SyvaTro.AppCore.Models.DataResolvers
 
         #region Constructors
 
-        public CacheEntry(DateTime o, TimeSpan ttl, string fileName)
+        public CacheEntry(DateTime origin, TimeSpan ttl, string fileName)
         {
-            Origin = o;
+            Origin = origin;
             TimeToLive = ttl;
             FileName = fileName;
         }
