@@ -252,15 +252,15 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports
         /// as -45, pass through unchanged. For example, -90 becomes 270, -180 becomes 180 and -270
         /// becomes 90.
         /// </summary>
-        private static int ToAbsolut(int r)
+        private static int ToAbsolut(int rotationInDegrees)
         {
-            if (r == -90)
-                r = 270;
-            if (r == -180)
-                r = 180;
-            if (r == -270)
-                r = 90;
-            return r;
+            if (rotationInDegrees == -90)
+                rotationInDegrees = 270;
+            if (rotationInDegrees == -180)
+                rotationInDegrees = 180;
+            if (rotationInDegrees == -270)
+                rotationInDegrees = 90;
+            return rotationInDegrees;
         }
 
         public void Dispose()
