@@ -183,8 +183,8 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
             fontPaint.MeasureText($"{textPercent}", ref fractionRect);
 
             var betweenMargin = 3f * DeviceScale;
-			var itemWidth = itemRect.Width * 0.5f;
-            itemRect.Offset(centerX - itemWidth - (fractionRect.Width * 0.5f) - (betweenMargin * 0.5f), bottomY);
+			var halfItemWidth = itemRect.Width * 0.5f;
+            itemRect.Offset(centerX - halfItemWidth - (fractionRect.Width * 0.5f) - (betweenMargin * 0.5f), bottomY);
             var betweenLeftMarginX = itemRect.Right + betweenMargin;
             var alignWithBottom = itemRect.Bottom;
             // Aligns the bottom of the percent sign's glyph box with the bottom of the number.
