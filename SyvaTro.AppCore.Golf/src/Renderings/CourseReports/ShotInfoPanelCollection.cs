@@ -80,13 +80,13 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports {
         /// so that after rotation the stack starts at the top edge of the ball group.
         /// </summary>
         protected virtual SKPoint GetInitialPos(SKRect originRect, bool isLeft) {
-            var width = originRect.Width * 0.5f;
-            var height = originRect.Height * 0.5f;
+            var halfWidth = originRect.Width * 0.5f;
+            var halfHeight = originRect.Height * 0.5f;
             var initialPosition = RotationInDegrees switch {
-                90 => isLeft ? new SKPoint(originRect.MidX - width, originRect.MidY + height) : new SKPoint(originRect.MidX - width, originRect.MidY - height),
-                180 => isLeft ? new SKPoint(originRect.MidX + width, originRect.MidY + height) : new SKPoint(originRect.MidX - width, originRect.MidY + height),
-                270 => isLeft ? new SKPoint(originRect.MidX + width, originRect.MidY - height) : new SKPoint(originRect.MidX + width, originRect.MidY + height),
-                _ => isLeft ? new SKPoint(originRect.MidX - width, originRect.MidY - height) : new SKPoint(originRect.MidX + width, originRect.MidY - height),
+                90 => isLeft ? new SKPoint(originRect.MidX - halfWidth, originRect.MidY + halfHeight) : new SKPoint(originRect.MidX - halfWidth, originRect.MidY - halfHeight),
+                180 => isLeft ? new SKPoint(originRect.MidX + halfWidth, originRect.MidY + halfHeight) : new SKPoint(originRect.MidX - halfWidth, originRect.MidY + halfHeight),
+                270 => isLeft ? new SKPoint(originRect.MidX + halfWidth, originRect.MidY - halfHeight) : new SKPoint(originRect.MidX + halfWidth, originRect.MidY + halfHeight),
+                _ => isLeft ? new SKPoint(originRect.MidX - halfWidth, originRect.MidY - halfHeight) : new SKPoint(originRect.MidX + halfWidth, originRect.MidY - halfHeight),
             };
 
             return initialPosition;
