@@ -210,10 +210,10 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
 			canvas.DrawText(YAxisTitle, new SKPoint((bounds.Left), bounds.Bottom), SecondaryFontPaint);
 		}
 
-		private void DrawYValueHorizontalLine(SKCanvas canvas, SKColor color, float start, float end, float height)
+		private void DrawYValueHorizontalLine(SKCanvas canvas, SKColor color, float start, float end, float y)
 		{
-			var yAxisLineTop = new SKPoint(start, height);
-			var yAxisLineBottom = new SKPoint(end, height);
+			var yAxisLineTop = new SKPoint(start, y);
+			var yAxisLineBottom = new SKPoint(end, y);
 			using (var yAxisLinePaint = new SKPaint
 			{
 				IsAntialias = true,
@@ -227,10 +227,10 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
 			}
 		}
 
-		private void DrawYAxisLine(SKCanvas canvas, SKColor color, float top, float bottom, float width)
+		private void DrawYAxisLine(SKCanvas canvas, SKColor color, float top, float bottom, float x)
 		{
-			var yAxisLineTop = new SKPoint(width, top);
-			var yAxisLineBottom = new SKPoint(width, bottom);
+			var yAxisLineTop = new SKPoint(x, top);
+			var yAxisLineBottom = new SKPoint(x, bottom);
 			using (var yAxisLinePaint = new SKPaint
 			{
 				IsAntialias = true,
