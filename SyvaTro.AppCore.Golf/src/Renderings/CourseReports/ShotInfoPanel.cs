@@ -300,9 +300,9 @@ namespace SyvaTro.AppCore.Golf.Renderings.CourseReports {
 
             // The circle's width is its diameter in device units, so half of it reaches the
             // circle's right edge before the margin.
-            var separatorLocation = _shotIndicatorCircle.Location.X + ShotInfoCircle.Width * _deviceScale * 0.5f + indicatorDistanceMargin;
+            var infoLabelLeft = _shotIndicatorCircle.Location.X + ShotInfoCircle.Width * _deviceScale * 0.5f + indicatorDistanceMargin;
             var infoPos = _infoLabel.Measure();
-            _infoLabel.Location = new SKPoint(separatorLocation, backgroundPosition.Y + infoPos.MidY);
+            _infoLabel.Location = new SKPoint(infoLabelLeft, backgroundPosition.Y + infoPos.MidY);
 
             // When the distance is empty, the separator is hidden and no gap is added, so the
             // distance and unit collapse against the club text.
