@@ -121,7 +121,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
             while (value < maxY)
             {
                 value += 1;
-                var y = (float)(value * 10 * UnitFactor);
+                var y = value * 10 * UnitFactor;
                 skiaRendererOnPlane.GetPixelPosition(new Vector3(0, y, 0), out Vector2 point);
                 TickPositionYAxis.Add(new Tick(new SKPoint(point.X, point.Y), value));
             }
@@ -137,7 +137,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 // X labels come every 20 up to 100, then every 50: 20, 40 … 100, 150, 200.
                 if (currentValue <= 100 && currentValue % 20 == 0 || currentValue > 100 && currentValue % 50 == 0)
                 {
-                    var valueX = (float)(currentValue * UnitFactor);
+                    var valueX = currentValue * UnitFactor;
                     skiaRendererOnPlane.GetPixelPosition(new Vector3(valueX, 0, 0), out Vector2 point);
                     // The stored value is the step count; labels multiply it by 10 again.
                     TickPositionXAxis.Add(new Tick(new SKPoint(point.X, point.Y), value));
