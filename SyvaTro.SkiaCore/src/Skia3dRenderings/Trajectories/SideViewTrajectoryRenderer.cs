@@ -116,9 +116,9 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
 
             // Y ticks are every 10 units, only strictly inside MaxY: MaxY/UnitFactor of 35 gives
             // ticks at 10, 20 and 30.
-            var maxY = Math.Floor((MaxY / UnitFactor) / 10);
+            var stepCount = Math.Floor((MaxY / UnitFactor) / 10);
             var value = 0;
-            while (value < maxY)
+            while (value < stepCount)
             {
                 value += 1;
                 var y = value * 10 * UnitFactor;
@@ -127,9 +127,9 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
             }
 
             // X uses a ceiling, so one more step past MaxX can be checked.
-            maxY = Math.Ceiling((MaxX / UnitFactor) / 10);
+            stepCount = Math.Ceiling((MaxX / UnitFactor) / 10);
             value = 0;
-            while (value < maxY)
+            while (value < stepCount)
             {
                 value += 1;
                 var currentValue = value * 10;
