@@ -76,17 +76,17 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
         /// </summary>
         public virtual TrajectoryRendering AddTrajectoryWithGroupId(Guid id, BallTrajectory[] ballTrajectory, Guid groupId, SKColor groupColor, float? landingHeight = null, bool shouldHideGradient = false)
         {
-            var existing = TrajectoryRenderings.Items.FirstOrDefault(x => x.Id == id);
-            if (existing != null)
-                return existing;
-            existing = new GroupedTrajectory(groupId, ballTrajectory, id, TimeInterval, landingHeight, shouldHideGradient)
+            var trajectoryRendering = TrajectoryRenderings.Items.FirstOrDefault(x => x.Id == id);
+            if (trajectoryRendering != null)
+                return trajectoryRendering;
+            trajectoryRendering = new GroupedTrajectory(groupId, ballTrajectory, id, TimeInterval, landingHeight, shouldHideGradient)
             {
                 Color = TrajectoryColor,
                 Width = TrajectoryWidth
             };
             AddOrUpdateGroupColor(groupId, groupColor);
-            OnAdd(existing);
-            return existing;
+            OnAdd(trajectoryRendering);
+            return trajectoryRendering;
         }
 
         /// <summary>
