@@ -144,8 +144,6 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 var endPosition = lastPos.Value;
                 var originalUnitPos = new Vector3((float) endPosition.Position.X.Value, (float) endPosition.Position.Y.Value, (float) endPosition.Position.Z.Value);
                 skiaRenderer.GetPixelPosition(originalUnitPos, out var pixelPos);
-                var pixelPosX = pixelPos.X;
-                var pixelPosY = pixelPos.Y;
 
                 // Keeps the latest pixel position per id, for callers that match on-screen points
                 // to trajectories.
@@ -190,11 +188,11 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
                 if (ShowGlowForSelectedShot && trajectory.Id == SelectedShot)
                 {
                     _glowPaint.Color = _fillPaint.Color.WithAlpha(GlowAlpha);
-                    skiaRenderer.Canvas.DrawCircle(new SKPoint(pixelPosX, pixelPosY), radius * GlowSizeToRadiusMultiplier, _glowPaint);
+                    skiaRenderer.Canvas.DrawCircle(new SKPoint(pixelPos.X, pixelPos.Y), radius * GlowSizeToRadiusMultiplier, _glowPaint);
                 }
-                skiaRenderer.Canvas.DrawCircle(new SKPoint(pixelPosX, pixelPosY), radius, _fillPaint);
+                skiaRenderer.Canvas.DrawCircle(new SKPoint(pixelPos.X, pixelPos.Y), radius, _fillPaint);
 
-                skiaRenderer.Canvas.DrawCircle(new SKPoint(pixelPosX, pixelPosY), radius, StrokePaint);
+                skiaRenderer.Canvas.DrawCircle(new SKPoint(pixelPos.X, pixelPos.Y), radius, StrokePaint);
             }
 
             NeedsUpdate = false;
