@@ -27,7 +27,7 @@ namespace SyvaTro.SkiaCore.Trajectories
             var indexVal = 0;
             var trajectoryCount = trajectoryIntervalls.Length;
             var rollTrajectory = new List<BallPosition>();
-            var temp = new List<BallTrajectory>();
+            var fittedTrajectories = new List<BallTrajectory>();
 
             foreach (var trajectory in trajectoryIntervalls.Take(trajectoryCount))
             {
@@ -44,11 +44,11 @@ namespace SyvaTro.SkiaCore.Trajectories
                     var normalize = CalculateNormalizedTrajectory(polynomOrder, positions, startPos, rotateTo,
                         indexVal == 0 ? "Flight" : "Bounce");
 
-                    temp.Add(normalize);
+                    fittedTrajectories.Add(normalize);
                 }
                 else
                 {
-                    var rollTemp = new List<BallPosition>();
+                    var rollPositions = new List<BallPosition>();
 
                     // Roll points are pinned to the landing height, so the roll fit stays on the
                     // ground plane and ignores measured Y.
@@ -64,10 +64,10 @@ namespace SyvaTro.SkiaCore.Trajectories
                         };
 
                         var item = new BallPosition(time, point);
-                        rollTemp.Add(item);
+                        rollPositions.Add(item);
                     }
 
-                    rollTrajectory.AddRange(rollTemp);
+                    rollTrajectory.AddRange(rollPositions);
                 }
 
                 indexVal++;
@@ -77,18 +77,18 @@ namespace SyvaTro.SkiaCore.Trajectories
             if (rollTrajectory.Any())
             {
                 var normalize = CalculateNormalizedTrajectory(1, rollTrajectory.ToArray(), startPos, rotateTo, "Roll");
-                temp.Add(normalize);
+                fittedTrajectories.Add(normalize);
             }
 
             // The offset is taken from the first fitted curve sampled at its earliest time.
             // Shifting only the constant coefficients moves every curve by the same amount, so the
             // curves stay joined to each other.
-            var firstItem = temp.First();
+            var firstItem = fittedTrajectories.First();
 
             var firstPos = firstItem.GetBallTrajectory((Measure<Time, Seconds>) 0.1f).First().Position;
             var firstX = firstPos.X;
 
-            firstItem = temp.First();
+            firstItem = fittedTrajectories.First();
             firstPos = firstItem.GetBallTrajectory((Measure<Time, Seconds>) 0.1f).First().Position;
             var firstZ = firstPos.Z;
 
@@ -96,7 +96,7 @@ namespace SyvaTro.SkiaCore.Trajectories
             // on every XFit.
             var xOffset = (float) (double) ((Measure<Length, Meters>) startPos[0] - firstX);
             var zOffset = (float) (double) ((Measure<Length, Meters>) startPos[2] - firstZ);
-            foreach (var item in temp)
+            foreach (var item in fittedTrajectories)
             {
                 item.XFit.Coefficients[0] += xOffset;
                 // Y is shifted by the raw start height, not by the gap to the fitted first point.
@@ -104,7 +104,7 @@ namespace SyvaTro.SkiaCore.Trajectories
                 item.ZFit.Coefficients[0] += zOffset;
             }
 
-            return temp.ToArray();
+            return fittedTrajectories.ToArray();
         }
 
         /// <summary>
