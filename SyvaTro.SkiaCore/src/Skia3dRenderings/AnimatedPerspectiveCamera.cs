@@ -67,12 +67,12 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
                     // The sine ease-in-out is applied to t in [0,1], so motion is slow at both
                     // ends. Position, look direction and field of view are all interpolated
                     // linearly by the eased value.
-                    var i = AHEasing.SineEaseInOut((float)(cnt / steps));
+                    var easedProgress = AHEasing.SineEaseInOut((float)(cnt / steps));
 
-                    Position = _fromPosition + i * positionSteps;
-                    LookDirection = _fromLookDirection + i * lookDirectionSteps;
+                    Position = _fromPosition + easedProgress * positionSteps;
+                    LookDirection = _fromLookDirection + easedProgress * lookDirectionSteps;
 
-                    FieldOfView = _fromFov + i * fovSteps;
+                    FieldOfView = _fromFov + easedProgress * fovSteps;
 
                     // This runs on a thread-pool thread, so handlers are not called on the UI
                     // thread.
