@@ -88,12 +88,12 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
 
                 // The end time of the first segment is the carry cutoff; a trajectory with no
                 // segments or positions gets no path at all.
-                var lastPositions = trajectory.Segments.FirstOrDefault()?.Positions.LastOrDefault();
-                if (lastPositions != null)
+                var carryEndPosition = trajectory.Segments.FirstOrDefault()?.Positions.LastOrDefault();
+                if (carryEndPosition != null)
                 {
                     // Times are rounded to two decimals so tiny float differences at the cutoff do
                     // not drop the landing point.
-                    var lastTime = Math.Round((double)lastPositions.Value.Time, 2);
+                    var lastTime = Math.Round((double)carryEndPosition.Value.Time, 2);
                     foreach (BallPosition ballPosition in trajectory.Positions)
                     {
                         var ballTime = Math.Round((double)ballPosition.Time, 2);
