@@ -122,13 +122,13 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 			}
 		}
 
-		private static FriendsSection GetPlayedWithSection(Persons person)
+		private static FriendsSection GetPlayedWithSection(Persons persons)
 		{
 			// Counts only partners not yet accepted, matching the filter below, so the "others"
 			// count excludes existing friends.
-			var recentlyPlayedCount = person.PlayedWith.Count(people => people.FriendshipInfo?.Status != FriendsStatus.Accepted);
+			var recentlyPlayedCount = persons.PlayedWith.Count(people => people.FriendshipInfo?.Status != FriendsStatus.Accepted);
 
-			var players = person.PlayedWith.Where(people => people.FriendshipInfo?.Status != FriendsStatus.Accepted)
+			var players = persons.PlayedWith.Where(people => people.FriendshipInfo?.Status != FriendsStatus.Accepted)
 				.OrderByDescending(x => x.FriendshipInfo?.CreatedAt)
 				.Select((friend, index) =>
 				{
@@ -138,7 +138,7 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 					{
 						// Plural form is chosen from the full PlayedWith length while the number
 						// shown is recentlyPlayedCount - 1, so the two can differ.
-						var countValue = Strings.Friends_Others.TranslateFormat(person.PlayedWith.Length, "count", $"{recentlyPlayedCount - 1}");
+						var countValue = Strings.Friends_Others.TranslateFormat(persons.PlayedWith.Length, "count", $"{recentlyPlayedCount - 1}");
 						return FriendsMapper.RemoteToPresentation(friend, countValue, true);
 					}
 
