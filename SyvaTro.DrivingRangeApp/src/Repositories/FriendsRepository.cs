@@ -114,11 +114,11 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 				yield return playedWith;
 			}
 
-			var friendsState = GetSection(persons.MyFriends.Accepted, FriendsStatus.Accepted);
-			if (!friendsState.Friends.IsNullOrEmpty())
+			var accepted = GetSection(persons.MyFriends.Accepted, FriendsStatus.Accepted);
+			if (!accepted.Friends.IsNullOrEmpty())
 			{
-				_logger.LogInformation("Got accepted section, with {Count} friends", friendsState.Friends.Count());
-				yield return friendsState;
+				_logger.LogInformation("Got accepted section, with {Count} friends", accepted.Friends.Count());
+				yield return accepted;
 			}
 		}
 
