@@ -17,14 +17,13 @@ namespace SyvaTro.DrivingRangeApp.Comparers
             if (x is null || y is null)
                 return false;
 
-            // A direct cast, so a BagClub of another type throws InvalidCastException; a null
-            // BagClub gives a null id.
-            return ((MyBagItem<MyBagClubData>)x.BagClub)?.Id == ((MyBagItem<MyBagClubData>)y.BagClub)?.Id;
+            // A null BagClub gives a null id.
+            return x.BagClub?.Id == y.BagClub?.Id;
         }
 
         public int GetHashCode(BagClubModel obj)
         {
-            var id = ((MyBagItem<MyBagClubData>)obj?.BagClub)?.Id;
+            var id = obj?.BagClub?.Id;
             // A null model, bag club or id all give hash 0, matching Equals where both ids are
             // null.
             return id?.GetHashCode() ?? 0;
