@@ -15,15 +15,15 @@ namespace SyvaTro.DrivingRangeApp.Converters
         {
             // An int parameter sets how many tags show before the overflow counter; anything else
             // falls back to 3.
-            var tags = parameter is int n ? n : 3;
-            var result = new List<TagModel>(tags);
+            var tagLimit = parameter is int n ? n : 3;
+            var result = new List<TagModel>(tagLimit);
 
             for (var i = 0; i < value.Count; i++)
             {
                 var tag = value[i];
                 // Past the limit, a single "+remaining" tag styled like the next tag ends the
                 // list. For example, 5 tags with limit 3 give three tags plus "+2".
-                if (i > tags - 1)
+                if (i > tagLimit - 1)
                 {
                     result.Add(new TagModel("+" + (value.Count - i),tag.BackgroundColor,tag.TextColor));
                     break;
