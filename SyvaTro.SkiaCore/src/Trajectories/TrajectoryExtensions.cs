@@ -245,8 +245,8 @@ namespace SyvaTro.SkiaCore.Trajectories
             // Needs at least six points. The count check above guarantees more than ten.
             var diff2 = trajectoryPoints[5].Time - trajectoryPoints[4].Time;
             var ret = new List<BallPosition>();
-            var diffSum = (diff1 + diff2) / 2d;
-            if (diffSum <= (Measure<Time, Seconds>) 0.015 && count > 25)
+            var averageDiff = (diff1 + diff2) / 2d;
+            if (averageDiff <= (Measure<Time, Seconds>) 0.015 && count > 25)
             {
                 int removeNumber;
 
