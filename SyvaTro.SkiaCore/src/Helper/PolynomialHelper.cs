@@ -90,12 +90,12 @@ namespace SyvaTro.SkiaCore.Helper
         /// Fits each axis against time with least squares. With too few samples the order drops to
         /// count - 1, so n points give at most an exact degree n-1 fit.
         /// </summary>
-        public static Tuple<double[], double[], double[], double[]> Create3DFit(int order, IList<BallPosition> item)
+        public static Tuple<double[], double[], double[], double[]> Create3DFit(int order, IList<BallPosition> positions)
         {
-            var times = item.Select(t => t.Time!.Value).ToArray();
-            var xs = item.Select(t => t.Position.X!.Value).ToArray();
-            var ys = item.Select(t => t.Position.Y!.Value).ToArray();
-            var zs = item.Select(t => t.Position.Z!.Value).ToArray();
+            var times = positions.Select(t => t.Time!.Value).ToArray();
+            var xs = positions.Select(t => t.Position.X!.Value).ToArray();
+            var ys = positions.Select(t => t.Position.Y!.Value).ToArray();
+            var zs = positions.Select(t => t.Position.Z!.Value).ToArray();
 
             if (times.Length <= order)
             {

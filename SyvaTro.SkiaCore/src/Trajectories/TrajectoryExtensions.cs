@@ -109,13 +109,13 @@ namespace SyvaTro.SkiaCore.Trajectories
 
         /// <summary>
         /// Thins the points, rotates them in the X/Z plane by the start-to-target angle, and fits
-        /// each axis against time. The fit's time range is used for all four intervals. The item
-        /// list may be replaced in place, so the caller's list can change.
+        /// each axis against time. The fit's time range is used for all four intervals. The
+        /// positions list may be replaced in place, so the caller's list can change.
         /// </summary>
-        private static BallTrajectory CalculateNormalizedTrajectory(int order, IList<BallPosition> item,
+        private static BallTrajectory CalculateNormalizedTrajectory(int order, IList<BallPosition> positions,
             double[] startPosition, double[] rotateTo, string kind)
         {
-            item = Minimize(item);
+            positions = Minimize(positions);
 
             if (startPosition != null)
             {
@@ -134,14 +134,14 @@ namespace SyvaTro.SkiaCore.Trajectories
                     {0, 0, 1}
                 };
 
-                var cloud = item.Select(i => new[] {i.Position.X.Value, i.Position.Z.Value}).ToArray();
+                var cloud = positions.Select(i => new[] {i.Position.X.Value, i.Position.Z.Value}).ToArray();
 
                 // apply rotation
                 var rotatedCloud = RotatePointCloud(cloud, matrix);
 
-                for (var i = 0; i < item.Count; i++)
+                for (var i = 0; i < positions.Count; i++)
                 {
-                    var pos = item[i];
+                    var pos = positions[i];
                     var time = pos.Time;
                     var point = new Vector3D<Length, Meters>
                     {
@@ -151,11 +151,11 @@ namespace SyvaTro.SkiaCore.Trajectories
                     };
 
                     var val = new BallPosition(time, point);
-                    item[i] = val;
+                    positions[i] = val;
                 }
             }
 
-            var points = PolynomialHelper.Create3DFit(order, item);
+            var points = PolynomialHelper.Create3DFit(order, positions);
 
             var min = points.Item4.First();
             var max = points.Item4.Last();
@@ -175,7 +175,7 @@ namespace SyvaTro.SkiaCore.Trajectories
         /// Same rotate-and-fit steps as CalculateNormalizedTrajectory, but without thinning. The
         /// entries of the caller's list are overwritten.
         /// </summary>
-        public static BallTrajectory CreateTrajectoryFromBallPositions(int order, List<BallPosition> item,
+        public static BallTrajectory CreateTrajectoryFromBallPositions(int order, List<BallPosition> positions,
             double[] startPosition, double[] rotateTo, string kind)
         {
             if (startPosition != null)
@@ -192,14 +192,14 @@ namespace SyvaTro.SkiaCore.Trajectories
                     {0, 0, 1}
                 };
 
-                var cloud = item.Select(i => new[] {i.Position.X.Value, i.Position.Z.Value}).ToArray();
+                var cloud = positions.Select(i => new[] {i.Position.X.Value, i.Position.Z.Value}).ToArray();
 
                 // apply rotation
                 var rotatedCloud = RotatePointCloud(cloud, matrix);
 
-                for (var i = 0; i < item.Count; i++)
+                for (var i = 0; i < positions.Count; i++)
                 {
-                    var pos = item[i];
+                    var pos = positions[i];
                     var time = pos.Time;
                     var point = new Vector3D<Length, Meters>
                     {
@@ -209,11 +209,11 @@ namespace SyvaTro.SkiaCore.Trajectories
                     };
 
                     var val = new BallPosition(time, point);
-                    item[i] = val;
+                    positions[i] = val;
                 }
             }
 
-            var points = PolynomialHelper.Create3DFit(order, item);
+            var points = PolynomialHelper.Create3DFit(order, positions);
 
             var min = points.Item4.First();
             var max = points.Item4.Last();
