@@ -507,7 +507,7 @@ namespace SyvaTro.DrivingRangeApp.Host
         private static IEnumerable<MethodInfo> Methods(object owner) => owner.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .Where(m => !m.IsSpecialName && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1 && Observed(m.ReturnType) == null
                 && m.GetBaseDefinition().DeclaringType.Namespace?.StartsWith(nameof(SyvaTro)) == true
-                && !owner.GetType().GetInterfaces().Where(i => i.Namespace?.StartsWith(nameof(SyvaTro)) != true).SelectMany(i => i.GetMethods()).Any(i => i.Name == m.Name));
+                && !owner.GetType().GetInterfaces().Where(i => i.Namespace?.StartsWith(nameof(SyvaTro)) != true).SelectMany(i => i.GetMethods()).Any(frameworkMethod => frameworkMethod.Name == m.Name));
 
         private static object Value(PropertyInfo property, object owner)
         {
