@@ -51,8 +51,8 @@ namespace SyvaTro.Tests.App.Jobs
             await AppTestHost.WaitUntil(() => friends.FriendsStateObservable().Value is FriendsState.FriendsListState);
             var section = Assert.Single(((FriendsState.FriendsListState)friends.FriendsStateObservable().Value).FriendsSections);
             Assert.Equal((FriendsStatus.Accepted, "Alex Albatross"), (section.Section.Status, section.Friends.Single().Title));
-            var alexes = await Golfer.GraphqlAsync(app.ServerUrl, Alex, AlexPassword, "friends-all.graphql", new { });
-            Assert.Equal("Golfer", (string)alexes["me"]["friends"]["accepted"][0]["friends"][0]["person"]["playerName"]);
+            var alexsFriends = await Golfer.GraphqlAsync(app.ServerUrl, Alex, AlexPassword, "friends-all.graphql", new { });
+            Assert.Equal("Golfer", (string)alexsFriends["me"]["friends"]["accepted"][0]["friends"][0]["person"]["playerName"]);
             // A tap on the friend's row, by its path in the posted sections, opens his profile.
             await app.Send("NavigateToCommand FriendsSections[0].Friends[0]");
             var friend = await app.WaitFor<FriendsProfileViewModel>();
