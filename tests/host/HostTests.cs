@@ -44,11 +44,11 @@ namespace SyvaTro.Tests.Host
             await app.Send("StartPracticeCommand");
             await app.WaitFor<BayTypeSelectionViewModel>();
             await app.Send("SelectDynamicRangeCommand");
-            var bay = await app.WaitFor<DynamicBayLocationViewModel>();
+            var location = await app.WaitFor<DynamicBayLocationViewModel>();
             // The screen listens for launched balls once it has appeared; a shot before that is no launch.
             await AppTestHost.WaitUntil(() => ((DemoRangeClient)app.Resolve<ISiteService>().RangeClient).DemoSessionApi.SubscribedToDynamicBayLaunchMeasurements);
             await app.Send("DemoSimulateShotCommand");
-            await AppTestHost.WaitUntil(() => bay.CanClearShots);
+            await AppTestHost.WaitUntil(() => location.CanClearShots);
             Assert.Contains("CanIdentify = True", await app.Send("RenderViewModel[0]"));
             await app.Send("YesCommand");
             await app.WaitFor<PracticeViewModel>();
