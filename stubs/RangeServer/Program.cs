@@ -922,11 +922,11 @@ login.MapPost("/picture", async (HttpContext ctx) =>
         return Fail(400, "NoFile", "Send the picture as multipart field File.");
     }
 
-    var bytes = new MemoryStream();
-    await file.CopyToAsync(bytes);
+    var stream = new MemoryStream();
+    await file.CopyToAsync(stream);
     lock (state)
     {
-        me.Picture = bytes.ToArray();
+        me.Picture = stream.ToArray();
         return Results.Json(new { picture = (string)State.ProfileView(Base(ctx), me)["picture"] });
     }
 });
