@@ -284,11 +284,11 @@ namespace SyvaTro.Api.Range
         {
             switch (msg.Type) {
                 case "ConnectionEstablishedEvent":
-                    var me = msg.Payload.ToObject<SessionWebsocketConnectedEventArgs>();
+                    var connectedEventArgs = msg.Payload.ToObject<SessionWebsocketConnectedEventArgs>();
                     // Stores the id that the subscribe and unsubscribe calls need. If the payload
                     // is null, the id is cleared.
-                    WebsocketConnectionId = me?.ConnectionId;
-                    SessionMessageHandler?.HandleWebsocketConnected(me);
+                    WebsocketConnectionId = connectedEventArgs?.ConnectionId;
+                    SessionMessageHandler?.HandleWebsocketConnected(connectedEventArgs);
                     break;
                 case "LiveTrajectory":
                     OnLiveTrajectory(msg, receiveTime, message);
