@@ -269,10 +269,10 @@ namespace SyvaTro.Api.Range
         {
             // The receive time is taken before parsing so that deserialisation time is not counted
             // in it.
-            var t = DateTimeOffset.UtcNow;
+            var receiveTime = DateTimeOffset.UtcNow;
             try {
                 var msg = JsonConvert.DeserializeObject<WebSocketMessage>(message);
-                OnData(msg, t, message);
+                OnData(msg, receiveTime, message);
             }
 
             catch (Exception e) {
