@@ -252,10 +252,10 @@ namespace SyvaTro.Api.Range
             // deserialization cost.
             var msgReceivedTime = DateTimeOffset.UtcNow;
 
-            WebSocketMessage json;
+            WebSocketMessage msg;
             try
             {
-                json = JsonConvert.DeserializeObject<WebSocketMessage>(message);
+                msg = JsonConvert.DeserializeObject<WebSocketMessage>(message);
             }
             catch (Exception ex)
             {
@@ -266,7 +266,7 @@ namespace SyvaTro.Api.Range
             }
 
 
-            OnData(json, msgReceivedTime, message);
+            OnData(msg, msgReceivedTime, message);
         }
 
         private void OnData(WebSocketMessage msg, DateTimeOffset receiveTime, string message)
