@@ -17,8 +17,8 @@ namespace SyvaTro.Api.Range.Apis
         /// ApiInfo defaults to null, and then every method that reads ApiInfo.Links throws
         /// NullReferenceException; only the methods that take a SiteConfiguration work without it.
         /// </summary>
-        public ConfigurationApi(IRangeClient login, ApiInfo apiInfo=null)
-            : base(login)
+        public ConfigurationApi(IRangeClient rangeClient, ApiInfo apiInfo=null)
+            : base(rangeClient)
         {
             ApiInfo = apiInfo;
         }
