@@ -5,10 +5,10 @@ namespace SyvaTro.Api.Range.Abstractions.Models.Activity
     // This request is used when players use the "Message" button in the UI to send arbitrary messages to each other
     public class SendActivityMessageRequest
     {
+        public string ActivityId { get; set; }
         /// <summary>
         /// Message can be any object and is serialized as it stands.
         /// </summary>
-        public string ActivityId { get; set; }
         public object Message { get; set; }
         public string CorrelationId { get; set; }
         public bool PersistToEventLog { get; set; }
