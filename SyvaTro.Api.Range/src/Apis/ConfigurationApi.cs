@@ -15,7 +15,8 @@ namespace SyvaTro.Api.Range.Apis
 
         /// <summary>
         /// ApiInfo defaults to null, and then every method that reads ApiInfo.Links throws
-        /// NullReferenceException; only the methods that take a SiteConfiguration work without it.
+        /// NullReferenceException; only the methods that take a SiteConfiguration or a Target work
+        /// without it.
         /// </summary>
         public ConfigurationApi(IRangeClient rangeClient, ApiInfo apiInfo=null)
             : base(rangeClient)
