@@ -7,7 +7,7 @@ using SyvaTro.Api.Range.Abstractions.Models.Equipment;
 namespace SyvaTro.Api.Range.Abstractions.Interfaces
 {
     /// <summary>
-    /// Club bag contract. When playerId is left null, no player is named in the request.
+    /// Club bag contract. When playerId is left null, the logged-in player's bag is read.
     /// </summary>
     public interface IEquipmentApi
     {
