@@ -75,8 +75,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             // The rotated box's width and height in pixels.
             var rotatedWidth = (int)(Math.Abs(absWidth * Math.Cos(_shapeRotation)) + Math.Abs(absHeight * Math.Sin(_shapeRotation)));
             var rotatedHeight = (int)(Math.Abs(absWidth * Math.Sin(_shapeRotation)) + Math.Abs(absHeight * Math.Cos(_shapeRotation)));
-            rotatedWidth = (int)((double)rotatedWidth * (1 + _fittingFactor));
-            rotatedHeight = (int)((double)rotatedHeight * (1 + _fittingFactor));
+            rotatedWidth = (int)(rotatedWidth * (1 + _fittingFactor));
+            rotatedHeight = (int)(rotatedHeight * (1 + _fittingFactor));
             _wrapperLayout.LayoutParameters = new RelativeLayout.LayoutParams(rotatedWidth, rotatedHeight);
             // The inner view keeps the unrotated size; the rotation is applied on its canvas.
             _hitArea.LayoutParameters = new LinearLayout.LayoutParams(absWidth, absHeight);
