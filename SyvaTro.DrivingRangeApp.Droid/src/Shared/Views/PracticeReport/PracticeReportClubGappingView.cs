@@ -127,7 +127,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
             // The marker uses the same scale as the bar, shifted by its own left margin. A zero
             // maximum places it at the start.
             ivDownArrow.SetX((maxAverage == 0 ? 0 : (gapping * maxWidth) / maxAverage) + ((ViewGroup.MarginLayoutParams)ivDownArrow.LayoutParameters).LeftMargin);
-            ivDownArrow.SetY((float)(int)Conversions.DpToPx(10f, context));
+            ivDownArrow.SetY((int)Conversions.DpToPx(10f, context));
         }
 
         void AdjustDottedLine(int average, int gapping, int maxWidth, int maxAverage, Color color)
