@@ -70,25 +70,25 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
             var hPadding = 8;
             // Waits so the view has a laid-out width to split between the items.
             await Task.Delay(500);
-            var mItems = new List<MenuItem>();
+            var items = new List<MenuItem>();
             foreach (var mi in menuItems)
             {
                 if (mi.Text is null)
                     mi.Text = string.Empty;
-                mItems.Add(mi);
+                items.Add(mi);
             }
             if (useDummyCloseMenuItem)
             {
                 var dummyMenuItem = new MenuItem(view.Context, Models.SelectableViews.MenuType.CloseIcon, string.Empty, Resource.Drawable.ic_close) { Text = Strings.MenuCloseText };
-                mItems.Add(dummyMenuItem);
+                items.Add(dummyMenuItem);
             }
             // The item with the longest caption sets the size that all captions share, so labels
             // match. Ties go to the first such item.
-            var longest = mItems.Select(mi => mi.Text).OrderByDescending(v => v.Length).First();
-            var max = mItems.First(mi => mi.Text == longest);
+            var longest = items.Select(mi => mi.Text).OrderByDescending(v => v.Length).First();
+            var max = items.First(mi => mi.Text == longest);
 
             // Example: width 800 over 4 items with padding 8 gives 800/4 - 16 = 184 px per item.
-            var w = forcedItemWidth > 0 ? forcedItemWidth : view.Width / mItems.Count - 2 * hPadding;
+            var w = forcedItemWidth > 0 ? forcedItemWidth : view.Width / items.Count - 2 * hPadding;
             max.CaptionText.AdjustTextSize(w);
 
             var size = max.CaptionText.TextSize;
@@ -98,7 +98,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
             if (maxFontSizeSp > 0 && size > maxFontSizePx)
                 size = maxFontSizePx;
 
-            foreach (var mi in mItems)
+            foreach (var mi in items)
                 mi.CaptionText.SetTextSize(global::Android.Util.ComplexUnitType.Px, size);
         }
 
