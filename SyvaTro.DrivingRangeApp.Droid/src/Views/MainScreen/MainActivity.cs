@@ -147,17 +147,17 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
 
         // Called by TabLayoutMediator for each page on every Attach, so tab labels are rebuilt
         // from ViewModel.TabInfo, which must have an entry for every pager position.
-        public void OnConfigureTab(TabLayout.Tab? p0, int p1)
+        public void OnConfigureTab(TabLayout.Tab? tab, int position)
         {
-            TabInfo tabInfo = ViewModel.TabInfo[p1];
+            TabInfo tabInfo = ViewModel.TabInfo[position];
 
-            p0.SetText(tabInfo.Title);
+            tab.SetText(tabInfo.Title);
 
             // A resource id of 0 means no drawable matched the file name, so the tab keeps text
             // only.
             if (this.GetDrawableIdByFileName(tabInfo.Icon, Resources) is int resId and not 0)
             {
-                p0.SetIcon(resId);
+                tab.SetIcon(resId);
             }
         }
 
