@@ -131,7 +131,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen.WhatsNew
             });
         }
 
-        public void OnConfigureTab(TabLayout.Tab? p0, int p1)
+        public void OnConfigureTab(TabLayout.Tab? tab, int position)
         {
         }
     }
