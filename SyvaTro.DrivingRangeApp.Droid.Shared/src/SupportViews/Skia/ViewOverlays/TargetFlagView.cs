@@ -25,7 +25,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             // The fixed size of 96 by 50 has to fit the inflated layout, whose views are not
             // resized here.
             LayoutParameters = new RelativeLayout.LayoutParams(IntConvert(96.0f), IntConvert(50.0f));
-            View view = ((LayoutInflater)context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.TargetFlagView, (ViewGroup)(View)this, false);
+            View view = ((LayoutInflater)context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.TargetFlagView, this, false);
             TextView targetNumberView = view.FindViewById<TextView>(Resource.Id.tvTargetNumber);
             targetNumberView.Text = overlayTarget.Title;
             targetNumberView.Typeface = TypefaceHelper.TitleFont(context.Assets);
