@@ -30,7 +30,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
             var height = (int)Conversions.DpToPx(50, View: this);
 
             LayoutParameters = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, height);
-            View view = ((LayoutInflater)context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.targetlabel, (ViewGroup)this, false);
+            View view = ((LayoutInflater)context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.targetlabel, this, false);
 
             // Setup circles (rings)
 
