@@ -133,7 +133,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Game {
             , Bundle savedInstanceState) {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-            ((Activity) Activity).Window.SetBackgroundDrawable(new ColorDrawable(Android.Graphics.Color.Black));
+            Activity.Window.SetBackgroundDrawable(new ColorDrawable(Android.Graphics.Color.Black));
 
             var view = this.BindingInflate(Resource.Layout.GameFlow, container, false);
             // IsPhone is set before InitializeUi because later steps read it, for example to make
