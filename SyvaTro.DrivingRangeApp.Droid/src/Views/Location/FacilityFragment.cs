@@ -182,7 +182,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Location
 
             public override void GetItemOffsets(Rect outRect, View view, RecyclerView parent, RecyclerView.State state)
             {
-                var card = (View)view.FindViewById<BigButton>(Resource.Id.facility_contact_item_button);
+                var card = view.FindViewById<BigButton>(Resource.Id.facility_contact_item_button);
 
                 var childPosition = parent.GetChildAdapterPosition(view);
                 // Column index within the row; with spanCount 1 it is always 0.
