@@ -406,7 +406,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 		{
 			var view = ((LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService)).Inflate(_isDouble ? Resource.Layout.ShotViewDouble : Resource.Layout.ShotView, this, false);
 			
-			var ivBall = (View) view.FindViewById<ImageView>(Resource.Id.shotViewImage);
+			var ivBall = view.FindViewById<ImageView>(Resource.Id.shotViewImage);
 			ivBall.Visibility = ViewStates.Visible;
 			ivBall.Background = Context.GetDrawable(ResourceHelper.GetDrawableValue("ic_counter_ball"));
 			
