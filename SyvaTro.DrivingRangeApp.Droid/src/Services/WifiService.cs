@@ -429,7 +429,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
             StringBuilder miniLog = new StringBuilder();
             miniLog.AppendLine($"{method} starting...");
 
-            var tsc = new TaskCompletionSource<bool>();
+            var tcs = new TaskCompletionSource<bool>();
 
             // Setting a timeout for 10 seconds is a fairly
             // robust method to ensure this code doesn't stick around
@@ -437,7 +437,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
             var cts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
             CancellationToken cancellationToken = cts.Token;
             cancellationToken.Register(() => {
-                tsc.TrySetResult(false);
+                tcs.TrySetResult(false);
             }, useSynchronizationContext: false);
             
             EventService.TacSubscriptionToken token = null;
@@ -456,7 +456,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
 
                         if (t.Result) {
                             token?.Dispose();   // sometimes this event can happen twice during a single transition. If we dispose twice the app crashes.
-                            tsc.TrySetResult(true);
+                            tcs.TrySetResult(true);
                         }
                     });
                 }
@@ -504,7 +504,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Services {
                 wifiManager.Reconnect();
             }
 
-            return await tsc.Task.ConfigureAwait(false);
+            return await tcs.Task.ConfigureAwait(false);
         }
 
         public WifiInfo GetWifiInfo() {
