@@ -359,7 +359,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Practice.FindMyDistance
 
                 // From Android O on, a background start has to go through StartForegroundService,
                 // and the service must then promote itself to the foreground promptly.
-                if ((int) Build.VERSION.SdkInt >= (int) BuildVersionCodes.O)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     Context.StartForegroundService(serviceIntent);
                 }
