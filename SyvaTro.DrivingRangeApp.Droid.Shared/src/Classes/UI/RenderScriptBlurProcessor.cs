@@ -12,7 +12,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Classes.UI
         /// <summary>
         /// RenderScript blur needs API 17 or later. Below that, Blur returns null.
         /// </summary>
-        private static readonly bool _isBlurSupported = (int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.JellyBeanMr1;
+        private static readonly bool _isBlurSupported = Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1;
         /// <summary>
         /// ScriptIntrinsicBlur accepts a radius of at most 25.
         /// </summary>
