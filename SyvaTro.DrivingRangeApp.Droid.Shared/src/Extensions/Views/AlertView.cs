@@ -101,9 +101,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
             button.Click += Cancel_Click;
         }
 
-        private static void SetText(TextView textView, string title)
+        private static void SetText(TextView textView, string text)
         {
-            if (string.IsNullOrWhiteSpace(title) && textView?.Parent is LinearLayout layout)
+            if (string.IsNullOrWhiteSpace(text) && textView?.Parent is LinearLayout layout)
             {
                 layout.RemoveView(textView);
                 return;
@@ -111,7 +111,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 
             if (textView != null)
             {
-                textView.Text = title;
+                textView.Text = text;
             }
         }
 
