@@ -65,7 +65,7 @@ public class OnboardingActivity : BaseActivity<OnboardingContainerViewModel>
             return;
         }
 
-        Window.DecorView.SystemUiVisibility = (StatusBarVisibility)ViewExtensions.DefaultImmersiveVisibilityFlags;
+        Window.DecorView.SystemUiVisibility = ViewExtensions.DefaultImmersiveVisibilityFlags;
     }
 
     protected override void Dispose(bool disposing)
