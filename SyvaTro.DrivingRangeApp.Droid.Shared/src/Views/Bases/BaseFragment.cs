@@ -134,7 +134,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
                 // mode.
                 ProgressHudService.ShowsImmersive = true;
 
-                activity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)ViewExtensions.DefaultImmersiveVisibilityFlags;
+                activity.Window.DecorView.SystemUiVisibility = ViewExtensions.DefaultImmersiveVisibilityFlags;
                 activity.Immersive = true;
             }
         }
