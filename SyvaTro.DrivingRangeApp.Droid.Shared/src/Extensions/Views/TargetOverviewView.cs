@@ -29,27 +29,27 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 		/// <summary>
 		/// With a null item, the inflated layout is left as it is.
 		/// </summary>
-		public void Create(GameTargetOverviewItem gtoi = null)
+		public void Create(GameTargetOverviewItem targetOverviewItem = null)
 		{
-			SetProperties(gtoi);
+			SetProperties(targetOverviewItem);
 		}
 
-		private void SetProperties(GameTargetOverviewItem gtoi = null)
+		private void SetProperties(GameTargetOverviewItem targetOverviewItem = null)
 		{
 			if (_view != null) {
 				var typeface = TypefaceHelper.TitleFont(Context.Assets);
-				if (gtoi != null) {
+				if (targetOverviewItem != null) {
 					var tvTargetNumber = _view.FindViewById<TextView>(Resource.Id.tvTargetNumber);
 					tvTargetNumber.Typeface = typeface;
-					tvTargetNumber.Text = gtoi.TargetName;
+					tvTargetNumber.Text = targetOverviewItem.TargetName;
 
 					var tvTitle = _view.FindViewById<TextView>(Resource.Id.tvTitle);
 					tvTitle.Typeface = typeface;
-					tvTitle.Text = gtoi.Title;
+					tvTitle.Text = targetOverviewItem.Title;
 
 					// The point string is split on '-' and the order reversed, so the last segment
 					// goes into the first field. For example, "10-20-30" shows 30, 20, 10.
-					var splittedPointString = gtoi.PointString.Split(new [] {"-"}, StringSplitOptions.None).ToList();
+					var splittedPointString = targetOverviewItem.PointString.Split(new [] {"-"}, StringSplitOptions.None).ToList();
 					splittedPointString.Reverse();
 
 					var tvPointString1 = _view.FindViewById<TextView>(Resource.Id.tvPointString1);
