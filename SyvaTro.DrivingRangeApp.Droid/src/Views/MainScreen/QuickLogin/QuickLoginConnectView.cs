@@ -99,12 +99,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen.QuickLogin
                 // ShowQuickLoginCommand.
                 bindingSet
                     .Bind(_playInSimulatorImage)
-                    .For(vm => vm.BindClick())
+                    .For(v => v.BindClick())
                     .To(vm => vm.ShowQuickLoginCommand);
 
                 bindingSet
                     .Bind(_playOnRangeImage)
-                    .For(vm => vm.BindClick())
+                    .For(v => v.BindClick())
                     .To(vm => vm.PlayOnRangeCommand);
 
                 // No For target is given, so these bind to each TextView's default property.
