@@ -119,10 +119,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Onboarding
             set.Bind(_welcomeViewSiteNameTextView).To(vm => vm.SiteName);
             set.Bind(_welcomeViewSponsoredByTextView).To(vm => vm.SponsoredByText);
             // With no sponsor image, the sponsor text, card and logo are all hidden together.
-            set.Bind(_welcomeViewSponsoredByTextView).For(v => v.BindHidden()).To(v => v.SponsoredByImage).WithConversion<StringNullCheckConverter>();
-            set.Bind(_welcomeViewSponsoredByCardView).For(v => v.BindHidden()).To(v => v.SponsoredByImage).WithConversion<StringNullCheckConverter>();
+            set.Bind(_welcomeViewSponsoredByTextView).For(v => v.BindHidden()).To(vm => vm.SponsoredByImage).WithConversion<StringNullCheckConverter>();
+            set.Bind(_welcomeViewSponsoredByCardView).For(v => v.BindHidden()).To(vm => vm.SponsoredByImage).WithConversion<StringNullCheckConverter>();
             set.Bind(_welcomeViewSponsoredByImageView).For(v => v.BindImagePath()).To(vm => vm.SponsoredByImage);
-            set.Bind(_welcomeViewSponsoredByImageView).For(v => v.BindHidden()).To(v => v.SponsoredByImage).WithConversion<StringNullCheckConverter>();
+            set.Bind(_welcomeViewSponsoredByImageView).For(v => v.BindHidden()).To(vm => vm.SponsoredByImage).WithConversion<StringNullCheckConverter>();
             set.Bind(_welcomeViewWelcomeToTextView).For(v => v.BindTestIdentifier()).To(vm => vm.WelcomeToTestIdentifier);
             set.Apply();
         }
