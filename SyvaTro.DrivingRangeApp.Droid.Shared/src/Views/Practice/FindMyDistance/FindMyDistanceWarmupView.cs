@@ -120,17 +120,17 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.FindMyDistance
                 bindingSet.Bind(Title).To(vm => vm.WarmupText);
                 bindingSet.Bind(SubTitle).To(vm => vm.HitAFewShotsToGetReadyText);
                 // The subtitle hides and the distance indicator shows once HasShots is true.
-                bindingSet.Bind(SubTitle).For(v => v.BindHidden()).To(v => v.HasShots);
+                bindingSet.Bind(SubTitle).For(v => v.BindHidden()).To(vm => vm.HasShots);
 
-                bindingSet.Bind(_parameterTileAsOverlayCellValue).To(v => v.Value);
-                bindingSet.Bind(_parameterTileAsOverlayCellUnit).To(v => v.Unit);
-                bindingSet.Bind(_parameterTileAsOverlayCellTitle).To(v => v.DistanceTypeLiteral);
+                bindingSet.Bind(_parameterTileAsOverlayCellValue).To(vm => vm.Value);
+                bindingSet.Bind(_parameterTileAsOverlayCellUnit).To(vm => vm.Unit);
+                bindingSet.Bind(_parameterTileAsOverlayCellTitle).To(vm => vm.DistanceTypeLiteral);
 
                 bindingSet.Bind(_warmupTrajectoryView.SkiaScrollView).For(v => v.CanEnableDebug).To(vm => vm.IsDebugEnabled);
                 bindingSet.Bind().For(v => v.SkiaBackgroundImagePath).To(vm => vm.TrajectoryModel.CourseModel.BackgroundImageUrl);
                 bindingSet.Bind(_warmupTrajectoryView.SkiaScrollView.SkiaView).For(v => v.Rendering).To(vm => vm.TrajectoryModel.CourseModel.Rendering);
                 bindingSet.Bind(_warmupTrajectoryView.OverlayView.OverlayViewsSource).For(v => v.ItemsSource).To(vm => vm.TrajectoryModel.CourseModel.Rendering.OverlayViews);
-                bindingSet.Bind(_indicator).For(v => v.BindVisible()).To(v => v.HasShots);
+                bindingSet.Bind(_indicator).For(v => v.BindVisible()).To(vm => vm.HasShots);
                 bindingSet.Bind(_debugMenuAdapter).For(v => v.ItemsSource).To(vm => vm.DebugMenuItems);
 
                 bindingSet.Bind(DemoHitBallButton).For(v => v.BindVisible()).To(vm => vm.DemoModeEnabled);
