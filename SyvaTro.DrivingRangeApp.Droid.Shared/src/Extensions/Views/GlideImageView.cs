@@ -72,11 +72,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 		private void Init(Context context, IAttributeSet attrs)
 		{
 			// If get custom attributes, ex: placeholder="@drawable/placeholder".
-			using (var a = context?.ObtainStyledAttributes(attrs, Resource.Styleable.GlideImageView))
+			using (var typedArray = context?.ObtainStyledAttributes(attrs, Resource.Styleable.GlideImageView))
 			{
 				// -1 marks an attribute that was absent or could not be resolved; any other id is
 				// turned into its full resource name.
-				var placeholderResId = a?.GetResourceId(Resource.Styleable.GlideImageView_placeholder, -1) ?? -1;
+				var placeholderResId = typedArray?.GetResourceId(Resource.Styleable.GlideImageView_placeholder, -1) ?? -1;
 				if (placeholderResId != -1)
 				{
 					// Here we just assign the placeholder string, you can get any data type you created.
