@@ -134,14 +134,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 
         private void SetAttributes(Context context, IAttributeSet attrs)
         {
-            TypedArray a = context.ObtainStyledAttributes(attrs, Resource.Styleable.BigButton, 0, 0);
+            TypedArray typedArray = context.ObtainStyledAttributes(attrs, Resource.Styleable.BigButton, 0, 0);
 
-            BackgroundColor = a.GetColor(Resource.Styleable.BigButton_BackgroundColor, Colors.SyvaTroOrange.ToAndroidColor());
-            TextColor = a.GetColor(Resource.Styleable.BigButton_TextColor, Colors.BigButtonTextColor.ToAndroidColor());
+            BackgroundColor = typedArray.GetColor(Resource.Styleable.BigButton_BackgroundColor, Colors.SyvaTroOrange.ToAndroidColor());
+            TextColor = typedArray.GetColor(Resource.Styleable.BigButton_TextColor, Colors.BigButtonTextColor.ToAndroidColor());
 
             // The TypedArray must be recycled after use. The values read from it have already been
             // copied into properties.
-            a.Recycle();
+            typedArray.Recycle();
         }
 
         /// <summary>
