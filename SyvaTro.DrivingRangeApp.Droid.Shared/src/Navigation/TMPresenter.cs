@@ -1098,8 +1098,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 				return Task.FromResult(false);
 			}
 
-			var actionDataCloseActionIsNull = actionData?.CloseAction is null;
-			if (actionDataCloseActionIsNull)
+			if (actionData?.CloseAction is null)
 			{
 				_logger?.LogWarning("TMPresenter.Close(IMvxViewModel) MvxPresentationAttribute CloseAction is null.");
 				return Task.FromResult(false);
