@@ -231,11 +231,11 @@ namespace SyvaTro.Api.Measures.Golf.SharedCalculator
             {
                 var flight = trajectory[ix];
 
-                var teller = flight.Count;
+                var positionCount = flight.Count;
 
                 var groundSets = new List<BallPosition>();
 
-                for (var iy = 0; iy < teller; iy++)
+                for (var iy = 0; iy < positionCount; iy++)
                 {
                     var bp = flight[iy];
                     // X, Y and Z are taken to be in meters, time in seconds and spin in rpm. No
@@ -273,11 +273,11 @@ namespace SyvaTro.Api.Measures.Golf.SharedCalculator
 
             var ret = new List<BallPositions>();
 
-            var teller = trajectory.Count;
+            var positionCount = trajectory.Count;
 
             var groundSets = new List<BallPosition>();
 
-            for (var i = 0; i < teller; i++)
+            for (var i = 0; i < positionCount; i++)
             {
                 var bp = trajectory[i];
 
