@@ -106,8 +106,7 @@ namespace SyvaTro.Api.Range
             // SiteMembershipApi needs the loaded Site, so it is created only after rangeinfo
             // returns. If that request throws, the other sub-APIs are already set but Site and
             // SiteMembershipApi are not.
-            var rangeInfo = await GetRangeInfoAsync(cancellationToken, apiVersion).ConfigureAwait(false);
-            Site = rangeInfo;
+            Site = await GetRangeInfoAsync(cancellationToken, apiVersion).ConfigureAwait(false);
             SiteMembershipApi = new SiteMembershipApi(this, ApiInfo, Site);
         }
 
