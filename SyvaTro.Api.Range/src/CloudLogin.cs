@@ -207,8 +207,7 @@ namespace SyvaTro.Api.Range
             // Every distinct consent key becomes a repeated key parameter, so one request fetches
             // all partners; for example keys "a" and "b" give "?key=a&key=b". Any query already on
             // the partner link is replaced.
-            var query = "?" + string.Join("&", keys.Select(x => "key=" + HttpUtility.UrlEncode(x)));
-            uri.Query = query;
+            uri.Query = "?" + string.Join("&", keys.Select(x => "key=" + HttpUtility.UrlEncode(x)));
             var link = new Link { Method = "GET", Href = uri.Uri.AbsoluteUri };
             var partners = await link.PerformAsync<PaginatedResponse<Partner>>(Login, null, cancellationToken, apiVersion).ConfigureAwait(false);
 
