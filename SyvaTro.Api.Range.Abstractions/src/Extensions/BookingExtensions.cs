@@ -24,7 +24,7 @@ namespace SyvaTro.Api.Range.Abstractions.Extensions
             // 11:00:20 never matches a truncated end of 11:00.
             var nextBookingStart = currentEnd == newBooking.StartDate;
             // An unchanged end time means nothing was extended.
-            var bookingHasExactArrivalTime = currentEnd == newEnd;
+            var sameEndDate = currentEnd == newEnd;
             var bookingExtendedWithTime = newEnd > currentEnd;
 
             if (!sameStartDate && !nextBookingStart)
@@ -32,7 +32,7 @@ namespace SyvaTro.Api.Range.Abstractions.Extensions
                 return false;
             }
 
-            if (bookingHasExactArrivalTime)
+            if (sameEndDate)
             {
                 return false;
             }
