@@ -43,8 +43,6 @@ namespace SyvaTro.Api.Range.Authentication
             string[] scopes,
             CancellationToken cancellationToken)
         {
-            var urlArgument = "/connect/token";
-
             var payload = new Dictionary<string, string>
             {
                 { "grant_type", "password" },
@@ -58,7 +56,7 @@ namespace SyvaTro.Api.Range.Authentication
             HttpResponseMessage response = null;
             try
             {
-                var url = BuildUrl(BaseUrl, urlArgument);
+                var url = BuildUrl(BaseUrl, "/connect/token");
                 response = await url.PerformResponseAsync("POST", null,  content, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
             }
             catch (TaskCanceledException e)
