@@ -1019,15 +1019,15 @@ login.MapPut("/consents/{key}", Authed((ctx, me, body) =>
 
 app.MapGet("/.well-known/openid-configuration", (HttpContext ctx) =>
 {
-    var b = Base(ctx);
+    var baseUrl = Base(ctx);
     return Results.Json(new
     {
-        issuer = b,
-        authorization_endpoint = b + "/connect/authorize",
-        token_endpoint = b + "/connect/token",
-        userinfo_endpoint = b + "/connect/userinfo",
-        end_session_endpoint = b + "/connect/endsession",
-        jwks_uri = b + "/.well-known/openid-configuration/jwks",
+        issuer = baseUrl,
+        authorization_endpoint = baseUrl + "/connect/authorize",
+        token_endpoint = baseUrl + "/connect/token",
+        userinfo_endpoint = baseUrl + "/connect/userinfo",
+        end_session_endpoint = baseUrl + "/connect/endsession",
+        jwks_uri = baseUrl + "/.well-known/openid-configuration/jwks",
         response_types_supported = new[] { "code" },
         response_modes_supported = new[] { "query" },
         grant_types_supported = new[] { "authorization_code", "password", "refresh_token" },
