@@ -421,10 +421,9 @@ public class State
 
     public JsonObject NewBagClub(Account account, string displayName, string clubHeadType, bool isRetired)
     {
-        var id = Guid.NewGuid().ToString();
         return new JsonObject
         {
-            ["id"] = id,
+            ["id"] = Guid.NewGuid().ToString(),
             ["type"] = ClubKind(clubHeadType),
             ["displayName"] = displayName,
             ["isRetired"] = isRetired,
