@@ -568,9 +568,9 @@ namespace SyvaTro.DrivingRangeApp.Host
             }
 
             var hasText = HasText(item);
-            var values = Properties(item).Select(p => (p, Value: Value(p, item)))
-                .Where(v => !hasText && IsPlain(v.p.PropertyType) && !IsEmpty(v.Value) || inline && Items(v.Value) != null && !IsModel(v.Value))
-                .Select(v => $"{v.p.Name} = {(Items(v.Value) is { } list ? $"[{string.Join(", ", list.Select(Label))}]" : Text(v.Value))}").ToList();
+            var values = Properties(item).Select(p => (Property: p, Value: Value(p, item)))
+                .Where(v => !hasText && IsPlain(v.Property.PropertyType) && !IsEmpty(v.Value) || inline && Items(v.Value) != null && !IsModel(v.Value))
+                .Select(v => $"{v.Property.Name} = {(Items(v.Value) is { } list ? $"[{string.Join(", ", list.Select(Label))}]" : Text(v.Value))}").ToList();
             return hasText && values.Count == 0 ? Text(item) : $"{(hasText ? Text(item) : item.GetType().Name)} {{ {string.Join(", ", values)} }}";
         }
 
