@@ -150,8 +150,7 @@ namespace SyvaTro.SkiaCore.Trajectories
                         Z = (Measure<Length, Meters>) rotatedCloud[i][0]
                     };
 
-                    var val = new BallPosition(time, point);
-                    positions[i] = val;
+                    positions[i] = new BallPosition(time, point);
                 }
             }
 
@@ -208,8 +207,7 @@ namespace SyvaTro.SkiaCore.Trajectories
                         Z = (Measure<Length, Meters>) rotatedCloud[i][0]
                     };
 
-                    var val = new BallPosition(time, point);
-                    positions[i] = val;
+                    positions[i] = new BallPosition(time, point);
                 }
             }
 
