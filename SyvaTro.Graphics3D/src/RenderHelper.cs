@@ -8,7 +8,7 @@ namespace SyvaTro.Graphics3D
 	public static class RenderHelper
 	{
 		/// <param name="transform">Transform on XZ-plane</param>
-		public static void DrawGrid(this SkiaRenderer r,
+		public static void DrawGrid(this SkiaRenderer skiaRenderer,
 			float size = 10,
 			int divisions = 10,
 			SKColor? centerLineColor = null,
@@ -42,7 +42,7 @@ namespace SyvaTro.Graphics3D
 					var geometry = new Geometry(new PolyLine(new Vector3(-center, 0, pos), new Vector3(center, 0, pos)).Transform(m).Interpolate(divisions - 1),
 						new PolyLine(new Vector3(pos, 0, -center), new Vector3(pos, 0, center)).Transform(m).Interpolate(divisions - 1));
 
-					r.Draw(geometry, paint, null);
+					skiaRenderer.Draw(geometry, paint, null);
 
 					pos += stepWidth;
 				}
