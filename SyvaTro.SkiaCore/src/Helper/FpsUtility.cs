@@ -9,7 +9,6 @@ namespace SyvaTro.SkiaCore.Helper
 	public class FpsUtility
 	{
 		private int lastTick;
-		private int lastTick_live;
 
 		private int lastFrameRate;
 		private int frameRate;
@@ -22,8 +21,6 @@ namespace SyvaTro.SkiaCore.Helper
 			{
 				lastTick = Environment.TickCount;
 			}
-
-			lastTick_live = Environment.TickCount;
 
 			if (Environment.TickCount - lastTick >= 1000)
 			{
