@@ -117,27 +117,26 @@ namespace SyvaTro.SkiaCore.Helper
         public static Tuple<double, double, double[]> NewtonRaphson(double[] polynomial, double valAtGuess, double guess,
             double targetValue, int iterations = 10, double precision = .05)
         {
-            var guessVal = guess;
             double[] polyMinusTargetVal = new List<double>(polynomial).ToArray();
             polyMinusTargetVal[0] = polyMinusTargetVal[0] - targetValue;
             var derivitive = Differentiate(polyMinusTargetVal);
 
             var val = valAtGuess;
-            var newGuess = guessVal;
+            var newGuess = guess;
             var iter = 0;
             while (iter++ < iterations)
             {
                 // A zero derivative at the guess gives an infinite or NaN step.
-                newGuess = guessVal - (Eval(polyMinusTargetVal, guessVal) / Eval(derivitive, guessVal));
+                newGuess = guess - (Eval(polyMinusTargetVal, guess) / Eval(derivitive, guess));
                 val = Eval(polynomial, newGuess);
-                guessVal = newGuess;
+                guess = newGuess;
                 if (Math.Abs(val - targetValue) < precision)
                 {
                     break;
                 }
             }
 
-            return new Tuple<double, double, double[]>(val, guessVal, derivitive);
+            return new Tuple<double, double, double[]>(val, guess, derivitive);
         }
     }
 }
