@@ -101,14 +101,14 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
 
             SKRect bounds = new SKRect((float)x, y, (float)xEnd, yEnd);
 
-            var r = new SKSize(10, 10);
-            canvas.DrawRoundRect(bounds, r, new SKPaint
+            var cornerRadius = new SKSize(10, 10);
+            canvas.DrawRoundRect(bounds, cornerRadius, new SKPaint
             {
                 IsAntialias = true,
                 Color = SKColors.White,
                 Style = SKPaintStyle.Fill
             });
-            canvas.DrawRoundRect(bounds, r, new SKPaint
+            canvas.DrawRoundRect(bounds, cornerRadius, new SKPaint
             {
                 IsAntialias = true,
                 Color = SKColors.DarkGray,
@@ -131,7 +131,7 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings
 
             canvas.Save();
             // Clipping to the rounded box keeps long titles inside their event.
-            canvas.ClipRoundRect(new SKRoundRect(bounds, r.Width, r.Height), SKClipOperation.Intersect);
+            canvas.ClipRoundRect(new SKRoundRect(bounds, cornerRadius.Width, cornerRadius.Height), SKClipOperation.Intersect);
             // The baseline is placed 10 px above the box bottom, offset by the measured height.
             canvas.DrawText(evt.Title, (float)x + 10, yEnd - 10 - measuredText.Height, textPaint);
             canvas.Restore();
