@@ -92,16 +92,16 @@ namespace SyvaTro.SkiaCore.Skia3dRenderings.Trajectories
         /// <summary>
         /// Replaces any earlier colour for the group, so the last colour given wins.
         /// </summary>
-        protected virtual void AddOrUpdateGroupColor(Guid gId, SKColor groupColor)
+        protected virtual void AddOrUpdateGroupColor(Guid groupId, SKColor groupColor)
         {
-            if (GroupColors.ContainsKey(gId))
-                GroupColors.Remove(gId);
-            GroupColors.Add(gId, groupColor);
+            if (GroupColors.ContainsKey(groupId))
+                GroupColors.Remove(groupId);
+            GroupColors.Add(groupId, groupColor);
         }
 
-        public IEnumerable<GroupedTrajectory> GetTrajectoriesForGroupId(Guid gId)
+        public IEnumerable<GroupedTrajectory> GetTrajectoriesForGroupId(Guid groupId)
         {
-            var items = TrajectoryRenderings.Items.Where(x => x is GroupedTrajectory).Cast<GroupedTrajectory>().ToList().Where(y => y.GroupId == gId).ToList();
+            var items = TrajectoryRenderings.Items.Where(x => x is GroupedTrajectory).Cast<GroupedTrajectory>().ToList().Where(y => y.GroupId == groupId).ToList();
             return items;
         }
 
