@@ -138,7 +138,7 @@ namespace SyvaTro.SkiaCore.Trajectories
         /// <summary>
         /// A faster rendering method if there are no projections and therefore no curved edges
         /// </summary>
-        public void DrawTrajectory(SkiaRenderer r, bool pathNeedsUpdate = true, double? progress = null, SKColor? trajectoryColor = null, float? trajectoryWidth = null)
+        public void DrawTrajectory(SkiaRenderer skiaRenderer, bool pathNeedsUpdate = true, double? progress = null, SKColor? trajectoryColor = null, float? trajectoryWidth = null)
         {
             if (!Positions.Any() || Hidden)
             {
@@ -159,14 +159,14 @@ namespace SyvaTro.SkiaCore.Trajectories
                 // ToArray copies the immutable list on every pass, so a large segment count makes
                 // each draw call quadratic in copies.
                 var segment = Segments.ToArray()[index--];
-                segment?.DrawTrajectory(r, currentProgress, trajectoryColor ?? Color, pathNeedsUpdate, trajectoryWidth ?? Width);
+                segment?.DrawTrajectory(skiaRenderer, currentProgress, trajectoryColor ?? Color, pathNeedsUpdate, trajectoryWidth ?? Width);
             }
         }
 
         /// <summary>
         /// A faster rendering method if there are no projections and therefore no curved edges
         /// </summary>
-        public void DrawShadow(SkiaRenderer r, double? progress = null, SKColor? trajectoryColor = null, float? trajectoryWidth = null)
+        public void DrawShadow(SkiaRenderer skiaRenderer, double? progress = null, SKColor? trajectoryColor = null, float? trajectoryWidth = null)
         {
             if (!Positions.Any() || Hidden)
             {
@@ -182,7 +182,7 @@ namespace SyvaTro.SkiaCore.Trajectories
             while (index >= 0)
             {
                 var segment = Segments.ToArray()[index--];
-                segment?.DrawShadow(r, currentProgress, trajectoryColor ?? Color, trajectoryWidth ?? Width);
+                segment?.DrawShadow(skiaRenderer, currentProgress, trajectoryColor ?? Color, trajectoryWidth ?? Width);
             }
         }
 

@@ -113,10 +113,10 @@ namespace SyvaTro.SkiaCore.Trajectories
             Positions = Positions.Add(next.Positions.First());
         }
 
-        public void DrawTrajectory(SkiaRenderer r, double progress, SKColor trajectoryColor, bool pathNeedsUpdate, float trajectoryWidth)
+        public void DrawTrajectory(SkiaRenderer skiaRenderer, double progress, SKColor trajectoryColor, bool pathNeedsUpdate, float trajectoryWidth)
         {
-            if (pathNeedsUpdate) UpdatePath(new TransformFromSkiaRenderer(r), progress, trajectoryWidth);
-            DrawPath(r.Canvas, trajectoryColor);
+            if (pathNeedsUpdate) UpdatePath(new TransformFromSkiaRenderer(skiaRenderer), progress, trajectoryWidth);
+            DrawPath(skiaRenderer.Canvas, trajectoryColor);
         }
 
         public void DrawTrajectory(IProjection p, SKCanvas canvas, double progress, SKColor trajectoryColor, bool pathNeedsUpdate, float trajectoryWidth)
@@ -127,10 +127,10 @@ namespace SyvaTro.SkiaCore.Trajectories
             DrawPath(canvas, trajectoryColor);
         }
         
-        public void DrawShadow(SkiaRenderer r, double progress, SKColor trajectoryColor, float trajectoryWidth)
+        public void DrawShadow(SkiaRenderer skiaRenderer, double progress, SKColor trajectoryColor, float trajectoryWidth)
         {
-            UpdatePath(new TransformFromSkiaRenderer(r), progress, trajectoryWidth);
-            DrawPath(r.Canvas, trajectoryColor, true);
+            UpdatePath(new TransformFromSkiaRenderer(skiaRenderer), progress, trajectoryWidth);
+            DrawPath(skiaRenderer.Canvas, trajectoryColor, true);
         }
 
         public void DrawShadow(IProjection p, SKCanvas canvas, double progress, SKColor trajectoryColor, float trajectoryWidth)
