@@ -186,7 +186,7 @@ namespace SyvaTro.SkiaCore.Trajectories
             }
         }
 
-        public void DrawTrajectory(IProjection p, SKCanvas canvas, double? progress = null, SKColor? trajectoryColor = null, bool pathNeedsUpdate = true, float? trajectoryWidth = null)
+        public void DrawTrajectory(IProjection projection, SKCanvas canvas, double? progress = null, SKColor? trajectoryColor = null, bool pathNeedsUpdate = true, float? trajectoryWidth = null)
         {
             if (!Positions.Any() || Hidden)
             {
@@ -209,11 +209,11 @@ namespace SyvaTro.SkiaCore.Trajectories
             while(index >= 0)
             {
                 var segment = Segments.ToArray()[index--];
-                segment?.DrawTrajectory(p, canvas, currentProgress, trajectoryColor ?? Color, pathNeedsUpdate, trajectoryWidth ?? Width);
+                segment?.DrawTrajectory(projection, canvas, currentProgress, trajectoryColor ?? Color, pathNeedsUpdate, trajectoryWidth ?? Width);
             }
         }
 
-        public void DrawShadow(IProjection p, SKCanvas canvas, double? progress = null, SKColor? trajectoryColor = null, float? trajectoryWidth = null)
+        public void DrawShadow(IProjection projection, SKCanvas canvas, double? progress = null, SKColor? trajectoryColor = null, float? trajectoryWidth = null)
         {
             if (!Positions.Any() || Hidden)
             {
@@ -236,7 +236,7 @@ namespace SyvaTro.SkiaCore.Trajectories
             while (index >= 0)
             {
                 var segment = Segments.ToArray()[index--];
-                segment?.DrawShadow(p, canvas, currentProgress, trajectoryColor ?? Color, trajectoryWidth ?? Width);
+                segment?.DrawShadow(projection, canvas, currentProgress, trajectoryColor ?? Color, trajectoryWidth ?? Width);
             }
         }
 

@@ -119,11 +119,11 @@ namespace SyvaTro.SkiaCore.Trajectories
             DrawPath(skiaRenderer.Canvas, trajectoryColor);
         }
 
-        public void DrawTrajectory(IProjection p, SKCanvas canvas, double progress, SKColor trajectoryColor, bool pathNeedsUpdate, float trajectoryWidth)
+        public void DrawTrajectory(IProjection projection, SKCanvas canvas, double progress, SKColor trajectoryColor, bool pathNeedsUpdate, float trajectoryWidth)
         {
             if(Positions.Length < 1) return;
             
-            if (pathNeedsUpdate) UpdatePath(new TransformFromProjection(p, canvas.DeviceClipBounds.Size), progress, trajectoryWidth);
+            if (pathNeedsUpdate) UpdatePath(new TransformFromProjection(projection, canvas.DeviceClipBounds.Size), progress, trajectoryWidth);
             DrawPath(canvas, trajectoryColor);
         }
         
@@ -133,11 +133,11 @@ namespace SyvaTro.SkiaCore.Trajectories
             DrawPath(skiaRenderer.Canvas, trajectoryColor, true);
         }
 
-        public void DrawShadow(IProjection p, SKCanvas canvas, double progress, SKColor trajectoryColor, float trajectoryWidth)
+        public void DrawShadow(IProjection projection, SKCanvas canvas, double progress, SKColor trajectoryColor, float trajectoryWidth)
         {
             if(Positions.Length < 1) return;
             
-            UpdatePath(new TransformFromProjection(p, canvas.DeviceClipBounds.Size), progress, trajectoryWidth);
+            UpdatePath(new TransformFromProjection(projection, canvas.DeviceClipBounds.Size), progress, trajectoryWidth);
             DrawPath(canvas, trajectoryColor, true);
         }
 
