@@ -63,8 +63,7 @@ namespace SyvaTro.SkiaCore.Trajectories
                             Z = positions[i].Position.Z
                         };
 
-                        var item = new BallPosition(time, point);
-                        rollPositions.Add(item);
+                        rollPositions.Add(new BallPosition(time, point));
                     }
 
                     rollTrajectory.AddRange(rollPositions);
