@@ -41,10 +41,10 @@ namespace SyvaTro.SkiaCore.Trajectories
                 var positions = trajectory.GetBallTrajectory((Measure<Time, Seconds>) 0.1).ToList();
                 if (indexVal <= 2)
                 {
-                    var normalize = CalculateNormalizedTrajectory(polynomOrder, positions, startPos, rotateTo,
+                    var normalizedTrajectory = CalculateNormalizedTrajectory(polynomOrder, positions, startPos, rotateTo,
                         indexVal == 0 ? "Flight" : "Bounce");
 
-                    fittedTrajectories.Add(normalize);
+                    fittedTrajectories.Add(normalizedTrajectory);
                 }
                 else
                 {
@@ -75,8 +75,8 @@ namespace SyvaTro.SkiaCore.Trajectories
             // All roll segments share a single fit, appended after the flight and bounces.
             if (rollTrajectory.Any())
             {
-                var normalize = CalculateNormalizedTrajectory(1, rollTrajectory.ToArray(), startPos, rotateTo, "Roll");
-                fittedTrajectories.Add(normalize);
+                var normalizedTrajectory = CalculateNormalizedTrajectory(1, rollTrajectory.ToArray(), startPos, rotateTo, "Roll");
+                fittedTrajectories.Add(normalizedTrajectory);
             }
 
             // The offset is taken from the first fitted curve sampled at its earliest time.
