@@ -139,12 +139,8 @@ namespace SyvaTro.Api.Measures
             }
 
             {
-                var list = new List<string>();
-
                 foreach (var plural in plurals)
                 {
-                    list.Add(plural.Key + ": " + plural.Value);
-
                     if (IPluralRegex.IsMatch(plural.Key))
                     {
                         var matches = IPluralRegex.Match(plural.Key);
