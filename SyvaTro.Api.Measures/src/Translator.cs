@@ -162,13 +162,13 @@ namespace SyvaTro.Api.Measures
                         else
                         {
                             // Form [-1,2[, ]-Inf, 1] or similar
-                            var value1 = ConvertNumber(matches.Groups[4].Value);
-                            var value2 = ConvertNumber(matches.Groups[5].Value);
+                            var lowerBound = ConvertNumber(matches.Groups[4].Value);
+                            var upperBound = ConvertNumber(matches.Groups[5].Value);
                             // '[' on the left and ']' on the right include that bound; facing the
                             // other way they exclude it; e.g. ]8, Inf[ takes 9 but not 8.
-                            if ("[" == matches.Groups[3].Value ? number >= value1 : number > value1)
+                            if ("[" == matches.Groups[3].Value ? number >= lowerBound : number > lowerBound)
                             {
-                                if ("]" == matches.Groups[6].Value ? number <= value2 : number < value2)
+                                if ("]" == matches.Groups[6].Value ? number <= upperBound : number < upperBound)
                                 {
                                     return plural.Value;
                                 }
