@@ -469,9 +469,9 @@ namespace SyvaTro.Api.Measures
         public Measure<TQuantity, TUnit2> To<TUnit2>() where TUnit2 : Unit<TQuantity>, new()
         {
             // Converts through SI units, so any two units of the same quantity can be converted.
-            var y = Unit.ToSi(Value);
+            var siValue = Unit.ToSi(Value);
 
-            return new Measure<TQuantity, TUnit2>(Measure<TQuantity, TUnit2>.Unit.FromSi(y));
+            return new Measure<TQuantity, TUnit2>(Measure<TQuantity, TUnit2>.Unit.FromSi(siValue));
         }
     }
 
