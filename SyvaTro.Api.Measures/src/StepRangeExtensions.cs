@@ -25,14 +25,14 @@ namespace SyvaTro.Api.Measures
 
             // Flooring drops a final partial step, so max is only included when (max - min) is a
             // whole multiple of step; e.g. min 0, max 1, step 0.3 gives 0, 0.3, 0.6, 0.9.
-            var diff = Math.Floor(Math.Round((max - min) / step, 9));
+            var stepCount = Math.Floor(Math.Round((max - min) / step, 9));
 
-            for (var i = 0; i <= diff; i++)
+            for (var i = 0; i <= stepCount; i++)
             {
                 var stepValue = min + (i * step);
 
                 // Values whose formatted result has no number are skipped, so the result can hold
-                // fewer than diff + 1 entries.
+                // fewer than stepCount + 1 entries.
                 var formattableValue = prop.Format(stepValue, UnitType.Formatted);
                 if (formattableValue?.Value.HasValue == true)
                     stepRanges.Add(formattableValue);
