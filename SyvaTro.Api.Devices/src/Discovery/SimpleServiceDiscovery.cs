@@ -92,7 +92,6 @@ namespace SyvaTro.Api.Devices.Discovery
 
             var udpclients = new List<UdpClient>();
             string multicastAddress = "239.255.255.250";
-            var m = IPAddress.Parse(multicastAddress); // MulticastAddress.SSDPAddress
             int multicastPort = 1900; // MulticastAddress.PortSSDP
             foreach (var ni in interfaces)
             {
