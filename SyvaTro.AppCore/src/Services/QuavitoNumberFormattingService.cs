@@ -54,12 +54,12 @@ namespace SyvaTro.AppCore.Services
             // Any failure, including an unknown key, yields null instead of an exception.
             try
             {
-                var formatInfoFromFormatter = _formatting.Current.TryGetValue(formatInfo, out var formatter);
+                var hasFormatter = _formatting.Current.TryGetValue(formatInfo, out var formatter);
                 var isCustomNumber = _customNumberService.IsCustomNumber(formatInfo);
 
                 // A custom number with no standard formatter gets an empty unit; one that also has
                 // a formatter takes that formatter's short unit.
-                if (isCustomNumber && !formatInfoFromFormatter)
+                if (isCustomNumber && !hasFormatter)
                     return _customNumberService.GetPropertyInfo(formatInfo, string.Empty);
 
                 if (isCustomNumber && formatter != null)
