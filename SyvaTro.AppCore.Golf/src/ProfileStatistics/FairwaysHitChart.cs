@@ -137,7 +137,7 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
 
             circlePath = circlePath.Op(sidePath, SKPathOp.Intersect);
 
-            using var greenPaint = new SKPaint
+            using var sidePaint = new SKPaint
             {
                 IsAntialias = true,
                 Shader = SKShader.CreateRadialGradient(
@@ -148,7 +148,7 @@ namespace SyvaTro.AppCore.Golf.ProfileStatistics
                                                         SKShaderTileMode.Repeat)
 			};
 
-            canvas.DrawPath(circlePath, greenPaint);
+            canvas.DrawPath(circlePath, sidePaint);
 
             var relativeTextCenterLeftMarginX = _sideValueOffsetX * canvas.DeviceClipBounds.Width;
             // A negative angle means the left wedge, so its label is mirrored to the left of the
