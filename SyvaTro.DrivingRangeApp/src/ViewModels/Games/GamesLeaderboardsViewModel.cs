@@ -45,7 +45,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games {
     /// Serialises filter-driven reloads so a new fetch never starts while the previous
     /// cancel-and-execute pair is still running.
     /// </summary>
-    private readonly SemaphoreSlim _slim = new SemaphoreSlim(1);
+    private readonly SemaphoreSlim _filterReloadSemaphore = new SemaphoreSlim(1);
 
     public GamesLeaderboardsViewModel(IQuavitoEventService eventService, IMvxNavigationService navigationService, ILeaderboardService leaderboardService, ILogger<GamesLeaderboardsViewModel> logger, IAnalyticsService analyticsService, ITabsNavigationState tabsNavigationState) : base(eventService, navigationService) {
       _leaderboardService = leaderboardService;
@@ -198,14 +198,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games {
     /// </summary>
     private async void OnFilterValueChanged(object sender, PropertyChangedEventArgs e) {
       try {
-        await _slim.WaitAsync();
+        await _filterReloadSemaphore.WaitAsync();
         // Cancels any fetch in progress so a result for an old filter cannot land after the new
         // one.
         FetchLeaderboardCommand.Cancel();
         await FetchLeaderboardCommand.ExecuteAsync();
       }
       finally {
-        _slim.Release();
+        _filterReloadSemaphore.Release();
       }
     }
 
