@@ -2370,14 +2370,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
                 await Task.Delay(100);
             }
 
-            UserInteractionResultType resultMessage
+            UserInteractionResultType endResult
                 = await _userInteraction.ConfirmAsync(
                     string.Empty,
                     Strings.EndActivityPromptMessage,
                     Strings.Confirm,
                     Strings.Cancel);
 
-            if (resultMessage == UserInteractionResultType.Confirm)
+            if (endResult == UserInteractionResultType.Confirm)
             {
                 await EndActivity();
 
