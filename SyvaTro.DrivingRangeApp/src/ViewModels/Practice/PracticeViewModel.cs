@@ -2448,12 +2448,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
                 SelectedClub = club;
 
                 // Pass selected club to session service; reset selected club if it fails.
-                var result = await _sessionService.TrySetClub(club);
+                var exception = await _sessionService.TrySetClub(club);
                 // TrySetClub returns an exception instead of throwing. It is rethrown so the catch
                 // block handles the failure.
-                if (result != null)
+                if (exception != null)
                 {
-                    throw result;
+                    throw exception;
                 }
 
                 // If it's been set back to default club, normalized should be false
