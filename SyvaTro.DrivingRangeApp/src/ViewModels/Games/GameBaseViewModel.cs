@@ -247,13 +247,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             // back null, which would shift or shorten GameModels against the templates.
             for (var i = 0; i <= _gameService.CurrentGame.Template.GameRenderings.Count - 1; i++)
             {
-                var renderingsCourseModel = GameModels[i];
+                var gameModel = GameModels[i];
 
-                var renderingFromModel = _gameService.CurrentGame.Template.GameRenderings[i];
+                var rendering = _gameService.CurrentGame.Template.GameRenderings[i];
 
-                var gameView = new GameView(renderingsCourseModel.GameRenderingType,
-                    renderingFromModel.MenuType,
-                    renderingsCourseModel.CourseModel.BackgroundImageUrl, renderingFromModel.Title);
+                var gameView = new GameView(gameModel.GameRenderingType,
+                    rendering.MenuType,
+                    gameModel.CourseModel.BackgroundImageUrl, rendering.Title);
                 
                 AvailableViews.Add(gameView);
             }
