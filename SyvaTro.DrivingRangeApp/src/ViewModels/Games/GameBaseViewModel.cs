@@ -1887,14 +1887,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
         {
             // Copies of the items are returned with the score formatted for display. The
             // update-of-previous-score flag is kept.
-            var multipleScoreItems = new List<ScoreItem>();
+            var formattedScoreItems = new List<ScoreItem>();
 
             foreach (var item in scoreItems)
             {
-                multipleScoreItems.Add(new ScoreItem(CurrentGame.Template.GetFormattedScore(CurrentGame, item.Value), item.UpdateOfPreviousScore));
+                formattedScoreItems.Add(new ScoreItem(CurrentGame.Template.GetFormattedScore(CurrentGame, item.Value), item.UpdateOfPreviousScore));
             }
 
-            return multipleScoreItems;
+            return formattedScoreItems;
         }
     }
 }
