@@ -187,9 +187,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
 
             var measurement = strokeWrapper.CurrentMeasurement;
 
-            var value = _measurementValueService.ValueFromMeasurement(measurement, strokeWrapper, curveId, CultureInfo.CurrentCulture);
-
-            Value = value;
+            Value = _measurementValueService.ValueFromMeasurement(measurement, strokeWrapper, curveId, CultureInfo.CurrentCulture);
 
             var formatInfo = GetFormatInfo(_parameterService.AvailableParameters);
             if (formatInfo == null)
