@@ -408,8 +408,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.FindMyDistance
 
             // Stored history replaces the dictionary, so new shots extend earlier sessions'
             // per-club lists instead of starting fresh.
-            var latestDistances = await _activityRepositoryService.GetLatestStrokesDistancesPerClub();
-            _shotsDistancesPerClub = latestDistances;
+            _shotsDistancesPerClub = await _activityRepositoryService.GetLatestStrokesDistancesPerClub();
             // Strokes and trajectories that began before this moment are ignored, so shots from
             // before the screen opened are never counted.
             _initializationTime = DateTime.Now;
