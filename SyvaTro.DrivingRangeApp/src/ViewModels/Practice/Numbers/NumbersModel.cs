@@ -177,22 +177,20 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Numbers
 
                 if (hasMeasurement)
                 {
-                    var measuredValue = measurementValueService.ValueFromMeasurement(
+                    tile.MeasuredValue = measurementValueService.ValueFromMeasurement(
                         stroke.Measurement,
                         stroke,
                         tile.FormatInfo,
                         CultureInfo.CurrentCulture);
-                    tile.MeasuredValue = measuredValue;
                 }
 
                 if (hasProBallMeasurement)
                 {
-                    var normalizedValue = measurementValueService.ValueFromMeasurement(
+                    tile.NormalizedValue = measurementValueService.ValueFromMeasurement(
                         stroke.ProBallMeasurement,
                         stroke,
                         tile.FormatInfo,
                         CultureInfo.CurrentCulture);
-                    tile.NormalizedValue = normalizedValue;
                 }
 
                 // Shows the value of the current mode only if that measurement exists; otherwise
