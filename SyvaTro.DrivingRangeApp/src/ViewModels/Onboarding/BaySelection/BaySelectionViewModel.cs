@@ -176,8 +176,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection
             }
             else
             {
-                // The match is a case-insensitive substring of the name, so "  b1 " matches "Bay
-                // 1" and "Bay 12".
+                // The match is a case-insensitive substring of the name, so "  bay 1 " matches
+                // "Bay 1" and "Bay 12".
                 var cleanSearchString = searchString.Trim().ToUpper();
                 newBays = _siteService.Bays.Where(b => !b.IsDynamic && b.Name.ToUpper().Contains(cleanSearchString)).ToList();
             }
