@@ -457,7 +457,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
 
         private static Polly.Wrap.AsyncPolicyWrap CreateRetryPolicy(StringBuilder miniLog)
         {
-            // Pessimistic-free default: each single attempt is limited to 30 seconds.
+            // Polly's default optimistic timeout: each single attempt is limited to 30 seconds.
             var timeoutPolicy = Policy.TimeoutAsync(
                 30);
 
