@@ -691,9 +691,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
         /// </summary>
         private void UpdateClubItems(Club selectedClub)
         {
-            var enabledClubItems = ClubItems.Where(c => !c.IsHeaderItem);
+            var nonHeaderClubItems = ClubItems.Where(c => !c.IsHeaderItem);
 
-            foreach (var clubItem in enabledClubItems)
+            foreach (var clubItem in nonHeaderClubItems)
             {
                 if (clubItem.BagClub != null && selectedClub.Id == clubItem.BagClub.Id)
                 {
