@@ -1236,7 +1236,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
         /// </summary>
         public void UpdateAvailableViews(bool isTablet)
         {
-            var viewFromModelLists = new List<PracticeViewHelper>();
+            var newViews = new List<PracticeViewHelper>();
 
             if (TrajectoryModel != null)
             {
@@ -1246,7 +1246,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
                     TrajectoryModel.CourseModel.BackgroundImageUrl,
                     Strings.PracticeViewTitleDownTheLine);
 
-                viewFromModelLists.Add(trajectoryView);
+                newViews.Add(trajectoryView);
             }
 
             if (DispersionModel != null)
@@ -1257,7 +1257,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
                     DispersionModel.CourseModel.BackgroundImageUrl,
                     Strings.PracticeViewTitleTop);
 
-                viewFromModelLists.Add(dispersionView);
+                newViews.Add(dispersionView);
             }
 
             var tableView = new PracticeViewHelper(
@@ -1266,7 +1266,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
                 "ic_view_selection_table",
                 Strings.PracticeViewTitleTable);
 
-            viewFromModelLists.Add(tableView);
+            newViews.Add(tableView);
 
             if (!isTablet)
             {
@@ -1276,18 +1276,18 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
                     "ic_view_selection_numbers",
                     Strings.PracticeViewTitleDataTiles);
 
-                viewFromModelLists.Add(numbersView);
+                newViews.Add(numbersView);
             }
 
-            if (viewFromModelLists.Any())
+            if (newViews.Any())
             {
                 if (AvailableViews != null)
                 {
-                    AvailableViews.AddRange(viewFromModelLists);
+                    AvailableViews.AddRange(newViews);
                 }
                 else
                 {
-                    AvailableViews = viewFromModelLists;
+                    AvailableViews = newViews;
                 }
 
                 SelectedViewType = AvailableViews.First().PracticeViewType;
