@@ -61,11 +61,11 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings
             Vector3 x0 = new Vector3(0, 0, 0.5f);
             Vector3 x1 = SiteOffset - x0;
             Vector3 x2 = SiteOffset + x0;
-            LastRenderer.GetPixelPosition(x1, out var x3);
-            LastRenderer.GetPixelPosition(x2, out var x4);
+            LastRenderer.GetPixelPosition(x1, out var x1Pixel);
+            LastRenderer.GetPixelPosition(x2, out var x2Pixel);
             // Only the screen X difference is used, which holds for the unrotated top view that
             // the tap mapping requires.
-            _oneMeterInPixel = x4.X - x3.X;
+            _oneMeterInPixel = x2Pixel.X - x1Pixel.X;
         }
 
         /// <summary>
