@@ -21,7 +21,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             }
             var list = new List<BallPosition>();
 
-            var indice = 0;
+            var endOfFlightIndex = 0;
 
             // Create a trajectory meta data object, containing information about the vertical planes of the trajectory
             var landingHeight = 0f;
@@ -39,14 +39,14 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
 
                     // End of flight index
                     var lastPosition = list.Last();
-                    // indice 0 acts as the "flight not yet seen" marker. If the flight gave a
-                    // single sample, its index is 0, so the next segment would again be taken as
-                    // the flight.
-                    if (indice == 0)
+                    // endOfFlightIndex 0 acts as the "flight not yet seen" marker. If the flight
+                    // gave a single sample, its index is 0, so the next segment would again be
+                    // taken as the flight.
+                    if (endOfFlightIndex == 0)
                     {
                         // IndexOf searches by equality, so an equal earlier position would give a
                         // smaller index than Count - 1.
-                        indice = list.IndexOf(lastPosition);
+                        endOfFlightIndex = list.IndexOf(lastPosition);
 
                         // This reads the sample time of the flight's last point, so it assumes the
                         // times are measured from the start of the shot.
@@ -70,7 +70,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
 
                 // End of flight index
                 var positionEndOfFlight = list.Last();
-                indice = list.IndexOf(positionEndOfFlight);
+                endOfFlightIndex = list.IndexOf(positionEndOfFlight);
 
                 // Values to be shown when setting meta data
                 landingHeight = (float)positionEndOfFlight.Position.Y;
@@ -83,7 +83,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             {
                 TotalDuration = (float)list.Last().Time.Value,
                 CarryDuration = carryDuration,
-                EndOfFlightIndex = indice,
+                EndOfFlightIndex = endOfFlightIndex,
                 EndOfBounceIndexes = endOfBounceIndexes.ToArray(),
                 LandingHeight = landingHeight
             };
