@@ -137,13 +137,13 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             {
                 if (!liveTrajectory.PositionList.Any())
                     return;
-                var enumerable = liveTrajectory.PositionList.Select(p =>
+                var ballPositions = liveTrajectory.PositionList.Select(p =>
                         new BallPosition(p.Time, new Vector3D<Units.Length, Units.Meters>(p.Position[0], p.Position[1], p.Position[2])))
                     .ToArray();
                 var delay = TrajectoryConstants.LiveTrajectoryAnimationDelay;
                 // The animation clock starts after the delay, which matches when it is handed to
                 // the controller below.
-                var animation = new TimedLiveTrajectoryAnimation(liveTrajectory.Id, enumerable, startTime+delay, OnLiveTrajectoryCompleted, EnableDebug);
+                var animation = new TimedLiveTrajectoryAnimation(liveTrajectory.Id, ballPositions, startTime+delay, OnLiveTrajectoryCompleted, EnableDebug);
                 bool addSuccess = _liveTrajectoryAnimations.TryAdd(liveTrajectory.Id, animation);
                 var finalData = new TrajectoryMetaData(liveTrajectory.Id, GroundHeight);
                 _trajectoryFinalData.AddOrUpdate(liveTrajectory.Id, finalData, (_, _) => finalData);
@@ -170,10 +170,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
             _liveTrajectoryAnimations.TryGetValue(liveTrajectory.Id, out var animation);
             if (animation != null)
             {
-                var enumerable = liveTrajectory.PositionList.Select(p =>
+                var ballPositions = liveTrajectory.PositionList.Select(p =>
                         new BallPosition(p.Time, new Vector3D<Units.Length, Units.Meters>(p.Position[0], p.Position[1], p.Position[2])))
                     .ToArray();
-                animation.OnLiveTrajectory(enumerable);
+                animation.OnLiveTrajectory(ballPositions);
             }
         }
 
