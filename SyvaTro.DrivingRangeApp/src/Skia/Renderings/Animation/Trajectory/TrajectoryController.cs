@@ -144,7 +144,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                 // The animation clock starts after the delay, which matches when it is handed to
                 // the controller below.
                 var animation = new TimedLiveTrajectoryAnimation(liveTrajectory.Id, ballPositions, startTime+delay, OnLiveTrajectoryCompleted, EnableDebug);
-                bool addSuccess = _liveTrajectoryAnimations.TryAdd(liveTrajectory.Id, animation);
+                _liveTrajectoryAnimations.TryAdd(liveTrajectory.Id, animation);
                 var finalData = new TrajectoryMetaData(liveTrajectory.Id, GroundHeight);
                 _trajectoryFinalData.AddOrUpdate(liveTrajectory.Id, finalData, (_, _) => finalData);
                 // After the delay the static shot is cleared and the animation starts ticking. If
