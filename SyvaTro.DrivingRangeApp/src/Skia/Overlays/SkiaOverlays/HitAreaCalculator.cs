@@ -52,13 +52,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays
             }
             // Each position's X and Z are joined in order into a closed polygon. Y is left out.
             _path.MoveTo(positions[0].X, positions[0].Z);
-            List<Vector2> listOfPoints = new List<Vector2>();
-            listOfPoints.Add(new Vector2(positions[0].X, positions[0].Z));
 
             for (int i = 1; i < positions.Length; i++)
             {
                 _path.LineTo(positions[i].X, positions[i].Z);
-                listOfPoints.Add(new Vector2(positions[i].X, positions[i].Z));
             }
             _path.Close();
 
