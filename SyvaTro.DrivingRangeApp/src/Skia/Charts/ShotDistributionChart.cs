@@ -277,24 +277,24 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
                     var squareSegmentDiameter = (float)Math.Sqrt(2 * Math.Pow((Math.Min(segmentDrawingBounds.Width, segmentDrawingBounds.Height) / 2), 2));
                     var contextCenter = new SKPoint(segmentDrawingBounds.Location.X + segmentDrawingBounds.Width / 2 - squareSegmentDiameter / 2, segmentDrawingBounds.Location.Y + segmentDrawingBounds.Height / 2 - squareSegmentDiameter / 2);
                     // These are empirical offsets that push the text box outward along the wedge's
-                    // axis. Vertical wedges (index 0 and 2) use t, and horizontal wedges (index 1
-                    // and 3) use the smaller t / PI.
-                    var t = (segmentDrawingBounds.Height - squareSegmentDiameter) / (float)Math.PI;
-                    var op = t / (float)Math.PI;
+                    // axis. Vertical wedges (index 0 and 2) use verticalOffset, and horizontal
+                    // wedges (index 1 and 3) use the smaller verticalOffset / PI.
+                    var verticalOffset = (segmentDrawingBounds.Height - squareSegmentDiameter) / (float)Math.PI;
+                    var horizontalOffset = verticalOffset / (float)Math.PI;
 
                     switch (dataItem.Index)
                     {
                         case 0:
-                            contextCenter.Y -= t;
+                            contextCenter.Y -= verticalOffset;
                             break;
                         case 1:
-                            contextCenter.X += op;
+                            contextCenter.X += horizontalOffset;
                             break;
                         case 2:
-                            contextCenter.Y += t;
+                            contextCenter.Y += verticalOffset;
                             break;
                         case 3:
-                            contextCenter.X -= op;
+                            contextCenter.X -= horizontalOffset;
                             break;
                     }
 
@@ -330,16 +330,16 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
                     switch (dataItem.Index)
                     {
                         case 0:
-                            squareTextLocationPoint.Y -= t;
+                            squareTextLocationPoint.Y -= verticalOffset;
                             break;
                         case 1:
-                            squareTextLocationPoint.X += op;
+                            squareTextLocationPoint.X += horizontalOffset;
                             break;
                         case 2:
-                            squareTextLocationPoint.Y += t;
+                            squareTextLocationPoint.Y += verticalOffset;
                             break;
                         case 3:
-                            squareTextLocationPoint.X -= op;
+                            squareTextLocationPoint.X -= horizontalOffset;
                             break;
                     }
 
