@@ -462,10 +462,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
         {
             // The radius is the scaled value plus the full centre diameter, so even a tiny value
             // extends past the centre circle.
-            float WIDTH = data.Value * ratio + centerDiameter; 
-            float HEIGHT = WIDTH; 
+            float radius = data.Value * ratio + centerDiameter; 
+            float HEIGHT = radius; 
 
-            return SKRect.Create(new SKPoint(center.X - WIDTH, center.Y - HEIGHT), new SKSize(2 * WIDTH, 2 * HEIGHT));
+            return SKRect.Create(new SKPoint(center.X - radius, center.Y - HEIGHT), new SKSize(2 * radius, 2 * HEIGHT));
         }
 
         private void DrawCenter(SKCanvas canvas, SKPoint center, ShotDistributionChartData centerData, float radius)
