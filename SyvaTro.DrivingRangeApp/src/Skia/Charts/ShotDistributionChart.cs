@@ -463,9 +463,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
             // The radius is the scaled value plus the full centre diameter, so even a tiny value
             // extends past the centre circle.
             float radius = data.Value * ratio + centerDiameter; 
-            float HEIGHT = radius; 
 
-            return SKRect.Create(new SKPoint(center.X - radius, center.Y - HEIGHT), new SKSize(2 * radius, 2 * HEIGHT));
+            return SKRect.Create(new SKPoint(center.X - radius, center.Y - radius), new SKSize(2 * radius, 2 * radius));
         }
 
         private void DrawCenter(SKCanvas canvas, SKPoint center, ShotDistributionChartData centerData, float radius)
