@@ -380,8 +380,8 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
 
                     squareText.Location = squareTextLocationPoint;
 
-                    var valueText = new SKPoint(squareText.Location.X + squareText.Width / 2, squareText.Location.Y + squareText.Height / 2);
-                    var labelTextPoint = new SKPoint(valueText.X, valueText.Y + segmentLabelRect.Height + 5);
+                    var valueTextPoint = new SKPoint(squareText.Location.X + squareText.Width / 2, squareText.Location.Y + squareText.Height / 2);
+                    var labelTextPoint = new SKPoint(valueTextPoint.X, valueTextPoint.Y + segmentLabelRect.Height + 5);
                     var segmentShotTextPoint = new SKPoint(squareText.Location.X + (squareText.Width - segmentShotCountRect.Width) / 2 + (segmentShotCountRect.Width / 2), squareText.Location.Y + (squareText.Height - segmentShotCountRect.Height) / 2 + segmentShotCountRect.Height);
 
                     if (Side == ChartSide.Front)
@@ -392,12 +392,12 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
                         // The percent sign is replaced by spaces so that space is reserved for it.
                         // The sign is then drawn separately, right-aligned at the measured right
                         // edge and in a smaller size.
-                        canvas.DrawText(valueString.Replace("%", "   "), valueText, SegmentTextPaint);
-                        var percentageCharPointX = valueText.X + percentageTextBounds.Width / 2;
+                        canvas.DrawText(valueString.Replace("%", "   "), valueTextPoint, SegmentTextPaint);
+                        var percentageCharPointX = valueTextPoint.X + percentageTextBounds.Width / 2;
                         // The colour is copied from the value paint so the percent sign follows
                         // the primary or secondary colour chosen above.
                         SegmentPercentPaint.Color = _segmentTextPaint.Color;
-                        canvas.DrawText("%", percentageCharPointX, valueText.Y, SegmentPercentPaint);
+                        canvas.DrawText("%", percentageCharPointX, valueTextPoint.Y, SegmentPercentPaint);
 
                         canvas.DrawText(dataItem.Data.Label, labelTextPoint, SegmentLabelPaint);
                     }
