@@ -175,7 +175,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
                 
                 // Frame time uses float division, e.g. 2500 ms over 150 frames gives 16.7 and then
                 // 60.0 fps.
-                output += $"last render duration: {duration}ms @{(float)(1000 / (duration / (float)FramesSinceLastReset)):F1}fps \n";
+                output += $"last render duration: {duration}ms @{1000 / (duration / (float)FramesSinceLastReset):F1}fps \n";
                 output += $"skipped frames avg: {dropped_avg}";
             }
 
