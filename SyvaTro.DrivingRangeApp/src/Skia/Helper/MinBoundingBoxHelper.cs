@@ -307,10 +307,10 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
         public static SKPoint RotatePoint(SKPoint p, SKPoint o, float angleInRadians)
         {
             // Resulting points after rotation
-            var rotatedW = Math.Cos(angleInRadians) * (p.X - o.X) - Math.Sin(angleInRadians) * (p.Y - o.Y) + o.X;
-            var rotatedZ = Math.Sin(angleInRadians) * (p.X - o.X) + Math.Cos(angleInRadians) * (p.Y - o.Y) + o.Y;
+            var rotatedX = Math.Cos(angleInRadians) * (p.X - o.X) - Math.Sin(angleInRadians) * (p.Y - o.Y) + o.X;
+            var rotatedY = Math.Sin(angleInRadians) * (p.X - o.X) + Math.Cos(angleInRadians) * (p.Y - o.Y) + o.Y;
 
-            var point = new SKPoint((float)rotatedW, (float)rotatedZ);
+            var point = new SKPoint((float)rotatedX, (float)rotatedY);
 
             return point;
         }
