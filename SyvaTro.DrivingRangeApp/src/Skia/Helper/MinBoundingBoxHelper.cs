@@ -257,18 +257,18 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
 
             // These are the lowest corner, the rightmost corner and the leftmost corner. Their
             // distances give the two side lengths.
-            var xAxis = reprojected.Points.OrderBy(x => x.Y).First();
-            var yAxis = reprojected.Points.OrderBy(x => x.X).Last();
+            var lowestCorner = reprojected.Points.OrderBy(x => x.Y).First();
+            var rightmostCorner = reprojected.Points.OrderBy(x => x.X).Last();
 
 
-            var sideLeft = reprojected.Points.OrderBy(x => x.X).First();
+            var leftmostCorner = reprojected.Points.OrderBy(x => x.X).First();
 
             // The height and width can be deduced using the angle of the computed rectangle
             return new MinimalBoundingBox
             {
                 Points = reprojected.Points,
-                Width = xAxis.DistanceTo(yAxis),
-                Height = xAxis.DistanceTo(sideLeft),
+                Width = lowestCorner.DistanceTo(rightmostCorner),
+                Height = lowestCorner.DistanceTo(leftmostCorner),
                 Center = center,
                 Rotation = rotation
             };
