@@ -280,9 +280,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
         /// </summary>
         private static float GetRotation(List<SKPoint> points)
         {
-            var xAxis = points.OrderBy(x => x.Y).Last();
-            var yAxis = points.OrderBy(x => x.X).First();
-            var angle = AngleToXAxis(new Segment(xAxis, yAxis));
+            var highestCorner = points.OrderBy(x => x.Y).Last();
+            var leftmostCorner = points.OrderBy(x => x.X).First();
+            var angle = AngleToXAxis(new Segment(highestCorner, leftmostCorner));
             return -(float)angle;
         }
 
