@@ -121,7 +121,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
                 var view = CreateOverlayTargetView(item);
                 Add(view);
 
-                if (lastSelectedId != null && item.Id == lastSelectedId.ToString())
+                if (lastSelectedId != null && item.Id == lastSelectedId)
                 {
                     SetSelected(view, true);
                     _currentSelectedTarget = item;
