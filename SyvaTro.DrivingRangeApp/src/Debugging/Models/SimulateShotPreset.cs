@@ -93,7 +93,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.Models
         {
             return new SimulateShotPreset
             {
-                Identifier = new Guid(Identifier.ToString()),
+                Identifier = Identifier,
                 Title = string.Copy(Title),
                 BallSpeed = BallSpeed,
                 LaunchAngle = LaunchAngle,
