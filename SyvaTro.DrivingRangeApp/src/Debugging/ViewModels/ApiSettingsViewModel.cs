@@ -370,7 +370,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels
         private void DoChangeAllEnvironment(string environment)
         {
             // Get StageType based on string input environment
-            var stageType = GetStateType(environment);
+            var stageType = GetStageType(environment);
             ChangeEnvironment(stageType);
         }
 
@@ -389,7 +389,7 @@ namespace SyvaTro.DrivingRangeApp.Debugging.ViewModels
         /// <summary>
         /// Any unrecognised name, including null, falls back to Production.
         /// </summary>
-        private static StageType GetStateType(string environment)
+        private static StageType GetStageType(string environment)
         {
             return environment switch
             {
