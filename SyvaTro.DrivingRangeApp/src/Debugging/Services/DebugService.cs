@@ -142,7 +142,7 @@ public class DebugService : IDebugService
     {
         // Ordering by fresh GUIDs shuffles the four launch presets, and the first one is taken as
         // a random club.
-        SimulateBallLaunch parameter = new SimulateBallLaunch[]
+        SimulateBallLaunch launchCommand = new SimulateBallLaunch[]
         {
             SimulateBallLaunch.Driver,
             SimulateBallLaunch.Default,
@@ -159,7 +159,7 @@ public class DebugService : IDebugService
         {
             TargetId = target?.Id,
             SpeedFactor = 1,
-            SimulateBallLaunch = parameter
+            SimulateBallLaunch = launchCommand
         };
 
         _simulateShotService.SimulateShotOnSiteServer(request);
