@@ -343,30 +343,30 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                         }
                     }
                     var i = 0;
-                    var indiceCount = 0;
-                    var indice = 0;
+                    var phaseIndex = 0;
+                    var phaseEndIndex = 0;
                     foreach (var p in tr.Value)
                     {
                         // Once all boundaries are used up, the remaining points stay in the last
                         // phase.
-                        if (indiceCount < indices.Count)
+                        if (phaseIndex < indices.Count)
                         {
-                            indice = indices[indiceCount];
+                            phaseEndIndex = indices[phaseIndex];
                         }
                         else
                         {
-                            indice = indices.Last();
+                            phaseEndIndex = indices.Last();
                         }
                         // The counter advances after the point has been assigned. This means the
                         // boundary point belongs to the phase it ends, and the next phase starts
                         // one index later.
-                        if (i >= indice)
+                        if (i >= phaseEndIndex)
                         {
-                            indiceCount++;
+                            phaseIndex++;
                         }
 
                         // Calculate top trajectory path
-                        path3dTr.TryGetValue(indice, out var top);
+                        path3dTr.TryGetValue(phaseEndIndex, out var top);
                         if (top == null)
                         {
                             top = new List<Vector3>();
@@ -376,13 +376,13 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                         var positionTop = new Vector3((float)p.Position.X.Value, (float)p.Position.Y.Value, (float)p.Position.Z.Value);
                         positionTop += siteOffset;
                         top.Add(positionTop);
-                        if (!path3dTr.ContainsKey(indice))
+                        if (!path3dTr.ContainsKey(phaseEndIndex))
                         {
-                            path3dTr.Add(indice, top);
+                            path3dTr.Add(phaseEndIndex, top);
                         }
 
                         // Calculate bottom trajectory shadow path
-                        path3dShadowTr.TryGetValue(indice, out var shadow);
+                        path3dShadowTr.TryGetValue(phaseEndIndex, out var shadow);
                         if (shadow == null)
                         {
                             shadow = new List<Vector3>();
@@ -413,9 +413,9 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Animation.Trajectory
                         }
                         positionBottom += siteOffset;
                         shadow.Add(positionBottom);
-                        if (!path3dShadowTr.ContainsKey(indice))
+                        if (!path3dShadowTr.ContainsKey(phaseEndIndex))
                         {
-                            path3dShadowTr.Add(indice, shadow);
+                            path3dShadowTr.Add(phaseEndIndex, shadow);
                         }
                         i++;
                     }
