@@ -34,15 +34,15 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
         public static void DrawDebug(SkiaRenderer r, byte alpha = 127)
         {
             // Debug Axis lines
-            var dN = 500;
-            r.Draw(new PolyLine(new Vector3(-dN, 0, 0), new Vector3(0, 0, 0)), new SKPaint
+            var axisHalfLength = 500;
+            r.Draw(new PolyLine(new Vector3(-axisHalfLength, 0, 0), new Vector3(0, 0, 0)), new SKPaint
             {
                 Color = SKColors.Red.WithAlpha(alpha),
                 IsAntialias = true,
                 IsStroke = true,
                 StrokeWidth = 0.5f,
             });
-            r.Draw(new PolyLine(new Vector3(0, 0, 0), new Vector3(dN, 0, 0)), new SKPaint
+            r.Draw(new PolyLine(new Vector3(0, 0, 0), new Vector3(axisHalfLength, 0, 0)), new SKPaint
             {
                 Color = SKColors.Red.WithAlpha(alpha),
                 IsAntialias = true,
@@ -50,14 +50,14 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
                 StrokeWidth = 2.5f,
             });
 
-            r.Draw(new PolyLine(new Vector3(0, -dN, 0), new Vector3(0, 0, 0)), new SKPaint
+            r.Draw(new PolyLine(new Vector3(0, -axisHalfLength, 0), new Vector3(0, 0, 0)), new SKPaint
             {
                 Color = SKColors.Green.WithAlpha(alpha),
                 IsAntialias = true,
                 IsStroke = true,
                 StrokeWidth = 0.5f,
             });
-            r.Draw(new PolyLine(new Vector3(0, 0, 0), new Vector3(0, dN, 0)), new SKPaint
+            r.Draw(new PolyLine(new Vector3(0, 0, 0), new Vector3(0, axisHalfLength, 0)), new SKPaint
             {
                 Color = SKColors.Green.WithAlpha(alpha),
                 IsAntialias = true,
@@ -65,14 +65,14 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
                 StrokeWidth = 2.5f,
             });
 
-            r.Draw(new PolyLine(new Vector3(0, 0, -dN), new Vector3(0, 0, 0)), new SKPaint
+            r.Draw(new PolyLine(new Vector3(0, 0, -axisHalfLength), new Vector3(0, 0, 0)), new SKPaint
             {
                 Color = SKColors.Blue.WithAlpha(alpha),
                 IsAntialias = true,
                 IsStroke = true,
                 StrokeWidth = 0.5f,
             });
-            r.Draw(new PolyLine(new Vector3(0, 0, 0), new Vector3(0, 0, dN)), new SKPaint
+            r.Draw(new PolyLine(new Vector3(0, 0, 0), new Vector3(0, 0, axisHalfLength)), new SKPaint
             {
                 Color = SKColors.Blue.WithAlpha(alpha),
                 IsAntialias = true,
