@@ -256,12 +256,12 @@ namespace SyvaTro.Api.Devices
                 VersionInfo version;
                 try
                 {
-                    using (var pnpClient = httpFactory.Create())
+                    using (var apiClient = httpFactory.Create())
                     {
-                        pnpClient.BaseAddress = api;
+                        apiClient.BaseAddress = api;
                         // The empty relative path requests the api base address itself, which
                         // returns the version.
-                        version = await pnpClient.GetAsync<VersionInfo>("", cancellationToken).ConfigureAwait(false);
+                        version = await apiClient.GetAsync<VersionInfo>("", cancellationToken).ConfigureAwait(false);
                     }
                 }
                 catch (Exception ex)
