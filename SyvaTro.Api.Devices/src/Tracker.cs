@@ -270,12 +270,12 @@ namespace SyvaTro.Api.Devices
                 }
 
                 // Version.TryParse needs at least major.minor, so a bare "2" is rejected here.
-                if (!Version.TryParse(version.Version, out Version v))
+                if (!Version.TryParse(version.Version, out Version apiVersion))
                 {
                     throw new NotSupportedException("Failed to parse API version " + version.Version);
                 }
                 // Anything below 2.0, e.g. "1.9", is refused.
-                if (v < MinimumSupportedApiVersion)
+                if (apiVersion < MinimumSupportedApiVersion)
                 {
                     throw new NotSupportedException("Unsupported API version " + version.Version);
                 }
