@@ -31,22 +31,22 @@ namespace SyvaTro.Api.Devices.Numerics
 
         public static Matrix operator +(Matrix value1, Matrix value2)
         {
-            return (Matrix)MatrixMath.Add(value1.Values, value2.Values);
+            return MatrixMath.Add(value1.Values, value2.Values);
         }
 
         public static Matrix operator -(Matrix value1, Matrix value2)
         {
-            return (Matrix)MatrixMath.Subtract(value1.Values, value2.Values);
+            return MatrixMath.Subtract(value1.Values, value2.Values);
         }
 
         public static Matrix operator *(Matrix value1, Matrix value2)
         {
-            return (Matrix)MatrixMath.Multiply(value1.Values, value2.Values);
+            return MatrixMath.Multiply(value1.Values, value2.Values);
         }
 
         public static Matrix operator *(Matrix value1, float value2)
         {
-            return (Matrix)MatrixMath.Multiply(value1.Values, value2);
+            return MatrixMath.Multiply(value1.Values, value2);
         }
 
         /// <summary>
@@ -54,27 +54,27 @@ namespace SyvaTro.Api.Devices.Numerics
         /// </summary>
         public static Matrix operator *(float value1, Matrix value2)
         {
-            return (Matrix)MatrixMath.Multiply(value2.Values, value1);
+            return MatrixMath.Multiply(value2.Values, value1);
         }
 
         public Matrix Transpose()
         {
-            return (Matrix)MatrixMath.Transpose(Values);
+            return MatrixMath.Transpose(Values);
         }
 
         public Matrix Inverse()
         {
-            return (Matrix)MatrixMath.Inverse(Values);
+            return MatrixMath.Inverse(Values);
         }
 
         public static Matrix Identity(int length)
         {
-            return (Matrix)MatrixMath.Identity(length);
+            return MatrixMath.Identity(length);
         }
 
         public static Matrix Diagonal(params float[] diagonal)
         {
-            return (Matrix)MatrixMath.Diagonal(diagonal);
+            return MatrixMath.Diagonal(diagonal);
         }
     }
 }
