@@ -80,8 +80,8 @@ namespace SyvaTro
 
             // x[1,0] is the row seeded with the offset, in ms. Multiplying by 10000 gives ticks,
             // so 2.5 ms becomes 25000 ticks.
-            double slope = x[1,0];
-            return TimeSpan.FromTicks((long)(10000 * slope));
+            double filteredOffset = x[1,0];
+            return TimeSpan.FromTicks((long)(10000 * filteredOffset));
         }
     }
 }
