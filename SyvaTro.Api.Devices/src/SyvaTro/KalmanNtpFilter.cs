@@ -29,7 +29,7 @@ namespace SyvaTro
             _processNoiseSlopeParameter = processNoiseSlopeParameter;
             _processNoiseOtherParameter = processNoiseOtherParameter;
             _regularizationSlopeParameter = regularizationSlopeParameter;
-            this.P = this.P_Pred = (Matrix)MatrixMath.Multiply(new[,] { { 1.0f, 0.0f }, { 0.0f, 1.0f } }, bigNumber);
+            this.P = this.P_Pred = MatrixMath.Multiply(new[,] { { 1.0f, 0.0f }, { 0.0f, 1.0f } }, bigNumber);
         }
 
         public TimeSpan Filter(NtpMessage data)
