@@ -10,20 +10,20 @@ namespace SyvaTro.Api.Devices.Camera
     /// </summary>
     internal class ImageProcessingProjection : IProjection 
     {
-        private readonly ImageMetadata _m;
-        internal ImageProcessingProjection(ImageMetadata m)
+        private readonly ImageMetadata _imageMetadata;
+        internal ImageProcessingProjection(ImageMetadata imageMetadata)
         {
-            _m = m;
-            Metadata = Metadata.FromImageMetadata(m);
+            _imageMetadata = imageMetadata;
+            Metadata = Metadata.FromImageMetadata(imageMetadata);
         }
 
         public bool GetPixelPosition(Vector3D rcsPosition, out Camera.Point relativeImagePosition)
         {
-            if (_m.GetPixelPosition(MetadataConversions.ToPoint3d(rcsPosition), out relativeImagePosition))
+            if (_imageMetadata.GetPixelPosition(MetadataConversions.ToPoint3d(rcsPosition), out relativeImagePosition))
             {
                 // Converts the image-relative result into ROI-relative coordinates, the form
                 // Get3DPosition expects.
-                relativeImagePosition = MetadataConversions.RelativeToRoiRelative(_m, relativeImagePosition);
+                relativeImagePosition = MetadataConversions.RelativeToRoiRelative(_imageMetadata, relativeImagePosition);
                 return true;
             }
             return false;
@@ -31,11 +31,11 @@ namespace SyvaTro.Api.Devices.Camera
 
         public bool Get3DPosition(Camera.Point relativeImagePosition, double distance, Projection.DistanceType distanceType, out Vector3D rcsPosition)
         {
-            relativeImagePosition = MetadataConversions.RoiRelativeToRelative(_m, relativeImagePosition);
+            relativeImagePosition = MetadataConversions.RoiRelativeToRelative(_imageMetadata, relativeImagePosition);
             
             // The enum is cast by value, so both DistanceType enums must keep the same member
             // order.
-            if (_m.Get3DPosition(relativeImagePosition, distance, (ImageProcessing.DistanceType)distanceType, out Point3d rcsPoint))
+            if (_imageMetadata.Get3DPosition(relativeImagePosition, distance, (ImageProcessing.DistanceType)distanceType, out Point3d rcsPoint))
             {
                 rcsPosition = MetadataConversions.ToVector3D(rcsPoint);
                 return true;
