@@ -133,21 +133,21 @@ namespace SyvaTro.Api.Devices.Camera.TM3e
         /// <summary>Ready2Capture, CaptureNotReady, VideoClipStart, VideoClipDone</summary>
         public event EventHandler<string> StateChanged;
 
-        internal void OnStateChanged(CameraStateMessage m)
+        internal void OnStateChanged(CameraStateMessage stateMessage)
         {
             // StateChanged is raised for every state before any state-specific handling.
-            this.StateChanged?.Invoke(this, m.State);
+            this.StateChanged?.Invoke(this, stateMessage.State);
 
-            switch (m.State)
+            switch (stateMessage.State)
             {
                 case "VideoClipStart":
                     {
-                        var data = m.Data.ToObject<VideClipStartData>();
+                        var data = stateMessage.Data.ToObject<VideClipStartData>();
                     } break;
 
                 case "VideoClipDone":
                     {
-                        var data = m.Data.ToObject<VideoClipDoneData>();
+                        var data = stateMessage.Data.ToObject<VideoClipDoneData>();
                         // VideoClip is raised only for "VideoClipDone", with the measurement id
                         // from the clip metadata and the clip's absolute URI. Null Data or
                         // Metadata throws, which the websocket handler logs.
