@@ -216,10 +216,10 @@ namespace SyvaTro.Api.Devices.Discovery
 
                         try
                         {
-                            var str = from + ":" + port;
+                            var remoteEndPoint = from + ":" + port;
                             string response = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 
-                            Log.Trace("{from} - {data}", str, response);
+                            Log.Trace("{from} - {data}", remoteEndPoint, response);
 
                             // note: SSDP header names are case-insensitive
                             var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
