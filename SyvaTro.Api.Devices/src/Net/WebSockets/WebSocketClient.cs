@@ -152,12 +152,12 @@ namespace SyvaTro.Api.Devices.Net.WebSockets
 				}
 				catch (OperationCanceledException) when (_cancellationToken.IsCancellationRequested)
 				{
-					CallOnClose(new CloseEventArgs(1000, string.Empty));
+					CallOnClose(new CloseEventArgs((int)WebSocketCloseStatus.NormalClosure, string.Empty));
 				}
 				catch (Exception ex)
 				{
 					CallOnError(new ErrorEventArgs(ex));
-					CallOnClose(new CloseEventArgs(1001, string.Empty));
+					CallOnClose(new CloseEventArgs((int)WebSocketCloseStatus.EndpointUnavailable, string.Empty));
 				}
 				finally
 				{
@@ -207,12 +207,12 @@ namespace SyvaTro.Api.Devices.Net.WebSockets
 				}
 				catch (OperationCanceledException) when (_cancellationToken.IsCancellationRequested)
 				{
-					CallOnClose(new CloseEventArgs(1000, string.Empty));
+					CallOnClose(new CloseEventArgs((int)WebSocketCloseStatus.NormalClosure, string.Empty));
 				}
 				catch (Exception ex)
 				{
 					CallOnError(new ErrorEventArgs(ex));
-					CallOnClose(new CloseEventArgs(1001, string.Empty));
+					CallOnClose(new CloseEventArgs((int)WebSocketCloseStatus.EndpointUnavailable, string.Empty));
 				}
 				finally
 				{
