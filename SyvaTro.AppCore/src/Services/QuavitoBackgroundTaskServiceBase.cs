@@ -151,9 +151,7 @@ namespace SyvaTro.AppCore.Services
                     // removed, not fetched again.
                     if (FileSystemService.FileExists(downloadTask.FileKind, relativePath))
                     {
-                        var fullPath = FileSystemService.GetFullFilePath(downloadTask.FileKind, relativePath);
-
-                        downloadTask.FullPath = fullPath;
+                        downloadTask.FullPath = FileSystemService.GetFullFilePath(downloadTask.FileKind, relativePath);
 
                         task.Progress = 1.0f;
 
