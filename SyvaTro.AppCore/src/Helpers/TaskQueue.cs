@@ -143,9 +143,9 @@ namespace SyvaTro.AppCore.Helpers
         Func<Task<T>> CreateTaskCompletionSourceTaskGenerator<T>(Func<Task<T>> taskGenerator, TaskCompletionSource<T> taskCompletionSource)
         {
             return () => {
-                Task<T> t;
+                Task<T> task;
                 try {
-                    t = taskGenerator();
+                    task = taskGenerator();
                 } catch (Exception e) {
                     taskCompletionSource.SetException(e);
                     throw;
@@ -154,14 +154,14 @@ namespace SyvaTro.AppCore.Helpers
                 // still receives the original task to wait on.
                 Task.Run(async () => {
                     try {
-                        await t;
-                        taskCompletionSource.SetResult(t.Result);
+                        await task;
+                        taskCompletionSource.SetResult(task.Result);
                     } catch (Exception e) {
                         taskCompletionSource.SetException(e);
                     }
                 });
 
-                return t;
+                return task;
             };
         }
     }
