@@ -192,8 +192,7 @@ namespace SyvaTro.AppCore.UiComponents
                 // 3px ring of border color shows around the image.
                 if (borderWidth > 0)
                 {
-                    var borderWidthInt = (int)borderWidth;
-                    AdjustMargins(borderWidthInt);
+                    AdjustMargins((int)borderWidth);
                 }
                 // Transparent equals the default Color, so an explicitly transparent attribute is
                 // skipped the same way as a missing one.
