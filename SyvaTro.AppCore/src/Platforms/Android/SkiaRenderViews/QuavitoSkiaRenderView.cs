@@ -35,7 +35,7 @@ namespace SyvaTro.AppCore.Platforms.Android.SkiaRenderViews
         public ILogger Logger
         {
             // Resolved on first use. It stays null when no logger is registered.
-            get => _logger ??= Mvx.IoCProvider.TryResolve<ILogger<QuavitoSkiaRenderView>>(out var l) ? l : null;
+            get => _logger ??= Mvx.IoCProvider.TryResolve<ILogger<QuavitoSkiaRenderView>>(out var logger) ? logger : null;
             set => _logger = value;
         }
 
