@@ -585,10 +585,9 @@ namespace SyvaTro.AppCore.Platforms.Android.SkiaRenderViews
             // to x = 200.
             SKPoint canvasPoint = new SKPoint(_canvasView.CanvasSize.Width * point.X / _canvasView.Width, _canvasView.CanvasSize.Height * point.Y / _canvasView.Height);
 
-            var actionType = args.Type;
             // The recognizer and the renderer both get the same canvas-space point. Renderer must
             // implement ITouchable, because a direct cast throws when it does not.
-            _touchGestureRecognizer?.ProcessTouchEvent(args.Id, actionType, canvasPoint);
+            _touchGestureRecognizer?.ProcessTouchEvent(args.Id, args.Type, canvasPoint);
             ((ITouchable)Renderer)?.OnTouch(TouchIdToGuid(args.Id), canvasPoint.X, canvasPoint.Y, MapTouchActionType(args.Type));
         }
 
