@@ -23,19 +23,19 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
             public string Id { get; set; }
             public Vector3 SiteCoordinate { get; set; }
 
-            public float GetDistanceTo(SiteCoordinate s)
+            public float GetDistanceTo(SiteCoordinate siteLocation)
             {
-                var vector3 = new Vector3((float)s.X, (float)s.Y, (float)s.Z);
+                var vector3 = new Vector3((float)siteLocation.X, (float)siteLocation.Y, (float)siteLocation.Z);
                 return SiteCoordinate.DistanceTo(vector3);
             }
         }
 
-        public static string GetNearestDynamicBay(Course course, SiteCoordinate s)
+        public static string GetNearestDynamicBay(Course course, SiteCoordinate siteLocation)
         {
             // Only launches whose tag type contains "dynamic", ignoring case, are considered; the
             // closest by straight-line distance wins, and an empty string is returned when there
             // are none.
-            var nearestLaunch = course.Launch.Where(x => x.Tags != null && x.Tags.Type != null && x.Tags.Type.ToLowerInvariant().Contains("dynamic")).Select(y => new Map { SiteCoordinate = y.SiteLocation, Id = y.Tags.BayId }).ToList().OrderBy(x => x.GetDistanceTo(s)).ToList().FirstOrDefault();
+            var nearestLaunch = course.Launch.Where(x => x.Tags != null && x.Tags.Type != null && x.Tags.Type.ToLowerInvariant().Contains("dynamic")).Select(y => new Map { SiteCoordinate = y.SiteLocation, Id = y.Tags.BayId }).ToList().OrderBy(x => x.GetDistanceTo(siteLocation)).ToList().FirstOrDefault();
             return nearestLaunch?.Id ?? "";
         }
 
