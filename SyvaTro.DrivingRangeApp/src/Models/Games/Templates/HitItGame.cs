@@ -161,11 +161,9 @@ public class HitItGame : IGameTemplate
         var score = (int)Math.Round(distance, MidpointRounding.AwayFromZero);
         var playerItems = activePlayer.ScoreItems;
 
-        var scoreItem = new ScoreItem(score);
-
         // This mutates the active player's own list, so the event below carries the updated list
         // including this shot.
-        playerItems.Add(scoreItem);
+        playerItems.Add(new ScoreItem(score));
 
         return new ScoreResult
         {
