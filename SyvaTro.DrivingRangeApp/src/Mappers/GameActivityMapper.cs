@@ -137,8 +137,6 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 			var sortedGroupedStrokes = strokesWithPlayer.GroupBy(stroke => stroke.SessionId).ToArray();
 
 			var removeFirstRound = true;
-			var removedStrokes = new List<Stroke>();
-			var excess = new List<Stroke>();
 			// Each record's strokes per round times its rounds is summed over every leaderboard
 			// record, and a missing value counts as 0. For example, two records with 10 strokes
 			// per round and 2 rounds each give 20 + 20 = 40. If every record's product is 0,
@@ -157,7 +155,6 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 						foreach (var stroke in groupedStrokeGroup.Take(excessStrokes))
 						{
 							strokesWithPlayer.Remove(stroke);
-							removedStrokes.Add(stroke);
 						}
 					}
 					else
@@ -167,7 +164,6 @@ namespace SyvaTro.DrivingRangeApp.Mappers
 						foreach (var stroke in groupedStrokeGroup.Skip(maxStrokes))
 						{
 							strokesWithPlayer.Remove(stroke);
-							excess.Add(stroke);
 						}
 					}
 				}
