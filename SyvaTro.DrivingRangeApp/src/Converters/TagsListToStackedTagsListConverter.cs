@@ -33,12 +33,12 @@ namespace SyvaTro.DrivingRangeApp.Converters
                 // cut silently.
                 if (i == value.Count - 1 && tag.Text.Length > _numberOfTruncatedChars)
                 {
-                    result.Add(new TagModel(tag.Text.Substring(0, _numberOfTruncatedChars - 0) + "...", tag.BackgroundColor, tag.TextColor));
+                    result.Add(new TagModel(tag.Text.Substring(0, _numberOfTruncatedChars) + "...", tag.BackgroundColor, tag.TextColor));
                     break;
                 }
 
                 var text = tag.Text.Length > _numberOfTruncatedChars
-                    ? tag.Text.Substring(0, _numberOfTruncatedChars - 0)
+                    ? tag.Text.Substring(0, _numberOfTruncatedChars)
                     : tag.Text;
                 result.Add(new TagModel(text, tag.BackgroundColor, tag.TextColor));
             }
