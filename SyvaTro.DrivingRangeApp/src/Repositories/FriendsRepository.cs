@@ -138,8 +138,8 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 					{
 						// Plural form is chosen from the full PlayedWith length while the number
 						// shown is recentlyPlayedCount - 1, so the two can differ.
-						var countValue = Strings.Friends_Others.TranslateFormat(persons.PlayedWith.Length, "count", $"{recentlyPlayedCount - 1}");
-						return FriendsMapper.RemoteToPresentation(friend, countValue, true);
+						var disclosureText = Strings.Friends_Others.TranslateFormat(persons.PlayedWith.Length, "count", $"{recentlyPlayedCount - 1}");
+						return FriendsMapper.RemoteToPresentation(friend, disclosureText, true);
 					}
 
 					return FriendsMapper.RemoteToPresentation(friend);
