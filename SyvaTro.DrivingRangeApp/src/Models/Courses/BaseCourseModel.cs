@@ -86,10 +86,10 @@ namespace SyvaTro.DrivingRangeApp.Models.Courses
         /// A tap that matches no target leaves the selection unchanged, because the null result is
         /// ignored, but the tapped event is still raised.
         /// </summary>
-        public virtual void OnTargetTap(object ot)
+        public virtual void OnTargetTap(object tappedOverlay)
         {
            
-            if (ot is OverlayViewModel target)
+            if (tappedOverlay is OverlayViewModel target)
             {
                 SelectedTarget = Targets?.FirstOrDefault(t => t.Id.Equals(target.Id));
                 OverlayTargetTappedEvent?.Invoke(target,"");
