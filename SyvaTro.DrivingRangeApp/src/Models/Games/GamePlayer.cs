@@ -13,14 +13,14 @@ namespace SyvaTro.DrivingRangeApp.Models.Games
     /// </summary>
     public class GamePlayer
     {
-        #region Constructors
+        #region Methods
 
         public override string ToString()
         {
             return $"PlayerId: {this.PlayerId}, Name {this.Name}, TotalScore {this.TotalScore}, AddedToBayTime: {this.AddedToBayTime}";
         }
 
-        #endregion Constructors
+        #endregion Methods
 
         #region Properties
 
