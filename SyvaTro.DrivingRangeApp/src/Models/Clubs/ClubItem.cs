@@ -8,15 +8,15 @@ namespace SyvaTro.DrivingRangeApp.Models.Clubs;
 public class ClubItem : MvxNotifyPropertyChanged
 {
     private Club _club;
-    private string _title;
+    private string _name;
     private string _bagClubId;
     private string _kind;
     private bool _selected;
 
     /// <summary>
-    /// Name defaults to "-" when no title is given.
+    /// Name defaults to "-" when no name is given.
     /// </summary>
-    public ClubItem(string title = "-") => Name = title;
+    public ClubItem(string name = "-") => Name = name;
 
     public Color Color { get; set; }
 
@@ -40,11 +40,11 @@ public class ClubItem : MvxNotifyPropertyChanged
     {
         get
         {
-            return _title;
+            return _name;
         }
         set
         {
-            SetProperty(ref _title, value);
+            SetProperty(ref _name, value);
         }
     }
 
