@@ -63,18 +63,18 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.Api
 
             // Maps "asset:" URLs onto the current demo folder. For example,
             // "asset:models/ball.glb" with the folder "/demo" becomes "/demo/models/ball.glb".
-            var origPath = model.DownloadUrl.OriginalString.Replace("asset:", _demoService.CurrentDemoAssetPath+"/");
+            var filePath = model.DownloadUrl.OriginalString.Replace("asset:", _demoService.CurrentDemoAssetPath+"/");
             
-            if (_fileSystem.File.Exists(origPath))
+            if (_fileSystem.File.Exists(filePath))
             {
                 // The caller owns the returned stream and must dispose it. The site id stands in
                 // for the correlation id.
                 return Task.FromResult<(Stream Stream, string CorrelationId)>(
-                    (_fileSystem.File.OpenRead(origPath), _demoService.ApiData.SiteInfo.Id)
+                    (_fileSystem.File.OpenRead(filePath), _demoService.ApiData.SiteInfo.Id)
                     );
             }
             
-            _logger.LogCritical($"File not found ({origPath}) for model type: {type}");
+            _logger.LogCritical($"File not found ({filePath}) for model type: {type}");
             // Pauses in an attached debugger to make a missing demo file obvious. Without a
             // debugger, execution continues and a null Stream is returned.
             System.Diagnostics.Debugger.Break();
