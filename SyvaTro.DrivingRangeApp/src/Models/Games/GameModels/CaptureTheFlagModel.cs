@@ -75,15 +75,15 @@ namespace SyvaTro.DrivingRangeApp.Models.Games.GameModels
 
             // Finds the distance or radius marker for this target. If several match, the last one
             // found is removed.
-            var ctfSolidEllipseRenderings = courseRendering.OverlayViews.Where(ov =>
+            var distanceMarkers = courseRendering.OverlayViews.Where(ov =>
                 ov.OverlayType == OverlayViews.OverlayViewType.CircleWithDistanceMarker ||
                 ov.OverlayType == OverlayViews.OverlayViewType.TrajectoryCircleWithRadiusMarker).ToList();
 
             OverlayViews.OverlayViewModel removeDistanceMarker = null;
 
-            if (ctfSolidEllipseRenderings != null)
+            if (distanceMarkers != null)
             {
-                foreach (var marker in ctfSolidEllipseRenderings)
+                foreach (var marker in distanceMarkers)
                 {
                     if (marker.Id == target.Id)
                     {
