@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SyvaTro.Api.Range.Abstractions.Models.Equipment;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
 
 namespace SyvaTro.DrivingRangeApp.Comparers
