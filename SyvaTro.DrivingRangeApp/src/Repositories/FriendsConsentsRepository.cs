@@ -73,7 +73,7 @@ namespace SyvaTro.DrivingRangeApp.Repositories
 		/// <inheritdoc />
 		public void UpdateConsentsValues(FriendsConsents consents)
 		{
-			// Overwrites every cached consent from the server values; the Update methods below
+			// Overwrites every cached consent from the server values; the Update methods above
 			// only touch the cache and do not call the server.
 			_showEmail = consents.ShowEmail;
 			_showPicture = consents.ShowPicture;
