@@ -152,13 +152,13 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                     // outer timeout or the token stops it.
                     var waitAndRetryPolicy = Policy.HandleResult<bool>(r => !r).WaitAndRetryForeverAsync(SleepDurationProvider);
                     var timeoutAndRetryPolicy = timeoutPolicy.WrapAsync(waitAndRetryPolicy);
-                    var submitSubscribeToDataRequest = await timeoutAndRetryPolicy
+                    var subscribed = await timeoutAndRetryPolicy
                         .ExecuteAsync(SubscribeAgain, cancellationToken);
 
                     // Cleared before the result is set, so a caller woken by tcs can start a new
                     // subscription at once.
                     _isSubscribeToDataRunning = false;
-                    tcs.TrySetResult(submitSubscribeToDataRequest);
+                    tcs.TrySetResult(subscribed);
                 }
                 catch (Exception e)
                 {
