@@ -5,7 +5,6 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
     public class FpsUtility
     {
         private int lastTick;
-        private int lastTick_live;
 
         private int lastFrameRate;
         private int frameRate;
@@ -18,8 +17,6 @@ namespace SyvaTro.DrivingRangeApp.Skia.Helper
             {
                 lastTick = Environment.TickCount;
             }
-
-            lastTick_live = Environment.TickCount;
 
             // Once per second the frame count is latched. The value returned lags by up to a
             // second and stays 0 for the first second.
