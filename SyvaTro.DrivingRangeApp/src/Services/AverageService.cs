@@ -50,9 +50,9 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// Undeleting a stroke re-adds it exactly as a newly finished stroke would, including the
         /// guest filter.
         /// </summary>
-        private void OnStrokeUndeleted(StrokeWrapper obj)
+        private void OnStrokeUndeleted(StrokeWrapper stroke)
         {
-            OnLiveTrajectoryFinished(obj);
+            OnLiveTrajectoryFinished(stroke);
         }
 
         public AverageLeaf GetGroupedAverages(Club club)
