@@ -28,7 +28,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 	public class StrokeService : BaseService, IStrokeService
 	{
 		private readonly ILogger<StrokeService> _logger;
-		private readonly Lazy<IBagRepository> _bagService = new Lazy<IBagRepository>(() => Mvx.IoCProvider.Resolve<IBagRepository>());
+		private readonly Lazy<IBagRepository> _bagRepository = new Lazy<IBagRepository>(() => Mvx.IoCProvider.Resolve<IBagRepository>());
 		private readonly IQuavitoEventService _eventService;
 		private readonly ISiteService _siteService;
 		private readonly ISessionService _sessionService;
@@ -106,7 +106,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 					: _siteService.Targets?.FirstOrDefault(t => t.Id == stroke.TargetId);
 				MyBagClub club = string.IsNullOrWhiteSpace(stroke.Club)
 					? null
-					: _bagService.Value.GetClubFromLastBag(stroke.Club);
+					: _bagRepository.Value.GetClubFromLastBag(stroke.Club);
 
 				// Unlike the incoming path, reloaded strokes ignore demo mode when deciding guest
 				// status.
@@ -144,7 +144,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 					: _siteService.Targets?.FirstOrDefault(t => t.Id == stroke.TargetId);
 				var club = string.IsNullOrWhiteSpace(stroke.Club)
 					? null
-					: _bagService.Value.GetClubFromLastBag(stroke.Club);
+					: _bagRepository.Value.GetClubFromLastBag(stroke.Club);
 				// Continues numbering from the newest listed stroke, e.g. newest is 7 so this one
 				// is 8; an empty list starts at 1.
 				var serialNumber = 1;
