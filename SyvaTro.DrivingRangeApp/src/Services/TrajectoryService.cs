@@ -114,7 +114,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             }
         }
 
-        private void OnBayInitialized(Api.Range.Abstractions.Models.Bay args)
+        private void OnBayInitialized(Api.Range.Abstractions.Models.Bay bay)
         {
             // Shots in flight at reset are ignored from now on, so late frames or finals for them
             // cannot restart an animation on the new bay.
