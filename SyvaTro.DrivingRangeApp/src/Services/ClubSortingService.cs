@@ -196,7 +196,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             return orderedClubItems;
         }
 
-        bool ClubFilter(string clubName, string clubType)
+        bool ClubFilter(string clubName, string clubKind)
         {
             string[] WoodsToFilter = {"Driver", "3 Wood", "5 Wood", "7 Wood", "9 Wood"};
             string[] HybridsToFilter = {"3 Hybrid", "5 Hybrid", "7 Hybrid", "9 Hybrid"};
@@ -205,8 +205,8 @@ namespace SyvaTro.DrivingRangeApp.Services
             // contains none of the listed names. Irons, wedges and putters always pass. Contains
             // matches substrings, so "3 Wood Plus" is kept. A null clubName throws for Wood and
             // Hybrid.
-            return clubType == "Wood" && !WoodsToFilter.Any(clubName.Contains)
-                   || clubType == "Hybrid" && !HybridsToFilter.Any(clubName.Contains);
+            return clubKind == "Wood" && !WoodsToFilter.Any(clubName.Contains)
+                   || clubKind == "Hybrid" && !HybridsToFilter.Any(clubName.Contains);
         }
     }
 }
