@@ -144,8 +144,8 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             // Falls back to the input when the resource has no entry or an empty one, so unknown
             // names pass through untranslated.
-            var s = ClubNames.ResourceManager.GetString(clubNameOrShotName);
-            return string.IsNullOrEmpty(s) ? clubNameOrShotName : s;
+            var translation = ClubNames.ResourceManager.GetString(clubNameOrShotName);
+            return string.IsNullOrEmpty(translation) ? clubNameOrShotName : translation;
         }
 
         /// <summary>
