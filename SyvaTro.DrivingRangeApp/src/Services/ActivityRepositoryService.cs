@@ -83,7 +83,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 var activityTypesIds = new[] { ActivityTypeId.TypeIdFromActivityType(ActivityType.FindMyDistance) };
 
                 var data = await _activityService
-                    .GetActivitiesAsync(pageNumber, pageSize, activityTypes, activityTypesIds, false, cancellationToken)
+                    .GetActivitiesAsync(pageSize, pageNumber, activityTypes, activityTypesIds, false, cancellationToken)
                     .ConfigureAwait(false);
 
                 if (data is null || data.Items.IsNullOrEmpty())
