@@ -159,11 +159,11 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// </summary>
         public Vector3 GetVirtualTargetPosition(IGrouping<Club, StrokeWrapper> group, bool isNormalized, PracticeReportDistanceType distanceType)
         {
-            var vector3s = group
+            var ballPositions = group
                 .Select(stroke => GetBallPosition(stroke, isNormalized, distanceType))
                 .ToArray();
 
-            return new Vector3(vector3s.Average(pos => pos.X), vector3s.Average(pos => pos.Y), vector3s.Average(pos => pos.Z));
+            return new Vector3(ballPositions.Average(pos => pos.X), ballPositions.Average(pos => pos.Y), ballPositions.Average(pos => pos.Z));
         }
 
         /// <summary>
