@@ -105,27 +105,27 @@ namespace SyvaTro.DrivingRangeApp.Services
                 while (enumerator.MoveNext())
                 {
                     IGrouping<Target, StrokeWrapper> targetStrokes = enumerator.Current;
-                    var vector = targetStrokes.Key.SiteLocation.ToVector3();
+                    var targetPosition = targetStrokes.Key.SiteLocation.ToVector3();
                     // With the flag off, the raw target location is used and strokes are judged
                     // against where the target actually stands.
                     if (useAverageBallDistanceAsTarget)
                     {
-                        vector = PracticeReportShotEvaluator.GetAverageBallPositionAdjustedTargetPosition(targetStrokes, vector, (StrokeWrapper stroke) => GetBallPosition(stroke, isNormalized, distanceType));
+                        targetPosition = PracticeReportShotEvaluator.GetAverageBallPositionAdjustedTargetPosition(targetStrokes, targetPosition, (StrokeWrapper stroke) => GetBallPosition(stroke, isNormalized, distanceType));
                     }
 
-                    float shotDistanceToPlayer = Vector3.Distance(vector, bayPosition);
+                    float shotDistanceToPlayer = Vector3.Distance(targetPosition, bayPosition);
                     foreach (StrokeWrapper item in targetStrokes)
                     {
                         Vector3 ballPosition = GetBallPosition(item, isNormalized, distanceType);
                         // The center test runs first, so a stroke counted as center is never also
                         // given a direction.
-                        if (PracticeReportShotEvaluator.GetIsBallInCenter(ballPosition, vector, shotDistanceToPlayer))
+                        if (PracticeReportShotEvaluator.GetIsBallInCenter(ballPosition, targetPosition, shotDistanceToPlayer))
                         {
                             centerStrokes++;
                             continue;
                         }
 
-                        float angleBetweenStrokeAndTarget = PracticeReportShotEvaluator.GetAngleBetweenStrokeAndTarget(ballPosition, vector, bayPosition);
+                        float angleBetweenStrokeAndTarget = PracticeReportShotEvaluator.GetAngleBetweenStrokeAndTarget(ballPosition, targetPosition, bayPosition);
                         var strokeDirection = PracticeReportShotEvaluator.GetStrokeDirection(angleBetweenStrokeAndTarget);
 
                         // A direction outside these four cases is counted nowhere, so the five
