@@ -79,11 +79,11 @@ namespace SyvaTro.DrivingRangeApp.Services
                 // Page size 1 with page 1 asks for a single activity, which is taken as the
                 // latest.
                 const int pageSize = 1;
-                var activityTypes = new[] { "Practice" };
+                var activityKinds = new[] { "Practice" };
                 var activityTypesIds = new[] { ActivityTypeId.TypeIdFromActivityType(ActivityType.FindMyDistance) };
 
                 var data = await _activityService
-                    .GetActivitiesAsync(pageSize, pageNumber, activityTypes, activityTypesIds, false, cancellationToken)
+                    .GetActivitiesAsync(pageSize, pageNumber, activityKinds, activityTypesIds, false, cancellationToken)
                     .ConfigureAwait(false);
 
                 if (data is null || data.Items.IsNullOrEmpty())
