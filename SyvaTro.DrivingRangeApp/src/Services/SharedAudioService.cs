@@ -94,8 +94,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                         stringBuilder.Append(Strings.Carry + " ");
                         if (measurement.CarryActual.HasValue)
                         {
-                            var s = _valueService.FormattableValueFromMeasurement(measurement, null, "CarryActual").ToString("V", CultureInfo.CurrentUICulture);
-                            stringBuilder.Append(s);
+                            stringBuilder.Append(_valueService.FormattableValueFromMeasurement(measurement, null, "CarryActual").ToString("V", CultureInfo.CurrentUICulture));
                         }
                         else stringBuilder.Append(Strings.AudioService_NotReceived);
                         break;
@@ -104,8 +103,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                         stringBuilder.Append(Strings.Side + " ");
                         if (measurement.CarrySideActual.HasValue)
                         {
-                            var s = _valueService.FormattableValueFromMeasurement(measurement, null, "CarrySideActual").ToString("V", CultureInfo.CurrentUICulture);
-                            stringBuilder.Append(s);
+                            stringBuilder.Append(_valueService.FormattableValueFromMeasurement(measurement, null, "CarrySideActual").ToString("V", CultureInfo.CurrentUICulture));
                         }
                         else stringBuilder.Append(Strings.AudioService_NotReceived);
                         break;
