@@ -174,15 +174,15 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             var groupedAveragesById = _averageService.GetGroupedAveragesById(clubId);
             
-            var carryUnit = useCarryActual ? "CarryActual" : "Carry";
+            var formatInfo = useCarryActual ? "CarryActual" : "Carry";
 
             // This check overrides useCarryActual, so that flag only matters when isCarry is true.
             if (!isCarry)
             {
-                carryUnit = "Total";
+                formatInfo = "Total";
             }
 
-            var formatInfoDictionary = Formatting.Current[carryUnit];
+            var formatInfoDictionary = Formatting.Current[formatInfo];
             IFormattableValue average, consistency;
 
             if (isNormalized)
