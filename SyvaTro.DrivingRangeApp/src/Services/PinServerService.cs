@@ -90,9 +90,9 @@ namespace SyvaTro.DrivingRangeApp.Services
             Task.Run(() => Restart());
         }
 
-        private void OnApiChanged(DebugApiChangedEventArgs obj)
+        private void OnApiChanged(DebugApiChangedEventArgs args)
         {
-            if (!obj.CloudApiChanged)
+            if (!args.CloudApiChanged)
                 return;
 
             _logger.LogInformation("CloudApi Changed, restarting Pin Server...");
