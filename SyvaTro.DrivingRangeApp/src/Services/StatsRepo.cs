@@ -200,9 +200,9 @@ namespace SyvaTro.DrivingRangeApp.Services
         private RoundScoresStatsModel GetRoundScoresModels(ProfileStats stats)
         {
             // Scorecards are reversed before use, and the last five of the reversed array are
-            // averaged. For example, with [80,82,84,86,88,90], latest is 86, the overall average
-            // is 85, and previousAverage is 1. With fewer than five cards, previousAverage stays
-            // 0.
+            // averaged. For example, with [80,82,84,86,88,90], latestAverage is 84 (the mean of
+            // 88 down to 80), the overall average is 85, and previousAverage is -1. With fewer than
+            // five cards, previousAverage stays 0.
             if (stats.Scorecards.Length != 0)
             {
                 var grossScores = stats.Scorecards.Select(s => (float)s.GrossScore).Reverse().ToArray();
