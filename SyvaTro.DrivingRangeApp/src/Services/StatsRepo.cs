@@ -201,19 +201,19 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             // Scorecards are reversed before use, and the last five of the reversed array are
             // averaged. For example, with [80,82,84,86,88,90], latestAverage is 84 (the mean of
-            // 88 down to 80), the overall average is 85, and previousAverage is -1. With fewer than
-            // five cards, previousAverage stays 0.
+            // 88 down to 80), the overall average is 85, and trend is -1. With fewer than five cards,
+            // trend stays 0.
             if (stats.Scorecards.Length != 0)
             {
                 var grossScores = stats.Scorecards.Select(s => (float)s.GrossScore).Reverse().ToArray();
                 var latestAverage = grossScores.TakeLast(5).Average();
-                var previousAverage = 0f;
+                var trend = 0f;
                 if (grossScores.Length >= 5)
                 {
-                    previousAverage = latestAverage - grossScores.Average();
+                    trend = latestAverage - grossScores.Average();
                 }
 
-                return new RoundScoresStatsModel(grossScores, latestAverage, previousAverage, false);
+                return new RoundScoresStatsModel(grossScores, latestAverage, trend, false);
             }
 
             return RoundScoresStatsModel.Empty;
