@@ -49,7 +49,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         private readonly CloudApiFactory.Create _cloudApiFactory;
 
         private readonly CloudLoginFactory.Create _cloudLoginFactory;
-        private readonly Lazy<IBagRepository> _bagService = new(() => Mvx.IoCProvider.Resolve<IBagRepository>());
+        private readonly Lazy<IBagRepository> _bagRepository = new(() => Mvx.IoCProvider.Resolve<IBagRepository>());
         private readonly ILogger<ProfileService> _logger;
         private readonly IPlatformHelperService _platformHelperService;
         private readonly IProgressHudService _progressHudService;
@@ -383,7 +383,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             if (CloudApi == null)
                 return Task.CompletedTask;
 
-            return _bagService.Value.GetCurrentBag(true, cancellationToken);
+            return _bagRepository.Value.GetCurrentBag(true, cancellationToken);
         }
 
         public async Task ResetPasswordAsync(ResetPassword request,
