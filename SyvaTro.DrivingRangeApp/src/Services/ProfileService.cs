@@ -168,9 +168,9 @@ namespace SyvaTro.DrivingRangeApp.Services
             UpdateHandicap(cancellationToken);
         }
 
-        private void OnNetworksChanged(AvailableNetworksChangedEventArgs obj)
+        private void OnNetworksChanged(AvailableNetworksChangedEventArgs args)
         {
-            if (!obj.IsInternetAvailable)
+            if (!args.IsInternetAvailable)
                 return;
             // This avoids starting a second connect while one is in flight, or reconnecting once
             // the API has reported Initialized. A failed earlier attempt leaves both flags false,
