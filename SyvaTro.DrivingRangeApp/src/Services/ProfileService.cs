@@ -449,12 +449,11 @@ namespace SyvaTro.DrivingRangeApp.Services
                 var apiProfile = await CloudLogin.SaveProfileAsync(profile, cancellationToken).ConfigureAwait(false);
                 // The save response carries no local picture data, so the cached picture path and
                 // ETag are taken over from the current profile.
-                var newProfile = new SettingsProfile(apiProfile)
+                Profile = new SettingsProfile(apiProfile)
                 {
                     PictureETag = Profile.PictureETag,
                     PicturePath = Profile.PicturePath
                 };
-                Profile = newProfile;
                 _progressHudService.Dismiss();
                 // The Profile setter has already published this event, so subscribers are notified
                 // twice.
