@@ -1111,7 +1111,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             }
 
             var tokens = await _settingsService.GetAccessTokens().ConfigureAwait(false);
-            var scopes = _tokenService.GetScopes(tokens.Item1);
+            var scopes = _tokenService.GetScopes(tokens.accessToken);
             // Simulating needs one of the two exact scopes shown. Matching is exact string
             // equality.
             if (!scopes.Any(s => s == "dr:simulator" || s == "https://auth.syvatro.com/dr/simulate"))
@@ -1582,7 +1582,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             }
 
             var tokens = await _settingsService.GetAccessTokens();
-            var scopes = _tokenService.GetScopes(tokens.Item1);
+            var scopes = _tokenService.GetScopes(tokens.accessToken);
             // Admin access is any scope containing "dr:site_admin", or exactly the measurements
             // scope.
             if (!scopes.Any(s => s.Contains("dr:site_admin")))
