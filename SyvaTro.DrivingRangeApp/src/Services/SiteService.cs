@@ -1073,7 +1073,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             }
 
             // The demo client simulates locally and skips every bay, target and permission check.
-            if (RangeClient is DemoRangeClient demoRangeClient)
+            if (RangeClient is DemoRangeClient)
             {
                 _demoService.SimulateShot();
                 return;
@@ -1171,7 +1171,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         public async Task<bool> FastCheckSiteServerConnection(bool shouldRetry = false, CancellationToken cancellationToken = default)
         {
             // The demo client has no real server, so it always counts as reachable.
-            if (RangeClient is DemoRangeClient demoRangeClient)
+            if (RangeClient is DemoRangeClient)
             {
                 return true;
             }
