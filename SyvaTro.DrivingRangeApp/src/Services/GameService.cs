@@ -162,7 +162,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// Clearing the template makes later GetOrCreateGame(id, type) calls look the template up
         /// by activity type again.
         /// </summary>
-        private void OnGameOver(GameOverEventArgs obj)
+        private void OnGameOver(GameOverEventArgs args)
         {
             _currentTemplate = null;
         }
@@ -842,13 +842,13 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// Updates a player's bay. A new turn is computed only when the player moved onto or off
         /// the local player's bay, because turns rotate per bay.
         /// </summary>
-        private void OnPlayerBayChanged(PlayerBayChangedEventArgs obj)
+        private void OnPlayerBayChanged(PlayerBayChangedEventArgs args)
         {
-            var game = GetOrCreateGame(obj.Activity.Id, obj.Activity.Type);
+            var game = GetOrCreateGame(args.Activity.Id, args.Activity.Type);
             if (game is null)
                 return;
 
-            if (!game.Players.TryGetValue(obj.Player.Id, out GamePlayer player))
+            if (!game.Players.TryGetValue(args.Player.Id, out GamePlayer player))
                 return;
 
             // The local player's bay is read before the change, so a move by the local player is
@@ -856,12 +856,12 @@ namespace SyvaTro.DrivingRangeApp.Services
             var currentPlayerBayIdBeforeChange = game.Players.First(p => p.Key == SessionService.CurrentSession.PlayerId).Value.BayId;
 
             var playerLeftBay = player.BayId == currentPlayerBayIdBeforeChange;
-            player.BayId = obj.Bay?.Id;
+            player.BayId = args.Bay?.Id;
 
             // AddedToBayTime is set only once. Later bay moves keep the player's original place in
             // the turn order.
             if (player.AddedToBayTime == default)
-                player.AddedToBayTime = obj.EventTimestamp;
+                player.AddedToBayTime = args.EventTimestamp;
 
             _eventService.GetEvent<GamePlayerBayChangedEvent>().Publish(player);
             if (playerLeftBay != (player.BayId == currentPlayerBayIdBeforeChange))
@@ -951,25 +951,25 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// been seen are dropped, including echoes of this device's own score updates. Messages
         /// without a correlation id are always processed.
         /// </summary>
-        private void OnActivityMessage(ActivityMessageReceivedEventArgs obj)
+        private void OnActivityMessage(ActivityMessageReceivedEventArgs args)
         {
-            if (obj.CorrelationId != null)
+            if (args.CorrelationId != null)
             {
-                if (_eventCorrelationIds.Contains(obj.CorrelationId))
+                if (_eventCorrelationIds.Contains(args.CorrelationId))
                 {
-                    _logger.LogWarning($"Activity message ({obj.EventId}) was already handled (CorrelationId: {obj.CorrelationId})");
+                    _logger.LogWarning($"Activity message ({args.EventId}) was already handled (CorrelationId: {args.CorrelationId})");
                     return;
                 }
 
-                _eventCorrelationIds.Add(obj.CorrelationId);
+                _eventCorrelationIds.Add(args.CorrelationId);
             }
 
             // A null game means no template matches the activity type. Such a message is ignored.
-            var game = GetOrCreateGame(obj.Activity.Id, obj.Activity.Type);
+            var game = GetOrCreateGame(args.Activity.Id, args.Activity.Type);
             if (game is null)
                 return;
 
-            var message = obj.Data.ToObject<ActivityMessage>();
+            var message = args.Data.ToObject<ActivityMessage>();
             if (message is null)
             {
                 _logger.LogWarning($"ActivityMessage does not have a any message data, we have to bail out.");
@@ -1207,9 +1207,9 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// join. The player is stamped as joined with a fresh AddedToBayTime, which places them in
         /// the turn order.
         /// </summary>
-        private void OnPlayerJoined(PlayerJoinedEventArgs obj)
+        private void OnPlayerJoined(PlayerJoinedEventArgs args)
         {
-            var game = GetOrCreateGame(obj.Activity.Id, obj.Activity.Type);
+            var game = GetOrCreateGame(args.Activity.Id, args.Activity.Type);
             if (game is null)
             {
                 return;
@@ -1218,14 +1218,14 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             UpdateLeaderboard(game, null, (leaderboardGame, gamePlayer) =>
             {
-                if (!leaderboardGame.Players.TryGetValue(obj.Player.Id, out var player ))
+                if (!leaderboardGame.Players.TryGetValue(args.Player.Id, out var player ))
                 {
-                    var newName = obj.Player.Nickname;
+                    var newName = args.Player.Nickname;
                     // On a temporary account, the first player in an empty game gets the default
                     // player-one name instead of the nickname.
                     if (!leaderboardGame.Players.Any() && _settingsService.TemporaryAccount)
                         newName = Strings.GamesPlayerOneText;
-                    player = new GamePlayer { Name = newName.ToUpper(), PlayerId = obj.Player.Id };
+                    player = new GamePlayer { Name = newName.ToUpper(), PlayerId = args.Player.Id };
                     AddPlayer(leaderboardGame, player);
                 }
 
@@ -1246,18 +1246,18 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// <summary>
         /// Removing a player can change the turn order, so NextPlayer runs afterwards.
         /// </summary>
-        private void OnPlayerLeft(PlayerLeftActivityEventArgs obj)
+        private void OnPlayerLeft(PlayerLeftActivityEventArgs args)
         {
-            var game = GetOrCreateGame(obj.Activity.Id, obj.Activity.Type);
+            var game = GetOrCreateGame(args.Activity.Id, args.Activity.Type);
             if (game is null)
                 return;
 
-            if (!game.Players.TryGetValue(obj.Player.Id, out GamePlayer player))
+            if (!game.Players.TryGetValue(args.Player.Id, out GamePlayer player))
                 return;
 
             UpdateLeaderboard(game, player, (_, _) =>
             {
-                game.Players.TryRemove(obj.Player.Id, out _);
+                game.Players.TryRemove(args.Player.Id, out _);
             });
             _eventService.GetEvent<PlayerListUpdatedEvent>().Publish(new PlayerListUpdatedEventArgs() { Removed = new List<GamePlayer>() { player } });
 
@@ -1576,23 +1576,23 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// Only changes for the current game with a non-empty new player id are pushed to the bay.
         /// Failures are logged, not thrown.
         /// </summary>
-        private async Task OnActivePlayerChanged(ActivePlayerChangedEventArgs obj)
+        private async Task OnActivePlayerChanged(ActivePlayerChangedEventArgs args)
         {
-            if (string.IsNullOrWhiteSpace(obj.New))
+            if (string.IsNullOrWhiteSpace(args.New))
                 return;
 
-            if (obj.GameId != CurrentGame.GameId)
+            if (args.GameId != CurrentGame.GameId)
                 return;
 
             try
             {
                 var timeout = Policy.TimeoutAsync(10);
                 // The retry policy wraps the timeout, so each attempt gets its own 10 seconds.
-                await Policy.WrapAsync(DefaultRetryPolicy, timeout).ExecuteAsync((ct) => SessionService.ChangeCurrentPlayerOnBay(obj.New, ct), CancellationToken.None).ConfigureAwait(false);
+                await Policy.WrapAsync(DefaultRetryPolicy, timeout).ExecuteAsync((ct) => SessionService.ChangeCurrentPlayerOnBay(args.New, ct), CancellationToken.None).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
-                _logger.LogError(ex, $"Failed to change current player ({obj.New}) on bay");
+                _logger.LogError(ex, $"Failed to change current player ({args.New}) on bay");
             }
         }
 
