@@ -648,9 +648,9 @@ namespace SyvaTro.DrivingRangeApp.Services
                     catch (Exception e)
                     {
 
-                        if (e is CourseViewNotFoundException cvnfe)
+                        if (e is CourseViewNotFoundException courseViewNotFoundException)
                         {
-                            ReportCourseViewNotFound(cvnfe);
+                            ReportCourseViewNotFound(courseViewNotFoundException);
                         }
                         else if (e is SiteIdChangedException siteIdChangedException)
                         {
@@ -818,8 +818,8 @@ namespace SyvaTro.DrivingRangeApp.Services
                         await DisconnectAndPop();
                     return false;
 
-                case CourseViewNotFoundException cvnfe:
-                    ReportCourseViewNotFound(cvnfe);
+                case CourseViewNotFoundException courseViewNotFoundException:
+                    ReportCourseViewNotFound(courseViewNotFoundException);
                     _logger.LogError(e, "CourseView Not Found!");
                     break;
 
@@ -879,28 +879,28 @@ namespace SyvaTro.DrivingRangeApp.Services
             _errorHandlingService.TrackHandledException(exception, data);
         }
 
-        private void ReportCourseViewNotFound(CourseViewNotFoundException cvnfe)
+        private void ReportCourseViewNotFound(CourseViewNotFoundException exception)
         {
             Dictionary<string, string> data = new()
             {
-                {"ViewType", cvnfe.ViewType.ToString()},
-                {"SiteId", cvnfe.SiteId},
-                {"ResolutionId", cvnfe.ResolutionId}
+                {"ViewType", exception.ViewType.ToString()},
+                {"SiteId", exception.SiteId},
+                {"ResolutionId", exception.ResolutionId}
             };
 
-            if (cvnfe.Bay != null)
+            if (exception.Bay != null)
             {
-                data.Add("BayId", cvnfe.Bay.Id);
-                data.Add("BayName", cvnfe.Bay.Name);
+                data.Add("BayId", exception.Bay.Id);
+                data.Add("BayName", exception.Bay.Name);
             }
 
-            if (cvnfe.HitAreaId != null)
+            if (exception.HitAreaId != null)
             {
-                data.Add("HitAreaId", cvnfe.HitAreaId);
+                data.Add("HitAreaId", exception.HitAreaId);
             }
 
             _analyticsService.Value.TrackEvent("CourseView not found", data, false);
-            _errorHandlingService.TrackHandledException(cvnfe, data);
+            _errorHandlingService.TrackHandledException(exception, data);
         }
 
         private ActivityOnboardingParameters MakeParameters(IGameTemplate template)
