@@ -234,16 +234,11 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// </summary>
         private IEnumerable<ShotDistributionChartData> ConstructData(int centerStrokes, int leftStrokes, int rightStrokes, int longStrokes, int shortStrokes, int totalStrokes)
         {
-            var shotDistributionChartData = new ShotDistributionChartData((float)centerStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Center, ShotCount = centerStrokes };
-            yield return shotDistributionChartData;
-            shotDistributionChartData = new ShotDistributionChartData((float)leftStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Left, ShotCount = leftStrokes };
-            yield return shotDistributionChartData;
-            shotDistributionChartData = new ShotDistributionChartData((float)rightStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Right, ShotCount = rightStrokes };
-            yield return shotDistributionChartData;
-            shotDistributionChartData = new ShotDistributionChartData((float)longStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Long, ShotCount = longStrokes };
-            yield return shotDistributionChartData;
-            shotDistributionChartData = new ShotDistributionChartData((float)shortStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Short, ShotCount = shortStrokes };
-            yield return shotDistributionChartData;
+            yield return new ShotDistributionChartData((float)centerStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Center, ShotCount = centerStrokes };
+            yield return new ShotDistributionChartData((float)leftStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Left, ShotCount = leftStrokes };
+            yield return new ShotDistributionChartData((float)rightStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Right, ShotCount = rightStrokes };
+            yield return new ShotDistributionChartData((float)longStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Long, ShotCount = longStrokes };
+            yield return new ShotDistributionChartData((float)shortStrokes / totalStrokes) { Group = ShotDistributionChartDataGroup.Short, ShotCount = shortStrokes };
         }
     }
 }
