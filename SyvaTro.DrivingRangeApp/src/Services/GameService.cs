@@ -1272,17 +1272,17 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             if (game is null)
                 return;
-            if (!game.Players.TryGetValue(playerId, out GamePlayer p))
+            if (!game.Players.TryGetValue(playerId, out GamePlayer player))
                 return;
 
-            if (p is null)
+            if (player is null)
                 return;
 
-            p.Color = color;
+            player.Color = color;
 
-            if (!p.HasJoined)
+            if (!player.HasJoined)
             {
-                _logger.LogDebug($"{nameof(UpdatePlayerColor)} - the player {p.Name} did not join the game yet, so the color change will be handled later");
+                _logger.LogDebug($"{nameof(UpdatePlayerColor)} - the player {player.Name} did not join the game yet, so the color change will be handled later");
                 return;
             }
 
@@ -1297,15 +1297,15 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             if (game is null)
                 return;
-            if (!game.Players.TryGetValue(playerId, out GamePlayer p))
+            if (!game.Players.TryGetValue(playerId, out GamePlayer player))
                 return;
 
-            if (p is null)
+            if (player is null)
                 return;
 
-            p.Name = name;
+            player.Name = name;
 
-            if (!p.HasJoined)
+            if (!player.HasJoined)
             {
                 _logger.LogDebug($"{nameof(UpdatePlayerName)} - the player {name} did not join the game yet, so the nickname change will be handled later");
                 return;
