@@ -30,8 +30,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             // DeviceLanguage is set before OnInit runs. OnInit's fallback path reads
             // DeviceLanguage.
-            var tempDeviceLanguage = helperService.PreferredLanguage();
-            DeviceLanguage = CheckAvailabilityReturnDeviceOrDefaultCultureIfCheckFails(tempDeviceLanguage);
+            DeviceLanguage = CheckAvailabilityReturnDeviceOrDefaultCultureIfCheckFails(helperService.PreferredLanguage());
             OnInit();
         }
 
