@@ -803,21 +803,21 @@ namespace SyvaTro.DrivingRangeApp.Services
                 // duplicate anyone.
                 MergeLeaderboardData(newItems);
 
-                GamesLeaderboardsItemViewModel? newPlaya = leaderboardResult.Me;
-                if (newPlaya != null)
+                GamesLeaderboardsItemViewModel? newCurrentPlayer = leaderboardResult.Me;
+                if (newCurrentPlayer != null)
                 {
                     // A player row that already exists is kept during load-more. Only a new tie
                     // marker is carried over.
                     if (CurrentPlayer == null)
                     {
-                        CurrentPlayer = newPlaya;
+                        CurrentPlayer = newCurrentPlayer;
                     }
-                    else if (CurrentPlayer != null && CurrentPlayer.PlayerId == newPlaya.PlayerId)
+                    else if (CurrentPlayer != null && CurrentPlayer.PlayerId == newCurrentPlayer.PlayerId)
                     {
                         // A "T" prefix on the position label marks a tie. If the player is newly
                         // tied, the existing row gets the prefix too.
                         bool oldIsTee = CurrentPlayer.PlayerNumber.StartsWith("T", StringComparison.OrdinalIgnoreCase);
-                        bool newIsTee = newPlaya.PlayerNumber.StartsWith("T", StringComparison.OrdinalIgnoreCase);
+                        bool newIsTee = newCurrentPlayer.PlayerNumber.StartsWith("T", StringComparison.OrdinalIgnoreCase);
                         if (!oldIsTee && newIsTee)
                         {
                             CurrentPlayer.PlayerNumber = $"T{CurrentPlayer.PlayerNumber}";
