@@ -778,10 +778,10 @@ namespace SyvaTro.DrivingRangeApp.Services
             {
                 DebugPrintPlayers("WaitForAllGamePlayersToJoin start");
 
-                var tsc = new TaskCompletionSource<bool>();
+                var tcs = new TaskCompletionSource<bool>();
                 if (cancellationToken == default)
                     cancellationToken = new CancellationTokenSource(TimeSpan.FromSeconds(30)).Token;
-                cancellationToken.Register(() => tsc.TrySetResult(false));
+                cancellationToken.Register(() => tcs.TrySetResult(false));
 
 #pragma warning disable CS0618 // Type or member is obsolete
                 // GamePlayerBayChangedEvent is published by OnPlayerBayChanged. Each publication
@@ -791,10 +791,10 @@ namespace SyvaTro.DrivingRangeApp.Services
                 {
                     DebugPrintPlayers(args.Name + " joined");
                     if (CurrentGame.Players.Values.All(p => p.HasJoined))
-                        tsc.TrySetResult(true);
+                        tcs.TrySetResult(true);
                 }))
                 {
-                    await tsc.Task;
+                    await tcs.Task;
                 }
 
                 DebugPrintPlayers("WaitForAllGamePlayersToJoin end");
