@@ -315,12 +315,12 @@ namespace SyvaTro.DrivingRangeApp.Services
             if (stroke == null)
                 return;
 
-            var tsc = new TaskCompletionSource<bool>();
+            var tcs = new TaskCompletionSource<bool>();
 
             // The 15 second timeout completes the wait with false, so a shot whose carry animation
             // never finishes cannot block the caller forever.
             var timeoutToken = new CancellationTokenSource(TimeSpan.FromSeconds(15)).Token;
-            timeoutToken.Register(() => tsc.TrySetResult(false));
+            timeoutToken.Register(() => tcs.TrySetResult(false));
 
             TacSubscriptionToken token = null;
             // The subscription disposes itself on the first completed animation. Any carry
@@ -337,13 +337,13 @@ namespace SyvaTro.DrivingRangeApp.Services
                         // Ignore disposed exception
                     }
 
-                    tsc.TrySetResult(true);
+                    tcs.TrySetResult(true);
                 }, ThreadOption.Background);
 
             // Started only after the subscription exists, so a fast animation cannot finish before
             // anyone is listening.
             Task.Run(() => _simulateShotService.SimulateShot(stroke));
-            await tsc.Task;
+            await tcs.Task;
         }
 
         private Task SendDynamicBayLaunchMeasurement()
