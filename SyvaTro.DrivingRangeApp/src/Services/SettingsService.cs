@@ -226,7 +226,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         /// </summary>
         public bool WedgesAndIronsUseTotal { get; set; }
         
-        public bool WoodsHybridDriverUseTotal { get; set; } = true;
+        public bool WoodsHybridDriverUseTotal { get; set; } = ISettingsService.WoodsHybridDriverUseTotalDefault;
 
         public DateTimeOffset NewAppPromptLastSeenDate
         {
