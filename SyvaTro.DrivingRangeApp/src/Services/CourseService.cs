@@ -243,10 +243,10 @@ namespace SyvaTro.DrivingRangeApp.Services
         {
             // Unsubscribes itself so the done event is forwarded to listeners at most once per
             // helper.
-            void PreloadHitAreaViewsDone(object sender, bool args)
+            void PreloadHitAreaViewsDone(object sender, bool isDone)
             {
                 _courseViewsHelper.OnPreloadingHitAreaViewsDone -= PreloadHitAreaViewsDone;
-                OnHitAreasInitializeDoneEvent?.Invoke(this, args);
+                OnHitAreasInitializeDoneEvent?.Invoke(this, isDone);
             }
 
             Course course;
