@@ -108,7 +108,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
         // Factories
         private SessionContainerFactory.Create SessionContainerFactory { get; }
-        private ActivityMessageHandler.Factory ActivityManagerFactory { get; }
+        private ActivityMessageHandler.Factory ActivityMessageHandlerFactory { get; }
         private GuestActivityMessageHandler.Factory GuestActivityFactory { get; }
         private TempAuthenticationLoginFactory.Create TempAuthTokenLoginFactory { get; }
 
@@ -239,7 +239,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             ICorrelationGuidService correlationGuidService,
             IMembershipValidationTimerService membershipValidationTimerService,
             SessionContainerFactory.Create sessionContainerFactory,
-            ActivityMessageHandler.Factory activityManagerFactory,
+            ActivityMessageHandler.Factory activityMessageHandlerFactory,
             GuestActivityMessageHandler.Factory guestActivityFactory,
             TempAuthenticationLoginFactory.Create tempAuthTokenLoginFactory,
             ILoggerFactory loggerFactory)
@@ -257,7 +257,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             MembershipValidationTimerService = membershipValidationTimerService;
 
             SessionContainerFactory = sessionContainerFactory;
-            ActivityManagerFactory = activityManagerFactory;
+            ActivityMessageHandlerFactory = activityMessageHandlerFactory;
             GuestActivityFactory = guestActivityFactory;
             TempAuthTokenLoginFactory = tempAuthTokenLoginFactory;
             _loggerFactory = loggerFactory;
@@ -982,7 +982,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             CurrentSession.SessionMessageHandler = new SessionMessageHandler(_loggerFactory, this, EventAggregator, SettingsService, UserInteraction,
                 ProgressHudService, siteService, ErrorHandlingService, CurrentSession, LoginService.Value, NavigationFlowService.Value, false,
                 cancellationToken);
-            CurrentSession.ActivityRawMessageHandler = ActivityManagerFactory(CurrentSession);
+            CurrentSession.ActivityRawMessageHandler = ActivityMessageHandlerFactory(CurrentSession);
 
             if (existingSessionOnServer)
             {
