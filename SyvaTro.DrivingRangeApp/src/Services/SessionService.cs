@@ -109,7 +109,7 @@ namespace SyvaTro.DrivingRangeApp.Services
         // Factories
         private SessionContainerFactory.Create SessionContainerFactory { get; }
         private ActivityMessageHandler.Factory ActivityMessageHandlerFactory { get; }
-        private GuestActivityMessageHandler.Factory GuestActivityFactory { get; }
+        private GuestActivityMessageHandler.Factory GuestActivityMessageHandlerFactory { get; }
         private TempAuthenticationLoginFactory.Create TempAuthTokenLoginFactory { get; }
 
         #endregion Dependencies
@@ -240,7 +240,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             IMembershipValidationTimerService membershipValidationTimerService,
             SessionContainerFactory.Create sessionContainerFactory,
             ActivityMessageHandler.Factory activityMessageHandlerFactory,
-            GuestActivityMessageHandler.Factory guestActivityFactory,
+            GuestActivityMessageHandler.Factory guestActivityMessageHandlerFactory,
             TempAuthenticationLoginFactory.Create tempAuthTokenLoginFactory,
             ILoggerFactory loggerFactory)
         {
@@ -258,7 +258,7 @@ namespace SyvaTro.DrivingRangeApp.Services
 
             SessionContainerFactory = sessionContainerFactory;
             ActivityMessageHandlerFactory = activityMessageHandlerFactory;
-            GuestActivityFactory = guestActivityFactory;
+            GuestActivityMessageHandlerFactory = guestActivityMessageHandlerFactory;
             TempAuthTokenLoginFactory = tempAuthTokenLoginFactory;
             _loggerFactory = loggerFactory;
 
@@ -308,7 +308,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 return null;
             }
 
-            guestSessionContainer.ActivityRawMessageHandler = GuestActivityFactory(guestSessionContainer,
+            guestSessionContainer.ActivityRawMessageHandler = GuestActivityMessageHandlerFactory(guestSessionContainer,
                 SiteService.Value.RangeClient.InvitationApi,
                 SiteService.Value.RangeClient.BayApi);
             // The guest is added to the list only after the callback accepts, so a rejected guest
@@ -354,7 +354,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                     guestSessionContainer.SessionMessageHandler = new SessionMessageHandler(_loggerFactory, this, EventAggregator, SettingsService, UserInteraction,
                         ProgressHudService, SiteService.Value, ErrorHandlingService, guestSessionContainer, LoginService.Value, NavigationFlowService.Value, true,
                         default(CancellationToken));
-                    guestSessionContainer.ActivityRawMessageHandler = GuestActivityFactory(guestSessionContainer,
+                    guestSessionContainer.ActivityRawMessageHandler = GuestActivityMessageHandlerFactory(guestSessionContainer,
                         SiteService.Value.RangeClient.InvitationApi,
                         SiteService.Value.RangeClient.BayApi);
 
