@@ -32,18 +32,18 @@ namespace SyvaTro.DrivingRangeApp.Services
         private readonly IActivityService _activityService;
         private readonly IGameService _gameService;
         private readonly CourseService.Factory _courseServiceFactory;
-        private readonly IDebugSettingsService _debugService;
+        private readonly IDebugSettingsService _debugSettingsService;
         private readonly ISettingsService _settingsService;
         private readonly IDataNormalizationService _dataNormalizationService;
         private readonly IBagRepository _bagRepository;
         private readonly IsTabletUseCase _isTabletUseCase;
         private readonly ILogger<PlayerActivityDataProvider> _logger;
 
-        public PlayerActivityDataProvider(IActivityService activityService, IBagRepository bagRepository, IGameService gameService, IDebugSettingsService debugService, IsTabletUseCase isTabletUseCase, ILogger<PlayerActivityDataProvider> logger, ISettingsService settingsService, CourseService.Factory courseServiceFactory, IDataNormalizationService dataNormalizationService)
+        public PlayerActivityDataProvider(IActivityService activityService, IBagRepository bagRepository, IGameService gameService, IDebugSettingsService debugSettingsService, IsTabletUseCase isTabletUseCase, ILogger<PlayerActivityDataProvider> logger, ISettingsService settingsService, CourseService.Factory courseServiceFactory, IDataNormalizationService dataNormalizationService)
         {
             _activityService = activityService;
             _gameService = gameService;
-            _debugService = debugService;
+            _debugSettingsService = debugSettingsService;
             _isTabletUseCase = isTabletUseCase;
             _logger = logger;
             _settingsService = settingsService;
@@ -217,7 +217,7 @@ namespace SyvaTro.DrivingRangeApp.Services
                 PlayerId = _activityService.PlayerId,
                 ActivityInfoBoxValue = infoBoxValue,
                 Leaderboard = patchedLeaderboard,
-                IsDebugEnabled = _debugService.IsDebugEnabled
+                IsDebugEnabled = _debugSettingsService.IsDebugEnabled
             };
         }
 
