@@ -235,14 +235,14 @@ namespace SyvaTro.DrivingRangeApp.Services
                     // stroke whose ActivityId matches no known game is dropped.
                     if (!string.IsNullOrWhiteSpace(stroke.Stroke.ActivityId))
                     {
-                        var aGame = Games.FirstOrDefault(g => g.GameId == stroke.Stroke.ActivityId);
-                        if (aGame is null)
+                        var activityGame = Games.FirstOrDefault(g => g.GameId == stroke.Stroke.ActivityId);
+                        if (activityGame is null)
                         {
                             sb.AppendLine("\tNo games matching ActivityId " + stroke.Stroke.ActivityId + ", skipping...");
                             return;
                         }
 
-                        game = aGame;
+                        game = activityGame;
                     }
 
                     // The stroke count goes up before the active-player check, so a stroke with no
