@@ -488,7 +488,7 @@ namespace SyvaTro.DrivingRangeApp.Services
             catch (Exception e)
             {
                 // Release failures never propagate, so Stop can finish.
-                if (e is ApiRequestException x && x.StatusCode == HttpStatusCode.NotFound)
+                if (e is ApiRequestException apiException && apiException.StatusCode == HttpStatusCode.NotFound)
                     _logger.LogWarning("Pin not found, couldn't release...");
             }
         }
