@@ -91,11 +91,11 @@ namespace SyvaTro.DrivingRangeApp.Services
             return DefaultRetryPolicy.ExecuteAsync(ct => api.DownloadAssetAsync(activity, type, ct), cancellationToken);
         }
 
-        public Task<Stream> DownloadAssetAsync(string sideId, string type, CancellationToken cancellationToken = default)
+        public Task<Stream> DownloadAssetAsync(string siteId, string type, CancellationToken cancellationToken = default)
         {
             var api = _profileService.CloudApi.ActivityApi;
 
-            return DefaultRetryPolicy.ExecuteAsync(ct => api.DownloadAssetAsync(sideId, type, ct), cancellationToken);
+            return DefaultRetryPolicy.ExecuteAsync(ct => api.DownloadAssetAsync(siteId, type, ct), cancellationToken);
         }
 
         public Task<CloudSite> GetCloudSite(string siteId, CancellationToken cancellationToken = default)

@@ -38,7 +38,7 @@ namespace SyvaTro.DrivingRangeApp.Services.Interfaces
         /// </summary>
         Task<Stream> DownloadAssetAsync(Activity activity, string type, CancellationToken cancellationToken = default);
 
-        Task<Stream> DownloadAssetAsync(string sideId, string type, CancellationToken cancellationToken = default);
+        Task<Stream> DownloadAssetAsync(string siteId, string type, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Gets the cloud site with the given id.

@@ -354,11 +354,11 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
             return Task.FromResult(Stream.Null);
         }
 
-        public Task<Stream> DownloadAssetAsync(string sideId, string type, CancellationToken cancellationToken = default)
+        public Task<Stream> DownloadAssetAsync(string siteId, string type, CancellationToken cancellationToken = default)
         {
             if (!_demoService.Enabled)
             {
-                return _decoratedService.DownloadAssetAsync(sideId, type, cancellationToken);
+                return _decoratedService.DownloadAssetAsync(siteId, type, cancellationToken);
             }
 
             return Task.FromResult(Stream.Null);
