@@ -1734,20 +1734,20 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
             NavigationService.ChangePresentation(new MvxPopToRootPresentationHint());
         }
 
-        private void OnPinChanged(PinChangedEventArgs obj)
+        private void OnPinChanged(PinChangedEventArgs args)
         {
-            IsConnected = obj.IsConnected;
+            IsConnected = args.IsConnected;
 
             // A null pin means no current code, so both the PIN text and the QR payload are
             // cleared instead of showing a stale code.
-            if (obj.Pin == null)
+            if (args.Pin == null)
             {
                 QuickLoginPinCode = string.Empty;
                 QuickLoginQrCode = string.Empty;
                 return;
             }
 
-            QuickLoginPinCode = obj.Pin.PinCode;
+            QuickLoginPinCode = args.Pin.PinCode;
             QuickLoginQrCode = _qrCodeProvider.GetQrCodePayload(QuickLoginPinCode);
         }
 
