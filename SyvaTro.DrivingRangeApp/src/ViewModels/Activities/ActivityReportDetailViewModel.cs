@@ -31,7 +31,7 @@ public class ActivityReportDetailViewModel :
         IsLoading = true;
     }
 
-    private void OnUnitsChanged(UnitsChangedEventArgs obj)
+    private void OnUnitsChanged(UnitsChangedEventArgs args)
     {
         IsLoading = true;
         // Set the unit in the report link
@@ -43,7 +43,7 @@ public class ActivityReportDetailViewModel :
         // link stays as it is but is still flagged as updated below.
         if (!string.IsNullOrWhiteSpace(currentValue))
         {
-            currentValue = obj.NewValue.Name;
+            currentValue = args.NewValue.Name;
             queryParams.Set("u", currentValue);
 
             // A port of -1 makes UriBuilder leave the port out of the built link.
