@@ -206,7 +206,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
             return new CancellationTokenSource();
         }
 
-        private void OnUnitsChanged(UnitsChangedEventArgs obj)
+        private void OnUnitsChanged(UnitsChangedEventArgs args)
         {
             if (!IsRefreshingActivityData)
             {
