@@ -39,19 +39,19 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
         }
 
         /// <summary>
-        /// Hash combines tag values as x*31+hash, starting from 1; null tag values are skipped.
+        /// Hash combines tag values as tagsHash*31+hash, starting from 1; null tag values are skipped.
         /// </summary>
         public override int GetHashCode()
         {
-            var x = 1;
+            var tagsHash = 1;
             if (Tags != null)
                 foreach (var item in Tags)
                 {
                     if (item.value != null)
-                        x = x * 31 + item.value.GetHashCode();
+                        tagsHash = tagsHash * 31 + item.value.GetHashCode();
                 }
             
-            return Name.GetHashCode() ^ Type.GetHashCode() ^ x;
+            return Name.GetHashCode() ^ Type.GetHashCode() ^ tagsHash;
 
         }
     }
