@@ -175,13 +175,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
             SkiaRenderViewModel.ClearAll();
             ChartList = new List<AvgScoresByTargetChartValue>();
 
-            for (var s = 0; s < Targets?.Count; s++)
+            for (var targetIndex = 0; targetIndex < Targets?.Count; targetIndex++)
             {
-                var target = Targets[s];
+                var target = Targets[targetIndex];
 
                 // Colours cycle through the eight pairs, so the ninth target reuses the first
                 // colour pair (index 8 % 8 = 0).
-                var colorIndex = s % _colorsWithGradients.Count;
+                var colorIndex = targetIndex % _colorsWithGradients.Count;
                 var (color, gradient) = GetColor(colorIndex);
 
                 // Must run before AddActivityViewModel: this assigns target.Id and fills the table
