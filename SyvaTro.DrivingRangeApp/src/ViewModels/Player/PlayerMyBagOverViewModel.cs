@@ -16,7 +16,7 @@ using SyvaTro.DrivingRangeApp.Navigation;
 using SyvaTro.DrivingRangeApp.Repositories.Interfaces;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.Bases;
-using TRM = SyvaTro.DrivingRangeApp.Resources.Strings;
+using Strings = SyvaTro.DrivingRangeApp.Resources.Strings;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 {
@@ -39,13 +39,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             private set => SetProperty(ref _clubList, value);
         }
 
-        public string Title => TRM.MyBagTitle;
-        public string EditBagText => TRM.MyBagEditBagText;
-        public string ClubListInfoText => TRM.MyBagClubListInfo;
-        public string ClubOverViewDataInfoText => TRM.MyBagOverviewDataText;
-        public string ClubOverViewPreviouslyText => TRM.MyBagOverviewPreviouslyText;
-        public string ClubOverviewAverageText => TRM.MyBagOverviewAverageText;
-        public string ClubOverviewClubsText => TRM.MyBagOverviewClubsText;
+        public string Title => Strings.MyBagTitle;
+        public string EditBagText => Strings.MyBagEditBagText;
+        public string ClubListInfoText => Strings.MyBagClubListInfo;
+        public string ClubOverViewDataInfoText => Strings.MyBagOverviewDataText;
+        public string ClubOverViewPreviouslyText => Strings.MyBagOverviewPreviouslyText;
+        public string ClubOverviewAverageText => Strings.MyBagOverviewAverageText;
+        public string ClubOverviewClubsText => Strings.MyBagOverviewClubsText;
         public string CurrentDistanceUnit { get; }
         public IMvxAsyncCommand EditMyBagCommand { get; }
         public IMvxAsyncCommand CloseCommand { get; }
