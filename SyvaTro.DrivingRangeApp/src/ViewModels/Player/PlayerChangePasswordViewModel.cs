@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
-using s=SyvaTro.DrivingRangeApp.Resources.Strings;
+using Strings=SyvaTro.DrivingRangeApp.Resources.Strings;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
@@ -58,7 +58,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 
 			RequestPasswordChangeCommand = new MvxAsyncCommand(DoRequestPasswordChange);
 
-            ViewTitle = s.ChangePassword;
+            ViewTitle = Strings.ChangePassword;
         }
 
 		public string Password
@@ -122,7 +122,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 				{
 					// The success message is shown before closing so it stays visible over the
 					// previous screen for 5000 ms.
-					await _progressHudService.ShowSuccessWithStatus(s.PlayerPasswordChangedSuccessfully, 5000);
+					await _progressHudService.ShowSuccessWithStatus(Strings.PlayerPasswordChangedSuccessfully, 5000);
 					await NavigationService.Close(this);
 				}
 			}
@@ -138,31 +138,31 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 					// current password takes priority over new password rules.
 					if (errors.Any(re => re.Code == "PasswordMismatch"))
 					{
-						PasswordError = s.ChangePasswordWrongCurrent;
+						PasswordError = Strings.ChangePasswordWrongCurrent;
 					}
 					else if (errors.Any(re => re.Code == "PasswordTooShort"))
 					{
-						NewPasswordError = s.SignupErrorPasswordTooShort;
+						NewPasswordError = Strings.SignupErrorPasswordTooShort;
 					}
 					else if (errors.Any(re => re.Code == "PasswordRequiresUpper"))
 					{
-						NewPasswordError = s.SignupErrorPasswordRequiresUpper;
+						NewPasswordError = Strings.SignupErrorPasswordRequiresUpper;
 					}
 					else if (errors.Any(re => re.Code == "PasswordRequiresLower"))
 					{
-						NewPasswordError = s.SignupErrorPasswordRequiresLower;
+						NewPasswordError = Strings.SignupErrorPasswordRequiresLower;
 					}
 					else if (errors.Any(re => re.Code == "PasswordRequiresDigit"))
 					{
-						NewPasswordError = s.SignupErrorPasswordRequiresDigit;
+						NewPasswordError = Strings.SignupErrorPasswordRequiresDigit;
 					}
 					else if (errors.Any(re => re.Code == "PasswordRequiresNonAlphanumeric"))
 					{
-						NewPasswordError = s.SignupErrorPasswordRequiresNonAlphanumeric;
+						NewPasswordError = Strings.SignupErrorPasswordRequiresNonAlphanumeric;
 					}
 					else if (errors.Any(re => re.Code == "PasswordRequiresNonBlankCharacters"))
 					{
-						NewPasswordError = s.SignupErrorPasswordRequiresNonBlancCharacters;
+						NewPasswordError = Strings.SignupErrorPasswordRequiresNonBlancCharacters;
 					}
 				}
 			}
@@ -190,7 +190,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             // Clears the old error first so a now-matching pair removes a stale message.
             NewPasswordRepeatError = string.Empty;
 
-            var validationResult = _validationService.AreSame(newPassword, newPasswordRepeat, s.ChangePasswordNoMatch);
+            var validationResult = _validationService.AreSame(newPassword, newPasswordRepeat, Strings.ChangePasswordNoMatch);
 
             if (!validationResult.IsValid)
             {
@@ -205,7 +205,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
         {
             NewPasswordRepeatError = string.Empty;
 
-            var validationResult = _validationService.NotEmpty(newPasswordRepeat, s.ChangePasswordMissingNewPasswordRepeat);
+            var validationResult = _validationService.NotEmpty(newPasswordRepeat, Strings.ChangePasswordMissingNewPasswordRepeat);
 
 			if (!validationResult.IsValid)
 			{
@@ -217,7 +217,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             // so this command relies on the property already holding the typed value.
             if (!string.IsNullOrEmpty(NewPassword) && !string.IsNullOrEmpty(NewPasswordRepeat))
             {
-                validationResult = _validationService.AreSame(NewPassword, NewPasswordRepeat, s.ChangePasswordNoMatch);
+                validationResult = _validationService.AreSame(NewPassword, NewPasswordRepeat, Strings.ChangePasswordNoMatch);
 
                 if (!validationResult.IsValid)
                 {
@@ -238,7 +238,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
         {
             NewPasswordError = string.Empty;
 
-            var validationResult = _validationService.NotEmpty(newPassword, s.ChangePasswordMissingNewPassword);
+            var validationResult = _validationService.NotEmpty(newPassword, Strings.ChangePasswordMissingNewPassword);
 
             if (!validationResult.IsValid)
             {
@@ -248,7 +248,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 
             // Compares against the stored current password; if it is still empty this check cannot
             // fail.
-            validationResult = _validationService.AreNotSame(_password, newPassword, s.ChangePasswordNewCantBeSameAsOld);
+            validationResult = _validationService.AreNotSame(_password, newPassword, Strings.ChangePasswordNewCantBeSameAsOld);
 
 			if (!validationResult.IsValid)
 			{
@@ -258,7 +258,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 
             // Local rules cover length of at least 6, an uppercase letter and no spaces;
             // lowercase, digit and symbol rules are left to the server codes above.
-            validationResult = _validationService.MinimumLength(newPassword, 6, s.SignupErrorPasswordTooShort);
+            validationResult = _validationService.MinimumLength(newPassword, 6, Strings.SignupErrorPasswordTooShort);
 
 			if (!validationResult.IsValid)
 			{
@@ -266,7 +266,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 				return validationResult.IsValid;
 			}
 
-			validationResult = _validationService.ContainsUppercase(newPassword, s.SignupErrorPasswordRequiresUpper);
+			validationResult = _validationService.ContainsUppercase(newPassword, Strings.SignupErrorPasswordRequiresUpper);
 
 			if (!validationResult.IsValid)
 			{
@@ -274,7 +274,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 				return validationResult.IsValid;
 			}
 
-			validationResult = _validationService.ContainsNoSpaces(newPassword, s.SignupErrorPasswordRequiresNonBlancCharacters);
+			validationResult = _validationService.ContainsNoSpaces(newPassword, Strings.SignupErrorPasswordRequiresNonBlancCharacters);
 
 			if (!validationResult.IsValid)
 			{
@@ -298,7 +298,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
         {
             PasswordError = string.Empty;
 
-            var validationResult = _validationService.NotEmpty(password, s.ChangePasswordMissingPassword);
+            var validationResult = _validationService.NotEmpty(password, Strings.ChangePasswordMissingPassword);
 
             if (!validationResult.IsValid)
             {
