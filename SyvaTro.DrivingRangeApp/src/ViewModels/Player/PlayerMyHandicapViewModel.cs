@@ -8,7 +8,7 @@ using SyvaTro.DrivingRangeApp.ViewModels.Bases;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 {
-    using Resources = SyvaTro.DrivingRangeApp.Resources.Strings;
+    using Strings = SyvaTro.DrivingRangeApp.Resources.Strings;
     /// <summary>
     /// Web page for the player's handicap, opened with the signed-in player's token.
     /// </summary>
@@ -29,7 +29,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             // AbsoluteUri is joined by plain concatenation, so GolfPortalBaseUrl must end with a
             // slash, e.g. a base ending in /portal/ gives /portal/my-hcp.
             Link = settingsService.GolfPortalBaseUrl.AbsoluteUri + "my-hcp";
-            ViewTitle = Resources.Syvatro_Handicap;
+            ViewTitle = Strings.Syvatro_Handicap;
         }
 
         public override async Task Initialize()
