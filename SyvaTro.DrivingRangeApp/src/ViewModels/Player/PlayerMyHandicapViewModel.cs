@@ -43,9 +43,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             _analyticsService.TrackEvent("MyHCP", new Dictionary<string, string>(), false);
 
             // No timeout here; Initialize waits as long as fetching the token takes.
-            var token = await _loginService.Login.GetToken(CancellationToken.None).ConfigureAwait(false);
-
-            Token = token;
+            Token = await _loginService.Login.GetToken(CancellationToken.None).ConfigureAwait(false);
         }
 
         public string Token { get; private set; }
