@@ -1641,9 +1641,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
                 return Task.CompletedTask;
             }
 
-            var onCoursePractice = ActivityType.VirtualGolfPractice;
-
-            return _navigationFlowService.StartActivity(onCoursePractice);
+            return _navigationFlowService.StartActivity(ActivityType.VirtualGolfPractice);
         }
 
         private Task DoStartDemoCommand()
