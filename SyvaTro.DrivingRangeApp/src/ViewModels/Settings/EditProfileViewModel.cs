@@ -433,14 +433,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
         /// An unchanged name skips the validation service, so the uniqueness check never rejects
         /// the player's own current name. The comparison is exact and case-sensitive.
         /// </summary>
-        private async Task<bool> CheckPlayerName(string fullName, string playerFullName, bool checkUniqueness)
+        private async Task<bool> CheckPlayerName(string playerName, string currentPlayerName, bool checkUniqueness)
         {
-            if (fullName.Equals(playerFullName))
+            if (playerName.Equals(currentPlayerName))
             {
                 return true;
             }
 
-            var result = await _validationService.CheckPlayerName(fullName, playerFullName, checkUniqueness);
+            var result = await _validationService.CheckPlayerName(playerName, currentPlayerName, checkUniqueness);
 
             if (!result.IsValid)
             {
