@@ -58,7 +58,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
 
         public string PlayerImagePath => _profileService.Profile?.PicturePath;
 
-        public string PlayerName => UpdatePlayerName();
+        public string PlayerName => GetPlayerName();
 
         public string PlayerNickname => _profileService.Profile?.Nickname;
 
@@ -625,7 +625,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
         /// When first and last name are both missing, the concatenation yields " ". That is
         /// whitespace, so the nickname is used instead.
         /// </summary>
-        private string UpdatePlayerName()
+        private string GetPlayerName()
         {
             var playerName = _profileService.Profile?.FirstName + " " + _profileService.Profile?.LastName;
             playerName = string.IsNullOrWhiteSpace(playerName) ? _profileService.Profile?.Nickname : playerName;
