@@ -92,7 +92,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
 
             // The terms row is always shown as accepted and not editable, because using the app
             // implies acceptance.
-            ProfileConsentModel.Item tcSyvaTro = new ProfileConsentModel.Item(_navigationService, _progressHudService,
+            ProfileConsentModel.Item syvatroTermsConditionsModel = new ProfileConsentModel.Item(_navigationService, _progressHudService,
                 _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
             {
                 Text = Strings.SyvatroAcceptTermsAndConditions,
@@ -110,7 +110,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
                 Type = ProfileConsentSourceType.Syvatro
             };
 
-            ProfileConsents.Add(tcSyvaTro);
+            ProfileConsents.Add(syvatroTermsConditionsModel);
             ProfileConsents.Add(opMarketing);
 
             foreach (AccountPartner accountPartner in accountConsents)
