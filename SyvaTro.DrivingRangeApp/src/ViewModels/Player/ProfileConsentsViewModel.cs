@@ -102,7 +102,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
                 Type = ProfileConsentSourceType.Syvatro
             };
 
-            ProfileConsentModel.Item opMarketing = new ProfileConsentModel.Item(_navigationService,
+            ProfileConsentModel.Item syvatroMarketingModel = new ProfileConsentModel.Item(_navigationService,
                 _progressHudService, _profileService, _errorHandlingService, _networkService, _userInteraction, ProfileConsents)
             {
                 Text = Strings.SyvatroAcceptMarketing,
@@ -111,7 +111,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Player
             };
 
             ProfileConsents.Add(syvatroTermsConditionsModel);
-            ProfileConsents.Add(opMarketing);
+            ProfileConsents.Add(syvatroMarketingModel);
 
             foreach (AccountPartner accountPartner in accountConsents)
             {
