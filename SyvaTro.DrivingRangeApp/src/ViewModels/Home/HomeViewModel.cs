@@ -1499,7 +1499,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
             {
                 var demoItem = Rows?
                     .SelectMany(r => r.Groups)
-                    .SelectMany(r => r.GroupItems)
+                    .SelectMany(g => g.GroupItems)
                     .FirstOrDefault(gi => gi.ClickCommand == StartDemoCommand);
                 if (demoItem != null)
                 {
@@ -1508,7 +1508,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Home
 
                 var championshipItem = Rows?
                     .SelectMany(r => r.Groups)
-                    .SelectMany(r => r.GroupItems)
+                    .SelectMany(g => g.GroupItems)
                     .FirstOrDefault(gi => gi is HomeCard.ChampionshipModel);
                 if (championshipItem != null)
                 {
