@@ -154,7 +154,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
                 .ToList();
             // Clubs are matched by Id, not by reference. If no section has this club, the index is
             // -1 and ElementAt throws ArgumentOutOfRangeException.
-            int clubCollectionIndex = clubCollection.Select((section, index) => section.ReferenceItem.Club).ToList()
+            int clubCollectionIndex = clubCollection.Select(section => section.ReferenceItem.Club).ToList()
                 .FindIndex(c => c.Id == Club.Id);
 
             SelectedShotGroupCollection = clubCollection.ElementAt(clubCollectionIndex);
