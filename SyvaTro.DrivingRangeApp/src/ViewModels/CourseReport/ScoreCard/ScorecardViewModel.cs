@@ -12,11 +12,11 @@ public class ScorecardViewModel
     /// Interleaves the lists by position: header 0, then each player's score 0, header 1 and so on.
     /// With 2 players and holes A and B the result is A, p1A, p2A, B, p1B, p2B.
     /// </summary>
-    private static List<object> CombineHeadersAndScores(IEnumerable<List<object>> combinedList)
+    private static List<object> CombineHeadersAndScores(IEnumerable<List<object>> rows)
     {
         // GroupBy keeps the order in which each index first appears, which is what keeps the
         // columns in hole order.
-        return combinedList
+        return rows
             .SelectMany(inner => inner.Select((item, index) => (item, index)))
             .GroupBy(i => i.index, i => i.item)
             .Select(g => g.ToList())
@@ -31,14 +31,14 @@ public class ScorecardViewModel
     {
         get
         {
-            var combinedList = new List<List<object>>
+            var rows = new List<List<object>>
             {
                 Headers.Select(x => (object)x).ToList()
             };
 
-            combinedList.AddRange(Scores.Select(scoreList => scoreList.Select(x => (object)x).ToList()));
+            rows.AddRange(Scores.Select(scoreList => scoreList.Select(x => (object)x).ToList()));
 
-            return CombineHeadersAndScores(combinedList);
+            return CombineHeadersAndScores(rows);
         }
     }
 
