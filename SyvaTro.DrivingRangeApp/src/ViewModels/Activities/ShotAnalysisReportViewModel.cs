@@ -255,7 +255,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
                 };
 
                 // Every stroke in the group shares the same Target instance.
-                strokesForClub.ForEach(g => g.Target = target);
+                strokesForClub.ForEach(stroke => stroke.Target = target);
                 SkiaRenderViewModel.AddTarget(virtualTargetPosition);
             }
         }
