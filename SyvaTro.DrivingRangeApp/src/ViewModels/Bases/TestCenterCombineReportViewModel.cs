@@ -396,7 +396,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
 
             // First throws if no target carries the selected Id, so a renderer group must come
             // from this view model's targets.
-            var target = Targets.First(c => c.Id == groupId);
+            var target = Targets.First(t => t.Id == groupId);
             var index = Targets.IndexOf(target);
             // Passes false so the selection is not written back to the renderer, which raised this
             // change itself and would otherwise loop.
@@ -427,7 +427,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
             }
 
             var newIndex =
-                currentIndex ?? (SelectedTarget == null ? 0 : Targets.FindIndex(c => c.Equals(SelectedTarget)) + 1);
+                currentIndex ?? (SelectedTarget == null ? 0 : Targets.FindIndex(t => t.Equals(SelectedTarget)) + 1);
 
             // Covers an index past the end, including one passed in explicitly; this clears the
             // selection instead of throwing.
