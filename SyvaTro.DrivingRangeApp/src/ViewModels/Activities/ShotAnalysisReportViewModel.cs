@@ -362,17 +362,17 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
                 return;
             }
 
-            var clubCategoryTypes = UsedClubs.GroupBy(x => x.Type)
+            var oneClubPerType = UsedClubs.GroupBy(x => x.Type)
                 .Select(x => x.First()).ToList();
 
             UsedClubCount = Resources.Strings.ActivityPracticeResult_ClubSuffix.TranslateFormat(
-                clubCategoryTypes.Count,
-                "count", clubCategoryTypes.Count.ToString()
+                oneClubPerType.Count,
+                "count", oneClubPerType.Count.ToString()
             );
 
             // Sorting replaces the UsedClubs list. The count above was taken before sorting.
             UsedClubs = ClubSortingService.GetOrderedClubsFrom(UsedClubs);
-            _clubService.SetUsedClubs(clubCategoryTypes);
+            _clubService.SetUsedClubs(oneClubPerType);
         }
 
         private List<TagModel> GetTagModels(IEnumerable<StrokeWrapper> strokes, Color clubColor)
