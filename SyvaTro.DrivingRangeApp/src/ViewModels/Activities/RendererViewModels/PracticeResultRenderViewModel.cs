@@ -148,12 +148,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
 
             var isGroup = groupId != Guid.Empty;
 
-            var orderedStrokes = strokes.Where(x => !x.FromGuest);
+            var playerStrokes = strokes.Where(x => !x.FromGuest);
             // Redraw-on-change is paused while trajectories are added, then restored and one
             // update is requested, so a batch causes a single redraw.
             DispersionRenderer.RequestRedrawOnTrajectoryRenderingsCollectionChanged = false;
 
-            var ballTrajectories = GetBallTrajectories(groupId, isNormalized, orderedStrokes);
+            var ballTrajectories = GetBallTrajectories(groupId, isNormalized, playerStrokes);
 
             DispersionRenderer.AddTrajectoriesToGroup(
                     ballTrajectories,
@@ -167,12 +167,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
 
         private Dictionary<Guid, BallTrajectory[]> GetBallTrajectories(Guid groupId,
                                                                 bool isNormalized,
-                                                                IEnumerable<StrokeWrapper> orderedStrokes)
+                                                                IEnumerable<StrokeWrapper> strokes)
         {
             // Keyed by stroke Id, so a duplicate stroke Id throws on Add. Strokes without a
             // measurement are skipped.
             var ballTrajectories = new Dictionary<Guid, BallTrajectory[]>();
-            foreach (var item in orderedStrokes)
+            foreach (var item in strokes)
             {
                 var measurement = GetMeasurementForStroke(item, groupId, isNormalized);
                 if (measurement is null)
