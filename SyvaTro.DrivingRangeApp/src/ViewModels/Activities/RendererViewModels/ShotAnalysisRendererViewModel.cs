@@ -92,7 +92,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
 
             // Guest shots are excluded, so the view and its extents cover only the player's own
             // strokes.
-            var orderedStrokes = strokes.Where(x => !x.FromGuest).ToList();
+            var playerStrokes = strokes.Where(x => !x.FromGuest).ToList();
 
             var skColor = groupColor.ToSKColor();
             // Suppress a redraw per added trajectory while the whole group is added; one update is
@@ -100,20 +100,20 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
             DispersionRenderer.RequestRedrawOnTrajectoryRenderingsCollectionChanged = false;
             if (isNormalized)
             {
-                AddNormalizedBallPositions(groupId, isNormalized, showDispersionCircle, orderedStrokes, skColor);
+                AddNormalizedBallPositions(groupId, isNormalized, showDispersionCircle, playerStrokes, skColor);
             }
             else
             {
-                AddBallPositions(groupId, isNormalized, showDispersionCircle, orderedStrokes, skColor);
+                AddBallPositions(groupId, isNormalized, showDispersionCircle, playerStrokes, skColor);
             }
             DispersionRenderer.RequestRedrawOnTrajectoryRenderingsCollectionChanged = true;
             DispersionRenderer.RequestUpdateInvoker();
         }
 
-        private Dictionary<Guid, TBall[]> GetBalls<TBall>(Guid groupId, bool isNormalized, IEnumerable<StrokeWrapper> orderedStrokes, Func<ProMeasurement, TBall[]> selector)
+        private Dictionary<Guid, TBall[]> GetBalls<TBall>(Guid groupId, bool isNormalized, IEnumerable<StrokeWrapper> strokes, Func<ProMeasurement, TBall[]> selector)
         {
             var ballDictionary = new Dictionary<Guid, TBall[]>();
-            foreach (var stroke in orderedStrokes)
+            foreach (var stroke in strokes)
             {
                 if (GetMeasurementForStroke(stroke, groupId, isNormalized) is ProMeasurement measurement)
                 {
@@ -126,17 +126,17 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities.RendererViewModels
             return ballDictionary;
         }
 
-        protected void AddBallPositions(Guid groupId, bool isNormalized, bool showDispersionCircle, IReadOnlyList<StrokeWrapper> orderedStrokes, SKColor color)
+        protected void AddBallPositions(Guid groupId, bool isNormalized, bool showDispersionCircle, IReadOnlyList<StrokeWrapper> strokes, SKColor color)
         {
-            var ballTrajectories = GetBalls(groupId, isNormalized, orderedStrokes, (measurement) => measurement.BallTrajectory);
-            UpdateMaximumPositions(orderedStrokes);
+            var ballTrajectories = GetBalls(groupId, isNormalized, strokes, (measurement) => measurement.BallTrajectory);
+            UpdateMaximumPositions(strokes);
             DispersionRenderer.AddTrajectoriesToGroup(ballTrajectories, groupId, color, showsEllipse: showDispersionCircle);
         }
 
-        private void AddNormalizedBallPositions(Guid groupId, bool isNormalized, bool showDispersionCircle, IReadOnlyList<StrokeWrapper> orderedStrokes, SKColor color)
+        private void AddNormalizedBallPositions(Guid groupId, bool isNormalized, bool showDispersionCircle, IReadOnlyList<StrokeWrapper> strokes, SKColor color)
         {
-            var ballPositions = GetBalls(groupId, isNormalized, orderedStrokes, (measurement) => measurement.BallPositions);
-            UpdateMaximumPositions(orderedStrokes);
+            var ballPositions = GetBalls(groupId, isNormalized, strokes, (measurement) => measurement.BallPositions);
+            UpdateMaximumPositions(strokes);
             DispersionRenderer.AddBallPositionsToGroup(ballPositions, groupId, color, showsEllipse: showDispersionCircle);
         }
 
