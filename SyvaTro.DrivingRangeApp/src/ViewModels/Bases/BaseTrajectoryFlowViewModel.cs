@@ -182,7 +182,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
         {
         }
 
-        protected virtual void OnOutOfBoundsEvent(OutOfBoundsEventType obet)
+        protected virtual void OnOutOfBoundsEvent(OutOfBoundsEventType type)
         {
         }
 
