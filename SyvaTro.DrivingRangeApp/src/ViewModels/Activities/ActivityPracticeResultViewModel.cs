@@ -217,8 +217,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
             ClubIds.Clear();
             foreach (var club in usedClubs)
             {
-                var guid = Guid.NewGuid();
-                ClubIds.Add(club, guid);
+                ClubIds.Add(club, Guid.NewGuid());
             }
         }
 
