@@ -203,7 +203,6 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
                     var clubStrokes = _strokesGroupedByClub[proClubWrapper];
                     // Tags are gathered from the group's strokes and de-duplicated by value.
                     var tagsList = GetTagModels(clubStrokes, clubColor);
-                    var count = clubStrokes.Count;
 
                     var clubViewModel = new ProActivityClubViewModel(
                         club, 
@@ -214,7 +213,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Activities
                         PropertyInfoService)
                     {
                         TagModels = tagsList,
-                        ShotCount = count
+                        ShotCount = clubStrokes.Count
                     };
                     clubViewModel.UpdateStrokeCollection();
 
