@@ -305,7 +305,7 @@ namespace SyvaTro.DrivingRangeApp.Repositories
             }
         }
 
-        private void UpdateAverageDistancesCurrentUnitInBag(UnitsChangedEventArgs obj)
+        private void UpdateAverageDistancesCurrentUnitInBag(UnitsChangedEventArgs args)
         {
             _lastBagSemaphore.Wait();
             try

@@ -558,13 +558,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             }
         }
         
-        private void OnPlayerColorChanged(PlayerColorChangedEventArgs obj)
+        private void OnPlayerColorChanged(PlayerColorChangedEventArgs args)
         {
             var stringBuilder = new StringBuilder();
 
             try
             {
-                stringBuilder.AppendLine($"\nOnPlayerColorChanged for PlayerId({obj.PlayerId}) and Color(A:{obj.Color.A} R:{obj.Color.R} G: {obj.Color.G} B: {obj.Color.B}) incoming at {DateTime.Now}");
+                stringBuilder.AppendLine($"\nOnPlayerColorChanged for PlayerId({args.PlayerId}) and Color(A:{args.Color.A} R:{args.Color.R} G: {args.Color.G} B: {args.Color.B}) incoming at {DateTime.Now}");
                 var leaderBoardUpdateEvent = new LeaderBoardUpdateTimelineEvent(GenerateLeaderboard());
                 leaderBoardUpdateEvent.StartTime = DateTime.Now;
                 leaderBoardUpdateEvent.EndTime = leaderBoardUpdateEvent.StartTime + leaderBoardUpdateEvent.EstimatedDuration!.Value;
@@ -577,14 +577,14 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             }
         }
         
-        private void OnRoundNumberUpdated(RoundNumberUpdatedEventArgs obj)
+        private void OnRoundNumberUpdated(RoundNumberUpdatedEventArgs args)
         {
             var stringBuilder = new StringBuilder();
 
             try
             {
-                stringBuilder.AppendLine($"\nOnRoundNumberUpdated ({obj.RoundNumber}) incoming at {DateTime.Now}");
-                CurrentRound = obj.RoundNumber;
+                stringBuilder.AppendLine($"\nOnRoundNumberUpdated ({args.RoundNumber}) incoming at {DateTime.Now}");
+                CurrentRound = args.RoundNumber;
                 var nextRoundEvent = new NextRoundTimelineEvent(NextRoundDuration, RoundIndicatorText);
                 // A snapshot of events is searched, since the lane's own list may change while it
                 // runs. The round banner waits for the last queued score card or leaderboard

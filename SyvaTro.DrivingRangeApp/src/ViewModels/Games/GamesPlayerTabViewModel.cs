@@ -184,21 +184,21 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             }
         }
 
-        void OnPlayerIdChanged(PlayerIdChangedEventArgs obj)
+        void OnPlayerIdChanged(PlayerIdChangedEventArgs args)
         {
-            var player = Players.FirstOrDefault(p => p.PlayerId == obj.Old);
+            var player = Players.FirstOrDefault(p => p.PlayerId == args.Old);
             if (player != null)
             {
-                player.PlayerId = obj.New;
+                player.PlayerId = args.New;
             }
         }
 
-        void OnPlayerListUpdated(PlayerListUpdatedEventArgs obj)
+        void OnPlayerListUpdated(PlayerListUpdatedEventArgs args)
         {
-            if (obj.Added != null)
+            if (args.Added != null)
             {
                 var toAdd = new List<LobbyPlayer>();
-                foreach (var p in obj.Added)
+                foreach (var p in args.Added)
                 {
                     bool showDeleteGesture = false;
                     // The delete-gesture hint is shown once only, on the first player added while
@@ -224,11 +224,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 }, true);
             }
 
-            if (obj.Removed != null)
+            if (args.Removed != null)
             {
                 // The items are resolved before the main-thread dispatch, so the removal applies
                 // to the same set even if Players changes in between.
-                var itemsToRemove = Players.Where(p => obj.Removed.Any(r => r.PlayerId == p.PlayerId))
+                var itemsToRemove = Players.Where(p => args.Removed.Any(r => r.PlayerId == p.PlayerId))
                                            .ToArray();
                 InvokeOnMainThread(() =>
                 {
@@ -241,12 +241,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             AddPlayerCommand.RaiseCanExecuteChanged();
         }
 
-        private void OnPlayerColorChanged(PlayerColorChangedEventArgs obj)
+        private void OnPlayerColorChanged(PlayerColorChangedEventArgs args)
         {
-            var player = Players.FirstOrDefault(p => p.PlayerId == obj.PlayerId);
+            var player = Players.FirstOrDefault(p => p.PlayerId == args.PlayerId);
             if (player != null)
             {
-                player.Color = obj.Color;
+                player.Color = args.Color;
             }
         }
 

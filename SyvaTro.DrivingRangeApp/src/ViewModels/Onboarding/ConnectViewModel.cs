@@ -109,7 +109,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
             OpenSettingsCommand = new MvxCommand(DoOpenSettingsCommand);
         }
 
-        private void OnAvailableNetworksChanged(AvailableNetworksChangedEventArgs obj)
+        private void OnAvailableNetworksChanged(AvailableNetworksChangedEventArgs args)
         {
             RaisePropertyChanged(() => IpAddress);
             RaisePropertyChanged(() => NetworkState);
