@@ -203,27 +203,27 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
         /// Sends extra context for a missing course view; bay and hit-area keys are added only when
         /// present.
         /// </summary>
-        protected static void ReportCourseViewNotFound(CourseViewNotFoundException cvnfe, IErrorHandlingService errorHandlingService)
+        protected static void ReportCourseViewNotFound(CourseViewNotFoundException exception, IErrorHandlingService errorHandlingService)
         {
             var customData = new System.Collections.Generic.Dictionary<string, string>
             {
-                { "ViewType", cvnfe.ViewType.ToString() },
-                { "SiteId", cvnfe.SiteId },
-                { "ResolutionId", cvnfe.ResolutionId },
+                { "ViewType", exception.ViewType.ToString() },
+                { "SiteId", exception.SiteId },
+                { "ResolutionId", exception.ResolutionId },
             };
 
-            if (cvnfe.Bay != null)
+            if (exception.Bay != null)
             {
-                customData.Add("BayId", cvnfe.Bay.Id);
-                customData.Add("BayName", cvnfe.Bay.Name);
+                customData.Add("BayId", exception.Bay.Id);
+                customData.Add("BayName", exception.Bay.Name);
             }
 
-            if (cvnfe.HitAreaId != null)
+            if (exception.HitAreaId != null)
             {
-                customData.Add("HitAreaId", cvnfe.HitAreaId);
+                customData.Add("HitAreaId", exception.HitAreaId);
             }
 
-            errorHandlingService.TrackHandledException(cvnfe, customData);
+            errorHandlingService.TrackHandledException(exception, customData);
         }
 
         /// <summary>
