@@ -139,9 +139,9 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection
             OnboardingParameters = parameter;
         }
 
-        private void OnTargetTap(object ot)
+        private void OnTargetTap(object tappedOverlay)
         {
-            if (!(ot is CountableOverlayTarget selectedPosition))
+            if (!(tappedOverlay is CountableOverlayTarget selectedPosition))
             {
                 return;
             }
