@@ -51,7 +51,7 @@ using MvvmCross;
 
 namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 {
-    using Resources = SyvaTro.DrivingRangeApp.Resources.Strings;
+    using Strings = SyvaTro.DrivingRangeApp.Resources.Strings;
     /// <summary>
     /// Abstract base for game screens. It drives the shared MainLane timeline, takes stroke and
     /// score events, and keeps the leaderboard, score card and target overview in step. It also
@@ -210,7 +210,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             QuitGameConfirmationCommand = new MvxAsyncCommand(async () =>
             {
                 // A result of 0 is taken as the confirm choice, the first button.
-                if (await _userInteraction.ConfirmAsync(string.Empty, Resources.GamesConfirmQuitGameText, Resources.Confirm, Resources.Cancel) == 0)
+                if (await _userInteraction.ConfirmAsync(string.Empty, Strings.GamesConfirmQuitGameText, Strings.Confirm, Strings.Cancel) == 0)
                 {
                     _logger.LogInformation("Quitting game");
                     await EndActivity();
@@ -263,7 +263,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
                 var leaderBoardView = new GameView(GameRenderingType.LeaderBoard,
                     MenuType.LeaderboardViewSelection,
                     "ic_view_selection_leaderboard",
-                    Resources.ActivityGameLeaderboardTitle);
+                    Strings.ActivityGameLeaderboardTitle);
                 
                 AvailableViews.Add(leaderBoardView);
             }
@@ -388,7 +388,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             // A dynamic bay shows a fixed label in place of its name.
             if (bay != null && bay.IsDynamic)
             {
-                SelectedBayName = Resources.DynamicBayGrass;
+                SelectedBayName = Strings.DynamicBayGrass;
             }
             else
             {
@@ -908,13 +908,13 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
 
                 if (targetInfo.UseSpecificTarget)
                 {
-                    scEvent.NearestTarget = Resources.GameNearestSpecificTargetString.TranslateFormat("valueAndUnit", distance) + " " +
-                                            Resources.GameTargetNameString.TranslateFormat("targetName", targetOverviewItem.TargetNumber);
+                    scEvent.NearestTarget = Strings.GameNearestSpecificTargetString.TranslateFormat("valueAndUnit", distance) + " " +
+                                            Strings.GameTargetNameString.TranslateFormat("targetName", targetOverviewItem.TargetNumber);
                     scEvent.NearestTargetPoints = targetOverviewItem.Points;
                 }
                 else
                 {
-                    scEvent.NearestTarget = Resources.GameNearestTargetString.TranslateFormat("valueAndUnit", distance);
+                    scEvent.NearestTarget = Strings.GameNearestTargetString.TranslateFormat("valueAndUnit", distance);
                     scEvent.NearestTargetPoints = targetOverviewItem.Points;
                 }
             }
@@ -1268,7 +1268,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
         /// </summary>
         protected bool IsTotalGame => _gameService.CurrentGame?.DistanceType.ToLowerInvariant().Contains("total") ?? false;
 
-        public string DistanceTitle => IsTotalGame ? Resources.Total.ToUpper() : Resources.Carry.ToUpper();
+        public string DistanceTitle => IsTotalGame ? Strings.Total.ToUpper() : Strings.Carry.ToUpper();
 
         public string CurrentScoreUnit { get; private set; }
 
@@ -1441,19 +1441,19 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Games
             set
             {
                 RoundIndicatorText =
-                    $"{Resources.GamesRoundText} {value}/{TotalRounds}";
+                    $"{Strings.GamesRoundText} {value}/{TotalRounds}";
                 LeaderBoardOverlayRoundText =
-                    $"{Resources.GamesRoundText} {value - 1}/{TotalRounds}";
+                    $"{Strings.GamesRoundText} {value - 1}/{TotalRounds}";
                 RaisePropertyChanged(() => CurrentRound);
             }
         }
         
-        public string ViewText => Resources.MenuViewText;
-        public string HomeText => Resources.MenuHomeText;
-        public string ChangeViewText => Resources.ChangeViewText;
+        public string ViewText => Strings.MenuViewText;
+        public string HomeText => Strings.MenuHomeText;
+        public string ChangeViewText => Strings.ChangeViewText;
         public IMvxCommand ShowGameResults { get; private set; }
         public IMvxAsyncCommand QuitGameConfirmationCommand { get; private set; }
-        public string GameRulesButtonText => Resources.GameRuleButtonText;
+        public string GameRulesButtonText => Strings.GameRuleButtonText;
 
         #region SiteService
 
