@@ -12,7 +12,6 @@ using SyvaTro.Api.Range.Abstractions.Models.Facility;
 using SyvaTro.Api.Range.Abstractions.Models.License;
 using SyvaTro.DrivingRangeApp.Models.Demo.Api;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
-using ActivityApi = SyvaTro.DrivingRangeApp.Models.Demo.Api.DemoCloudActivityApi;
 
 namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
 {
@@ -76,7 +75,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
             get
             {
                 // Created lazily on first demo use and reused until demo mode is switched off.
-                if (_demoService.Enabled) return _activityApi ??= new ActivityApi();
+                if (_demoService.Enabled) return _activityApi ??= new DemoCloudActivityApi();
                 return _decoratedService.ActivityApi;
             }
         }
