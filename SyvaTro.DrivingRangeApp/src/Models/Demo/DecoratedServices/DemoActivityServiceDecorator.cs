@@ -172,29 +172,29 @@ namespace SyvaTro.DrivingRangeApp.Models.Demo.DecoratedServices
             };
             activities.Add(practiceActivity);
 
-            var drmActivityData = new ActivityDataPracticeMessage()
+            var shotAnalysisActivityData = new ActivityDataPracticeMessage()
             {
                 NumberOfStrokes = Random.Next(10, 50),
                 ReportLink = DemoPlayer
             };
-            var drmActivityDataJToken = JToken.FromObject(drmActivityData);
+            var shotAnalysisActivityDataJToken = JToken.FromObject(shotAnalysisActivityData);
 
             // Kind "dynamic-report" with this type id makes this entry the shot-analysis report
             // rather than a game or practice session.
-            var drmActivity = new Activity
+            var shotAnalysisActivity = new Activity
             {
                 Id = Guid.NewGuid().ToString(),
                 Type = "drShotAnalysis", //hardcoded typeId
                 CreatedAt = new DateTimeOffset(DateTime.Now),
                 Kind = "dynamic-report",
-                ActivityData = drmActivityDataJToken,
+                ActivityData = shotAnalysisActivityDataJToken,
                 Players = players,
                 Facility = new ActivityFacility
                 {
                     Name = "Demo Facility"
                 }
             };
-            activities.Add(drmActivity);
+            activities.Add(shotAnalysisActivity);
 
             // Checked on every call, so toggling debug settings adds or removes the extra game on
             // the next load.
