@@ -173,8 +173,8 @@ namespace SyvaTro.DrivingRangeApp.Models.Player
                                 {
                                     // One request is sent per distinct key, because duplicates
                                     // share server state.
-                                    var allConsents = itemsToDisable.GroupBy(c => c.Key).Select(c => c.First());
-                                    foreach (var c in allConsents)
+                                    var oneConsentPerKey = itemsToDisable.GroupBy(c => c.Key).Select(c => c.First());
+                                    foreach (var c in oneConsentPerKey)
                                     {
                                         await ChangeConsent(c, false);
                                     }
