@@ -7,7 +7,7 @@ namespace SyvaTro.DrivingRangeApp.Models.Strokes
     internal interface IOnlineAlgorithm
     {
         /// <summary>
-        /// Adds a new value, expensive, performs O(1) operations.
+        /// Adds a new value, cheap, performs O(1) operations.
         /// </summary>
         /// <param name="value">The value added.</param>
         void AddValue(double value);
