@@ -274,9 +274,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
         {
             // The same listener type may report other views; only the hit-a-shot container is
             // hidden, and the handler unsubscribes so it runs once.
-            if (sender is ConstraintLayout c && c.Id == _clHitShotView.Id)
+            if (sender is ConstraintLayout container && container.Id == _clHitShotView.Id)
             {
-                c.Visibility = ViewStates.Gone;
+                container.Visibility = ViewStates.Gone;
                 _hitAShotContainerAnimationListener.OnAnimationEndEvent -= CustomAnimationListener_OnAnimationEndEvent;
             }
         }
