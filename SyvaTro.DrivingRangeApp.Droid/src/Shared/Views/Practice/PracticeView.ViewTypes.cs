@@ -76,14 +76,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
                     DispersionView.SkiaScrollView.OnPause();
                     _targetSelectionSkiaScrollView.OnPause();
 
-                    var viewsToShowTrajTrj = new View[] {_viewPager, NumbersView, _pagerDots};
-                    var viewsToHideTrajTrj = new View[] {TableView, _clHitShotView, _parameterOverlayCellsView};
+                    var trajectoryViewsToShow = new View[] {_viewPager, NumbersView, _pagerDots};
+                    var trajectoryViewsToHide = new View[] {TableView, _clHitShotView, _parameterOverlayCellsView};
 
                     // Any of these views may still be null, so the null ones are skipped.
-                    foreach (var itemToShow in viewsToShowTrajTrj.Where(v => v != null))
+                    foreach (var itemToShow in trajectoryViewsToShow.Where(v => v != null))
                         itemToShow.Visibility = ViewStates.Visible;
 
-                    foreach (var itemToHide in viewsToHideTrajTrj.Where(v => v != null))
+                    foreach (var itemToHide in trajectoryViewsToHide.Where(v => v != null))
                         itemToHide.Visibility = ViewStates.Gone;
 
                     // Setting the index to -1 clears the selected parameter column while the table
@@ -105,9 +105,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
                 case PracticeViewTypes.Shape:
                 case PracticeViewTypes.Dispersion:
 
-                    var viewsToShowTrjDisp = new View[] {TrajectoryView, NumbersView, DispersionView, _viewPager, _pagerDots};
+                    var shapeAndDispersionViewsToShow = new View[] {TrajectoryView, NumbersView, DispersionView, _viewPager, _pagerDots};
 
-                    foreach (var viewToShow in viewsToShowTrjDisp.Where(v => v != null))
+                    foreach (var viewToShow in shapeAndDispersionViewsToShow.Where(v => v != null))
                         viewToShow.Visibility = ViewStates.Visible;
 
                     TableView.Visibility = ViewStates.Gone;
@@ -150,9 +150,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
 
                     // BallFlight shows only the table, so the pager, its dots and every overlay
                     // are hidden.
-                    var viewsToHideFlightTab = new View[] {NumbersView, _viewPager, _pagerDots, _clHitShotView, _parameterOverlayCellsView};
+                    var ballFlightViewsToHide = new View[] {NumbersView, _viewPager, _pagerDots, _clHitShotView, _parameterOverlayCellsView};
 
-                    foreach (var viewToHide in viewsToHideFlightTab.Where(v => v != null))
+                    foreach (var viewToHide in ballFlightViewsToHide.Where(v => v != null))
                         viewToHide.Visibility = ViewStates.Gone;
 
                     TableView.Visibility = ViewStates.Visible;
