@@ -45,10 +45,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
             _viewPager.PageMargin = (int) Conversions.DpToPx(20, view);
 
             container.AddView(_viewPager);
-            set.Connect(_viewPager.Id, ConstraintSet.Top, 0, ConstraintSet.Top, 0);
-            set.Connect(_viewPager.Id, ConstraintSet.Right, 0, ConstraintSet.Right, 0);
-            set.Connect(_viewPager.Id, ConstraintSet.Bottom, 0, ConstraintSet.Bottom, 0);
-            set.Connect(_viewPager.Id, ConstraintSet.Left, 0, ConstraintSet.Left, 0);
+            set.Connect(_viewPager.Id, ConstraintSet.Top, ConstraintSet.ParentId, ConstraintSet.Top, 0);
+            set.Connect(_viewPager.Id, ConstraintSet.Right, ConstraintSet.ParentId, ConstraintSet.Right, 0);
+            set.Connect(_viewPager.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, 0);
+            set.Connect(_viewPager.Id, ConstraintSet.Left, ConstraintSet.ParentId, ConstraintSet.Left, 0);
 
             var trajectoryView = new TrajectoryView(Context) { Id = View.GenerateViewId() };
             TrajectoryView = trajectoryView;
