@@ -466,10 +466,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice
 
             foreach (var selectableView in selectedViews)
             {
-                var view = (View)selectableView;
-                var layoutParams = view.LayoutParameters;
+                var layoutParams = selectableView.LayoutParameters;
                 layoutParams.Width = maxWidth;
-                view.LayoutParameters = layoutParams;
+                selectableView.LayoutParameters = layoutParams;
             }
         }
     }
