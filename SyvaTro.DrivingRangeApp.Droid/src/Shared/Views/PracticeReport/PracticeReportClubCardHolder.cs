@@ -120,14 +120,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
             {
                 // Converts 69 dp to pixels using the system display density; at a density of 3.0
                 // this gives 207 px, and the cast to int truncates any fraction.
-                var dpNoTarget = TypedValue.ApplyDimension(ComplexUnitType.Dip, 69, Android.Content.Res.Resources.System?.DisplayMetrics);
-                _shotDistributionChartView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, (int)dpNoTarget);
+                var noTargetHeightPx = TypedValue.ApplyDimension(ComplexUnitType.Dip, 69, Android.Content.Res.Resources.System?.DisplayMetrics);
+                _shotDistributionChartView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, (int)noTargetHeightPx);
             }
             else
             {
                 // 275 dp at density 3.0 gives 825 px.
-                var dpWithTarget = TypedValue.ApplyDimension(ComplexUnitType.Dip, 275, Android.Content.Res.Resources.System?.DisplayMetrics);
-                _shotDistributionChartView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, (int)dpWithTarget);
+                var withTargetHeightPx = TypedValue.ApplyDimension(ComplexUnitType.Dip, 275, Android.Content.Res.Resources.System?.DisplayMetrics);
+                _shotDistributionChartView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, (int)withTargetHeightPx);
             }
         }
 
