@@ -39,7 +39,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.CourseReport
 
             // Each row gets its own binding context so its bindings apply to that row's data
             // context rather than the adapter's.
-            var context = new MvxAndroidBindingContext(
+            var bindingContext = new MvxAndroidBindingContext(
                 parent.Context,
                 BindingContext.LayoutInflaterHolder
             );
@@ -47,10 +47,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.CourseReport
             switch (viewType)
             {
                 case HeaderView:
-                    return new HeaderViewHolder(InflateViewForHolder(parent, Resource.Layout.item_course_report_total_column_title, context), context);
+                    return new HeaderViewHolder(InflateViewForHolder(parent, Resource.Layout.item_course_report_total_column_title, bindingContext), bindingContext);
 
                 case ScoreView:
-                    return new ItemViewHolder(InflateViewForHolder(parent, Resource.Layout.item_course_report_total_column_item, context), context);
+                    return new ItemViewHolder(InflateViewForHolder(parent, Resource.Layout.item_course_report_total_column_item, bindingContext), bindingContext);
 
                 default:
                     // Only the two view types returned by GetItemViewType are expected here.
