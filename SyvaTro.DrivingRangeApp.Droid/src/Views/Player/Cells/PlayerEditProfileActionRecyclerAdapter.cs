@@ -23,20 +23,20 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Player.Cells
         {
             // Each holder gets its own binding context, so its bindings attach to that row's item
             // only.
-            var context = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
+            var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
 
-            var itemView = InflateViewForHolder(parent, viewType, context);
+            var itemView = InflateViewForHolder(parent, viewType, bindingContext);
 
             switch (viewType)
             {
                 case Resource.Layout.player_edit_profile_action_list_item:
-                    return new PlayerEditProfileActionListViewHolder(itemView, context);
+                    return new PlayerEditProfileActionListViewHolder(itemView, bindingContext);
 
                 case Resource.Layout.player_edit_profile_action_button_item:
-                    return new PlayerEditProfileActionButtonViewHolder(itemView, context);
+                    return new PlayerEditProfileActionButtonViewHolder(itemView, bindingContext);
 
                 case Resource.Layout.player_edit_profile_action_label_item:
-                    return new PlayerEditProfileActionLabelViewHolder(itemView, context);
+                    return new PlayerEditProfileActionLabelViewHolder(itemView, bindingContext);
 
                 default:
                     // Any layout id other than the three known ones is rejected, so a new layout
