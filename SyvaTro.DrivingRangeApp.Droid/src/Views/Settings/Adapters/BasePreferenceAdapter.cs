@@ -31,11 +31,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Settings.Adapters
             {
                 // Each holder gets its own binding context on the parent's Context, sharing the
                 // adapter's layout inflater holder.
-                var context = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
+                var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
 
 
                 // viewType is not consulted, so toggle and sign-out rows are never produced here.
-                return new SettingsSelectableItemViewHolder(InflateViewForHolder(parent, Layout.list_settings_selectable_item, context), context);
+                return new SettingsSelectableItemViewHolder(InflateViewForHolder(parent, Layout.list_settings_selectable_item, bindingContext), bindingContext);
             }
 
             return base.OnCreateViewHolder(parent, viewType);
