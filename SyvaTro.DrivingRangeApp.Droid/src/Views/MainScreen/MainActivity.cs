@@ -221,8 +221,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
 
             debugRecyclerView.ItemTemplateId = Resource.Layout.item_debug_menu;
 
-            var context = BindingContext as IMvxAndroidBindingContext;
-            _debugMenuAdapter = new DebugMenuAdapter(context);
+            var bindingContext = BindingContext as IMvxAndroidBindingContext;
+            _debugMenuAdapter = new DebugMenuAdapter(bindingContext);
             debugRecyclerView.Adapter = _debugMenuAdapter;
 
             // A grid with one span in horizontal orientation lays the debug items out as a single
