@@ -24,7 +24,6 @@ using SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases;
 using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Interfaces;
 using SyvaTro.DrivingRangeApp.Models.Home;
-using SyvaTro.DrivingRangeApp.Models.Shared;
 using SyvaTro.DrivingRangeApp.ViewModels.MainScreen;
 using Resource = SyvaTro.DrivingRangeApp.Droid.Resource;
 
@@ -256,7 +255,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
 
         private void ObserveChanges()
         {
-            var bannerObserverDisposable = ((IObservable<BannerInfo>)ViewModel.BannerRequest)
+            var bannerObserverDisposable = ViewModel.BannerRequest
                 .ObserveOn(ReactiveUI.RxApp.MainThreadScheduler)
                 .Subscribe(bannerInfo =>
                 {
