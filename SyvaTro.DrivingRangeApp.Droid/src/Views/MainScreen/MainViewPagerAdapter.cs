@@ -28,6 +28,6 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
         /// <summary>
         /// Called lazily by ViewPager2 when a page is first needed or after its state was dropped.
         /// </summary>
-        public override Fragment CreateFragment(int p0) => _fragmentHelper.GetFragment(_fragmentsInfo[p0]);
+        public override Fragment CreateFragment(int position) => _fragmentHelper.GetFragment(_fragmentsInfo[position]);
     }
 }
