@@ -75,7 +75,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
 
                     // Sub-lists scroll horizontally; this is applied only when the inflated layout
                     // already uses the guarded linear manager.
-                    if ((recyclerView.GetLayoutManager() as MvxGuardedLinearLayoutManager) is MvxGuardedLinearLayoutManager guardedLayoutManager)
+                    if (recyclerView.GetLayoutManager() is MvxGuardedLinearLayoutManager guardedLayoutManager)
                     {
                         guardedLayoutManager.Orientation = LinearLayoutManager.Horizontal;
                     }
