@@ -254,8 +254,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
             _tvHomeViewBayName = view.FindViewById<TextView>(Resource.Id.homeView_tvChangeBay);
             _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.homeView_recyclerView);
 
-            var viewAdapter = new HomeViewAdapter((IMvxAndroidBindingContext)BindingContext);
-            _recyclerView.Adapter = viewAdapter;
+            _recyclerView.Adapter = new HomeViewAdapter((IMvxAndroidBindingContext)BindingContext);
 
             // A one-column grid, with span lookup matching that count.
             _layoutManager = new MvxGuardedGridLayoutManager(Context, 1);
