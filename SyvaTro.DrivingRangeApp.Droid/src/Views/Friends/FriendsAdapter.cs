@@ -144,9 +144,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
                 _sectionTextView = itemView?.FindViewById<TextView>(Resource.Id.friendSectionTitle);
             }
 
-            public void Bind(Section sectionName)
+            public void Bind(Section section)
             {
-                _sectionTextView?.SetText(sectionName?.Name);
+                _sectionTextView?.SetText(section?.Name);
             }
         }
 
