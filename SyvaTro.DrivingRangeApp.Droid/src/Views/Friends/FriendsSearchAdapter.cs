@@ -103,7 +103,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Friends
                 {
                     // Only the name, handicap and image URL are used; the other fields are
                     // discarded.
-                    var (_, userId, name, handicap, profileImageUrl, status, pendingRequestId, isFavorited, isBlocked) = it;
+                    var (_, _, name, handicap, profileImageUrl, _, _, _, _) = it;
                     _profileImageView?.LoadImage(profileImageUrl, "ic_friends_avatar", "ic_friends_avatar");
                     _nameTextView?.SetText(name);
                     _subtitleTextView?.SetText(handicap);
