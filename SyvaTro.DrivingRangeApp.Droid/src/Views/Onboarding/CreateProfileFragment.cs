@@ -79,7 +79,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Onboarding
                     ActivityHostViewModelType = typeof(ActivityFlowHostViewModel),
                     FragmentContentId = Shared.Resource.Id.flHostViewFragmentContainer
                 }
-                : (MvxBasePresentationAttribute) new MvxFragmentPresentationAttribute
+                : new MvxFragmentPresentationAttribute
                 {
                     // Added to the back stack only in this branch, so back returns to the previous
                     // onboarding step; the flow-host branch sets no back stack entry.
