@@ -101,8 +101,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen.QuickLogin
                 throw new Java.IO.InvalidObjectException("child views are null, cannot use them.");
 
             // 8 dp converted to pixels for the density, e.g. 24 px at 3x density.
-            var outlineProvider = new RoundedCornersOutlineProvider(Conversions.DpToPx(cornerRadius: 8, Context));
-            imageView.OutlineProvider = outlineProvider;
+            imageView.OutlineProvider = new RoundedCornersOutlineProvider(Conversions.DpToPx(cornerRadius: 8, Context));
             // Clipping to the outline is what actually rounds the image corners.
             imageView.ClipToOutline = true;
         }
