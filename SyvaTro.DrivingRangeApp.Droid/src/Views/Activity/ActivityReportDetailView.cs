@@ -106,8 +106,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Activity
                 _wvReport.Settings.BuiltInZoomControls = true;
                 _wvReport.Settings.DisplayZoomControls = false;
                
-                var webViewClient = new WebViewClientEx();
-                _wvReport.SetWebViewClient(webViewClient);
+                _wvReport.SetWebViewClient(new WebViewClientEx());
             }
             _wvReport.LoadUrl(url);
         }
