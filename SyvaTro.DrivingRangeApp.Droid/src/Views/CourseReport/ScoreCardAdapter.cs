@@ -41,11 +41,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.CourseReport
             switch (viewType)
             {
                 case HeaderView:
-                    var itemHeader = new HoleHeaderView(parent.Context);
-                    return new HeaderViewHolder(itemHeader);
+                    return new HeaderViewHolder(new HoleHeaderView(parent.Context));
                 case ScoreView:
-                    var itemScore = new HoleScoreView(parent.Context);
-                    return new ItemViewHolder(itemScore);
+                    return new ItemViewHolder(new HoleScoreView(parent.Context));
                 default:
                     throw new Java.Lang.IllegalArgumentException("Not Supported view type");
             }
