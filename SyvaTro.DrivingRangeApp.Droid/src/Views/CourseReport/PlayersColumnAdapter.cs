@@ -43,8 +43,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.CourseReport
                     var headerView = InflateViewForHolder(parent, Resource.Layout.PlayersColumn_HeaderView, bindingContext);
                     return new HeaderViewHolder(headerView, bindingContext);
                 case PlayerView:
-                    var view = new PlayerScoreView(parent.Context);
-                    return new ItemViewHolder(view, bindingContext);
+                    return new ItemViewHolder(new PlayerScoreView(parent.Context), bindingContext);
                 default:
                     throw new Java.Lang.IllegalArgumentException("Not Supported view type");
             }
