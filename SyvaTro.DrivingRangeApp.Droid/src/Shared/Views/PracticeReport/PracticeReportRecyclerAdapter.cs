@@ -25,10 +25,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
         PracticeReportClubGappingHolder gappingHolder;
         MvxAndroidBindingContext gappingBindingContext;
 
-        public PracticeReportRecyclerAdapter(IMvxAndroidBindingContext bindingContext, MvxRecyclerView recyclerView, IMvxInteraction mvxInteraction) : base(bindingContext)
+        public PracticeReportRecyclerAdapter(IMvxAndroidBindingContext bindingContext, MvxRecyclerView recyclerView, IMvxInteraction expandOrCollapseInteraction) : base(bindingContext)
         {
             this.recyclerView = recyclerView;
-            this.expandOrCollapseInteraction = mvxInteraction;
+            this.expandOrCollapseInteraction = expandOrCollapseInteraction;
             this.expandOrCollapseInteraction.Requested += OnAllItemExpanded;
         }
 
