@@ -55,9 +55,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.Player.Profile
             _tileContainer?.AddView(view);
         }
 
-        public void AddViewToContainer(View view, RelativeLayout.LayoutParams layout)
+        public void AddViewToContainer(View view, RelativeLayout.LayoutParams layoutParams)
         {
-            _tileContainer?.AddView(view, layout);
+            _tileContainer?.AddView(view, layoutParams);
         }
 
         private void Init(Context context, IAttributeSet attrs)
