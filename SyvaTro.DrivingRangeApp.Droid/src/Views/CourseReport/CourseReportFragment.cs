@@ -344,8 +344,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.CourseReport
             {
                 // Any state other than expanded, including dragging or settling, is treated as
                 // collapsed and toggles to expanded.
-                var newState = behavior.State == BottomSheetBehavior.StateExpanded ? BottomSheetBehavior.StateCollapsed : BottomSheetBehavior.StateExpanded;
-                behavior.State = newState;
+                behavior.State = behavior.State == BottomSheetBehavior.StateExpanded ? BottomSheetBehavior.StateCollapsed : BottomSheetBehavior.StateExpanded;
             });
         }
 
