@@ -92,7 +92,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
         /// Runs for any BaseClubModel context; other context types leave the chart size unchanged
         /// but still detach the handler.
         /// </summary>
-        void OnContextChanged(object sender, EventArgs __)
+        void OnContextChanged(object sender, EventArgs e)
         {
             if (BindingContext.DataContext is BaseClubModel clubModel)
             {
