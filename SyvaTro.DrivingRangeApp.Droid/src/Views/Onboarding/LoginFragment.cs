@@ -165,7 +165,7 @@ public class LoginFragment : BaseFragment<LoginViewModel>, IBrowser
 
     private void WebViewClientOnError(object sender, WebViewErrorEventArgs e)
     {
-        var result = e.ErrorType switch
+        var resultType = e.ErrorType switch
         {
             ErrorType.Timeout => BrowserResultType.Timeout,
             ErrorType.HttpError => BrowserResultType.HttpError,
@@ -174,7 +174,7 @@ public class LoginFragment : BaseFragment<LoginViewModel>, IBrowser
         
         // Unsubscribes after the first error so only one result is set on the task.
         _webViewClient.Error -= WebViewClientOnError;
-        _loginTask?.SetResult(new BrowserResult {ResultType = result});
+        _loginTask?.SetResult(new BrowserResult {ResultType = resultType});
     }
 
     private void WebViewClientPageLoaded(object sender, WebViewEventArgs e)
