@@ -230,7 +230,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Views.MainScreen
                 this,
                 1)
             {
-                Orientation = DividerItemDecoration.Horizontal,
+                Orientation = LinearLayoutManager.Horizontal,
                 ReverseLayout = false,
             };
             debugRecyclerView.SetLayoutManager(debugLayoutManager);
