@@ -88,7 +88,7 @@ namespace SyvaTro.Api.Range.Gql
             ILogin login = null,
             CancellationToken cancellationToken = default )
         {
-            var gql = new ProfileStatsGQL( () => GetLogin( login ) );
+            var query = new ProfileStatsGQL( () => GetLogin( login ) );
             var client = EnsureGraphQLClient();
             // Declared outside the try so the catch block can copy any server-side GraphQL errors
             // into the thrown ErrorResponseException. The value stays null when the failure
@@ -100,9 +100,9 @@ namespace SyvaTro.Api.Range.Gql
             {
                 // The token is refreshed before every send, so each request carries the current
                 // credentials.
-                await gql.RefreshToken(cancellationToken).ConfigureAwait(false);
+                await query.RefreshToken(cancellationToken).ConfigureAwait(false);
                 response = await client
-                    .SendQueryAsync<JObject>( gql, cancellationToken )
+                    .SendQueryAsync<JObject>( query, cancellationToken )
                     .ConfigureAwait( false );
 
                 // A missing "me" field throws here and becomes an ErrorResponseException. This
