@@ -43,7 +43,7 @@ namespace SyvaTro.Api.Range.Gql
         /// <summary>
         /// Changing search consent returns the new three-flag state.
         /// </summary>
-        Task<AllowSearchConsents> AllowFriendsSearchForType(AllowProfileSearch type, ILogin login = null, CancellationToken cancellationToken = default);
+        Task<AllowSearchConsents> AllowFriendsSearchForType(AllowProfileSearch allowSearchType, ILogin login = null, CancellationToken cancellationToken = default);
         /// <summary>
         /// Each consent change returns the stored value as confirmed by the service.
         /// </summary>
