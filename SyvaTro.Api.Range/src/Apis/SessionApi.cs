@@ -26,7 +26,7 @@ namespace SyvaTro.Api.Range.Apis
         /// ApiInfo may be null, but GetSessionAsync, GetSessionsAsync and the CreateSession
         /// overloads read its links and need it set.
         /// </summary>
-        public SessionApi(ILoginApi login, ApiInfo apiInfo = null) : base(login)
+        public SessionApi(ILoginApi loginApi, ApiInfo apiInfo = null) : base(loginApi)
         {
             ApiInfo = apiInfo;
         }
