@@ -12,54 +12,54 @@ namespace SyvaTro.Api.Range.Abstractions.Extensions
 	/// </summary>
 	public static class PaginatedResponseExtensions
 	{
-		private static Task<PaginatedResponse<T>> FirstPageAsync<T>(this PaginatedResponse<T> obj, ILogin login)
+		private static Task<PaginatedResponse<T>> FirstPageAsync<T>(this PaginatedResponse<T> response, ILogin login)
 		{
 			// Throws if the response carries no "first" link, since the dictionary indexer is used
 			// without a key check.
-			var link = obj.Links["first"];
+			var link = response.Links["first"];
 			return link.PerformAsync<PaginatedResponse<T>>(login, null, default, null);
 		}
 
 		/// <summary>
 		/// Gets the first response page based on the first link in the response.
 		/// </summary>
-		/// <param name="obj"></param>
+		/// <param name="response"></param>
 		/// <returns></returns>
-		public static Task<PaginatedResponse<T>> FirstPageAsync<T>(this PaginatedResponse<T> obj)
+		public static Task<PaginatedResponse<T>> FirstPageAsync<T>(this PaginatedResponse<T> response)
 		{
-			return obj.FirstPageAsync(obj.Login);
+			return response.FirstPageAsync(response.Login);
 		}
 
-		private static Task<PaginatedResponse<T>> PreviousPageAsync<T>(this PaginatedResponse<T> obj, ILogin login)
+		private static Task<PaginatedResponse<T>> PreviousPageAsync<T>(this PaginatedResponse<T> response, ILogin login)
 		{
 			// A null login falls back to the response's own login.
-			var link = obj.Links["prev"];
-			return link.PerformAsync<PaginatedResponse<T>>(login ?? obj.Login, null, default, null);
+			var link = response.Links["prev"];
+			return link.PerformAsync<PaginatedResponse<T>>(login ?? response.Login, null, default, null);
 		}
 
 		/// <summary>
 		/// Gets a response page based on the prev link in the response.
 		/// </summary>
 		/// <returns></returns>
-		public static Task<PaginatedResponse<T>> PreviousPageAsync<T>(this PaginatedResponse<T> obj)
+		public static Task<PaginatedResponse<T>> PreviousPageAsync<T>(this PaginatedResponse<T> response)
 		{
-			return obj.PreviousPageAsync(obj.Login);
+			return response.PreviousPageAsync(response.Login);
 		}
 
 		/// <summary>
 		/// Determines if you can use NextPageAsync.
 		/// </summary>
 		/// <returns><c>true</c> if the response has a next page; otherwise, <c>false</c>.</returns>
-		public static bool HasNextPage<T>(this PaginatedResponse<T> obj)
+		public static bool HasNextPage<T>(this PaginatedResponse<T> response)
 		{
 			// Only the presence of the "next" key is checked; the link's target is not inspected.
-			return obj.Links.ContainsKey("next");
+			return response.Links.ContainsKey("next");
 		}
 
-		private static Task<PaginatedResponse<T>> NextPageAsync<T>(this PaginatedResponse<T> obj, ILogin login)
+		private static Task<PaginatedResponse<T>> NextPageAsync<T>(this PaginatedResponse<T> response, ILogin login)
 		{
 			// Throws if there is no "next" link; call HasNextPage first.
-			var link = obj.Links["next"];
+			var link = response.Links["next"];
 			return link.PerformAsync<PaginatedResponse<T>>(login, null, default, null);
 		}
 
@@ -67,36 +67,36 @@ namespace SyvaTro.Api.Range.Abstractions.Extensions
 		/// Gets a response page based on the next link in the response.
 		/// </summary>
 		/// <returns></returns>
-		public static Task<PaginatedResponse<T>> NextPageAsync<T>(this PaginatedResponse<T> obj)
+		public static Task<PaginatedResponse<T>> NextPageAsync<T>(this PaginatedResponse<T> response)
 		{
-			return obj.NextPageAsync(obj.Login);
+			return response.NextPageAsync(response.Login);
 		}
 
 		/// <summary>
 		/// Gets all the items on the first page and following next pages, returned in a single list.
 		/// </summary>
-		/// <param name="obj"></param>
+		/// <param name="response"></param>
 		/// <typeparam name="T"></typeparam>
 		/// <returns></returns>
-		public static async Task<List<T>> GetAllItemsAsync<T>(this PaginatedResponse<T> obj)
+		public static async Task<List<T>> GetAllItemsAsync<T>(this PaginatedResponse<T> response)
 		{
 			// The current page's items come first, so the result keeps server order across pages.
 			var items = new List<T>();
-			items.AddRange(obj.Items);
+			items.AddRange(response.Items);
 
-			while (obj.HasNextPage())
+			while (response.HasNextPage())
 			{
-				var nextPage = await obj.NextPageAsync(obj.Login).ConfigureAwait(false);
+				var nextPage = await response.NextPageAsync(response.Login).ConfigureAwait(false);
 				// Stops when the server returns the same page number again, so a "next" link that
 				// points back to the current page cannot loop forever.
-				if (nextPage.Page == obj.Page)
+				if (nextPage.Page == response.Page)
 				{
 					break;
 				}
 
 				items.AddRange(nextPage.Items);
-				// Advancing obj makes the loop test the new page's links on the next pass.
-				obj = nextPage;
+				// Advancing response makes the loop test the new page's links on the next pass.
+				response = nextPage;
 			}
 
 			return items;
