@@ -16,7 +16,6 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.TMSkiaTextureVi
         {
             base.OnPaintSurface(e);
 
-            var info = CanvasSize;
             Rendering?.Draw(e.Surface.Canvas, SkiaRenderLoopController.FRAMES_PER_SECOND);
         }
     }
