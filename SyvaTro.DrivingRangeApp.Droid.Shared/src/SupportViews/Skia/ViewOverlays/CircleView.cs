@@ -34,11 +34,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia.ViewOverlays
 
 		    // The drawable is disposed at the end of the using block while still set as the
 		    // background. This releases only the managed peer.
-		    using (var graivityDrawable = new GradientDrawable())
+		    using (var circleBackground = new GradientDrawable())
 		    {
-			    graivityDrawable.SetColor((int) AColor.White);
-			    graivityDrawable.SetCornerRadius(circlediameter/2f);
-			    circle.Background = graivityDrawable;
+			    circleBackground.SetColor((int) AColor.White);
+			    circleBackground.SetCornerRadius(circlediameter/2f);
+			    circle.Background = circleBackground;
 			    AddView(circle);
 			}
         }
