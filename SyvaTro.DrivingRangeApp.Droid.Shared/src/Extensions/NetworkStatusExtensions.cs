@@ -111,20 +111,20 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
         public static bool IsNetworkAvailable()
         {
             var connectivityManager = (ConnectivityManager)Application.Context.GetSystemService(global::Android.App.Application.ConnectivityService);
-            var nw = connectivityManager.ActiveNetwork;
-            var actNw = connectivityManager.GetNetworkCapabilities(nw);
+            var activeNetwork = connectivityManager.ActiveNetwork;
+            var networkCapabilities = connectivityManager.GetNetworkCapabilities(activeNetwork);
 
             // Reports available only when the active network is validated, not just connected.
-            return actNw?.HasCapability(NetCapability.Validated) ?? false;
+            return networkCapabilities?.HasCapability(NetCapability.Validated) ?? false;
         }
 
         private static bool IsConnected(ConnectivityManager cm, TransportType type)
         {
             if (cm is null)
                 return false;
-            var nw = cm.ActiveNetwork;
-            var actNw = cm.GetNetworkCapabilities(nw);
-            return actNw?.HasTransport(type) ?? false;
+            var activeNetwork = cm.ActiveNetwork;
+            var networkCapabilities = cm.GetNetworkCapabilities(activeNetwork);
+            return networkCapabilities?.HasTransport(type) ?? false;
         }
 
         private static string GetIpAddresses(ConnectivityManager connectivityManager)
