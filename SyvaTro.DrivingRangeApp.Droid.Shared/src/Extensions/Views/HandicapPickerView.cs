@@ -71,15 +71,15 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
             // is formatted with one decimal in invariant culture so the split on "." always gives
             // two parts; for example, 12.4 becomes "12" and "4".
             double handicapValue = _pickerValue?.ConvertTextToHandicap() ?? 0;
-            string[] strArr = (handicapValue != 0 ? handicapValue : 36).ToString("0.0", CultureInfo.InvariantCulture).Split(".", StringSplitOptions.None);
+            string[] handicapParts = (handicapValue != 0 ? handicapValue : 36).ToString("0.0", CultureInfo.InvariantCulture).Split(".", StringSplitOptions.None);
 
             PlayerHandicapModel handicapModel = null;
             PlayerHandicapSubModel handicapSubModel = null;
 
-            if (strArr.Length == 2)
+            if (handicapParts.Length == 2)
             {
-                int left = int.Parse(strArr[0]);
-                int right = int.Parse(strArr[1]);
+                int left = int.Parse(handicapParts[0]);
+                int right = int.Parse(handicapParts[1]);
 
                 // Whole part 0 can appear twice in the model list, as 0 and as +0. Without a "+"
                 // the last match is used, and with one the first match is used. This line assumes
