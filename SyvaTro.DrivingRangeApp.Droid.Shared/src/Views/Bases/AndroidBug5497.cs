@@ -52,10 +52,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
 
         int ComputeUsableHeight()
         {
-            var r = new Rect();
-            _rootView.GetWindowVisibleDisplayFrame(r);
+            var frame = new Rect();
+            _rootView.GetWindowVisibleDisplayFrame(frame);
             // The visible frame excludes the area covered by the keyboard and the system bars.
-            return r.Bottom - r.Top; // Return the true available height.
+            return frame.Bottom - frame.Top; // Return the true available height.
         }
 
         bool disposedValue = false; // To detect redundant calls
