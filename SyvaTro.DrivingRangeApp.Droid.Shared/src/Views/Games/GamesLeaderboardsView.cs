@@ -205,12 +205,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games
         private int GetTextWidth(string text)
         {
             using (var paint = CreateTextPaint())
-            using (var r = new Rect())
+            using (var bounds = new Rect())
             {
                 // Width is measured on the upper-case text because filters show their values in
                 // capitals; the length is unchanged by ToUpperInvariant.
-                paint.GetTextBounds(text.ToUpperInvariant(), 0, text.Length, r);
-                return r.Width();
+                paint.GetTextBounds(text.ToUpperInvariant(), 0, text.Length, bounds);
+                return bounds.Width();
             }
         }
 
