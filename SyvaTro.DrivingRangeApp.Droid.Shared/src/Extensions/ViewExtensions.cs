@@ -125,14 +125,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
 
         public static void AddRipple(this View view)
         {
-            var tv = new TypedValue();
+            var outValue = new TypedValue();
             if (view.Context is not null)
             {
                 var context = view.Context;
                 // Resolves the theme's borderless selectable background, used as a ripple
                 // foreground.
-                context.Theme?.ResolveAttribute(global::Android.Resource.Attribute.SelectableItemBackgroundBorderless, tv, true);
-                view.Foreground = context.GetDrawable(tv.ResourceId);
+                context.Theme?.ResolveAttribute(global::Android.Resource.Attribute.SelectableItemBackgroundBorderless, outValue, true);
+                view.Foreground = context.GetDrawable(outValue.ResourceId);
             }
         }
 
