@@ -278,15 +278,15 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions.Views
 			}
 		}
 
-		private void SetFocus(int currentTag)
+		private void SetFocus(int currentIndex)
 		{
-			if (currentTag < 5)
+			if (currentIndex < 5)
 			{
 				// Posted rather than run directly, so the focus change happens after the current
 				// text-change callback has finished.
 				PostDelayed(() =>
 				{
-					var nextView = _editTextList[currentTag + 1];
+					var nextView = _editTextList[currentIndex + 1];
 					nextView.Enabled = true;
 					nextView.RequestFocus();
 				}, 1);
