@@ -86,9 +86,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
         {
             // Only checks that the platform reports any locales; the language returned comes from
             // the app's resource configuration.
-            var locals = Java.Util.Locale.GetAvailableLocales();
+            var locales = Java.Util.Locale.GetAvailableLocales();
 
-            if (locals.Length == 0)
+            if (locales.Length == 0)
                 return string.Empty;
 
             return Application.Context.Resources.Configuration.Locale.Language;
