@@ -34,7 +34,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Onboarding.BaySelection.Dyn
         private QuavitoSkiaRenderView _quavitoSkiaRenderView;
 
         private TextView _tvTitle;
-        private FrameLayout _rlBayAreaContainer;
+        private FrameLayout _bayAreaContainer;
         private Extensions.Views.BigButton _btnConfirmArea;
         private TextView _zoomText;
         private QuavitoCircleView _zoomInButton;
@@ -103,7 +103,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Onboarding.BaySelection.Dyn
             {
                 // The render view is detached from its container before disposal so the layout no
                 // longer holds a disposed view.
-                _rlBayAreaContainer?.RemoveView(_quavitoSkiaRenderView);
+                _bayAreaContainer?.RemoveView(_quavitoSkiaRenderView);
                 _quavitoSkiaRenderView?.Dispose();
                 _quavitoSkiaRenderView = null;
             }
@@ -126,7 +126,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Onboarding.BaySelection.Dyn
         {
             var typeface = TypefaceHelper.TitleFont(Activity.Assets);
 
-            _rlBayAreaContainer = view.FindViewById<FrameLayout>(Resource.Id.llBayAreaContainer);
+            _bayAreaContainer = view.FindViewById<FrameLayout>(Resource.Id.llBayAreaContainer);
 
             _tvTitle = view.FindViewById<TextView>(Resource.Id.tvTitle);
             _tvTitle.Typeface = typeface;
@@ -146,7 +146,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Onboarding.BaySelection.Dyn
                 OverScrollMode = OverScrollMode.Never
             };
             _quavitoSkiaRenderView.SetBackgroundColor(Constants.Colors.DarkBackground.ToAndroidColor());
-            _rlBayAreaContainer.AddView(_quavitoSkiaRenderView);
+            _bayAreaContainer.AddView(_quavitoSkiaRenderView);
 
             _zoomText = view.FindViewById<TextView>(Resource.Id.dynamic_bay_location_zoom_label);
 
