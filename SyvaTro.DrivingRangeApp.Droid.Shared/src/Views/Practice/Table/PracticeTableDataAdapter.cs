@@ -32,7 +32,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            if (holder is PracticeTableDataViewHolder landscapeRowCellViewHolder)
+            if (holder is PracticeTableDataViewHolder tableDataViewHolder)
             {
                 // Get value of each row
                 var item = this.GetItem(position) as TableRowItem;
@@ -44,45 +44,45 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
                     // white, which is reset on reuse.
                     if (item.IsAverage || item.IsConsistency)
                     {
-                        landscapeRowCellViewHolder.RowContent.SetBackgroundResource(Resource.Color.white_3);
+                        tableDataViewHolder.RowContent.SetBackgroundResource(Resource.Color.white_3);
                     }
                     else
                     {
-                        landscapeRowCellViewHolder.RowContent.SetBackgroundResource(Resource.Color.white);
+                        tableDataViewHolder.RowContent.SetBackgroundResource(Resource.Color.white);
                     }
 
-                    landscapeRowCellViewHolder.Item = item;
+                    tableDataViewHolder.Item = item;
 
                     // Holders are reused across positions, so the handler is removed before it is
                     // added to keep a single subscription.
-                    landscapeRowCellViewHolder.OnItemDeleted -= OnDeleteClicked;
-                    landscapeRowCellViewHolder.OnItemDeleted += OnDeleteClicked;
+                    tableDataViewHolder.OnItemDeleted -= OnDeleteClicked;
+                    tableDataViewHolder.OnItemDeleted += OnDeleteClicked;
 
                     if (ShowDeleteColumn)
                     {
-                        landscapeRowCellViewHolder.DeleteColumn.Visibility = ViewStates.Visible;
+                        tableDataViewHolder.DeleteColumn.Visibility = ViewStates.Visible;
                         // Summary rows keep the delete cell invisible rather than gone, so their
                         // columns stay aligned with shot rows.
                         if (item.IsAverage || item.IsConsistency)
                         {
-                            landscapeRowCellViewHolder.DeleteImageView.Visibility = ViewStates.Invisible;
+                            tableDataViewHolder.DeleteImageView.Visibility = ViewStates.Invisible;
                         }
                         else
                         {
-                            landscapeRowCellViewHolder.DeleteImageView.Visibility = ViewStates.Visible;
+                            tableDataViewHolder.DeleteImageView.Visibility = ViewStates.Visible;
                         }
                     }
                     else
                     {
-                        landscapeRowCellViewHolder.DeleteColumn.Visibility = ViewStates.Gone;
+                        tableDataViewHolder.DeleteColumn.Visibility = ViewStates.Gone;
                     }
 
                     // Update cell views visiblity and content 
                     // NOTE: The cells are defined the amount of maximum parameters available in the report.
                     // Cells without a value are hidden.
-                    for (var i = 0; i < landscapeRowCellViewHolder.RowCells.Count; i++)
+                    for (var i = 0; i < tableDataViewHolder.RowCells.Count; i++)
                     {
-                        var cell = landscapeRowCellViewHolder.RowCells[i];
+                        var cell = tableDataViewHolder.RowCells[i];
 
                         if (item.Values.Count > i)
                         {
