@@ -197,9 +197,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Cells
             var displayMetrics = Resources.DisplayMetrics;
 
             //Calculate relaitve height of cell
-            var fontHeightPixel = displayMetrics.HeightPixels / (float)displayMetrics.WidthPixels >= 2 ? 0.48f : 0.6f;
+            var heightFactor = displayMetrics.HeightPixels / (float)displayMetrics.WidthPixels >= 2 ? 0.48f : 0.6f;
             var viewWidthPixel = (displayMetrics.WidthPixels - 20);
-            var viewMaxHeight = (int)((viewWidthPixel / 2) * fontHeightPixel) - 36;
+            var viewMaxHeight = (int)((viewWidthPixel / 2) * heightFactor) - 36;
 
             //Calculate relaitve width of cell
             var viewMaxWidth = (int)((viewWidthPixel / 2) * 0.3f) - 4;
