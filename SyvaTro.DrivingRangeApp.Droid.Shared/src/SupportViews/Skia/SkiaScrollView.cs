@@ -137,7 +137,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
         /// A double tap first recentres and resets zoom, then toggles debug. Debug only changes
         /// when CanEnableDebug is true.
         /// </summary>
-        private void OnDoubleTap(object sender, GestureDetector.DoubleTapEventArgs dte)
+        private void OnDoubleTap(object sender, GestureDetector.DoubleTapEventArgs args)
         {
 			if (_isDisposed)
 			{
@@ -151,14 +151,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
         /// Taps are swallowed while _pinching is set, which includes the 250 ms after a pinch ends.
         /// This stops the release of a pinch from counting as a tap.
         /// </summary>
-        private void OnSigleTapConfirmed(object sender, GestureDetector.SingleTapConfirmedEventArgs ste)
+        private void OnSigleTapConfirmed(object sender, GestureDetector.SingleTapConfirmedEventArgs args)
         {
             if (_pinching)
             {
                 return;
             }
 
-            OnTouchUp?.Invoke(sender, ste);
+            OnTouchUp?.Invoke(sender, args);
         }
 
         /// <summary>
