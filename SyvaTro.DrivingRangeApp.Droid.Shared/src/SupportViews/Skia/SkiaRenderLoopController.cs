@@ -174,9 +174,9 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
                                 { "Current visible renderings count", $"{currentVisibleRenderings}" },
                             });
                         }
-                        catch (System.Exception ex2)
+                        catch (System.Exception trackingException)
                         {
-                            _logger.LogError(ex2, "Tracking a handled exception failed");
+                            _logger.LogError(trackingException, "Tracking a handled exception failed");
                         }
                         return;
                     }
