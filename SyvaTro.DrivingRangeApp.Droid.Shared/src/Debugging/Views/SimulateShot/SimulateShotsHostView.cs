@@ -28,7 +28,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Debugging.Views.SimulateShot
         {
             // Routing back through the view model closes the host by way of navigation and not
             // just the dialog.
-            ViewModel.CloseCommand.Execute();;
+            ViewModel.CloseCommand.Execute();
         }
     }
 }
