@@ -30,7 +30,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Bindings
   protected override void SetValue(InputValidationType value)
   {
    // textinput_error is the Material library's id for the error text view.
-   var errorPopup = _target.FindViewById<AppCompatTextView>(Resource.Id.textinput_error);
+   var errorMessage = _target.FindViewById<AppCompatTextView>(Resource.Id.textinput_error);
    var windowManager = Android.App.Application.Context.GetSystemService(Service.WindowService).JavaCast<IWindowManager>();
    if (windowManager != null)
    {
@@ -39,8 +39,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Bindings
 
     // Keeps 80 dp of the screen width free; 1080 px at density 3 leaves 840 px for the error text.
     var padding = (int)Conversions.DpToPx(80f, _target.Context);
-    errorPopup.LayoutParameters = new FrameLayout.LayoutParams(displayMetrics.WidthPixels - padding, ViewGroup.LayoutParams.WrapContent);
-    errorPopup.AdjustTextSize(displayMetrics.WidthPixels - padding, 0, (int)Conversions.DpToPx(12f, _target.Context), 4);
+    errorMessage.LayoutParameters = new FrameLayout.LayoutParams(displayMetrics.WidthPixels - padding, ViewGroup.LayoutParams.WrapContent);
+    errorMessage.AdjustTextSize(displayMetrics.WidthPixels - padding, 0, (int)Conversions.DpToPx(12f, _target.Context), 4);
    }
 
    switch (value)
