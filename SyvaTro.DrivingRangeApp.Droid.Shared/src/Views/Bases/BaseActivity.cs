@@ -39,8 +39,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
 
         public void ShowBanner(string message, int duration)
         {
-            View view = FindViewById(Android.Resource.Id.Content);
-            var contentView = view as ViewGroup;
+            var contentView = FindViewById(Android.Resource.Id.Content) as ViewGroup;
             if (contentView == null)
             {
                 return;
