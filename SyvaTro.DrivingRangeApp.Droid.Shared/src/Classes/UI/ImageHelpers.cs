@@ -13,10 +13,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Classes.UI
         {
             var tempPath = Path.GetTempPath();
 
-            var part = name;
-            if (string.IsNullOrEmpty(part)) part = System.Guid.NewGuid().ToString("N");
+            var fileName = name;
+            if (string.IsNullOrEmpty(fileName)) fileName = System.Guid.NewGuid().ToString("N");
 
-            var filePath = Path.Combine(tempPath, $"{part}.jpg");
+            var filePath = Path.Combine(tempPath, $"{fileName}.jpg");
             using (var stream = new FileStream(filePath, FileMode.Create))
             {
                 bitmap.Compress(Bitmap.CompressFormat.Jpeg, 80, stream);
