@@ -43,7 +43,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.IoC
         /// The provider argument is not used. The resolver is built by the MvvmCross container, so
         /// its constructor dependencies must already be registered there.
         /// </summary>
-        private static IQuavitoDataResolverService GetDataResolverService(IQuavitoIoCProvider p)
+        private static IQuavitoDataResolverService GetDataResolverService(IQuavitoIoCProvider provider)
         {
             return Mvx.IoCProvider.IoCConstruct<QuavitoDataResolverService>();
         }
