@@ -96,13 +96,13 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Activity.Menu
       }
     }
 
-    private View CreateColorElement(Color c)
+    private View CreateColorElement(Color color)
     {
       // Inflated with the root view as parent only for layout params; the cell is added to the
       // grid by the caller.
       var view = Activity.LayoutInflater.Inflate(Resource.Layout.ColorPaletteItem, _view as ViewGroup, false);
-      view.FindViewById<Droid.Shared.Extensions.Views.RoundedCornersView>(Resource.Id.rcvColorPaletteItem).BackgroundColor = c.SystemColorToAndroidColor();
-      view.Tag = c.ToArgb();
+      view.FindViewById<Droid.Shared.Extensions.Views.RoundedCornersView>(Resource.Id.rcvColorPaletteItem).BackgroundColor = color.SystemColorToAndroidColor();
+      view.Tag = color.ToArgb();
 
       // Removing first keeps one handler even if the same view passes through here again.
       view.Click -= VColorPaletteItem_Click;
