@@ -93,7 +93,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
         /// Builds one club button; the title doubles as the view tag and as the key matched against
         /// club names on click.
         /// </summary>
-        private View CreateClubView(List<ClubItem> clubitems, Color c, string title, ViewGroup parent, bool isselected = false, bool isAll = false)
+        private View CreateClubView(List<ClubItem> clubitems, Color color, string title, ViewGroup parent, bool isselected = false, bool isAll = false)
         {
             var context = Context;
 
@@ -127,7 +127,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Practice.Table
 
                     if (bg != null)
                     {
-                        bg.SetColor(c.ToArgb());
+                        bg.SetColor(color.ToArgb());
                     }
                 }
 
