@@ -198,10 +198,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Onboarding
         /// Enabled buttons use the orange brand colour and disabled ones the secondary background
         /// colour.
         /// </summary>
-        private static void EnableButton(BigButton btn, bool enable)
+        private static void EnableButton(BigButton button, bool enable)
         {
-            btn.Enabled = enable;
-            btn.BackgroundColor = enable ? Constants.Colors.SyvaTroOrange.SystemColorToAndroidColor() : Constants.Colors.SecondaryButtonBackgroundColor.SystemColorToAndroidColor();
+            button.Enabled = enable;
+            button.BackgroundColor = enable ? Constants.Colors.SyvaTroOrange.SystemColorToAndroidColor() : Constants.Colors.SecondaryButtonBackgroundColor.SystemColorToAndroidColor();
         }
 
         private void WebViewClient_PageFinished(object sender, EventArgs e)
