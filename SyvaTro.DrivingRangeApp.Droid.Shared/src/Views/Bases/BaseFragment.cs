@@ -227,17 +227,17 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Bases
                         DemoButtonsLinearLayout.SetPadding(25, 0, 25, 45);
                         constraintLayout.AddView(DemoButtonsLinearLayout);
 
-                        var constr = new ConstraintSet();
-                        constr.Clone(constraintLayout);
+                        var constraintSet = new ConstraintSet();
+                        constraintSet.Clone(constraintLayout);
 
-                        constr.ConstrainWidth(DemoButtonsLinearLayout.Id, ConstraintSet.WrapContent);
-                        constr.ConstrainHeight(DemoButtonsLinearLayout.Id, ConstraintSet.WrapContent);
+                        constraintSet.ConstrainWidth(DemoButtonsLinearLayout.Id, ConstraintSet.WrapContent);
+                        constraintSet.ConstrainHeight(DemoButtonsLinearLayout.Id, ConstraintSet.WrapContent);
 
                         // The buttons are pinned to the parent's left and bottom edges.
-                        constr.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Left, ConstraintSet.ParentId, ConstraintSet.Left, debugLeftMargin);
-                        constr.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, debugBottomMargin);
+                        constraintSet.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Left, ConstraintSet.ParentId, ConstraintSet.Left, debugLeftMargin);
+                        constraintSet.Connect(DemoButtonsLinearLayout.Id, ConstraintSet.Bottom, ConstraintSet.ParentId, ConstraintSet.Bottom, debugBottomMargin);
 
-                        constr.ApplyTo(constraintLayout);
+                        constraintSet.ApplyTo(constraintLayout);
                     }
                     catch (System.Exception ex)
                     {
