@@ -310,13 +310,13 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                 if (emailAddress.Contains(" "))
                     return false;
 
-                var addr = new MailAddress(emailAddress);
+                var mailAddress = new MailAddress(emailAddress);
 
-                if (addr != null)
+                if (mailAddress != null)
                 {
                     // Blocks the caller until the MX lookup for the host finishes; a valid format
                     // counts as valid only when the domain has mail records.
-                    return _networkService.CheckDomainForMxDnsEntriesAsync(addr.Host, 3).GetAwaiter().GetResult();
+                    return _networkService.CheckDomainForMxDnsEntriesAsync(mailAddress.Host, 3).GetAwaiter().GetResult();
                 }
             }
             catch (Exception ex)
