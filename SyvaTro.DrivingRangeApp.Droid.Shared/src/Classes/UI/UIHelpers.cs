@@ -113,7 +113,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Classes.UI
    }
   }
 
-  public static void HandleDebugBarTouchEvent(MotionEvent e, Context c, DisplayMetrics dm, ViewGroup debugMenuContainer)
+  public static void HandleDebugBarTouchEvent(MotionEvent e, Context context, DisplayMetrics displayMetrics, ViewGroup debugMenuContainer)
   {
    switch (e.Action)
    {
@@ -141,14 +141,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Classes.UI
      var deltaX = _lastX - x;
      // Only swipes that start and end in the bottom 50 dp count; 1920 px tall at density 3 gives a
      // strip from 1770 to 1920.
-     var borderHeight = dm.HeightPixels - (int)(50f * dm.Density + 0.5f);
-     if (_lastY <= dm.HeightPixels && _lastY >= borderHeight
-                                   && y <= dm.HeightPixels && y >= borderHeight)
+     var borderHeight = displayMetrics.HeightPixels - (int)(50f * displayMetrics.Density + 0.5f);
+     if (_lastY <= displayMetrics.HeightPixels && _lastY >= borderHeight
+                                   && y <= displayMetrics.HeightPixels && y >= borderHeight)
      {
       // Capped at the platform's maximum fling velocity.
-      _velocityTracker.ComputeCurrentVelocity(1000, ViewConfiguration.Get(c).ScaledMaximumFlingVelocity);
+      _velocityTracker.ComputeCurrentVelocity(1000, ViewConfiguration.Get(context).ScaledMaximumFlingVelocity);
       var xVelocity = _velocityTracker.XVelocity;
-      var deltaInPixels = TypedValue.ApplyDimension(ComplexUnitType.Dip, SWIPE_MIN_DISTANCE_IN_DP, dm);
+      var deltaInPixels = TypedValue.ApplyDimension(ComplexUnitType.Dip, SWIPE_MIN_DISTANCE_IN_DP, displayMetrics);
 
       if (Abs(deltaX) > deltaInPixels && Abs(xVelocity) > SWIPE_THRESHOLD_VELOCITY)
       {
