@@ -87,14 +87,14 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
 
         public static (NetworkStatus, string) InternetConnectionStatus()
         {
-            var cm = (ConnectivityManager)Application.Context.GetSystemService(global::Android.App.Application.ConnectivityService);
-            string ipAddress = GetIpAddresses(cm);
+            var connectivityManager = (ConnectivityManager)Application.Context.GetSystemService(global::Android.App.Application.ConnectivityService);
+            string ipAddress = GetIpAddresses(connectivityManager);
             // Checks run Wi-Fi, then cellular, then Ethernet; the first match wins.
-            if (IsConnected(cm, TransportType.Wifi))
+            if (IsConnected(connectivityManager, TransportType.Wifi))
                 return (NetworkStatus.ReachableViaWiFiNetwork, ipAddress);
-            if (IsConnected(cm, TransportType.Cellular))
+            if (IsConnected(connectivityManager, TransportType.Cellular))
                 return (NetworkStatus.ReachableViaCarrierDataNetwork, ipAddress);
-            if (IsConnected(cm, TransportType.Ethernet))
+            if (IsConnected(connectivityManager, TransportType.Ethernet))
                 return (NetworkStatus.ReachableViaEthernet, ipAddress);
 
             return (NetworkStatus.NotReachable, ipAddress);
@@ -102,8 +102,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
 
         public static NetworkStatus LocalWifiConnectionStatus()
         {
-            var cm = (ConnectivityManager)Application.Context.GetSystemService(global::Android.App.Application.ConnectivityService);
-            if (IsConnected(cm, TransportType.Wifi))
+            var connectivityManager = (ConnectivityManager)Application.Context.GetSystemService(global::Android.App.Application.ConnectivityService);
+            if (IsConnected(connectivityManager, TransportType.Wifi))
                 return NetworkStatus.ReachableViaWiFiNetwork;
             return NetworkStatus.NotReachable;
         }
@@ -118,12 +118,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
             return networkCapabilities?.HasCapability(NetCapability.Validated) ?? false;
         }
 
-        private static bool IsConnected(ConnectivityManager cm, TransportType type)
+        private static bool IsConnected(ConnectivityManager connectivityManager, TransportType type)
         {
-            if (cm is null)
+            if (connectivityManager is null)
                 return false;
-            var activeNetwork = cm.ActiveNetwork;
-            var networkCapabilities = cm.GetNetworkCapabilities(activeNetwork);
+            var activeNetwork = connectivityManager.ActiveNetwork;
+            var networkCapabilities = connectivityManager.GetNetworkCapabilities(activeNetwork);
             return networkCapabilities?.HasTransport(type) ?? false;
         }
 
