@@ -118,12 +118,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
         /// </summary>
         private static NetworkCapabilities GetConnectedNetworkCapabilities()
         {
-            var cm = Android.App.Application.Context.GetSystemService("connectivity") as Android.Net.ConnectivityManager;
-            if (cm == null)
+            var connectivityManager = Android.App.Application.Context.GetSystemService("connectivity") as Android.Net.ConnectivityManager;
+            if (connectivityManager == null)
                 return null;
 
-            var activeNetwork = cm.ActiveNetwork;
-            var networkCapabilities = cm.GetNetworkCapabilities(activeNetwork);
+            var activeNetwork = connectivityManager.ActiveNetwork;
+            var networkCapabilities = connectivityManager.GetNetworkCapabilities(activeNetwork);
 
             // Only a validated network counts; connected networks without confirmed internet give
             // null.
