@@ -18,8 +18,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
             // relaunch is queued. It is marked immutable, as newer Android versions require a
             // mutability flag.
             var pendingIntent = PendingIntent.GetActivity(context, pendingIntentId, intent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable);
-            var mgr = (AlarmManager)context.GetSystemService(Context.AlarmService);
-            mgr.Set(AlarmType.Rtc, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 100, pendingIntent);
+            var alarmManager = (AlarmManager)context.GetSystemService(Context.AlarmService);
+            alarmManager.Set(AlarmType.Rtc, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 100, pendingIntent);
             Runtime.GetRuntime().Exit(0);
         }
     }
