@@ -31,7 +31,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
             // and leave the channel id null.
             if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
-                var nm = (NotificationManager)GetSystemService(NotificationService);
+                var notificationManager = (NotificationManager)GetSystemService(NotificationService);
 
                 // The channel id "Default" must match the id passed to the builder in
                 // OnStartCommand.
@@ -41,7 +41,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                     LockscreenVisibility = NotificationVisibility.Public
                 };
 
-                nm.CreateNotificationChannel(channel);
+                notificationManager.CreateNotificationChannel(channel);
                 _notificationChannelId = channel.Id;
             }
         }
