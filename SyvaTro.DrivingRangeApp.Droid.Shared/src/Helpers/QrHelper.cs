@@ -21,7 +21,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Helpers
 
         public static Bitmap GetQrCode(string url, int width = 72, int height = 72, int margin = 2)
         {
-            var bw = new BarcodeWriter
+            var writer = new BarcodeWriter
             {
                 Format = ZXing.BarcodeFormat.QR_CODE,
                 Options = new EncodingOptions
@@ -34,7 +34,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Helpers
 
             // The ZXing writer renders the whole string into a bitmap of the requested pixel size,
             // with the margin counted in QR modules.
-            return bw.Write(url);
+            return writer.Write(url);
         }
     }
 }
