@@ -212,11 +212,11 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.SupportViews.Skia
 			});
 		}
 
-		protected void RunOnUiThread(Action r)
+		protected void RunOnUiThread(Action action)
 		{
 			// Posting is skipped once the handler is being disposed.
 			if (!_handler.IsDisposing)
-				_handler.Post(r);
+				_handler.Post(action);
 		}
 	}
 
