@@ -125,7 +125,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
 
                 // Each entry falls back to an empty string when its source is null, so the
                 // dictionary itself always has five keys.
-                var dict = new System.Collections.Generic.Dictionary<string, string>
+                var properties = new System.Collections.Generic.Dictionary<string, string>
                 {
                     { nameof(FragmentsInfo), FragmentsInfo != null ? Newtonsoft.Json.JsonConvert.SerializeObject(FragmentsInfo) : string.Empty },
                     {"fragInfo", fragInfo != null ? Newtonsoft.Json.JsonConvert.SerializeObject(fragInfo) : string.Empty},
@@ -137,7 +137,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Navigation
                 // Reporting is skipped when no error handling service is registered; the exception
                 // is still swallowed.
                 if (MvvmCross.Mvx.IoCProvider.TryResolve(out SyvaTro.DrivingRangeApp.Services.Interfaces.IErrorHandlingService errorHandlingService))
-                    errorHandlingService.TrackHandledException(e, dict);
+                    errorHandlingService.TrackHandledException(e, properties);
 
                 // Callers and the pager must cope with a null fragment for this position.
                 return null;
