@@ -85,13 +85,13 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
             // The item with the longest caption sets the size that all captions share, so labels
             // match. Ties go to the first such item.
             var longest = items.Select(mi => mi.Text).OrderByDescending(v => v.Length).First();
-            var max = items.First(mi => mi.Text == longest);
+            var longestItem = items.First(mi => mi.Text == longest);
 
             // Example: width 800 over 4 items with padding 8 gives 800/4 - 16 = 184 px per item.
             var w = forcedItemWidth > 0 ? forcedItemWidth : view.Width / items.Count - 2 * hPadding;
-            max.CaptionText.AdjustTextSize(w);
+            longestItem.CaptionText.AdjustTextSize(w);
 
-            var size = max.CaptionText.TextSize;
+            var size = longestItem.CaptionText.TextSize;
 
             // maxFontSizeSp of 0 or less leaves the fitted size uncapped.
             var maxFontSizePx = Conversions.SpToPx(maxFontSizeSp, view);
