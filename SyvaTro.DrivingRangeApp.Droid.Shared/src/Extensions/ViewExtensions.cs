@@ -88,8 +88,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Extensions
             var longestItem = items.First(mi => mi.Text == longest);
 
             // Example: width 800 over 4 items with padding 8 gives 800/4 - 16 = 184 px per item.
-            var w = forcedItemWidth > 0 ? forcedItemWidth : view.Width / items.Count - 2 * hPadding;
-            longestItem.CaptionText.AdjustTextSize(w);
+            var itemWidth = forcedItemWidth > 0 ? forcedItemWidth : view.Width / items.Count - 2 * hPadding;
+            longestItem.CaptionText.AdjustTextSize(itemWidth);
 
             var size = longestItem.CaptionText.TextSize;
 
