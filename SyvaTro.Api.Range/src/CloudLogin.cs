@@ -93,7 +93,7 @@ namespace SyvaTro.Api.Range
             // read from its current position.
             data.Add(new StreamContent(stream), "File", "profile.jpg");
 
-            var response = await link.PerformResponseAsync(Login, data, cancellationToken, apiVersion).ConfigureAwait(false); ;
+            var response = await link.PerformResponseAsync(Login, data, cancellationToken, apiVersion).ConfigureAwait(false);
             // A 400 reply is turned into an ErrorResponseException carrying the server's error
             // body.
             await response.BetterEnsureSuccessStatusCodeOrThrowErrorResponseException(HttpStatusCode.BadRequest).ConfigureAwait(false);
