@@ -313,7 +313,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
                     SegmentLabelPaint.TextSize = ShotDistributionChartData.SegmentLabelTextSize * DeviceScale;
 
                     SegmentShotCountPaint.Typeface = TypeFace;
-                    SegmentShotCountPaint.TextSize = ShotDistributionChartData.SegmentBackSideTextSize * DeviceScale; ;
+                    SegmentShotCountPaint.TextSize = ShotDistributionChartData.SegmentBackSideTextSize * DeviceScale;
 
                     var squareText = new SKRect();
                     var shotCount = dataItem.Data.ShotCount;
@@ -580,7 +580,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Charts
                 // "ShotDistributionChartData_Group_Long".
                 if (string.IsNullOrWhiteSpace(_label))
                 {
-                    _label = Resources.Strings.ResourceManager.GetString($"{nameof(ShotDistributionChartData)}_Group_{Group}"); ;
+                    _label = Resources.Strings.ResourceManager.GetString($"{nameof(ShotDistributionChartData)}_Group_{Group}");
                 }
 
                 if (string.IsNullOrWhiteSpace(_label))

@@ -69,7 +69,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Overlays.SkiaOverlays
                 var minBoundingBox = MinBoundingBoxHelper.GetMinimalBoundingBox(_path);
                 Width = minBoundingBox.Width;
                 Height = minBoundingBox.Height;
-                Center = new Vector3(minBoundingBox.Center.X, averageY, minBoundingBox.Center.Y); ;
+                Center = new Vector3(minBoundingBox.Center.X, averageY, minBoundingBox.Center.Y);
                 // A quarter turn is subtracted from the helper's rotation on both branches.
                 Rotation = minBoundingBox.Rotation - (float)(Math.PI / 2);
                 Points = minBoundingBox.OriginalPath.Points.ToList();
