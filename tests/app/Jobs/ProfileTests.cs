@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Interfaces;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
@@ -42,6 +43,24 @@ namespace SyvaTro.Tests.App.Jobs
             await app.Send("FragmentInfo 0");
             profile = await app.WaitFor<PlayerProfileTabViewModel>();
             Assert.Equal(("Gilly Golfer", "GillyG"), (profile.PlayerName, profile.PlayerNickname));
+        }
+
+        /// <summary>
+        /// A handicap moved by one step of the picker, 18.4 to 18.3, is saved to the login server.
+        /// </summary>
+        [Fact]
+        public async Task AHandicapChangeOfOneStepIsSaved()
+        {
+            await using var app = await AppTestHost.StartAsync();
+            await Golfer.SignInAsync(app);
+            await app.Send("FragmentInfo 0");
+            await app.WaitFor<PlayerProfileTabViewModel>();
+            await app.Send("ShowEditProfileCommand");
+            var edit = await app.WaitFor<EditProfileViewModel>();
+            edit.EditProfileModels[6].Value = 18.3.ToHandicapText();
+            await app.Send("SaveChangesCommand");
+
+            Assert.Equal(18.3, (double)(await Golfer.ProfileAsync(app.ServerUrl))["hcp"]);
         }
 
         /// <summary>

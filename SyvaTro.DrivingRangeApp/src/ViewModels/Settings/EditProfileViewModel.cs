@@ -362,10 +362,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings
                     }
 
                     // Handicap counts as changed only when a value is newly set or differs by more
-                    // than 0.1. For example, 12.0 and 12.05 count as equal, while 12.0 and 12.2 do
-                    // not. The null check on profile.Handicap must stay first so the subtraction
-                    // never runs on a missing stored value.
-                    if ((profile.Handicap == null && handicap != null) || (handicap != null && Math.Abs((double)(profile.Handicap - handicap)) > 0.1))
+                    // than half a picker step of 0.1. For example, 12.0 and 12.04 count as equal,
+                    // while 12.0 and 12.1 do not. The null check on profile.Handicap must stay first
+                    // so the subtraction never runs on a missing stored value.
+                    if ((profile.Handicap == null && handicap != null) || (handicap != null && Math.Abs((double)(profile.Handicap - handicap)) > 0.05))
                     {
                         profile.Handicap = handicap;
                         _updateProfile = true;
