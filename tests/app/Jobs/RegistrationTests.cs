@@ -2,7 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using MvvmCross.Navigation;
+using SyvaTro.Api.Range.Abstractions.Models.Facility;
+using SyvaTro.DrivingRangeApp.Models.Bays;
 using SyvaTro.DrivingRangeApp.Models.Clubs;
+using SyvaTro.DrivingRangeApp.Services;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.ViewModels.MainScreen;
 using SyvaTro.DrivingRangeApp.ViewModels.Onboarding;
@@ -49,6 +53,25 @@ namespace SyvaTro.Tests.App.Jobs
             var bag = await app.WaitFor<PlayerMyBagOverViewModel>();
             await AppTestHost.WaitUntil(() => bag.ClubList?.Count(c => c.BagClub != null) == 2);
             Assert.Equal(new[] { "Driver", "7Iron" }, bag.ClubList.Where(c => c.BagClub != null).Select(c => c.BagClub.Data.ClubHead.Type));
+        }
+
+        /// <summary>
+        /// On a partner's offer, a player without a profile who takes the create profile button is
+        /// sent to the sign-up page.
+        /// </summary>
+        [Fact]
+        public async Task APlayerWithoutAProfileIsSentFromAPartnerToSignUp()
+        {
+            await using var app = await AppTestHost.StartAsync();
+            await app.Send("CloseCommand");
+            await app.WaitFor<GetStartedViewModel>();
+            var partner = new Partner { Id = "partner-1", Name = "Range Partner", Consents = new FacilityConsent[0] };
+            typeof(SiteService).GetProperty(nameof(SiteService.Partners)).SetValue(app.Resolve<ISiteService>(), new List<Partner> { partner });
+            await app.Resolve<IMvxNavigationService>().Navigate<PartnerViewModel, ActivityOnboardingParameters>(new ActivityOnboardingParameters());
+            await app.WaitFor<PartnerViewModel>();
+
+            await app.Send("PositiveCommand");
+            await app.WaitFor<LoginViewModel>();
         }
     }
 }

@@ -62,6 +62,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
             InfoCommand = new MvxAsyncCommand(DoInfoCommand);
             PositiveCommand = new MvxAsyncCommand(DoPositiveCommand);
             NegativeCommand = new MvvmCross.Commands.MvxAsyncCommand(DoNegativeCommand);
+            CreateProfileCommand = new MvxAsyncCommand(DoCreateProfileCommand);
         }
         public override async Task Initialize()
         {
@@ -115,6 +116,16 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
         }
 
         private Task DoInfoCommand() => _platformHelperService.OpenUrl(InfoUrl);
+
+        /// <summary>
+        /// Opens the sign-up page; the check for a new profile runs when this view appears again,
+        /// see ViewAppeared.
+        /// </summary>
+        private Task DoCreateProfileCommand()
+        {
+            _wasRedirectedToCreateProfile = true;
+            return NavigationService.Navigate<LoginViewModel, LoginViewModel.InitializeParameters>(new LoginViewModel.InitializeParameters(OidcType.Register));
+        }
 
         public string Background => _siteService.CourseService.CourseSplashScreenPath;
         public string LogoUrl => _partner.LogoUrl;
@@ -286,11 +297,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding
                 await NavigationFlowService.Continue(OnboardingParameters);
                 return;
             }
-            // No profile: only a flag is set here. The check runs when the view appears again, see
-            // ViewAppeared.
+            // No profile: the player is sent to create one first.
             if (_profileService.Profile == null)
             {
-                _wasRedirectedToCreateProfile = true;
+                await DoCreateProfileCommand();
                 return;
             }
             if (ShowConsents)
