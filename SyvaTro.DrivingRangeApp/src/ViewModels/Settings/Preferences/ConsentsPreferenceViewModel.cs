@@ -248,10 +248,10 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
                 // as they are at the loop below.
                 var facilitiesConsents = ConsentsModels.OfType<SettingsConsentItemModel>().Where(pc => pc.ConsentType == ProfileConsentSourceType.Coach).GroupBy(c => c.FacilityId);
 
-                // If consents are declined we need to disable the other partners based on the combination of the key and the fasilityId
-                var isDeclining = !itemModel.IsAccepted;
+                // If a consent is accepted we need to disable the other partners based on the combination of the key and the facilityId
+                var isAccepting = !itemModel.IsAccepted;
 
-                if (isDeclining)
+                if (isAccepting)
                 {
                     var itemsToDisable = new List<SettingsConsentItemModel>();
 
@@ -302,11 +302,11 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Settings.Preferences
                 // for this key is set to the same new value as the tapped one.
                 foreach (var sameKeyConsent in ConsentsModels.OfType<SettingsConsentItemModel>().Where(pc => pc.Key == itemModel.Key && pc != itemModel))
                 {
-                    sameKeyConsent.IsAccepted = isDeclining;
+                    sameKeyConsent.IsAccepted = isAccepting;
                 }
 
-                itemModel.IsAccepted = isDeclining;
-                await ChangeConsent(itemModel, isDeclining);
+                itemModel.IsAccepted = isAccepting;
+                await ChangeConsent(itemModel, isAccepting);
             }
             catch (Exception ex)
             {
