@@ -111,6 +111,7 @@ namespace SyvaTro.Api.Range.Authentication
             // Expiry is shortened by 30 seconds, so a token is treated as expired before the
             // server rejects it. For example, expires_in 3600 gives 3570 seconds.
             TokenExpiration = DateTimeOffset.UtcNow.AddSeconds(jResponse["expires_in"].Value<int>() - 30);
+            RaiseLoginChanged();
 
             return Token;
         }

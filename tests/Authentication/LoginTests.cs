@@ -37,6 +37,19 @@ namespace SyvaTro.Tests.Authentication
         }
 
         [Fact]
+        public async Task FacebookLogin_ExchangesTheFacebookToken_AndTellsListenersOfTheNewToken()
+        {
+            var server = new FakeRangeServer((request, body) => Json(new { access_token = "token-fb", expires_in = 3600 }));
+            var login = new FacebookLogin("app", "fb-token", new[] { "openid" }, false, null) { BaseUrl = "http://login.test" };
+            var changes = 0;
+            login.LoginChanged += (sender, args) => changes++;
+
+            Assert.Equal("token-fb", await login.GetToken(CancellationToken.None));
+            Assert.Equal("grant_type=fb_access_token&token=fb-token&client_id=app&scope=openid&create_account=false", server.Requests[0].Body);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public async Task RefreshTokenLogin_RefreshesAnExpiredToken()
         {
             var server = new FakeRangeServer((request, body) => Json(new { access_token = "fresh", expires_in = 600 }));
