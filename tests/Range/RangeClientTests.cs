@@ -123,6 +123,18 @@ namespace SyvaTro.Tests.Range
             Assert.Equal((HttpMethod.Delete, $"http://site.test/api/session/strokes/{strokeId}"), (server.Requests[3].Request.Method, server.Requests[3].Request.RequestUri.AbsoluteUri));
         }
 
+        [Fact]
+        public async Task TypedCall_SendsItsContentAsTheStringCallDoes()
+        {
+            var server = new FakeRangeServer((request, body) => Json(new { id = "bay-1" }));
+
+            await "http://site.test/api/bays".PerformAsync<Dictionary<string, string>>("POST", null);
+            await "http://site.test/api/bays".PerformAsync<Dictionary<string, string>>("POST", null, "{\"id\":\"bay-1\"}");
+            await "http://site.test/api/bays".PerformAsync<Dictionary<string, string>>("PUT", null, new StringContent("name=Bay 1"));
+
+            Assert.Equal(new[] { "{}", "{\"id\":\"bay-1\"}", "name=Bay 1" }, server.Requests.Select(r => r.Body));
+        }
+
         private static HttpResponseMessage InvalidToken()
         {
             var response = new HttpResponseMessage(HttpStatusCode.Unauthorized);

@@ -86,9 +86,8 @@ namespace SyvaTro.Api.Range.Abstractions.Extensions
 
         public static async Task<T> PerformAsync<T>(this string url, string requestType, ILogin login, object content = null, CancellationToken cancellationToken = default(CancellationToken), string apiVersion = null)
         {
-            // Content is serialized to a string first. The string overload then sends it
-            // unchanged, so a null body becomes the JSON text "null".
-            var resultJson = await PerformAsync(url, requestType, login, JsonConvert.SerializeObject(content), cancellationToken, apiVersion).ConfigureAwait(false);
+            // Content is handed on as it is, so it is sent as the other overloads send it.
+            var resultJson = await PerformAsync(url, requestType, login, content, cancellationToken, apiVersion).ConfigureAwait(false);
             var result = JsonConvert.DeserializeObject<T>(resultJson);
             // A paginated result keeps the login so that later pages can be fetched with it.
             if (result is PaginatedResponse paginated)
