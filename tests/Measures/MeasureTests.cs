@@ -2,6 +2,8 @@ using System.Globalization;
 using SyvaTro.Api.Measures;
 using SyvaTro.Api.Measures.Units;
 using Xunit;
+using KickFormatting = SyvaTro.Api.Measures.AmericanFootball.Formatting;
+using KickMeasurement = SyvaTro.Api.Measures.AmericanFootball.Measurement;
 using RangeFormatting = SyvaTro.Api.Measures.Golf.Range.Formatting;
 using RangeMeasurement = SyvaTro.Api.Measures.Golf.Range.Measurement;
 
@@ -41,6 +43,10 @@ namespace SyvaTro.Tests.Measures
             Assert.Equal("109.4 yards", RangeFormatting.Us["Carry"][shot].ToString("V", new CultureInfo("en-US")));
             Assert.Equal("Ball Speed", RangeFormatting.Us["BallSpeed"].TranslatedTitle(new CultureInfo("en-US")));
             Assert.Equal("Target", RangeFormatting.Us["TargetDistance"].TranslatedTitle(new CultureInfo("en-US"), isShortTitle: true));
+
+            var kick = new KickMeasurement { AttemptDistance = 45.72, BallSpeed = 26.8224, MaxHeight = 15.24 };
+            Assert.Equal(("50.0 yds", "60.0 mph", "50.0 ft"), (KickFormatting.Current["AttemptDistance"][kick].ToString("U", inv), KickFormatting.Us["BallSpeed"][kick].ToString("U", inv), KickFormatting.Us["MaxHeight"][kick].ToString("U", inv)));
+            Assert.Equal("Carry", KickFormatting.Us["AttemptDistance"].TranslatedTitle(new CultureInfo("en-US")));
         }
     }
 }

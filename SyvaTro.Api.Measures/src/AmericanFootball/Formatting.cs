@@ -15,8 +15,14 @@ namespace SyvaTro.Api.Measures.AmericanFootball
     /// </summary>
     public static class Formatting
     {
-        public static readonly ITitleService Titles;
-        public static readonly MeasurementFormatInfo<Measurement> Us;
-        public static MeasurementFormatInfo<Measurement> Current { get; set; }
+        public static readonly ITitleService Titles = new TitleService { Providers = { new ResourceManagerTitleProvider(AmericanFootball.Titles.ResourceManager) } };
+        public static readonly MeasurementFormatInfo<Measurement> Us = new MeasurementFormatInfo<Measurement>(Titles)
+        {
+            SpeedFormatter = s => s.To<MilesPerHour>(),
+            LengthFormatter = e => e.To<Yards>(),
+            ApexPointFormatter = e => e.To<Feet>(),
+            SideFormatter = e => e.To<Feet>()
+        };
+        public static MeasurementFormatInfo<Measurement> Current { get; set; } = Us;
     }
 }
