@@ -57,7 +57,9 @@ namespace SyvaTro.DrivingRangeApp.Extensions
             {
                 LeaderboardPlayer player = players.FirstOrDefault(player => player.id == activity.oldPlayerId);
 
-                if (player != null)
+                // Only the record that holds the old player id takes the patch; every other record
+                // keeps its own player.
+                if (player != null && leaderboard.player.id == player.id)
                 {
                     leaderboard.player.id = player.id;
                     leaderboard.player.sessionId = player.sessionId;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.ViewModels;
 using SyvaTro.Api.Range.Gql;
+using SyvaTro.DrivingRangeApp.Extensions;
 using SyvaTro.DrivingRangeApp.Models.Activity;
 using SyvaTro.DrivingRangeApp.Models.Settings;
 using SyvaTro.DrivingRangeApp.ViewModels.Activities;
@@ -72,6 +73,18 @@ namespace SyvaTro.Tests.App.Jobs
             await app.Send("DeleteActivityCommand 2");
             await app.Answer(nameof(DialogResult.Delete));
             await AppTestHost.WaitUntil(() => tab.Activities.Count == 3 && tab.Activities.All(a => a.ActivityKind != ActivityKind.SESSION));
+        }
+
+        /// <summary>
+        /// A game's report keeps each player of its leaderboard when one of them holds the
+        /// activity's old player id.
+        /// </summary>
+        [Fact]
+        public void APatchedLeaderboardKeepsEachPlayer()
+        {
+            RangeLeaderboardRecord Record(string id) => new RangeLeaderboardRecord { player = new LeaderboardPlayer { id = id, nickname = id, colorHex = "#FF0000" } };
+            var activity = new RangeGameActivity { oldPlayerId = "old", leaderboard = new List<RangeLeaderboardRecord> { Record("old"), Record("other") } };
+            Assert.Equal(new[] { "old", "other" }, activity.GetPatchedLeaderboard().Select(l => l.Player.Nickname));
         }
 
         private static async Task<T> OpenReport<T>(AppTestHost app, int index) where T : class, IMvxViewModel
