@@ -1,7 +1,18 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Extensions.Logging.Abstractions;
+using SyvaTro.Api.Range.Abstractions.Interfaces;
+using SyvaTro.Api.Range.Abstractions.Models.Activity;
+using SyvaTro.Api.Range.Abstractions.Models.Session;
+using SyvaTro.Api.Range.Abstractions.Models.Session.Events;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
+using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Constants;
+using SyvaTro.DrivingRangeApp.Models.MessageHandlers;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using Xunit;
 
@@ -39,6 +50,62 @@ namespace SyvaTro.Tests.App.Services
             await sessions.EndSession();
             await AppTestHost.WaitUntil(() => strokes.ListOfStrokes.Count == 0);
             Assert.Null(await site.GetSessionAsync());
+        }
+
+        /// <summary>
+        /// An activity that ends while the expiring prompt is on its way lets the next expiring
+        /// message through: with no activity left, it disconnects the session.
+        /// </summary>
+        [Fact]
+        public async Task AnActivityEndingBeforeTheExpiringPromptLetsTheNextExpiringMessageThrough()
+        {
+            var reads = 0;
+            var disconnects = 0;
+            var sessions = Fake<ISessionService>.Of(("get_CurrentActivity", () => Interlocked.Increment(ref reads) == 1 ? new Activity() : null),
+                ("Disconnect", () => Task.FromResult(Interlocked.Increment(ref disconnects))));
+            var container = Fake<ISessionContainer>.Of(("get_Session", () => new Session()), ("SubscribeToData", () => Task.FromResult(true)));
+            var handler = new SessionMessageHandler(NullLoggerFactory.Instance, sessions, Fake<IQuavitoEventService>.Of(), Fake<ISettingsService>.Of(),
+                Fake<IUserInteraction>.Of(), Fake<IProgressHudService>.Of(), Fake<ISiteService>.Of(), Fake<IErrorHandlingService>.Of(), container,
+                Fake<ILoginService>.Of(), Fake<INavigationFlowService>.Of(), false);
+
+            handler.HandleSessionExpiring(new SessionExpiringEventArgs());
+            await AppTestHost.WaitUntil(() =>
+            {
+                handler.HandleSessionExpiring(new SessionExpiringEventArgs());
+                return disconnects == 1;
+            });
+        }
+
+        /// <summary>
+        /// An interface whose members answer what the test names, else their default (a done task).
+        /// </summary>
+        public class Fake<T> : DispatchProxy where T : class
+        {
+            private Dictionary<string, Func<object>> _answers;
+
+            public static T Of(params (string Member, Func<object> Answer)[] answers)
+            {
+                var fake = DispatchProxy.Create<T, Fake<T>>();
+                (fake as Fake<T>)._answers = answers.ToDictionary(a => a.Member, a => a.Answer);
+                return fake;
+            }
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                var type = method.ReturnType;
+                if (_answers.TryGetValue(method.Name, out var answer))
+                {
+                    return answer();
+                }
+
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+                {
+                    var result = type.GenericTypeArguments[0].IsValueType ? Activator.CreateInstance(type.GenericTypeArguments[0]) : null;
+                    return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(type.GenericTypeArguments[0]).Invoke(null, new[] { result });
+                }
+
+                return type == typeof(Task) ? Task.CompletedTask : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
         }
     }
 }

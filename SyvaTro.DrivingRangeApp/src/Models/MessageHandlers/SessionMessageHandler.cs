@@ -244,9 +244,11 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
             Task.Run(async () =>
             {
                 // Checked again inside the task because the activity can go away between
-                // scheduling and running.
+                // scheduling and running. The flag is cleared then, so the next expiring message
+                // is handled.
                 if (_sessionService.CurrentActivity == null)
                 {
+                    _isHandleSessionExpiringRunning = false;
                     return;
                 }
 
