@@ -5,6 +5,7 @@ using System.Linq;
 using System.Numerics;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using MvvmCross;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using SkiaSharp;
@@ -73,6 +74,18 @@ namespace SyvaTro.Tests.App.Jobs
             var session = app.Resolve<ISessionService>();
             Assert.Equal(("bay-2", "urn:syvatro:dr:practice:1"), (session.Bay.Id, session.CurrentActivity.Type));
             Assert.Equal("bay-2", app.Resolve<INavigationFlowService>().LastSelectedBay.Bay.Id);
+        }
+
+        /// <summary>
+        /// Before the session has a bay, the practice screen has no bay name to show.
+        /// </summary>
+        [Fact]
+        public async Task BeforeTheSessionHasABayThePracticeShowsNoBayName()
+        {
+            await using var app = await AppTestHost.StartAsync(server: false);
+            var practice = Mvx.IoCProvider.IoCConstruct<PracticeViewModel>();
+            practice.UpdateBay(app.Resolve<ISessionService>().Bay);
+            Assert.Null(practice.SelectedBayName);
         }
 
         /// <summary>

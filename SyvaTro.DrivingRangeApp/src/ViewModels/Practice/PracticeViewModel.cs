@@ -308,7 +308,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice
         /// </summary>
         public string SelectedBayName
         {
-            get => _selectedBayName.ToUpper();
+            get => _selectedBayName?.ToUpper();
 
             private set
                 => SetProperty(ref _selectedBayName, StringFormatHelper.FixBayName(value, false));
