@@ -22,7 +22,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Practice.Dispersion
         private readonly IMeasurementValueService _measurementValueService;
         private readonly IUnitSystemInfoService _unitService;
 
-        private readonly bool _showDistanceMarkers;
+        private readonly bool _showDistanceMarkers = true;
         private bool _normalizeOnTrajectoryEnding;
 
         public StrokeCollectionManager StrokeCollectionManager { get; }
