@@ -10,6 +10,7 @@ using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using SkiaSharp;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
+using SyvaTro.DrivingRangeApp.Extensions.Collections;
 using SyvaTro.DrivingRangeApp.Host;
 using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
@@ -74,6 +75,23 @@ namespace SyvaTro.Tests.App.Jobs
             var session = app.Resolve<ISessionService>();
             Assert.Equal(("bay-2", "urn:syvatro:dr:practice:1"), (session.Bay.Id, session.CurrentActivity.Type));
             Assert.Equal("bay-2", app.Resolve<INavigationFlowService>().LastSelectedBay.Bay.Id);
+        }
+
+        /// <summary>
+        /// A list sorted by a comparer keeps the order its Descending flag names as items come in.
+        /// </summary>
+        [Theory]
+        [InlineData(false, new[] { 1, 2, 3 })]
+        [InlineData(true, new[] { 3, 2, 1 })]
+        public void ASortedListKeepsTheOrderItsFlagNames(bool descending, int[] order)
+        {
+            var list = new SortableObservableCollection<int> { Comparer = Comparer<int>.Default, Descending = descending };
+            foreach (var item in new[] { 2, 3, 1 })
+            {
+                list.Add(item);
+            }
+
+            Assert.Equal(order, list);
         }
 
         /// <summary>

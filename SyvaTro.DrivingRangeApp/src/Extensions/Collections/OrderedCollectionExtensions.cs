@@ -657,10 +657,9 @@ namespace SyvaTro.DrivingRangeApp.Extensions.Collections
 
             var query = this.Select((item, index) => (Item: item, Index: index));
 
-            // The flag works backwards: Descending sorts ascending by the comparer and vice versa.
             query = Descending ?
-                query.OrderBy(tuple => tuple.Item, Comparer) :
-                query.OrderByDescending(tuple => tuple.Item, Comparer);
+                query.OrderByDescending(tuple => tuple.Item, Comparer) :
+                query.OrderBy(tuple => tuple.Item, Comparer);
 
             // Only the first out-of-place item is moved; the move raises another change notice,
             // which re-enters this method until the order settles.

@@ -32,12 +32,12 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Onboarding.BaySelection
 
         /// <summary>
         /// The comparer orders bays by the number in their name, so "Bay 2" sorts next to "Bay 10"
-        /// by value rather than by text; Descending is set alongside it.
+        /// by value rather than by text; Descending is off, so the lowest number comes first.
         /// </summary>
         public SortableObservableCollection<BayItemViewModel> BayItems { get; } = new SortableObservableCollection<BayItemViewModel>
         {
             Comparer = new BayComparer(),
-            Descending = true,
+            Descending = false,
         };
 
         public string CloseButtonTestIdentifier { get; } = "BaySelection_CloseButtonId";
