@@ -25,8 +25,8 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
     }
 
     /// <summary>
-    /// Parameterized pager base; both services default to null, which are passed straight to the
-    /// base constructor.
+    /// Parameterized pager base; the event service is required, as the base constructor subscribes
+    /// through it, while the navigation service defaults to null.
     /// </summary>
     public abstract class BaseViewPagerViewModel<TParameter> : BaseViewPagerViewModel, IMvxViewModel<TParameter>
         where TParameter : class
@@ -34,7 +34,7 @@ namespace SyvaTro.DrivingRangeApp.ViewModels.Bases
         public abstract void Prepare(TParameter parameter);
 
         #region Constructors
-        protected BaseViewPagerViewModel(IQuavitoEventService eventService = null, IMvxNavigationService navigationService = null) : base(eventService, navigationService)
+        protected BaseViewPagerViewModel(IQuavitoEventService eventService, IMvxNavigationService navigationService = null) : base(eventService, navigationService)
         {
         }
         #endregion
