@@ -89,8 +89,8 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
         }
 
         /// <summary>
-        /// Runs for any BaseClubModel context; other context types leave the chart size unchanged
-        /// but still detach the handler.
+        /// Runs on every data context change, so a recycled holder sizes the chart for the club it
+        /// is bound to now; other context types leave the chart size unchanged.
         /// </summary>
         void OnContextChanged(object sender, EventArgs e)
         {
@@ -100,11 +100,6 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.PracticeReport
                 // an empty Data list also counts, since All returns true on an empty sequence.
                 OnChartSet(clubModel.ShotDistributionChart.Data.All(s => s.ShotCount == 0));
             }
-
-            // The handler detaches after its first run, so the chart height is set only for the
-            // first data context; a recycled holder that later receives another club keeps the
-            // earlier height.
-            BindingContext.DataContextChanged -= OnContextChanged;
         }
 
         void OnChartSet(bool isNoTargetUseCase)
