@@ -41,10 +41,12 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
         public void Confirm(string message, Action<UserInteractionResultType> answer, string title = null,
             string okButton = "OK", string cancelButton = "Cancel", bool okDestructive = false)
         {
-            // A confirm requested while another is still open is dropped silently, so its callback
-            // never runs and a pending ConfirmAsync task never completes.
+            // A confirm requested while another is still open is not shown; its callback gets
+            // Dismiss, as for a dialog closed without a choice, so a pending ConfirmAsync task
+            // completes. The same holds when the activity is gone.
             if (_isAlertDisplayed)
             {
+                answer?.Invoke(UserInteractionResultType.Dismiss);
                 return;
             }
 
@@ -56,6 +58,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
             {
                 // The flag is reset here because no dialog will be shown to clear it on dismiss.
                 _isAlertDisplayed = false;
+                answer?.Invoke(UserInteractionResultType.Dismiss);
                 return;
             }
 
@@ -64,6 +67,7 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Services
                 if (activity.IsActivityDead())
                 {
                     _isAlertDisplayed = false;
+                    answer?.Invoke(UserInteractionResultType.Dismiss);
                     return;
                 }
 
