@@ -13,6 +13,7 @@ namespace SyvaTro.Tests.AppCore
     {
         public class NumberEvent : TacPubSubEvent<int>
         {
+            public TacSubscriptionToken Add(IEventSubscription subscription) => InternalSubscribe(subscription);
         }
 
         public class PingEvent : TacPubSubEvent
@@ -24,6 +25,37 @@ namespace SyvaTro.Tests.AppCore
             public readonly List<(SendOrPostCallback Callback, object State)> Posted = new List<(SendOrPostCallback, object)>();
 
             public override void Post(SendOrPostCallback d, object state) => Posted.Add((d, state));
+        }
+
+        /// <summary>
+        /// Holds the reader thread at its first read until the gate opens or half a second passes.
+        /// </summary>
+        private class SlowReference : IDelegateReference
+        {
+            private readonly Delegate _target;
+            private readonly Thread _reader;
+            public readonly ManualResetEventSlim Reading = new ManualResetEventSlim();
+            public readonly ManualResetEventSlim Gate = new ManualResetEventSlim();
+
+            public SlowReference(Delegate target, Thread reader)
+            {
+                _target = target;
+                _reader = reader;
+            }
+
+            public Delegate Target
+            {
+                get
+                {
+                    if (Thread.CurrentThread == _reader && !Reading.IsSet)
+                    {
+                        Reading.Set();
+                        Gate.Wait(TimeSpan.FromMilliseconds(500));
+                    }
+
+                    return _target;
+                }
+            }
         }
 
         private class Subscriber
@@ -99,6 +131,16 @@ namespace SyvaTro.Tests.AppCore
         }
 
         [Fact]
+        public void UnsubscribeByHandlerHoldsOffASubscribeOnAnotherThread()
+        {
+            var numberEvent = new NumberEvent();
+            Action<int> handler = n => { };
+
+            Assert.Null(ThrownBesideSubscribe(numberEvent, handler, () => numberEvent.Unsubscribe(handler)));
+            Assert.False(numberEvent.Contains(handler));
+        }
+
+        [Fact]
         public void WeakSubscriptionsEndWithTheirSubscriber()
         {
             var numberEvent = new NumberEvent();
@@ -113,6 +155,36 @@ namespace SyvaTro.Tests.AppCore
             Assert.Equal(1, Subscriber.Calls);
             Assert.True(numberEvent.Contains(strongToken));
             Assert.False(numberEvent.Contains(weakToken));
+        }
+
+        /// <summary>
+        /// Runs the call on another thread over a slow subscription and then the handler's, and
+        /// subscribes on this thread while the call reads the slow one; returns what the call threw.
+        /// </summary>
+        private static Exception ThrownBesideSubscribe(NumberEvent numberEvent, Action<int> handler, Action call)
+        {
+            Exception thrown = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    call();
+                }
+                catch (Exception exception)
+                {
+                    thrown = exception;
+                }
+            });
+            var slow = new SlowReference(new Action<int>(n => { }), thread);
+            numberEvent.Add(new EventSubscription<int>(slow, new DelegateReference(new Predicate<int>(n => true), true)));
+            numberEvent.Subscribe(handler, true);
+
+            thread.Start();
+            slow.Reading.Wait();
+            numberEvent.Subscribe(n => { }, true);
+            slow.Gate.Set();
+            thread.Join();
+            return thrown;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -21,7 +21,11 @@ namespace SyvaTro.AppCore.Models.EventService
             }
         }
 
-        private readonly object _lockObject = new object();
+        /// <summary>
+        /// Guards the subscription list; derived events take it too when they read or change
+        /// Subscriptions.
+        /// </summary>
+        protected readonly object _lockObject = new object();
 
         public SynchronizationContext SynchronizationContext { get; set; }
 

@@ -134,7 +134,7 @@ namespace SyvaTro.AppCore.Models.EventService
         {
             // Removes only the first subscription whose handler matches; call again to remove
             // duplicates.
-            lock (Subscriptions)
+            lock (_lockObject)
             {
                 // The cast holds for every subscription made by Subscribe above, since all of them
                 // derive from EventSubscription.

@@ -124,7 +124,7 @@ namespace SyvaTro.AppCore.Models.EventService
         {
             // Removes only the first subscription whose handler matches; call again to remove
             // duplicates.
-            lock (Subscriptions)
+            lock (_lockObject)
             {
                 var eventSubscription = Subscriptions.Cast<EventSubscription<TPayload>>()
                     .FirstOrDefault(evt => evt.Action == subscriber);
