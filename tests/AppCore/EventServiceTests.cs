@@ -141,6 +141,17 @@ namespace SyvaTro.Tests.AppCore
         }
 
         [Fact]
+        public void ContainsByHandlerHoldsOffASubscribeOnAnotherThread()
+        {
+            var numberEvent = new NumberEvent();
+            Action<int> handler = n => { };
+            var contains = false;
+
+            Assert.Null(ThrownBesideSubscribe(numberEvent, handler, () => contains = numberEvent.Contains(handler)));
+            Assert.True(contains);
+        }
+
+        [Fact]
         public void WeakSubscriptionsEndWithTheirSubscriber()
         {
             var numberEvent = new NumberEvent();

@@ -156,7 +156,7 @@ namespace SyvaTro.AppCore.Models.EventService
         {
             // True only while a subscription for this delegate is still in the list.
             IEventSubscription eventSubscription;
-            lock (Subscriptions)
+            lock (_lockObject)
             {
                 eventSubscription = Subscriptions.Cast<EventSubscription>()
                     .FirstOrDefault(evt => evt.Action == subscriber);

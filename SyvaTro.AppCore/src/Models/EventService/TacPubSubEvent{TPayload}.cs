@@ -143,7 +143,7 @@ namespace SyvaTro.AppCore.Models.EventService
         public virtual bool Contains(Action<TPayload> subscriber)
         {
             IEventSubscription eventSubscription;
-            lock (Subscriptions)
+            lock (_lockObject)
             {
                 // The cast holds for every subscription made by Subscribe above, since all of them
                 // derive from EventSubscription<TPayload>.
