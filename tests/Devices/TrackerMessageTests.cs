@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -9,6 +10,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SyvaTro.Api.Devices;
 using SyvaTro.Api.Devices.Camera.TM4;
+using SyvaTro.Api.Devices.Discovery;
 using SyvaTro.Api.Devices.Net.Http;
 using SyvaTro.Api.Devices.Net.WebSockets;
 using Xunit;
@@ -93,6 +95,32 @@ namespace SyvaTro.Tests.Devices
             Assert.Equal(-1.0, metadata.ProjectionAngles.Horizontal);
         }
 
+        [Fact]
+        public async Task Discovery_EndsItsReceiveLoopsQuietlyWhenTheSearchEnds()
+        {
+            var context = new CatchingContext();
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            Task<string[]> search;
+            try
+            {
+                search = SimpleServiceDiscovery.SearchAsync("urn:schemas-upnp-org:device:NoSuchDevice:1", CancellationToken.None);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+
+            Assert.Empty(await search);
+            for (var i = 0; i < 100 && context.Running > 0; i++)
+            {
+                await Task.Delay(50);
+            }
+
+            Assert.Equal(0, context.Running);
+            Assert.Empty(context.Errors);
+        }
+
         private static async Task<(Tracker, FakeSocket)> ConnectedTracker(Action<Tracker> before = null)
         {
             var socket = new FakeSocket();
@@ -115,6 +143,33 @@ namespace SyvaTro.Tests.Devices
                 var body = request.RequestUri.AbsolutePath == "/api/" ? "{\"Version\":\"2.1\"}" : Description;
                 return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body) });
             }
+        }
+
+        /// <summary>
+        /// Runs what is posted on the thread pool and keeps what it throws, as an async void
+        /// method's failure is posted to the context it started on.
+        /// </summary>
+        private class CatchingContext : SynchronizationContext
+        {
+            public readonly ConcurrentQueue<Exception> Errors = new ConcurrentQueue<Exception>();
+            public int Running;
+
+            public override void OperationStarted() => Interlocked.Increment(ref Running);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref Running);
+
+            public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ =>
+            {
+                SetSynchronizationContext(this);
+                try
+                {
+                    d(state);
+                }
+                catch (Exception exception)
+                {
+                    Errors.Enqueue(exception);
+                }
+            });
         }
 
         /// <summary>

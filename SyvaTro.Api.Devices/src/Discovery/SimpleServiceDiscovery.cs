@@ -165,8 +165,8 @@ namespace SyvaTro.Api.Devices.Discovery
             // cancel and close
             foreach (var udpClient in udpclients)
             {
-                // Cancelling first makes the receive loops treat the exception from Close as an
-                // expected stop rather than a failure.
+                // Cancelling first makes a receive loop that still gets a message stop without
+                // reporting it; the receive that Close ends is swallowed.
                 messageCanceler.Cancel();
                 using (udpClient)
                 {
@@ -191,12 +191,12 @@ namespace SyvaTro.Api.Devices.Discovery
 
                         try
                         {
-                            // When the socket fails while not cancelled, the exception is
-                            // swallowed and the loop ends below without a report.
+                            // A failed receive, the socket failing or Close ending it after
+                            // cancel, is swallowed and the loop ends below without a report.
                             msg = await udpClient.ReceiveAsync();
                             didReceive = true;
                         }
-                        catch when (!messageCancellationToken.IsCancellationRequested)
+                        catch
                         {
                         }
 
