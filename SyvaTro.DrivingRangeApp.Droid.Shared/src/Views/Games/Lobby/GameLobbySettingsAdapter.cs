@@ -40,9 +40,17 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Lobby
         public override object GetItem(int viewPosition)
         {
             // Caching here means a new holder receives whichever item was fetched most recently,
-            // not necessarily the one it will display.
+            // not necessarily the one it will display; OnBindViewHolder gives it its row's item.
             _item = (GameSettingItemViewModel) base.GetItem(viewPosition);
             return _item;
+        }
+
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+        {
+            // A holder is bound to other rows as the list scrolls, so it takes its row's item on
+            // each bind, before its bindings run.
+            ((GameSettingItemView) holder).BindItem((GameSettingItemViewModel) GetItem(position));
+            base.OnBindViewHolder(holder, position);
         }
     }
 }

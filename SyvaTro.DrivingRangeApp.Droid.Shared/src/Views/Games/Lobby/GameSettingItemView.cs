@@ -25,10 +25,10 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Lobby
     public partial class GameSettingItemView : MvxRecyclerViewHolder
     {
         /// <summary>
-        /// Row view model this holder was built for; every click handler reads and writes its
+        /// Row view model this holder is bound to now; every click handler reads and writes its
         /// Options and SelectedOption.
         /// </summary>
-        private readonly GameSettingItemViewModel GameSettingItem;
+        private GameSettingItemViewModel GameSettingItem;
         private readonly GamesSettingsTabViewModel GamesSettingsTabViewModel;
 
         private TextView _tvTitle;
@@ -51,6 +51,15 @@ namespace SyvaTro.DrivingRangeApp.Droid.Shared.Views.Games.Lobby
             // The first time the cell is created. Then we wont be able to get the descriptions etc. correctly.
             SetOptionsView(item.Options);
             InitializeBindings();
+        }
+
+        /// <summary>
+        /// Points the holder at the row it is bound to and builds that row's option controls.
+        /// </summary>
+        public void BindItem(GameSettingItemViewModel item)
+        {
+            GameSettingItem = item;
+            SetOptionsView(item.Options);
         }
         /// <summary>
         /// Redraws the option views when SelectedOption changes, so the highlighted option and
