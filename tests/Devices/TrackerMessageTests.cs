@@ -95,23 +95,35 @@ namespace SyvaTro.Tests.Devices
             Assert.Equal(-1.0, metadata.ProjectionAngles.Horizontal);
         }
 
-        [Fact]
-        public async Task Discovery_EndsItsReceiveLoopsQuietlyWhenTheSearchEnds()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task Discovery_EndsItsReceiveLoopsQuietlyWhenTheSearchEnds(bool cancelled)
         {
             var context = new CatchingContext();
             var previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(context);
+            using var caller = new CancellationTokenSource();
             Task<string[]> search;
             try
             {
-                search = SimpleServiceDiscovery.SearchAsync("urn:schemas-upnp-org:device:NoSuchDevice:1", CancellationToken.None);
+                search = SimpleServiceDiscovery.SearchAsync("urn:schemas-upnp-org:device:NoSuchDevice:1", caller.Token);
             }
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
 
-            Assert.Empty(await search);
+            if (cancelled)
+            {
+                caller.CancelAfter(500);
+                await Assert.ThrowsAnyAsync<OperationCanceledException>(() => search);
+            }
+            else
+            {
+                Assert.Empty(await search);
+            }
+
             for (var i = 0; i < 100 && context.Running > 0; i++)
             {
                 await Task.Delay(50);

@@ -142,35 +142,40 @@ namespace SyvaTro.Api.Devices.Discovery
 
             // The search is sent three times, five seconds apart, so a full run takes about 15
             // seconds unless cancelled.
-            for (int i = 0; i < STUN_RETRIES; i++)
+            try
             {
-                foreach (var udp in udpclients)
+                for (int i = 0; i < STUN_RETRIES; i++)
                 {
-                    try
+                    foreach (var udp in udpclients)
                     {
-                        var bytes = Encoding.UTF8.GetBytes(MSearchMessage);
-                        await udp.SendAsync(bytes, bytes.Length, multicastAddress, multicastPort);
+                        try
+                        {
+                            var bytes = Encoding.UTF8.GetBytes(MSearchMessage);
+                            await udp.SendAsync(bytes, bytes.Length, multicastAddress, multicastPort);
+                        }
+                        catch (Exception exception)
+                        {
+                            Log.Warn(exception, $"Failed to multicast on interface {((IPEndPoint) udp.Client.LocalEndPoint).Address}.");
+                        }
                     }
-                    catch (Exception exception)
-                    {
-                        Log.Warn(exception, $"Failed to multicast on interface {((IPEndPoint) udp.Client.LocalEndPoint).Address}.");
-                    }
+
+                    // Only the caller's token is passed here; cancelling it throws out of the loop,
+                    // and the sockets are still closed below.
+                    await Task.Delay(STUN_TIMEOUT_MS, cancellationToken);
                 }
-
-                // Only the caller's token is passed here; cancelling it throws out of the loop
-                // before the sockets below are closed.
-                await Task.Delay(STUN_TIMEOUT_MS, cancellationToken);
             }
-
-            // cancel and close
-            foreach (var udpClient in udpclients)
+            finally
             {
-                // Cancelling first makes a receive loop that still gets a message stop without
-                // reporting it; the receive that Close ends is swallowed.
-                messageCanceler.Cancel();
-                using (udpClient)
+                // cancel and close
+                foreach (var udpClient in udpclients)
                 {
-                    udpClient.Close();
+                    // Cancelling first makes a receive loop that still gets a message stop without
+                    // reporting it; the receive that Close ends is swallowed.
+                    messageCanceler.Cancel();
+                    using (udpClient)
+                    {
+                        udpClient.Close();
+                    }
                 }
             }
 
