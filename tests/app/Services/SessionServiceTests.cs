@@ -12,6 +12,7 @@ using SyvaTro.Api.Range.Abstractions.Models.Session.Events;
 using SyvaTro.Api.Range.Abstractions.Models.Simulator;
 using SyvaTro.AppCore.Services.Interfaces;
 using SyvaTro.DrivingRangeApp.Constants;
+using SyvaTro.DrivingRangeApp.Models;
 using SyvaTro.DrivingRangeApp.Models.MessageHandlers;
 using SyvaTro.DrivingRangeApp.Services.Interfaces;
 using Xunit;
@@ -74,6 +75,29 @@ namespace SyvaTro.Tests.App.Services
                 handler.HandleSessionExpiring(new SessionExpiringEventArgs());
                 return disconnects == 1;
             });
+        }
+
+        /// <summary>
+        /// A player who is done when the session is about to expire gets the loading overlay
+        /// taken down, and the next expiring message asked again, even when ending the session fails.
+        /// </summary>
+        [Fact]
+        public async Task AFailedEndAfterTheExpiringPromptTakesDownTheOverlayAndAsksAgainNextTime()
+        {
+            var prompts = 0;
+            var dismissed = 0;
+            var sessions = Fake<ISessionService>.Of(("get_CurrentActivity", () => new Activity()),
+                ("Disconnect", () => Task.FromException(new InvalidOperationException("The range is gone."))));
+            var container = Fake<ISessionContainer>.Of(("get_Session", () => new Session()), ("SubscribeToData", () => Task.FromResult(true)));
+            var handler = new SessionMessageHandler(NullLoggerFactory.Instance, sessions, Fake<IQuavitoEventService>.Of(), Fake<ISettingsService>.Of(),
+                Fake<IUserInteraction>.Of(("ConfirmAsync", () => Task.FromResult(Interlocked.Increment(ref prompts) == 1 ? UserInteractionResultType.Ok : UserInteractionResultType.Cancel))),
+                Fake<IProgressHudService>.Of(("Dismiss", () => Interlocked.Increment(ref dismissed))), Fake<ISiteService>.Of(), Fake<IErrorHandlingService>.Of(), container,
+                Fake<ILoginService>.Of(), Fake<INavigationFlowService>.Of(), false);
+
+            handler.HandleSessionExpiring(new SessionExpiringEventArgs());
+            await AppTestHost.WaitUntil(() => dismissed == 1);
+            handler.HandleSessionExpiring(new SessionExpiringEventArgs());
+            await AppTestHost.WaitUntil(() => prompts == 2);
         }
 
         /// <summary>

@@ -264,11 +264,19 @@ namespace SyvaTro.DrivingRangeApp.Models.MessageHandlers
                                      {
                                          // The half-second wait lets an End Session flow already
                                          // in progress on screen finish first. The flag is cleared
-                                         // only after the disconnect completes, so no new expiring
-                                         // prompt starts during it.
+                                         // only after the disconnect completes or fails, so no new
+                                         // expiring prompt starts during it.
                                          await Task.Delay(500);
                                          _progressHudService.Show(Strings.LoadingView_LoadingText);
-                                         await _sessionService.Disconnect(true);
+                                         try
+                                         {
+                                             await _sessionService.Disconnect(true);
+                                         }
+                                         catch (Exception exception)
+                                         {
+                                             Logger.LogWarning($"Could not end the session (player id: {SessionContainer.PlayerId}, session id {SessionContainer?.Session.SessionId}): {exception.Message}");
+                                         }
+
                                          _isHandleSessionExpiringRunning = false;
                                          _progressHudService.Dismiss(TimeSpan.Zero);
                                      });
