@@ -686,6 +686,13 @@ namespace SyvaTro.DrivingRangeApp.Services
                 await DefaultRetryPolicy.ExecuteAsync(() => _siteService.RangeClient.InvitationApi.SendInvitationAsync(SessionService.CurrentActivity, container.PlayerId)).ConfigureAwait(false);
                 _logger.LogDebug("Guest " + player.Name + " was invited to the activity: " + SessionService.CurrentActivity.Type + " (" + SessionService.CurrentActivity.Id + ") on bay(s) " + string.Join("; ", SessionService.CurrentActivity.Bays.Select(b => b.Name + " (" + b.Id + ")")));
             }
+            catch (Exception e)
+            {
+                // Nothing awaits this work, so the failure is shown here; the guest stays in the
+                // lobby, where it can be deleted.
+                _logger.LogError(e, "Failed to create or invite guest " + player.Name);
+                await _errorHandlingService.NotifyUserAsync(e, typeof(GameService), showAlert: true).ConfigureAwait(false);
+            }
             finally
             {
                 _addGuestPlayerLock.Release();
