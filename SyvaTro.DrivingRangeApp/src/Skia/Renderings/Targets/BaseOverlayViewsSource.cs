@@ -186,14 +186,15 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
         }
 
         /// <summary>
-        /// Changes from items no longer in the dictionary, for example after a reload, are ignored.
+        /// Changes from items no longer in the dictionary, for example after a reload, are ignored,
+        /// as are changes whose handler runs after the source is disposed.
         /// </summary>
         protected void OnPositionChanged(object sender, OverlayViewFrame e)
         {
             InvokeOnMainThread(() =>
             {
                 var ot = sender as OverlayViewModel;
-                RelativePositions.TryGetValue(ot, out var targetView);
+                var targetView = RelativePositions?.GetValueOrDefault(ot);
                 if (targetView != null)
                 {
                     OverlayTargetPositionChanged(ot, e, targetView.View);
@@ -206,7 +207,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
             InvokeOnMainThread(() =>
             {
                 var ot = sender as OverlayViewModel;
-                RelativePositions.TryGetValue(ot, out var targetView);
+                var targetView = RelativePositions?.GetValueOrDefault(ot);
                 if (targetView != null)
                 {
                     OverlayTargetHiddenChanged(ot, e, targetView.View);
@@ -219,7 +220,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
             InvokeOnMainThread(() =>
             {
                 var ot = sender as OverlayViewModel;
-                RelativePositions.TryGetValue(ot, out var targetView);
+                var targetView = RelativePositions?.GetValueOrDefault(ot);
                 if (targetView != null)
                 {
                     OverlayTargetSelectedChanged(ot, e, targetView.View);
@@ -232,7 +233,7 @@ namespace SyvaTro.DrivingRangeApp.Skia.Renderings.Targets
             InvokeOnMainThread(() =>
             {
                 var ot = sender as OverlayViewModel;
-                RelativePositions.TryGetValue(ot, out var targetView);
+                var targetView = RelativePositions?.GetValueOrDefault(ot);
                 if (targetView != null)
                 {
                     OverlayTargetHighlightChanged(ot, e, targetView.View);
